@@ -1,0 +1,232 @@
+using NiceViews;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using QuanoVan;
+using App.Panels;
+using Support;
+
+namespace App.Backup
+{
+    internal class FileImporter
+    {
+        private Action importedCallback;
+        private List<string> headerChoices = new List<string>() { Strings.der(), Strings.des() };
+        private string dialogTitle = Strings.det();
+
+        public FileImporter(Action onImported)
+        {
+            importedCallback = onImported;
+        }
+
+        public void BrowseForFile()
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = Strings.deu();
+            dialog.Title = Strings.dev();
+            bool flag = dialog.ShowDialog() != DialogResult.OK;
+            if (!flag)
+            {
+                string fileName = dialog.FileName;
+                ImportFile(fileName);
+            }
+        }
+
+        public void ImportFile(string path)
+        {
+            // Only the extension decides the format. Any path not ending in the CSV suffix is
+            // treated as a workbook, including unrecognised types.
+            bool flag = path.EndsWith(Strings.cyl());
+            if (flag)
+            {
+                ShowCsvOptions(path);
+            }
+            else
+            {
+                // Not awaited: the call returns once the sheet names start loading, and the
+                // options dialog appears later.
+                ShowSheetOptionsAsync(path);
+            }
+        }
+
+        private async Task ShowSheetOptionsAsync(string path)
+        {
+            List<string> sheetNames = null;
+            // Reading sheet names opens the workbook, so it runs off the UI thread. The dialog
+            // below is built only after this returns, back on the calling context.
+            await Task.Run(() => sheetNames = MiniExcelLibs.MiniExcel.GetSheetNames(path).ToList());
+
+            // A second size step is used only when there is more than one sheet, leaving room for
+            // the sheet selector row.
+            ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, sheetNames.Count > 1 ? NiceViews.ModalSize.MEDIUM : NiceViews.ModalSize.SMALL);
+            ComboBoxField headerSelector = m_Form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            ComboBoxField sheetSelector = null;
+            // With a single sheet no selector is shown and sheetName stays null, letting the
+            // reader use its default sheet.
+            if (sheetNames.Count > 1)
+            {
+                sheetSelector = m_Form.rw(Strings.dps(), sheetNames, 1f, sheetNames[0]);
+            }
+            m_Form.rw(dialogTitle);
+            m_Form.rx(Strings.dec());
+            m_Form.sa(false);
+            m_Form.rw(Strings.dde(), null, (sender, e) =>
+            {
+                // Index 1 of headerChoices is the default selection and means the first row holds
+                // column names. Any other index treats every row as data.
+                bool hasHeader = headerSelector.GetComboBox().SelectedIndex == 1;
+                string sheetName = null;
+                if (sheetNames.Count > 1)
+                {
+                    sheetName = sheetSelector.GetFormattedValue();
+                }
+                m_Form.st();
+                ImportAsync(path, hasHeader, sheetName);
+            }, Strings.crv(), Strings.crv());
+            m_Form.ShowDialog();
+        }
+
+        private void ShowCsvOptions(string path)
+        {
+            ModalDialog form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.SMALL);
+            ComboBoxField headerSelector = form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            form.rw(dialogTitle);
+            form.rx(Strings.dec());
+            form.sa(false);
+            form.rw(Strings.dde(), null, (sender, e) =>
+            {
+                bool hasHeader = headerSelector.GetComboBox().SelectedIndex == 1;
+                form.st();
+                ImportAsync(path, hasHeader);
+            }, Strings.crv(), Strings.crv());
+            form.ShowDialog();
+        }
+
+        /// <summary>
+        /// Every outcome, including exceptions from the reader, is turned into a FitResult inside
+        /// the worker. The UI thread then only reports the result and never sees a throw.
+        /// </summary>
+        private async Task ImportAsync(
+            string path,
+            bool hasHeader,
+            string sheetName = null)
+        {
+            FitResult loadResult = null;
+            Workspace dataModel = Workspace.GetInstance();
+            Table table = dataModel.ActiveTable;
+            await Task.Run(() =>
+            {
+                FormField validator = FieldFactory2.CreateVariableField(Strings.ded(), null, 0);
+                try
+                {
+                    MiniExcelLibs.ExcelType excelType = path.EndsWith(Strings.cyl()) ? MiniExcelLibs.ExcelType.CSV : MiniExcelLibs.ExcelType.XLSX;
+
+                    // This is the same reader call and separator used by Query below, so the key
+                    // list matches the keys of each row dictionary.
+                    List<string> columns = MiniExcelLibs.MiniExcel.GetColumns(path, hasHeader, sheetName, excelType, Strings.dpt()).ToList();
+                    // Keeps the keys exactly as the reader returned them. columns may be renamed
+                    // or trimmed, but row lookups must use the original keys.
+                    List<string> unvalidatedColumns = new List<string>(columns);
+                    int count = columns.Count;
+                    bool flag2 = count == 0;
+                    if (flag2)
+                    {
+                        loadResult = new FitResult(false, Strings.dpu(), null);
+                    }
+                    else
+                    {
+                        // Without a header, columns are named by the prefix plus a 1-based
+                        // position. For example, three columns become prefix1, prefix2, prefix3.
+                        if (!hasHeader)
+                        {
+                            columns.Clear();
+                            for (int i = 1; i <= count; i++)
+                            {
+                                columns.Add(Strings.dkc() + i);
+                            }
+                        }
+                        else
+                        {
+                            for (int j = 0; j < count; j++)
+                            {
+                                // Only the trimmed text is validated; the untrimmed name is what
+                                // becomes the column name below.
+                                string text = columns[j].Trim();
+                                bool flag3 = !validator.Validate(text);
+                                if (flag3)
+                                {
+                                    // Fails on the first invalid name and reports its 1-based
+                                    // position. The table has not been cleared yet, so existing
+                                    // data is left intact.
+                                    loadResult = new FitResult(false, string.Format(Strings.dpv(), j + 1, validator.GetErrorMessage()), null);
+                                    return;
+                                }
+                            }
+                        }
+
+                        // Existing columns are discarded only after every header has passed,
+                        // replacing the active table's content wholesale.
+                        table.Columns.Clear();
+                        foreach (string current in columns)
+                        {
+                            table.AddColumn(current, current, -1);
+                        }
+
+                        int num = 0;
+                        foreach (dynamic current2 in MiniExcelLibs.MiniExcel.Query(path, hasHeader, sheetName, excelType, Strings.dpt()))
+                        {
+                            IDictionary<string, object> dictionary = (IDictionary<string, object>)current2;
+                            for (int k = 0; k < count; k++)
+                            {
+                                // Row position k maps to table column k through the original key
+                                // list. This relies on both lists keeping the reader's column
+                                // order.
+                                object obj = dictionary[unvalidatedColumns[k]];
+                                string text2 = Strings.crv();
+                                // Empty cells come back as null and are stored as the blank string
+                                // instead.
+                                if (obj != null)
+                                {
+                                    text2 = obj.ToString();
+                                }
+
+                                table.SetValue(k, num, text2);
+                            }
+
+                            num++;
+                        }
+
+                        // Plural suffixes are chosen separately for the column count and the row
+                        // count. A count of 0 or 1 takes the singular form.
+                        string text3 = (count > 1) ? Strings.csf() : Strings.crv();
+                        string text4 = (num > 1) ? Strings.csf() : Strings.crv();
+                        loadResult = new FitResult(true, string.Format(Strings.dpw(), num, text4, count, text3), null);
+                    }
+                }
+                catch (Exception)
+                {
+                    loadResult = new FitResult(false, Strings.dpx(), null);
+                }
+            });
+
+            // Runs after the await, back on the calling context, so the callback and message boxes
+            // touch UI controls from there.
+            bool isSuccess = loadResult.acf();
+            if (!isSuccess)
+            {
+                ControlFactory.ShowMessage(loadResult.acg(), dialogTitle, Strings.crv(), null, null);
+            }
+            else
+            {
+                // The callback runs before the success message so the view is already refreshed
+                // behind the message box.
+                importedCallback?.Invoke();
+                MessageBoxes.btf(dialogTitle, loadResult.acg(), null);
+            }
+
+        }
+
+    }
+}

@@ -1,0 +1,105 @@
+using Support;
+using App.Panels;
+using NiceViews;
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace App.Backup
+{
+    internal class ImportDialogs
+    {
+        public static List<string> GetColumnChoices()
+        {
+            return new List<string>
+            {
+                Strings.dex(),
+                Strings.dey(),
+                Strings.dez(),
+                Strings.dfa(),
+                Strings.dfb(),
+                Strings.dfc(),
+                Strings.dfd(),
+                Strings.dfe(),
+                Strings.dff(),
+                Strings.dfg(),
+                Strings.dfh(),
+                Strings.dfi(),
+                Strings.dfj(),
+                Strings.dfk(),
+                Strings.dfl(),
+                Strings.dfm(),
+                Strings.dfn(),
+                Strings.dfo(),
+                Strings.dfp(),
+                Strings.dfq(),
+                Strings.dfr()
+            };
+        }
+
+        public static void ShowMappingDialog(Table _dataFile, Action _loadedCb)
+        {
+            // ColumnNames[0] preselects the first column, so the table must have at least one
+            // column or this throws.
+            List<string> availableSamples = _dataFile.ColumnNames;
+            ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
+            ComboBoxField fileSampleAdapter = m_Form.rw(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
+            // The existing column names are passed to the name validator, presumably so the new
+            // label is checked against them.
+            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), availableSamples.ToArray(), 0));
+            List<string> enTransfor = GetColumnChoices();
+            ComboBoxField transformationAdapter = m_Form.rw(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
+            m_Form.rw(Strings.dfv());
+            m_Form.sa(false);
+            m_Form.rx(Strings.dec());
+            m_Form.rw(Strings.ddn(), null, (sender, e) =>
+            {
+                // tg reports whether every field passed validation. When it fails, the dialog
+                // stays open and nothing is changed.
+                bool flag = !m_Form.tg();
+                if (!flag)
+                {
+                    string text = fileSampleAdapter.GetFormattedValue();
+                    string text2 = labelAdapter.GetFormattedValue();
+                    string text3 = transformationAdapter.GetFormattedValue();
+                    m_Form.st();
+                    // FindColumn receives a name from ColumnNames, so the lookup targets a column
+                    // that existed when the dialog opened.
+                    _dataFile.FindColumn(text).Transform(text3, text2);
+                    _loadedCb?.Invoke();
+                }
+            }, Strings.crv(), Strings.crv());
+            m_Form.ShowDialog();
+        }
+
+        /// <summary>
+        /// Same flow as the mapping dialog, but the source column is given, so only a label and a
+        /// transformation are asked for.
+        /// </summary>
+        public static void ShowFieldDialog(Column _sample, Action _loadedCb)
+        {
+            ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
+            // Names are taken from the column's owning table, so the label is checked against its
+            // sibling columns.
+            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames.ToArray(), 0));
+            List<string> enTransfor = GetColumnChoices();
+            ComboBoxField transformationAdapter = m_Form.rw(Strings.ddn(), enTransfor, 1f, enTransfor[0]);
+            m_Form.rw(Strings.dfv());
+            m_Form.sa(false);
+            m_Form.rx(Strings.dec());
+            m_Form.rw(Strings.ddn(), null, (sender, e) =>
+            {
+                bool flag = !m_Form.tg();
+                if (!flag)
+                {
+                    string text = labelAdapter.GetFormattedValue();
+                    string text2 = transformationAdapter.GetFormattedValue();
+                    m_Form.st();
+                    _sample.Transform(text2, text);
+                    _loadedCb?.Invoke();
+                }
+            }, Strings.crv(), Strings.crv());
+            m_Form.ShowDialog();
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using Support;
+using NiceViews;
+using QuanoVan;
+using QuanoVan.Distribution;
+using System;
+using App.Panels;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace App.Backup
+{
+    internal class SampleDialogs
+    {
+        public static void ShowSampleDialog()
+        {
+            List<string> availableDistributions = DistributionCatalog.GetInstance().GetNames();
+            List<string> availableSamples = Workspace.GetInstance().ActiveTable.ColumnNames;
+            ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
+            ComboBoxField distributionAdapter = m_Form.rw(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
+            // The sample size field accepts integers from 1 to 1,000,000, which bounds the loop
+            // that fills the column.
+            TextBoxEditor sizeAdapter = m_Form.rw(Strings.dgd(), 1f, Strings.dge(), false, Strings.crv(), FieldFactory2.CreateIntegerField(Strings.dgf(), 1, 1000000));
+            // Preselects the first column, so the active table needs at least one column.
+            ComboBoxField sampleAdapter = m_Form.rw(Strings.dgg(), availableSamples, 1f, availableSamples[0]);
+            m_Form.sa(false);
+            m_Form.rw(Strings.dgh());
+            m_Form.rx(Strings.dec());
+            m_Form.rw(Strings.dde(), null, (sender, e) =>
+            {
+                bool flag = !m_Form.tg();
+                if (!flag)
+                {
+                    string text = distributionAdapter.GetFormattedValue();
+                    string text2 = sampleAdapter.GetFormattedValue();
+                    int num = Convert.ToInt32(sizeAdapter.GetFormattedValue());
+                    m_Form.st();
+                    ShowSampleDialogFor(text, text2, num);
+                }
+            }, Strings.crv(), Strings.crv());
+            m_Form.ShowDialog();
+        }
+
+        public static void ShowSampleDialogFor(string distributionName, string columnName, int sampleCount)
+        {
+            // Unauthorised distributions get a message and no parameter dialog, so nothing is
+            // sampled.
+            bool flag = !AppConstants.IsAuthorized(distributionName);
+            if (flag)
+            {
+                ControlFactory.ShowMessage(Strings.dgi(), Strings.dgh(), Strings.crv(), null, null);
+            }
+            else
+            {
+                // Parameters are written onto the instance returned by the catalog. Whether that
+                // changes values shared with other users of it depends on whether the catalog
+                // returns a shared object.
+                BaseDistribution distribution = DistributionCatalog.GetInstance().GetDistribution(distributionName);
+                ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
+                foreach (DistParameter current in distribution.Parameters.Values)
+                {
+                    // Each field is keyed by the parameter key, so tf returns a dictionary whose
+                    // keys index Parameters directly.
+                    m_Form.rw(current.Name + Strings.dfz() + current.Symbol + Strings.dga(), 1f, current.Value.ToString() ?? Strings.crv(), false, current.Key, current.GetInputValidation());
+                }
+
+                m_Form.rw(Strings.dgj() + distributionName);
+                m_Form.rx(Strings.dec());
+                m_Form.sa(false);
+                m_Form.rw(Strings.dgk(), null, (sender, e) =>
+                {
+                    bool flag2 = !m_Form.tg();
+                    if (!flag2)
+                    {
+                        Dictionary<string, string> dictionary = m_Form.tf();
+                        foreach (string key in dictionary.Keys)
+                        {
+                            // Fields have already passed tg, so each value is expected to convert
+                            // to double.
+                            double value = Convert.ToDouble(dictionary[key]);
+                            distribution.Parameters[key].Value = value;
+                        }
+
+                        m_Form.st();
+                        Column column = Workspace.GetInstance().ActiveTable.FindColumn(columnName);
+                        // The column's existing values are replaced, not appended to. After this
+                        // the column holds exactly sampleCount drawn values.
+                        column.Values.Clear();
+                        for (int i = 0; i < sampleCount; i++)
+                        {
+                            column.Values.Add(distribution.Sample().ToString());
+                        }
+
+                        // Column values were edited directly, so the sheet view is rebuilt to show
+                        // the new samples.
+                        DataSheetPanel.GetInstance().RebuildColumns();
+                    }
+                }, Strings.crv(), Strings.crv());
+                m_Form.ShowDialog();
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Drawing;
+
+namespace App.Backup
+{
+    /// <summary>
+    /// Holds the three state colours and a spacing value; no use of them appears in these files.
+    /// </summary>
+    internal class ThemeColors
+    {
+        public Color neutralColor = Color.Gray;
+
+        public Color okColor = Color.Green;
+
+        public Color errorColor = Color.Red;
+
+        public int spacing = 6;
+    }
+}

@@ -1,0 +1,82 @@
+using NiceViews;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+using Support;
+using Lib;
+
+namespace App.Panels
+{
+    partial class MainForm
+    {
+
+        // -- 
+        IContainer components;
+        MenuStrip mgMenu;
+
+        void InitializeComponent()
+        {
+            mgMenu = new MenuStrip();
+            SuspendLayout();
+
+            // 
+            // mgMenu
+            // 
+            mgMenu.GripMargin = new Padding(2, 2, 0, 2);
+            mgMenu.ImageScalingSize = new Size(24, 24);
+            mgMenu.Location = new Point(0, 0);
+            mgMenu.Name = Strings.MenuStripName();
+            mgMenu.Size = new Size(1190, 24);
+            mgMenu.TabIndex = 0;
+            mgMenu.Text = Strings.MenuStripName();
+
+            // 
+            // Form
+            // 
+            AutoScaleDimensions = new SizeF(9F, 20F);
+            AutoScaleMode = AutoScaleMode.Font;
+            ClientSize = new Size(1190, 544);
+            Controls.Add(mgMenu);
+            MainMenuStrip = mgMenu;
+            MinimumSize = new Size(1000, 600);
+            Name = Strings.MainFormName();
+            StartPosition = FormStartPosition.CenterScreen;
+            Text = Strings.AppTitle();
+            WindowState = FormWindowState.Maximized;
+            Activated += MainForm_Activated;
+            Load += MainForm_Load;
+            Resize += MainForm_Resize;
+            ResumeLayout(false);
+            PerformLayout();
+
+        }
+        void CloseForm()
+        {
+            Close();
+        }
+        void ExportCsv()
+        {
+            ExportData(false);
+        }
+        void ExportExcel()
+        {
+            ExportData(true);
+        }
+
+        void ShowDescriptiveStats(List<string> names)
+        {
+            DescriptiveStatsForm dialog = new DescriptiveStatsForm();
+            dialog.SetSelectedNames(names);
+            dialog.Show(this);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+                components.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+}

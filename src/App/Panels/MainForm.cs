@@ -1,0 +1,413 @@
+using NiceViews;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+
+using App.Backup;
+using Support;
+using Lib;
+using QuanoVan.Properties;
+
+namespace App.Panels
+{
+    public partial class MainForm : Form
+    {
+
+        // -- 
+        static MainForm instance;
+
+        // -- 
+        public MainForm() : base()
+        {
+            // Settings are loaded first, and a default table is ensured, before any panel is
+            // built. This way the data sheet never starts with an empty workspace.
+            AppSettings.Initialize();
+            Workspace.GetInstance().EnsureDefaultTable();
+
+            InitializeComponent();
+            DoubleBuffered = true;
+            // Stored for GetInstance. GetInstance returns null until this constructor has run.
+            instance = this;
+            Text = AppConstants.GetFullPath();
+            Icon = LogoResources.GetLogoIcon();
+
+            // Set up
+            BackColor = ThemeColors2.SmokeColor;
+
+            // Set view content
+            StatusIndicator mgList = StatusIndicator.Instance();
+            Toolbar tabs = Toolbar.Instance();
+            // Stacks the controls vertically: the menu strip, then the toolbar under it, then the
+            // data view under the toolbar. Each Top depends on the control above it already being
+            // placed.
+            tabs.ItemList().GetControl().Top = mgMenu.Bottom;
+            Controls.Add(tabs.ItemList().GetControl());
+            Control dataView = DataSheetPanel.GetInstance().GetRootPanel();
+            dataView.Top = tabs.ItemList().GetControl().Bottom;
+            Controls.Add(dataView);
+            Controls.Add(mgList.ItemList().GetControl());
+
+            // Menus
+            BuildFileMenu();
+            BuildDataMenu();
+            BuildViewMenu();
+            BuildAnalyzeMenu();
+            BuildExploreMenu();
+            BuildProductMenu();
+            BuildSettingsMenu();
+            BuildHelpMenu();
+        }
+
+        void MainForm_Load(object sender, EventArgs e)
+        {
+            // Removes column 0 before any archive is loaded, so a restored archive is added to an
+            // emptied sheet.
+            DataSheetPanel.GetInstance().RemoveSheetColumn(0);
+            if (File.Exists(AppConstants.UserDataPath))
+                LoadLastArchive();
+        }
+        void LoadLastArchive()
+        {
+            BackupManager manager = new BackupManager();
+            // Tabs are refreshed only when the archive loaded. On failure the current sheet stays
+            // as it is.
+            manager.ImportArchiveAsync(AppConstants.UserDataPath, true, delegate (bool loaded)
+            {
+                if (loaded)
+                    DataSheetPanel.GetInstance().RefreshTabs();
+            });
+        }
+        void MainForm_Resize(object sender, EventArgs e)
+        {
+
+            // A minimised window reports a zero client size. Laying out then would give negative
+            // heights.
+            if (ClientSize.Height == 0 || ClientSize.Width == 0)
+                return;
+
+            foreach (Control ctrl in Controls)
+                ctrl.Width = ClientSize.Width;
+
+            StatusIndicator mgList = StatusIndicator.Instance();
+            // Pins the status bar to the bottom. The data sheet gets the space between the toolbar
+            // bottom and the status bar top, e.g. 745 - 30 = 715 for the status top, minus a
+            // toolbar bottom of 60 gives 655.
+            mgList.ItemList().GetControl().Top = ClientSize.Height - mgList.ItemList().GetControl().Height;
+            int ctrT = Toolbar.Instance().ToolbarControl().Bottom;
+            int ctrH = mgList.ItemList().GetControl().Top - ctrT;
+            DataSheetPanel.GetInstance().ResizeLayout(ClientSize.Width, ctrH);
+        }
+
+        // -- 
+        ToolStripMenuItem CreateMenuItem(
+            string text,
+            Image icon = null,
+            Action action = null,
+            bool tint = true
+        )
+        {
+            ToolStripMenuItem rs = new ToolStripMenuItem(text);
+            rs.Font = AppFonts.BodyFont;
+
+            // Set icon
+            if (icon != null)
+                rs.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, ThemeColors2.AccentColor) : icon, new Size(20, 20), true);
+            rs.ImageScaling = ToolStripItemImageScaling.None;
+
+            // Set action
+            if (action != null)
+                rs.Click += delegate (object sender, EventArgs e) { action(); };
+
+            return rs;
+        }
+
+        // -- Files
+        void BuildFileMenu()
+        {
+
+            ToolStripMenuItem fl = CreateMenuItem(Strings.FileMenu(), Resources.file, null);
+            fl.DropDownItems.Add(CreateMenuItem(Strings.NewMenu(), Resources.new_file, NewWorkspace));
+            fl.DropDownItems.Add(CreateMenuItem(Strings.OpenMenu(), Resources.opened_folder, OpenArchive, false));
+            fl.DropDownItems.Add(new ToolStripSeparator());
+            fl.DropDownItems.Add(CreateMenuItem(Strings.ImportMenu(), Resources.Import_file, ImportData));
+            fl.DropDownItems.Add(BuildExportMenu());
+            fl.DropDownItems.Add(new ToolStripSeparator());
+            fl.DropDownItems.Add(CreateMenuItem(Strings.SaveMenu(), Resources.save, SaveArchive));
+            fl.DropDownItems.Add(CreateMenuItem(Strings.SaveAsMenu(), Resources.save_as, SaveArchiveAs));
+            fl.DropDownItems.Add(new ToolStripSeparator());
+            fl.DropDownItems.Add(CreateMenuItem(Strings.CloseMenu(), Resources.close, CloseForm));
+            mgMenu.Items.Add(fl);
+
+        }
+        // --
+        ToolStripMenuItem BuildExportMenu()
+        {
+            ToolStripMenuItem exM = CreateMenuItem(Strings.ExportTitle(), Resources.export, null);
+            exM.DropDownItems.Add(CreateMenuItem(Strings.CsvExportMenu(), Resources.csv_export, ExportCsv));
+            exM.DropDownItems.Add(CreateMenuItem(Strings.ExcelExportMenu(), Resources.xls_export, ExportExcel));
+            return exM;
+        }
+        void ExportData(bool excel)
+        {
+            string ext = (excel) ? Strings.XlsxExtension() : Strings.CsvExtension();
+            SaveFileDialog sv = new SaveFileDialog();
+            sv.Title = Strings.ExportTitle();
+            if (sv.ShowDialog() == DialogResult.OK)
+            {
+                string path = sv.FileName;
+                // Adds the extension only when it is missing, compared ignoring case, so
+                // "data.CSV" is not turned into "data.CSV.csv".
+                if (!path.EndsWith(ext, StringComparison.OrdinalIgnoreCase))
+                    path += ext;
+                // The excel flag becomes ExportToFile's allSheets. Excel export writes every
+                // table, while CSV writes only the active table.
+                ExportToFile(path, excel);
+            }
+        }
+        // --
+        void NewWorkspace()
+        {
+            // Clears all tables, then adds a default one, so the sheet always has a table to show.
+            Workspace.GetInstance().Tables().Clear();
+            Workspace.GetInstance().EnsureDefaultTable();
+            // Clears the stored archive path, so the new workspace is not tied to the previously
+            // opened file.
+            AppConstants.UserDataPath = Strings.EmptyText();
+            DataSheetPanel.GetInstance().RefreshTabs();
+        }
+        void OpenArchive()
+        {
+            BackupManager manager = new BackupManager();
+            manager.OpenArchive();
+        }
+        void ImportData()
+        {
+            DataSheetPanel.GetInstance().ShowEditDialog();
+        }
+        void SaveArchive()
+        {
+            BackupManager manager = new BackupManager();
+            manager.SaveCurrentArchive();
+        }
+        void SaveArchiveAs()
+        {
+            BackupManager manager = new BackupManager();
+            manager.SaveArchiveAs();
+        }
+
+        // -- Data
+        void BuildDataMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.DataMenu(), Resources.database, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.GenerateDataMenu(), Resources.generate_data, GenerateData));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.ProcessDataMenu(), Resources.process_data, ProcessData));
+            mgMenu.Items.Add(menu);
+
+        }
+        void GenerateData()
+        {
+            SampleDialogs.ShowSampleDialog();
+        }
+        void ProcessData()
+        {
+            ImportDialogs.ShowMappingDialog(Workspace.GetInstance().ActiveTable(), delegate ()
+            {
+                DataSheetPanel.GetInstance().RebuildColumns();
+            });
+        }
+
+        // -- View
+        void BuildViewMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.ViewTitle(), Resources.hf, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.HistogramMenu(), Resources.histogram, ShowHistogram));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.PointPlotMenu(), Resources.candle_sticks, ShowCandlestick));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.CdfMenu(), Resources.emperical_cdf, ShowCdf));
+            mgMenu.Items.Add(menu);
+
+        }
+        void ShowHistogram()
+        {
+            DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
+            {
+                ChartHelper.ShowHistogram(column);
+            }, 5);
+        }
+        void ShowCandlestick()
+        {
+            DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
+            {
+                ChartHelper.ShowCandlestick(column);
+            }, 5);
+        }
+        void ShowCdf()
+        {
+            DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
+            {
+                ChartHelper.ShowCdf(column);
+            }, 5);
+        }
+
+        // --
+        void BuildAnalyzeMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.AnalyzeMenu(), Resources.analyze, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.StatsMenu(), Resources.statistics, ShowStats));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.FitDistributionMenu(), Resources.distribution, FitDistribution));
+            mgMenu.Items.Add(menu);
+
+        }
+        void ShowStats()
+        {
+            DataSheetPanel.GetInstance().ShowListPicker(new Action<List<string>>(ShowDescriptiveStats), true, -1, 1);
+        }
+        void FitDistribution()
+        {
+            DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
+            {
+                DistributionFitter.ShowFitDialog(column);
+            }, 0);
+        }
+
+        // -- 
+        void BuildExploreMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.ExploreMenu(), Resources.analyze, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.DatasetExplorerMenu(), Resources.explore, OpenExplorer));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.AnimationMenu(), Resources.animation, OpenAnimation));
+            mgMenu.Items.Add(menu);
+
+        }
+        void OpenExplorer()
+        {
+            DistributionForm form = new DistributionForm();
+            form.Show(this);
+        }
+        void OpenAnimation()
+        {
+            DistributionFitForm form = new DistributionFitForm();
+            form.Show(this);
+        }
+
+        // -- Product
+        void BuildProductMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.ProductMenu(), Resources.product, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.CopyLicenseInfoMenu(), Resources.key, CopyLicenseInfo));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.LicenseKeyMenu(), Resources.key, ShowLicenseKey));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.TermsMenu(), Resources.terms_and_conditions, ShowTerms));
+            mgMenu.Items.Add(menu);
+
+        }
+        void CopyLicenseInfo()
+        {
+
+            string code = LicenseManager.GetMachineId();
+            ControlFactory.ShowMessage(code, Strings.CopyLicenseInfoMenu(), Strings.LicenseIdTitle(), delegate (ModalDialog dialog)
+            {
+                // The machine id is copied only through the dialog callback, not when the dialog
+                // opens.
+                Clipboard.SetText(code);
+            });
+
+        }
+        void ShowLicenseKey()
+        {
+            string code = LicenseManager.GetLicenseKey();
+            // A null or empty key shows the "unavailable" text instead of a blank message.
+            if (string.IsNullOrEmpty(code))
+                ControlFactory.ShowMessage(
+                    Strings.LicenseUnavailable()
+                    , Strings.LicenseKeyMenu()
+                    , Strings.EmptyText()
+                );
+            else
+                ControlFactory.ShowMessage(code, Strings.LicenseKeyMenu(), Strings.EmptyText());
+        }
+        void ShowTerms()
+        {
+
+            string txt = AppConstants.ReplacePlaceholders(Resources.terms_conditions);
+            ModalDialog dialog = ControlFactory.CreateModal(ModalSize.MEDIUM, ModalSize.LARGE);
+            dialog.AddText(
+                txt
+                , true
+                , System.Drawing.ContentAlignment.MiddleLeft
+                , 0
+                , 1
+                , false
+                , Strings.EmptyText()
+            );
+            dialog.SetTitle(Strings.TermsMenu());
+            dialog.AddButton(Strings.OkButton());
+            dialog.ShowDialog();
+
+        }
+
+        // -- Settings
+        void BuildSettingsMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.SettingsMenu(), Resources.settings, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.OptionsMenu(), Resources.options, ShowOptions));
+            mgMenu.Items.Add(menu);
+
+        }
+        void ShowOptions()
+        {
+            OptionsDialog dialog = new OptionsDialog();
+            dialog.ShowOptions();
+        }
+
+        // -- Help
+        void BuildHelpMenu()
+        {
+
+            ToolStripMenuItem menu = CreateMenuItem(Strings.HelpMenu(), Resources.help, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.GetHelpMenu(), Resources.documentation, ShowHelp));
+            // The about label and dialog title both append AppConstants.BaseUrl to the title text.
+            menu.DropDownItems.Add(CreateMenuItem(Strings.AboutTitle() + AppConstants.BaseUrl, Resources.info, ShowAbout));
+            mgMenu.Items.Add(menu);
+
+        }
+        void ShowAbout()
+        {
+
+            string txt = AppConstants.ReplacePlaceholders(Resources.about_app);
+            ModalDialog dialog = ControlFactory.CreateModal(ModalSize.MEDIUM, ModalSize.LARGE);
+            dialog.AddText(
+                txt
+                , true
+                , System.Drawing.ContentAlignment.TopLeft
+                , 0
+                , 1
+                , false
+                , Strings.EmptyText()
+            );
+            dialog.SetTitle(Strings.AboutTitle() + AppConstants.BaseUrl);
+            dialog.AddButton(Strings.OkButton());
+            dialog.ShowDialog();
+
+        }
+        void ShowHelp()
+        {
+        }
+
+        public static MainForm GetInstance()
+        {
+            return instance;
+        }
+
+        void MainForm_Activated(object sender, System.EventArgs e)
+        {
+        }
+    }
+
+}

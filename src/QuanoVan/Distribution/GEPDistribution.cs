@@ -1,0 +1,235 @@
+using System;
+using ChartData;
+using App.Backup;
+using System.Linq;
+using MathNet.Numerics.LinearAlgebra;
+using QuanoVan;
+using MathNet.Numerics.Optimization;
+using MathNet.Numerics.LinearRegression;
+
+namespace QuanoVan.Distribution
+{
+	/// <summary>
+	/// Implements the GEP distribution with three shape parameters, a scale and a rate parameter.
+	/// </summary>
+	/// <module>Statistics</module>
+	internal class GEPDistribution : ContinuousDistributionBase
+	{
+		#region GEPDistribution Members
+
+		/// <summary>
+		/// Gets or sets the alpha (first shape) parameter.
+		/// </summary>
+		public double Shape1
+		{
+			get
+			{
+				if (!Parameters.ContainsKey(Support.Strings.dqp()))
+                {
+					// The shape, scale and rate parameters all default to 3 when absent.
+					return new Tuple<double, double>(3, 3).Item1;
+				}
+				return Parameters[Support.Strings.dqp()].Value;
+			}
+			set
+			{
+				Parameters[Support.Strings.dqp()].Value = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the beta (second shape) parameter
+		/// </summary>
+		public double Shape2
+		{
+			get
+			{
+				if (!Parameters.ContainsKey(Support.Strings.dqq()))
+                {
+					return new Tuple<double, double>(3, 3).Item2;
+				}
+				return Parameters[Support.Strings.dqq()].Value;
+			}
+			set
+			{
+				Parameters[Support.Strings.dqq()].Value = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the gamma (third shape) parameter.
+		/// </summary>
+		public double Shape3
+		{
+			get
+			{
+				if (!Parameters.ContainsKey(Support.Strings.dqr()))
+                {
+					return new Tuple<double, double, double>(3, 3, 3).Item3;
+				}
+				return Parameters[Support.Strings.dqr()].Value;
+			}
+			set
+			{
+				Parameters[Support.Strings.dqr()].Value = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the b (scale) parameter
+		/// </summary>
+		public double Scale
+		{
+			get
+			{
+				if (!Parameters.ContainsKey(Support.Strings.dqo()))
+                {
+					return new Tuple<double, double, double, double>(3, 3, 3, 3).Item4;
+				}
+				return Parameters[Support.Strings.dqo()].Value;
+			}
+			set
+			{
+				Parameters[Support.Strings.dqo()].Value = value;
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets the l (rate) parameter.
+		/// </summary>
+		public double Rate
+		{
+			get
+			{
+				if (!Parameters.ContainsKey(Support.Strings.dqs()))
+                {
+					return new Tuple<double, double, double, double, double>(3, 3, 3, 3, 3).Item5;
+				}
+				return Parameters[Support.Strings.dqs()].Value;
+			}
+			set
+			{
+				Parameters[Support.Strings.dqs()].Value = value;
+			}
+		}
+
+		#endregion
+
+		#region ContinuousDistribution Members
+		/// <summary>
+		/// This returns the mode of the GEP Distribution. In all cases it is one.
+		/// </summary>
+		/// <returns>
+		/// The mode of the distribution; one for all cases (for all parameters)
+		/// </returns>
+		public override double GetMode()
+		{
+			return 1;
+		}
+
+		/// <summary>
+		/// This returns the cumulative probability of the GEP distribution at x (a random variable), using the formula from:
+		/// https://www.youtube.com/watch?v=WqqvuMArh-c - the formula here is different to that specified at this link.
+		/// </summary>
+		/// <param name="x">Sampled variable from data set</param>
+		/// <returns>
+		/// The CDF value at x
+		/// </returns>
+		public override double CDF(double x)
+		{
+			var alpha = Shape1;
+			var beta = Shape2;
+			var gamma = Shape3;
+			var b = Scale;
+			var l = Rate;
+
+			// The CDF is zero at or below the lower bound; there is no upper clamp.
+			if (x <= GetMinimumBound()) return 0;
+
+			var temp1 = Math.Exp(b * beta * Math.Pow(x / l, gamma));
+			// F(x) = 1 - exp((alpha/beta)(1 - e^(b·beta·(x/l)^gamma))). It is 0 at x = 0 and tends
+			// to 1 as x grows when alpha/beta is positive.
+			return 1 - Math.Exp(alpha / beta * (1 - temp1));
+		}
+
+		/// <summary>
+		/// This returns the inverse cdf given a target probability of the GEP distribution at p (percentile), 
+		/// using the formula from:
+		/// https://www.youtube.com/watch?v=WqqvuMArh-c - the formula here is different to that specified at this link.
+		/// </summary>
+		/// <param name="p">Percentile to be calculated</param>
+		/// <returns>
+		/// The InverseCDF value
+		/// </returns>
+		public override double InverseCDF(double p)
+		{
+			var alpha = Shape1;
+			var beta = Shape2;
+			var gamma = Shape3;
+			var b = Scale;
+			var l = Rate;
+
+			// This inverts the CDF step by step: ln(1-p) is undone, then the inner exponential,
+			// then the power. p = 1 gives infinity.
+			var temp1 = 1 - beta * Math.Log(1 - p) / alpha;
+			var temp2 = Math.Log(temp1) / (b * beta);
+			return Math.Pow(temp2, 1 / gamma) * l;
+		}
+
+		/// <summary>
+		/// This fits the data to a GEP distribution. The method currently assumes maximum likelihood,
+		/// but can be changed at a later point to use different fitting approaches.
+		/// </summary>
+		/// <remarks>
+		/// The maximum likelihood estimation function works well for sets generated by this
+		/// distribution. It may be that others that are not generated by this distribution do not
+		/// have a best fit with this method.
+		/// </remarks>
+		/// <param name="data">The list of values in a sample.</param>
+		/// <param name="method">The method used for fitting the data. If this is not valid or wasn't supplied, the default fitting method is maximum likelihood.</param>
+		/// <returns>
+		/// A fit meta class providing information about the fit
+		/// </returns>
+		public override FitResult Fit(double[] data, string method)
+		{
+			// The method argument is ignored and maximum likelihood is always used.
+			return FitByMaxLikelihood(data);
+		}
+
+
+		/// <summary>
+		/// This returns the probability density of the GEP distribution at x (a random variable), using the formula from:
+		/// https://www.youtube.com/watch?v=WqqvuMArh-c - the formula here is different to that specified at this link.
+		/// </summary>
+		/// <remarks>Symbolically, this is:
+		/// alpha * b * gamma / l * (x / l) ^ (gamma - 1) * Exp(b * beta(x / l) ^ gamma) * Exp(alpha * (1 - Exp(b * beta(x / l) ^gamma)) / beta).
+		/// </remarks>
+		/// <param name="x">Sampled variable from data set</param>
+		/// <returns>
+		/// The PDF value at x
+		/// </returns>
+		public override double PDF(double x)
+		{
+			var shape1 = Shape1;
+			var shape2 = Shape2;
+			var shape3 = Shape3;
+			var scale = Scale;
+			var rate = Rate;
+			if (x <= GetMinimumBound()) return 0;
+			// The density follows the remark above, split into the constant factor, the power term
+			// and the inner exponential.
+			var temp1 = shape1 * scale * shape3 / rate;
+			var temp2 = Math.Pow(x / rate, shape3 - 1);
+			// temp3 is reused both as a factor and inside the outer exponential.
+			var temp3 = Math.Exp(scale * shape2 * Math.Pow(x / rate, shape3));
+			return temp1 * temp2 * temp3 * Math.Exp(shape1 / shape2 * (1 - temp3));
+		}
+
+		public override bool IsConvoluted()
+		{
+			return true;
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,295 @@
+using System;
+using System.Linq;
+using App.Backup;
+using ChartData;
+using Support;
+using MathNet.Numerics;
+using MathNet.Numerics.Distributions;
+using MathNet.Numerics.LinearAlgebra;
+using MathNet.Numerics.LinearAlgebra.Double;
+using MathNet.Numerics.Statistics;
+
+namespace QuanoVan.Distribution
+{
+    /// <summary>
+    /// Four-parameter Kumaraswamy on [Lower, Upper]; values are mapped to [0, 1] by (x - Lower) /
+    /// (Upper - Lower) before the standard formulas apply.
+    /// </summary>
+    public class KumaraswamyDistribution : ContinuousDistributionBase
+    {
+        public double Shape1 {
+            // Each getter falls back to a default when its key is absent, so a configuration
+            // without the key still evaluates with 2, 2, 0 and 1.
+            get => Parameters.ContainsKey(Strings.Shape1ParameterKey()) ? Parameters[Strings.Shape1ParameterKey()].Value : 2d;
+            set => Parameters[Strings.Shape1ParameterKey()].Value = value;
+        }
+
+        public double Shape2 {
+            get => Parameters.ContainsKey(Strings.Shape2ParameterKey()) ? Parameters[Strings.Shape2ParameterKey()].Value : 2d;
+            set => Parameters[Strings.Shape2ParameterKey()].Value = value;
+        }
+
+        public double Lower {
+            get => Parameters.ContainsKey(Strings.LowerParameterKey()) ? Parameters[Strings.LowerParameterKey()].Value : 0d;
+            set => Parameters[Strings.LowerParameterKey()].Value = value;
+        }
+
+        public double Upper {
+            get => Parameters.ContainsKey(Strings.UpperParameterKey()) ? Parameters[Strings.UpperParameterKey()].Value : 1d;
+            set => Parameters[Strings.UpperParameterKey()].Value = value;
+        }
+
+        public KumaraswamyDistribution()
+        {
+        }
+
+        public override double GetMinimumBound()
+        {
+            return Lower;
+        }
+
+        public override double GetMaximumBound()
+        {
+            return Upper;
+        }
+
+        /// <summary>
+        /// Lower and Upper are keyed together in Fit and the fit bounds, so only the Lower key is
+        /// tested there.
+        /// </summary>
+        public bool HasLower()
+        {
+            return Parameters.ContainsKey(Strings.LowerParameterKey());
+        }
+
+        public bool HasUpper()
+        {
+            return Parameters.ContainsKey(Strings.UpperParameterKey());
+        }
+
+        public override double GetMode()
+        {
+            double k = Shape1;
+            double n = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            // Returns NaN unless Shape1 and Upper are at least 1 and the interval is not empty.
+            if (k < 1.0 || delta < 1.0 || beta == delta)
+            {
+                return double.NaN;
+            }
+            // This is the mode on the unit interval; it is not rescaled to [Lower, Upper].
+            // Example: Shape1 = 2, Shape2 = 2 gives sqrt(1/3), about 0.577.
+            return Math.Pow((k - 1) / (k * n - 1), 1.0 / k);
+        }
+
+        /// <summary>
+        /// Raw moment of order x on the unit interval: Shape2 * B(1 + x/Shape1, Shape2).
+        /// </summary>
+        private double GetMoment(double x)
+        {
+            double k = Shape1;
+            double n = Shape2;
+            return n * SpecialFunctions.Beta(1.0 + (x / k), n);
+        }
+
+        public override double GetMean()
+        {
+            double k = Shape1;
+            double n = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            if (k >= 1.0 && delta >= 1.0 && beta != delta)
+            {
+                // Unit-interval mean k * Gamma(1+1/k) * Gamma(n) / Gamma(1+1/k+n), stretched by
+                // the width and shifted by Lower.
+                return (k * SpecialFunctions.Gamma(1.0 + (1.0 / k)) * SpecialFunctions.Gamma(n)) / SpecialFunctions.Gamma(1.0 + (1.0 / k) + n) * (delta - beta) + beta;
+            }
+            return double.NaN;
+        }
+
+        public override double GetMedian()
+        {
+            _ = Shape1;
+            double n = Shape2;
+            _ = Lower;
+            _ = Upper;
+            // Median on the unit interval, not rescaled. Example: both shapes 2 gives sqrt(1 -
+            // 1/sqrt 2), about 0.541.
+            return Math.Pow(1.0 - Math.Pow(2.0, -1.0 / n), 1.0 / Shape1);
+        }
+
+        public override double GetVariance()
+        {
+            double i = Shape1;
+            _ = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            if (i >= 1.0 && delta >= 1.0 && beta != delta)
+            {
+                // Unit-interval variance m2 - m1^2, multiplied by the width once, not squared.
+                return (this.GetMoment(2.0) - Math.Pow(GetMoment(1), 2)) * (delta - beta);
+            }
+            return double.NaN;
+        }
+
+        public override double GetSkewness()
+        {
+            double i = Shape1;
+            _ = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            if (i >= 1.0 && delta >= 1.0 && beta != delta)
+            {
+                // GetMean is already shifted and scaled, while the moments are on the unit
+                // interval, so the two scales are mixed here.
+                double mean = GetMean();
+                double stdDev = Math.Sqrt(GetVariance());
+                return (this.GetMoment(3.0) - 3 * mean * GetMoment(2) + 2 * Math.Pow(mean, 3)) / Math.Pow(stdDev, 3);
+            }
+            return double.NaN;
+        }
+
+        public override double GetKurtosis()
+        {
+            double k = Shape1;
+            _ = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            if (k >= 1.0 && delta >= 1.0 && beta != delta)
+            {
+                double mean = GetMean();
+                double stdDev = Math.Sqrt(GetVariance());
+                // Moments 2 and 3 are cached; moment 4 is computed inline.
+                double moment2 = GetMoment(2.0);
+                double moment3 = GetMoment(3);
+                return (GetMoment(4) - 4 * mean * moment3 + 6 * Math.Pow(mean, 2) * moment2 - 3 * Math.Pow(mean, 4)) / Math.Pow(stdDev, 4);
+            }
+            return double.NaN;
+        }
+
+        public override double CDF(double x)
+        {
+            if (x < GetMinimumBound())
+            {
+                return 0.0;
+            }
+            if (x > GetMaximumBound())
+            {
+                return 1.0;
+            }
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            _ = Lower;
+            _ = Upper;
+            // Both bounds have been checked above, so x2 lies in [0, 1] and 1 - x2^Shape1 is never
+            // negative.
+            double x2 = (x - Lower) / (Upper - Lower);
+            return 1.0 - Math.Pow(1.0 - Math.Pow(x2, shape1), shape2);
+        }
+
+        public override FitResult Fit(double[] data, string method)
+        {
+            // Bounds are seeded from the data before the likelihood search: Lower at 0.8 of the
+            // minimum and Upper at the maximum. Example: data 10..20 gives Lower 8 and Upper 20.
+            if (HasLower())
+            {
+                Lower = data.Min() * 0.8;
+                Upper = data.Max();
+            }
+            return FitByMaxLikelihood(data);
+        }
+
+        protected override double[] GetFitParametersLowerBound(double[] data)
+        {
+            double[] lowerBounds = GetParametersLowerBound();
+            if (!HasLower())
+            {
+                return lowerBounds;
+            }
+
+            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            // Here epsilon uses half the range, while the upper-bound method uses the full range.
+            double range = (stat.Maximum - stat.Minimum) / 2;
+            // The offset is capped at 1e-4 and shrinks to a thousandth of the spread for narrow
+            // data.
+            double epsilon = Math.Min(1e-4, range / 1000);
+
+            // The fourth entry sits just above the data maximum, so the fitted upper limit always
+            // covers every sample.
+            return new[]
+            {
+                lowerBounds[0],
+                lowerBounds[1],
+                lowerBounds[2],
+                stat.Maximum + epsilon
+            };
+        }
+
+        protected override double[] GetFitParametersUpperBound(double[] data)
+        {
+            double[] upperBounds = GetParametersUpperBound();
+            if (!HasLower())
+            {
+                return upperBounds;
+            }
+
+            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            double range = stat.Maximum - stat.Minimum;
+            double epsilon = Math.Min(1e-4, range / 1000);
+
+            return new[]
+            {
+                stat.Minimum - epsilon,
+                upperBounds[1],
+                upperBounds[2],
+                stat.Maximum + range
+            };
+        }
+
+        protected override double[] GetInitialParameters(double[] data)
+        {
+            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            return new[]
+            {
+                stat.Minimum - 2,
+                4d,
+                5d,
+                stat.Maximum + 2
+            };
+        }
+
+        public override double InverseCDF(double p)
+        {
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            double lower = Lower;
+            double upper = Upper;
+            // Inverse of the unit-interval CDF, rescaled to [Lower, Upper]. Example: p = 0.5 with
+            // both shapes 2 on [0, 1] gives about 0.541.
+            return Math.Pow(1.0 - Math.Pow(1.0 - p, 1.0 / shape2), 1.0 / shape1) * (upper - lower) + lower;
+        }
+
+        public override double PDF(double x)
+        {
+            // The upper limit is excluded: the density is 0 at x = Upper.
+            if (x < GetMinimumBound() || x >= GetMaximumBound())
+            {
+                return 0.0;
+            }
+            double k = Shape1;
+            double n = Shape2;
+            double beta = Lower;
+            double delta = Upper;
+            double x2 = (x - Lower) / (Upper - Lower);
+            return Shape1 * n * Math.Pow(x2, k - 1.0) * Math.Pow(1.0 - Math.Pow(x2, k), n - 1.0) / (delta - beta);
+        }
+
+        public override bool AreParametersValid()
+        {
+            // Rejects an empty or reversed interval, which would divide by zero or a negative
+            // width.
+            return base.AreParametersValid() && Lower < Upper;
+        }
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Linq;
+using MathNet.Numerics;
+using MathNet.Numerics.Statistics;
+using QuanoVan.Distribution;
+using App.Backup;
+using App.Panels;
+using Support;
+
+namespace QuanoVan.Distribution
+{
+    /// <summary>
+    /// Counts failures before the SuccessCount-th success, each trial succeeding with Probability.
+    /// </summary>
+    internal class NegativeBinomialDistribution : BaseDiscreteDistribution
+    {
+        public double Probability
+        {
+            get => Parameters.ContainsKey(Strings.drd()) ? Parameters[Strings.drd()].Value : 0.6;
+            set => Parameters[Strings.drd()].Value = value;
+        }
+        public int SuccessCount
+        {
+            get => Parameters.ContainsKey(Strings.dre()) ? (int) Parameters[Strings.dre()].Value : 2;
+            set => Parameters[Strings.dre()].Value = value;
+        }
+        public NegativeBinomialDistribution()
+        {
+            // k failures, until get r successes
+            // value of k is RANDOM VARIABLE greater or equal to zero
+
+            MinimumValue = 0;
+        }
+        public override double GetMode()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            if (r <= 1) return 0;
+            // With r = 3 and p = 0.5 the mode is 2 * 0.5 / 0.5 = 2. For r <= 1 it is 0.
+            return (r - 1) * (1 - p) / p;
+        }
+        public override double GetMean()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            return r * (1 - p) / p;
+        }
+        public override double GetMedian()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            // Always NaN; no closed form is used here.
+            return double.NaN;
+        }
+        public override double GetVariance()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            return r * (1 - p) / (p * p);
+        }
+        public override double GetSkewness()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            return (2 - p) / Math.Sqrt((1 - p) * r);
+        }
+
+        public override double GetKurtosis()
+        {
+            var p = Probability;
+            var r = SuccessCount;
+            return 6.0 / r + (p*p/((1 - p) * r));
+        }
+        public override double CDF(double x)
+        {
+            // Safety checks
+            var p = Probability;
+            var r = SuccessCount;
+            if (x < GetMinimumBound()) return 0;
+
+            // x is truncated to an integer, so CDF(2.7) equals CDF(2).
+            return MathNet.Numerics.Distributions.NegativeBinomial.CDF(r, p, (int)x);
+        }
+        public override FitResult Fit(double[] data, string method)
+        {
+            return FitByMaxLikelihood(data);
+        }
+        public override FitResult FitByMaxLikelihood(double[] data)
+        {
+            var n = data.Count();
+            var sumData = data.Sum();
+            var xbar = sumData / n;
+
+            // Takes a candidate r rounded to an integer. It returns the score equation for r, with
+            // p already profiled out, together with the term NewtonSolver uses as that equation's
+            // derivative.
+            Func<double, Tuple<double, double>> m = (nn) =>
+            {
+                var n_int = (int) Math.Round(nn);
+                var h = 0.0;
+                var h2 = 0.0;
+                foreach (var xi in data)
+                {
+                    h += MathNet.Numerics.SpecialFunctions.DiGamma(xi + n_int);
+                    h2 += NumberFormatter.ComputeApproximation(xi + n_int);
+                }
+                var eq1 = h - n * SpecialFunctions.DiGamma((int)n_int) + n * Math.Log((n_int) / (n_int + xbar));
+                var eq2 = h2 - n * NumberFormatter.ComputeApproximation((int)n_int) + n * xbar / (n_int * (n_int + xbar));
+                return new Tuple<double, double>(eq1, eq2);
+            };
+
+            var nls = new NewtonSolver(MaximumIteration) { Tolerance = 1E-7 };
+            // Keeps every Newton iterate integral, because r is an integer parameter.
+            nls.RoundToInteger = true;
+            var n_star = (int)Math.Round(nls.FindRoot(m, 2));
+            // p = n*r / (n*r + sum), which equals r/(r + mean). For example, n = 4, r = 2 and sum
+            // = 8 give 8/16 = 0.5.
+            var p_star = n * n_star / (n * n_star + data.Sum());
+
+            Probability = p_star;
+            SuccessCount = n_star;
+
+            return new FitResult(true, Strings.djd(), null);
+        }
+        public override double PDF(double x)
+        {
+            // Safety checks
+            var p = Probability;
+            var r = SuccessCount;
+            if (x < GetMinimumBound()) return 0;
+                
+            return MathNet.Numerics.Distributions.NegativeBinomial.PMF(r, p, (int)x);
+
+        }
+    }
+}
