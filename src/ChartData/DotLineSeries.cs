@@ -39,12 +39,12 @@ namespace ChartData
             {
                 pen.DashPattern = lineDashPattern;
             }
-            pen.StartCap = lineCap;
-            pen.EndCap = lineCap;
+            pen.StartCap = lineCapStyle;
+            pen.EndCap = lineCapStyle;
             return pen;
         }
 
-        protected override void DrawPoints(Graphics g, RenderContext context, HorizontalAxis xAxis, VerticalAxis yAxis)
+        protected override void DrawItem(Graphics g, RenderContext context, HorizontalAxis xAxis, VerticalAxis yAxis)
         {
             SolidBrush markerBrush = new SolidBrush(markerColor);
             SolidBrush borderBrush = new SolidBrush(markerBorderColor);
@@ -80,7 +80,7 @@ namespace ChartData
         /// Legend swatch: a line centred horizontally, with the marker placed at the top of the
         /// bounds.
         /// </summary>
-        public override void DrawBar(Graphics g, RectangleF bounds)
+        public override void Render(Graphics g, RectangleF bounds)
         {
             SolidBrush markerBrush = new SolidBrush(markerColor);
             SolidBrush borderBrush = new SolidBrush(markerBorderColor);

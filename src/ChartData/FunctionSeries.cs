@@ -39,7 +39,7 @@ namespace ChartData
             SetFunction(func); 
         }
 
-        override protected List<PointF> SamplePoints(NumericRange xAxis)
+        override protected List<PointF> GetPoints(NumericRange xAxis)
         {
             float xMin = xAxis.GetMin();
             float xMax = xAxis.GetMax();

@@ -15,10 +15,10 @@ namespace ChartData
     class PointSeries : LineSeriesRenderer
     {
         /// <summary>
-        /// The list is handed out by reference through Points and GetPoints2, so callers can change
+        /// The list is handed out by reference through Points and GetPoints, so callers can change
         /// the series directly.
         /// </summary>
-        private List<PointF> points;
+        protected List<PointF> points;
 
         /// <summary>
         /// Get the points list.
@@ -215,7 +215,7 @@ namespace ChartData
         /// <summary>
         /// Returns the internal list itself, not a copy.
         /// </summary>
-        protected override List<PointF> GetPoints2(NumericRange ss)
+        protected override List<PointF> GetPoints(NumericRange ss)
         {
             return points;
         }

@@ -12,6 +12,11 @@ namespace Charting
 {
     partial class StepLineSeries : PointSeries
     {
+        Color riserColor;
+        bool showRisers;
+        DashStyle riserDashStyle;
+        float[] riserDashPattern;
+        LineCap riserCap;
         public Color RiserColor()
         {
             return riserColor;
@@ -80,7 +85,7 @@ namespace Charting
             showRisers = true;
             riserCap = LineCap.Round;
         }
-        protected override void DrawSteppedLine(Graphics m, RenderContext n, HorizontalAxis p, VerticalAxis v)
+        protected override void DrawItem(Graphics m, RenderContext n, HorizontalAxis p, VerticalAxis v)
         {
             // The line pen draws the vertical joins between levels. It gets its dash pattern only
             // when one is set, so a null pattern keeps the plain dash style.
@@ -90,8 +95,8 @@ namespace Charting
             {
                 x.DashPattern = lineDashPattern;
             }
-            x.StartCap = lineCap;
-            x.EndCap = lineCap;
+            x.StartCap = lineCapStyle;
+            x.EndCap = lineCapStyle;
             // An empty RiserColor means the segments drawn with this pen take the line colour.
             Pen astd = new Pen(RiserColor().IsEmpty ?lineColor:RiserColor(), lineWidth);
             astd.DashStyle = RiserDashStyle();

@@ -77,9 +77,9 @@ namespace App.Backup
          */
         public static void SaveSettings()
         {
-            // MaximumIterations is pushed into BaseDistribution here, and SaveSettings never
-            // writes it to Settings.Default, so it does not persist through this method.
+            // MaximumIterations is pushed into BaseDistribution here.
             BaseDistribution.MaximumIteration = MaximumIterations;
+            Settings.Default.MaximumIteration = MaximumIterations;
 
             Settings.Default.BinSize = BinSize;
             // BinMethodName is saved as free text; ParseBinningMethod handles names the enum does

@@ -116,6 +116,10 @@ namespace App.Backup
                 }
                 SaveArchiveTo(fileName);
             }
+            else
+            {
+                onChanged?.Invoke();
+            }
         }
     
         public void SaveArchiveTo(string archivePath)
@@ -128,7 +132,7 @@ namespace App.Backup
                 {
                     // The save target is updated only after a successful write.
                     AppConstants.UserDataPath = archivePath;
-                    MessageBoxes.btf(Strings.dil(), Strings.dqg(), null);
+                    MessageBoxes.ShowInfo(Strings.dil(), Strings.dqg(), null);
                 } 
                 else
                 {
@@ -210,7 +214,7 @@ namespace App.Backup
                 Instance().RemoveEntry(progressId);
                 if (result)
                 {
-                    MessageBoxes.btf(Strings.dio(), Strings.dqk(), null);
+                    MessageBoxes.ShowInfo(Strings.dio(), Strings.dqk(), null);
                 } 
                 else
                 {

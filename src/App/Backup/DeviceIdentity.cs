@@ -62,8 +62,15 @@ namespace App.Backup {
 			// This local shadows the field. It only drives the loop exits, while the field records
 			// the result.
 			bool found = false;
-			ManagementClass mc = new ManagementClass( Support.Strings.cun() );
-			ManagementObjectCollection moc = mc.GetInstances();
+			ManagementClass mc;
+			ManagementObjectCollection moc;
+			// Where WMI is missing (Mono throws NotImplementedException) no details are found.
+			try {
+				mc = new ManagementClass( Support.Strings.cun() );
+				moc = mc.GetInstances();
+			} catch {
+				return;
+			}
 			foreach( var mo in moc ) {
 				try {
 					string protocol = mo[ Support.Strings.cuq() ].ToString().ToUpper();

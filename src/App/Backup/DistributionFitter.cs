@@ -41,11 +41,11 @@ namespace App.Backup
             // is fitted, after a 500 ms delay once the message is clicked.
             if (!LicenseManager.HasValidLicense())
             {
-                ControlFactory.ShowMessage(Support.Strings.dgo(), Support.Strings.ddr(), Support.Strings.dgp(), delegate (ClickArgs args)
+                ControlFactory.ShowMessage(Support.Strings.dgo(), Support.Strings.ddr(), Support.Strings.dgp(), delegate (ModalDialog args)
                 {
                     AsyncRunner.abf(delegate
                     {
-                        FitAllAsync(column.Name, sortedData, new List<string> { Support.Strings.dca() });
+                        FitAllAsync(column.Name(), sortedData, new List<string> { Support.Strings.dca() });
                     }, 500);
                 });
                 return;
@@ -55,7 +55,7 @@ namespace App.Backup
             Dictionary<string, List<string>> dictionary = catalog.GetNamesByCategory();
             ListPicker picker = new ListPicker(Support.Strings.dgq(), dictionary, delegate (List<string> selected)
             {
-                FitAllAsync(column.Name, sortedData, selected);
+                FitAllAsync(column.Name(), sortedData, selected);
             });
             // Names excluded for this summary are passed to the picker.
             picker.brr(list);

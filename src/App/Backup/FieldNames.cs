@@ -105,9 +105,8 @@ namespace App.Backup
         /// <returns></returns>
         private static string ComputeMachineId()
         {
-            // Assumes StartupPath has a drive-letter root such as "C:\"; Substring(0, 2) throws on
-            // a shorter root.
-            string driveName = System.IO.Path.GetPathRoot(Application.StartupPath).Substring(0, 2);
+            // The root without its trailing separator: "C:" for "C:\", "/" on Unix.
+            string driveName = System.IO.Path.GetPathRoot(Application.StartupPath).TrimEnd('\\');
             DeviceIdentity identity = DeviceIdentity.GetInstance(driveName);
 
             DeviceInfo.aco().Trim();

@@ -115,7 +115,7 @@ namespace App.Backup
         {
             FitResult loadResult = null;
             Workspace dataModel = Workspace.GetInstance();
-            Table table = dataModel.ActiveTable;
+            Table table = dataModel.ActiveTable();
             await Task.Run(() =>
             {
                 FormField validator = FieldFactory2.CreateVariableField(Strings.ded(), null, 0);
@@ -168,7 +168,7 @@ namespace App.Backup
 
                         // Existing columns are discarded only after every header has passed,
                         // replacing the active table's content wholesale.
-                        table.Columns.Clear();
+                        table.Columns().Clear();
                         foreach (string current in columns)
                         {
                             table.AddColumn(current, current, -1);
@@ -223,7 +223,7 @@ namespace App.Backup
                 // The callback runs before the success message so the view is already refreshed
                 // behind the message box.
                 importedCallback?.Invoke();
-                MessageBoxes.btf(dialogTitle, loadResult.acg(), null);
+                MessageBoxes.ShowInfo(dialogTitle, loadResult.acg(), null);
             }
 
         }

@@ -212,8 +212,8 @@ namespace App.Backup
             this.yAxis = new VerticalAxis(this.viewport);
             this.Cursor = Cursors.Hand;
             this.titleFont = new Font(Support.Strings.cxs(), 12f, FontStyle.Bold);
-            this.copyIcon = ImageExtensions.ParsePathData(Support.Strings.cxt());
-            this.settingsIcon = ImageExtensions.ParsePathData(Support.Strings.cxu());
+            this.copyIcon = ImageExtensions.ParsePathData(DownloadIconPathData);
+            this.settingsIcon = ImageExtensions.ParsePathData(SettingsIconPathData);
             this.toolTip = new ToolTip();
             this.toolTip.InitialDelay = 700;
             this.toolTip.ReshowDelay = 300;
@@ -612,11 +612,11 @@ namespace App.Backup
                 float factor = ((this.zoomLevel % 2) == 0) ? 2f : 2.5f;
                 if (this.ZoomMode().Equals(Graph.GraphZoomMode.All) || this.ZoomMode().Equals(Graph.GraphZoomMode.XAxis))
                 {
-                    this.XAxis().ValuePerTick(this.XAxis().ValuePerTick() / factor);
+                    this.XAxis().ValuePerTick /= factor;
                 }
                 if (this.ZoomMode().Equals(Graph.GraphZoomMode.All) || this.ZoomMode().Equals(Graph.GraphZoomMode.YAxis))
                 {
-                    this.YAxis().ValuePerTick(this.YAxis().ValuePerTick() / factor);
+                    this.YAxis().ValuePerTick /= factor;
                 }
                 float x = this.viewport.Anchor().X;
                 float y = this.viewport.Anchor().Y;
@@ -650,11 +650,11 @@ namespace App.Backup
                 float factor = ((this.zoomLevel % 2) == 0) ? 2.5f : 2f;
                 if (this.ZoomMode().Equals(Graph.GraphZoomMode.All) || this.ZoomMode().Equals(Graph.GraphZoomMode.XAxis))
                 {
-                    this.XAxis().ValuePerTick(this.XAxis().ValuePerTick() * factor);
+                    this.XAxis().ValuePerTick *= factor;
                 }
                 if (this.ZoomMode().Equals(Graph.GraphZoomMode.All) || this.ZoomMode().Equals(Graph.GraphZoomMode.YAxis))
                 {
-                    this.YAxis().ValuePerTick(this.YAxis().ValuePerTick() * factor);
+                    this.YAxis().ValuePerTick *= factor;
                 }
                 float x = this.viewport.Anchor().X;
                 float y = this.viewport.Anchor().Y;

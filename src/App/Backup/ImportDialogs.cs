@@ -41,7 +41,7 @@ namespace App.Backup
         {
             // ColumnNames[0] preselects the first column, so the table must have at least one
             // column or this throws.
-            List<string> availableSamples = _dataFile.ColumnNames;
+            List<string> availableSamples = _dataFile.ColumnNames();
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             ComboBoxField fileSampleAdapter = m_Form.rw(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
             // The existing column names are passed to the name validator, presumably so the new
@@ -81,7 +81,7 @@ namespace App.Backup
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             // Names are taken from the column's owning table, so the label is checked against its
             // sibling columns.
-            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames.ToArray(), 0));
+            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
             ComboBoxField transformationAdapter = m_Form.rw(Strings.ddn(), enTransfor, 1f, enTransfor[0]);
             m_Form.rw(Strings.dfv());

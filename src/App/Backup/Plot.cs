@@ -180,15 +180,15 @@ namespace App.Backup {
             // Values under 1 in magnitude get prec zero-padded decimals, then trailing zeros and a
             // bare point are trimmed. Zero takes this branch, which keeps Log10 below from seeing
             // 0.
-            if (Math.Abs(coord) < 1) return coord.ToString(Strings.cxq() + "".PadLeft(prec, '0')).TrimEnd('0').TrimEnd('.');
+            if (Math.Abs(coord) < 1) return coord.ToString(Strings.NumberFormatPrefix() + "".PadLeft(prec, '0')).TrimEnd('0').TrimEnd('.');
 
             // This is the count of integer digits, for example 30 gives floor(1.48) + 1 = 2.
             int intDigits = (int)Math.Floor(Math.Log10(Math.Abs(coord))) + 1;
-            if (intDigits > prec) return coord.ToString(Strings.cxr());
+            if (intDigits > prec) return coord.ToString(Strings.ScientificFormat());
             // Decimals fill the rest of the prec significant digits, so 30 may show up to 3
             // optional decimals.
             int decDigits = Math.Max(0, prec - intDigits);
-            return coord.ToString(Strings.cxq() + "".PadLeft(decDigits, '#'));
+            return coord.ToString(Strings.NumberFormatPrefix() + "".PadLeft(decDigits, '#'));
         }
     }
 }

@@ -14,6 +14,8 @@ namespace App.Backup
     {
         private bool textHidden;
 
+        private bool closeHidden;
+
         private bool hovered;
 
         private bool dragging;
@@ -46,6 +48,17 @@ namespace App.Backup
         public void SetTextHidden(bool value)
         {
             this.textHidden = value;
+        }
+
+        public bool GetCloseHidden()
+        {
+            return this.closeHidden;
+        }
+
+        public void SetCloseHidden(bool value)
+        {
+            this.closeHidden = value;
+            base.Invalidate();
         }
 
         public int GetCornerRadius()
@@ -230,7 +243,10 @@ namespace App.Backup
                 TextRenderer.DrawText(graphics, base.Text, base.Font, bounds, base.ForeColor, Color.Transparent, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPadding);
             }
 
-            this.DrawCloseButton(graphics);
+            if (!this.closeHidden)
+            {
+                this.DrawCloseButton(graphics);
+            }
         }
 
         private void DrawCloseButton(Graphics graphics)
@@ -273,7 +289,7 @@ namespace App.Backup
 
         private bool IsOnCloseButton(Point point)
         {
-            if (this.textHidden)
+            if (this.textHidden || this.closeHidden)
             {
                 return false;
             }

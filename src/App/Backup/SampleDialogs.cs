@@ -14,7 +14,7 @@ namespace App.Backup
         public static void ShowSampleDialog()
         {
             List<string> availableDistributions = DistributionCatalog.GetInstance().GetNames();
-            List<string> availableSamples = Workspace.GetInstance().ActiveTable.ColumnNames;
+            List<string> availableSamples = Workspace.GetInstance().ActiveTable().ColumnNames();
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             ComboBoxField distributionAdapter = m_Form.rw(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
             // The sample size field accepts integers from 1 to 1,000,000, which bounds the loop
@@ -81,13 +81,13 @@ namespace App.Backup
                         }
 
                         m_Form.st();
-                        Column column = Workspace.GetInstance().ActiveTable.FindColumn(columnName);
+                        Column column = Workspace.GetInstance().ActiveTable().FindColumn(columnName);
                         // The column's existing values are replaced, not appended to. After this
                         // the column holds exactly sampleCount drawn values.
-                        column.Values.Clear();
+                        column.Values().Clear();
                         for (int i = 0; i < sampleCount; i++)
                         {
-                            column.Values.Add(distribution.Sample().ToString());
+                            column.Values().Add(distribution.Sample().ToString());
                         }
 
                         // Column values were edited directly, so the sheet view is rebuilt to show

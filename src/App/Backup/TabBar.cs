@@ -179,7 +179,7 @@ namespace App.Backup
             int itemHeight = height > 0 ? height : isVertical ? defaultTabHeight : tabHeight;
             // Passing isVertical as alignLeft gives vertical tabs the side indicator and
             // left-aligned text.
-            TabItem tab = new TabItem(title, tabWidth, itemHeight, NextPosition(), selectedColor, normalColor, textColor, selectedTextColor, new EventHandler(HandleTabClicked), font, style, selected, isVertical, image)
+            TabItem tab = new TabItem(title, tabWidth, itemHeight, NextPosition(), selectedColor, normalColor, selectedTextColor, textColor, new EventHandler(HandleTabClicked), font, style, selected, isVertical, image)
             {
                 IndicatorColor = DefaultColor
             };

@@ -14,6 +14,8 @@ namespace App.Backup
 
         public abstract void Render(Graphics graphics, RectangleF bounds);
 
+        protected abstract void DrawItem(Graphics graphics, RenderContext context, HorizontalAxis xAxis, VerticalAxis yAxis);
+
         public string Text()
         {
             return text;

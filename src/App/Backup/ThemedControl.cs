@@ -296,7 +296,7 @@ namespace App.Backup {
 			Alignment = alignment;
 
 			if(Layout != null) {
-				Layout.afk();
+				Layout.Redraw();
 			}
 		}
 

@@ -18,13 +18,11 @@ namespace App.Panels
 
         void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ChartForm));
             SuspendLayout();
             AutoScaleDimensions = new SizeF(9F, 20F);
             AutoScaleMode = AutoScaleMode.Font;
             BackColor = Color.White;
             ClientSize = new Size(1351, 745);
-            Icon = ((Icon)(resources.GetObject(Strings.IconResourceKey())));
             MinimumSize = new Size(1000, 600);
             Name = Strings.ChartFormName();
             StartPosition = FormStartPosition.CenterScreen;

@@ -48,17 +48,17 @@ namespace App.Panels
             graph.TitleFont(AppFonts.CreateFont(true));
             graph.Font = AppFonts.CreateFont(false);
 
-            graph.XAxis().ShowGrid(true);
-            graph.XAxis().Range(false);
-            graph.YAxis().ShowGrid(true);
-            graph.YAxis().Range(false);
-            graph.Annotations().SetVisible(false);
+            graph.XAxis().IsEnabled = true;
+            graph.XAxis().IsVisible = false;
+            graph.YAxis().IsEnabled = true;
+            graph.YAxis().IsVisible = false;
+            graph.Annotations().IsVisible(false);
 
             NumericRange yAxis = new NumericRange(Strings.YAxisLabel(), 0f, 10f, 1f);
-            graph.XAxis().Range(yAxis);
+            graph.YAxis().BindData(yAxis);
 
             NumericRange ctrAxis = new NumericRange(Strings.XAxisLabel(), 0f, 8f, 1f);
-            graph.YAxis().Range(ctrAxis);
+            graph.XAxis().BindData(ctrAxis);
             graph.SettingsRequested = new Action(OnSettingsRequested);
             
             ChartHelper.ApplyStyle(graph);

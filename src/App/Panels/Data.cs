@@ -803,8 +803,9 @@ namespace App.Panels {
                 // only the tables loaded so far and returns false.
                 Tables().Clear();
                 // Every file in the folder is read as a table regardless of its extension. Table
-                // order follows the order GetFiles returns.
-                foreach (string s in System.IO.Directory.GetFiles(m)) {
+                // order follows the file number, shorter names first, so "data2" comes before
+                // "data10".
+                foreach (string s in System.IO.Directory.GetFiles(m).OrderBy(x => x.Length).ThenBy(x => x, StringComparer.Ordinal)) {
                     Dictionary<string, object> dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(s));
                     Tables().Add(new Table(dic));
                 }

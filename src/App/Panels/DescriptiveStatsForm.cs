@@ -19,6 +19,8 @@ namespace App.Panels
         private List<Dictionary<string, object>> exportRows;
         private List<string> selectedNames;
         private ContextMenuHelper exportMenu;
+        private ImageLabel cjg;
+        private ImageLabel cjh;
         private IContainer components;
 
         #region Initialization
@@ -86,29 +88,37 @@ namespace App.Panels
         #region Private
         private void ctl_UpdateDataTable()
         {
+            string fileContent = this.ctl_BuildReport();
+            // With no numeric columns, the browser document is left as it was.
+            if (fileContent != null)
+            {
+                this.browser.DocumentText = fileContent;
+            }
+        }
+        private string ctl_BuildReport()
+        {
             // The placeholder in the page template is replaced by the web root, so the page's
             // relative resources resolve to local files.
             string fileContent = Resources.descriptive_stat_html;
             fileContent = fileContent.Replace(Strings.dak(), AppSettings.WebRootPath);
             string inputTable = Strings.dlx();
             var tD = Workspace.GetInstance();
-            Dictionary<string, List<string>> statistics = tD.ActiveTable.Columns(this.selectedNames);
-            List<Column> inputs = tD.ActiveTable.NumericColumns(this.selectedNames);
+            Dictionary<string, List<string>> statistics = tD.ActiveTable().ComputeStatistics(this.selectedNames);
+            List<Column> inputs = tD.ActiveTable().NumericColumns(this.selectedNames);
             // Export rows are built before the check for numeric columns, so export still works
             // when the page stays empty.
-            this.exportRows = tD.ActiveTable.BuildSummaryRows(this.selectedNames);
-            // With no numeric columns, the browser document is left as it was.
+            this.exportRows = tD.ActiveTable().BuildSummaryRows(this.selectedNames);
             if (inputs.Count == 0)
             {
-                return;
+                return null;
             }
             foreach (Column column in inputs)
             {
-                inputTable += Strings.dly() + column.Name + Strings.dlz();
+                inputTable += Strings.dly() + column.Name() + Strings.dlz();
             }
             inputTable = Strings.dma() + inputTable + Strings.dmb();
             string statisticsTable = Strings.crv();
-            List<string> keys = tD.ActiveTable.StatisticNames();
+            List<string> keys = tD.ActiveTable().StatisticNames();
             foreach (string key in keys)
             {
                 string row = Strings.cyv() + key + Strings.cyw();
@@ -126,7 +136,7 @@ namespace App.Panels
             // The finished header and statistics tables replace the content placeholder in the
             // template.
             fileContent = fileContent.Replace(Strings.czb(), content);
-            this.browser.DocumentText = fileContent;
+            return fileContent;
         }
         private void ctl_PrintPreview()
         {
@@ -163,7 +173,10 @@ namespace App.Panels
                 {
                     fileName += extension;
                 }
-                ExcelExporter.TryExportWorkbook(fileName, this.exportRows, Strings.cym());
+                if (ExcelExporter.TryExportWorkbook(fileName, this.exportRows, Strings.cym()))
+                    MessageBoxes.ShowSuccess(Strings.ExportTitle(), Strings.ExportSuccess());
+                else
+                    ControlFactory.ShowMessage(Strings.ExportError(), Strings.ExportTitle(), Strings.EmptyText());
             }
         }
         private void ctl_Resize(object sender, EventArgs e)
@@ -189,7 +202,6 @@ namespace App.Panels
         }
         private void InitializeComponent()
         {
-            var resources = new ComponentResourceManager(typeof(DescriptiveStatsForm));
             this.SuspendLayout();
             // 
             // DescriptiveStatsForm
@@ -197,7 +209,6 @@ namespace App.Panels
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(978, 744);
-            this.Icon = (System.Drawing.Icon)(resources.GetObject(Strings.dlq()));
             this.MinimumSize = new System.Drawing.Size(1000, 600);
             this.Name = Strings.dmo();
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

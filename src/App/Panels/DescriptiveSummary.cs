@@ -402,9 +402,9 @@ namespace App.Panels
                 { "Mean", this.Mean()},
                 { "Median", this.Median()},
                 { "Mode", this.Modes()[0]},
-                { "Skewness", this.Variance()},
-                { "Kurtosis", this.Skewness()},
-                { "Variance", this.ExcessKurtosis()},
+                { "Variance", this.Variance()},
+                { "Skewness", this.Skewness()},
+                { "Kurtosis", this.ExcessKurtosis()},
             };
         }
 
@@ -414,31 +414,31 @@ namespace App.Panels
         public static Tuple<double, int> EstimateHistogramMode(Histogram2 histogram)
         {
             // Bins are ranked by count, so the modal bin is always at index 0 after sorting.
-            List<HistogramBin> list = histogram.Bins().ToList<HistogramBin>();
-            list.Sort((first, second) => second.Count().CompareTo(first.Count()));
+            List<HistogramBin> list = histogram.Bins.ToList<HistogramBin>();
+            list.Sort((first, second) => second.Count.CompareTo(first.Count));
 
             HistogramBin max = list[0];
-            // With the modal bin at index 0, the neighbours read next are the bins ranked second
-            // and third by count, not the adjacent bins.
+            // The neighbours are the bins adjacent to the modal bin, so they are read in bin order.
+            list = histogram.Bins.ToList<HistogramBin>();
             int idx = list.IndexOf(max);
 
-            double x = max.Count();
+            double x = max.Count;
             double y = 0;
             double z = 0;
 
             if (idx > 0)
             {
-                y = list[idx - 1].Count();
+                y = list[idx - 1].Count;
             }
 
             if (idx < list.Count - 1)
             {
-                z = list[idx + 1].Count();
+                z = list[idx + 1].Count;
             }
 
             // Interpolated mode: lower edge + (x - y)·width / (2x - y - z). For x = 10, y = 6, z =
             // 4 and width 2, the offset is 4·2/10 = 0.8.
-            return new Tuple<double, int>(max.Lower() + (x - y) * max.Width() / (2 * x - y - z), (int)max.Count());
+            return new Tuple<double, int>(max.Lower + (x - y) * max.Width / (2 * x - y - z), (int)max.Count);
         }
     }
 }

@@ -44,10 +44,10 @@ namespace App.Panels
             {
                 var dist = GetDistribution(item);
                 // Discrete distributions are offered only when every sample value is an integer.
-                if (!range.IsAllIntegers && dist.IsDiscrete()) { continue; }
+                if (!range.IsAllIntegers() && dist.IsDiscrete()) { continue; }
                 // Keeps a distribution only if its supported range covers the whole sample from
                 // minimum to maximum.
-                if (range.Minimum < dist.MinimumValue || range.Maximum > dist.MaximumValue) { continue; }
+                if (range.Minimum() < dist.MinimumValue || range.Maximum() > dist.MaximumValue) { continue; }
                 dists.Add(item);
             }
             return dists;
@@ -62,13 +62,13 @@ namespace App.Panels
             foreach (var item in distributionNameSortedList)
             {
                 var dist = GetDistribution(item);
-                if (!range.IsAllIntegers && dist.IsDiscrete())
+                if (!range.IsAllIntegers() && dist.IsDiscrete())
                 {
                     dists.Add(item);
                 }
                 else
                 {
-                    if (range.Minimum < dist.MinimumValue || range.Maximum > dist.MaximumValue)
+                    if (range.Minimum() < dist.MinimumValue || range.Maximum() > dist.MaximumValue)
                     {
                         dists.Add(item);
                     }

@@ -56,11 +56,11 @@ namespace App.Panels
             this.tabBar.DefaultColor = ThemeColors2.MutedGridColor;
 
             this.toolTip = new ToolTip();
-            this.tabBar.AddTab(Strings.dks(), ctl_PlotDensity, tabHeight, null).lo(this.toolTip, Strings.dkt());
-            this.tabBar.AddTab(Strings.dku(), ctl_PlotCumulative, tabHeight, null).lo(this.toolTip, Strings.dkv());
-            this.tabBar.AddTab(Strings.dkw(), ctl_PlotSurvival, tabHeight, null).lo(this.toolTip, Strings.dkx());
-            this.tabBar.AddTab(Strings.dky(), ctl_PlotHazard, tabHeight, null).lo(this.toolTip, Strings.dkz());
-            this.tabBar.AddTab(Strings.dla(), ctl_PlotCumulativeHazard, tabHeight, null).lo(this.toolTip, Strings.dlb());
+            this.tabBar.AddTab(Strings.dks(), ctl_PlotDensity, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dkt());
+            this.tabBar.AddTab(Strings.dku(), ctl_PlotCumulative, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dkv());
+            this.tabBar.AddTab(Strings.dkw(), ctl_PlotSurvival, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dkx());
+            this.tabBar.AddTab(Strings.dky(), ctl_PlotHazard, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dkz());
+            this.tabBar.AddTab(Strings.dla(), ctl_PlotCumulativeHazard, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dlb());
 
             this.Controls.Add(this.tabBar.Strip);
             this.BackColor = ThemeColors2.SuccessColor;
@@ -175,23 +175,23 @@ namespace App.Panels
                 Top = OuterMargin,
             };
             this.graph = graphControl;
-            this.graph.TitleFont = AppFonts.CreateFont(true);
+            this.graph.TitleFont(AppFonts.CreateFont(true));
             this.graph.Font = AppFonts.CreateFont(false);
-            this.graph.ZoomMode = GraphZoomMode.XAxis;
-            this.graph.PanMode = GraphPanMode.XAxis;
-            this.graph.XAxis.anc(false);
-            this.graph.XAxis.amx(true);
-            this.graph.YAxis.anc(false);
-            this.graph.YAxis.amx(true);
-            this.graph.XAxis.anc(Strings.dlh());
-            this.graph.PreserveAspect = true;
-            this.graph.Annotations.aqs(true);
-            this.graph.Annotations.aqs(Color.White);
-            this.graph.Annotations.aqt(Color.Black);
-            this.graph.YAxis.anc(new NumericRange(Strings.crv(), 0F, 1F, 0.2F));
-            this.graph.XAxis.anc(new NumericRange(Strings.dlh(), 0F, 6F, 0.1F));
+            this.graph.ZoomMode(GraphZoomMode.XAxis);
+            this.graph.PanMode(GraphPanMode.XAxis);
+            this.graph.XAxis().IsVisible = false;
+            this.graph.XAxis().IsEnabled = true;
+            this.graph.YAxis().IsVisible = false;
+            this.graph.YAxis().IsEnabled = true;
+            this.graph.XAxis().Label = Strings.dlh();
+            this.graph.PreserveAspect(true);
+            this.graph.Annotations().IsVisible(true);
+            this.graph.Annotations().BackColor(Color.White);
+            this.graph.Annotations().BorderColor(Color.Black);
+            this.graph.YAxis().BindData(new NumericRange(Strings.crv(), 0F, 1F, 0.2F));
+            this.graph.XAxis().BindData(new NumericRange(Strings.dlh(), 0F, 6F, 0.1F));
             this.graph.SettingsRequested = this.ctl_ContextAction;
-            ChartHelper.bpr(this.graph);
+            ChartHelper.ApplyStyle(this.graph);
             this.graphPanel.Controls.Add(this.graph);
         }
         private void ctl_PlotDensity()
@@ -322,7 +322,7 @@ namespace App.Panels
                         }
 
                         ModalOptions options = new ModalOptions();
-                        options.bhd(0);
+                        options.ShowPage(0);
                     },
                     null);
                 return;
@@ -423,7 +423,7 @@ namespace App.Panels
             var range = NumericRange.CreateFromRange((float)plotRange[0], (float)plotRange[1], 10F, false);
             range.SetMin((float)plotRange[0]);
             range.SetLabel(Strings.dlh());
-            this.graph.XAxis.anc(range);
+            this.graph.XAxis().BindData(range);
             this.ctl_DisplayParameterBox();
         }
         private void ctl_PlotDistributionCalculations()
@@ -438,7 +438,7 @@ namespace App.Panels
             {
                 return;
             }
-            this.graph.Series.Clear();
+            this.graph.Series().Clear();
             FunctionSeries series = new FunctionSeries(this.ctl_EvaluateFunction);
             string caption = Strings.crv();
             foreach (DistParameter parameter in this.parameters)
@@ -450,12 +450,12 @@ namespace App.Panels
                 }
                 caption += string.Format(Strings.dlp(), parameter.Symbol, parameter.Value);
             }
-            series.Text = caption;
+            series.Text(caption);
             series.SetStep(0.01f);
             series.LineWidth = 2f;
             series.LineColor = ColorPalette.GetColorAt(0);
             series.ShowMarkers = false;
-            this.graph.Series.Add(series);
+            this.graph.Series().Add(series);
             // The y axis always starts at zero. Its top comes from the active curve's rule, so
             // switching tabs rescales the chart.
             float yMax = this.yMaxFunction(this.distribution);
@@ -463,7 +463,7 @@ namespace App.Panels
             range.SetMin(0f);
             range.SetMax(yMax);
             range.SetLabel(this.yAxisLabel);
-            this.graph.YAxis.anc(range);
+            this.graph.YAxis().BindData(range);
             this.graph.Invalidate();
         }
         #endregion
@@ -478,7 +478,6 @@ namespace App.Panels
         }
         private void InitializeComponent()
         {
-            var resources = new ComponentResourceManager(typeof(DistributionFitForm));
             this.SuspendLayout();
             // 
             // DistributionFitForm
@@ -486,7 +485,6 @@ namespace App.Panels
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1078, 744);
-            this.Icon = (System.Drawing.Icon)(resources.GetObject(Strings.dlq()));
             this.MinimumSize = new System.Drawing.Size(1000, 700);
             this.Name = Strings.dlr();
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -508,7 +506,7 @@ namespace App.Panels
         }
         private void ctl_ContextAction()
         {
-            ChartHelper.bpr(this.graph, null, null);
+            ChartHelper.ShowSettings(this.graph, null, null);
         }
         private float ctl_EvaluateFunction(float x)
         {

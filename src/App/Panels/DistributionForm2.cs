@@ -62,22 +62,22 @@ namespace App.Panels
 
             tooltip = new ToolTip();
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType1YLabel"), new EventHandler(TabObj_Plot), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowPDFPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowPDFPlot"));
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType2YLabel"), new EventHandler(TabObj_Plot2), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowCFDPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowCFDPlot"));
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType3YLabel"), new EventHandler(TabObj_Plot3), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowSFPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowSFPlot"));
            
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType4YLabel"), new EventHandler(TabObj_Plot4), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowHazardPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowHazardPlot"));
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType5YLabel"), new EventHandler(TabObj_Plot5), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowCHF2Plot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowCHF2Plot"));
             tcpGraphs.AddTab(Strings.GetResourceString("CdfGofTabText"), new EventHandler(TabObj_Plot6), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("TabTipShowCdfGofPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("TabTipShowCdfGofPlot"));
             tcpGraphs.AddTab(Strings.GetResourceString("QQTabText"), new EventHandler(TabObj_Plot7), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowQQPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowQQPlot"));
             tcpGraphs.AddTab(Strings.GetResourceString("PPTabText"), new EventHandler(TabObj_Plot8), iTabButtWidth, null)
-                .SetToolTip(tooltip, Strings.GetResourceString("ShowPPPlot"));
+                .ApplyTooltip(tooltip, Strings.GetResourceString("ShowPPPlot"));
             Controls.Add(tcpGraphs.Strip);
 
             BackColor = ThemeColors2.SuccessColor;
@@ -150,13 +150,13 @@ namespace App.Panels
             plot.Font = AppFonts.CreateFont(false);
             plot.ZoomMode(GraphZoomMode.XAxis);
             plot.PanMode(GraphPanMode.XAxis);
-            plot.XAxis().SetLabel(plotTypeXLabel);
+            plot.XAxis().Label = plotTypeXLabel;
             plot.PreserveAspect(true);
-            plot.Annotations().SetVisible(true);
-            plot.Annotations().SetBackColor(Color.White);
-            plot.Annotations().SetForeColor(Color.Black);
-            plot.YAxis().SetRange(new NumericRange(plotTypeYLabel, 0f, 1f, 0.2f));
-            plot.XAxis().SetRange(new NumericRange(plotTypeXLabel, 0f, 6f, 0.1f));
+            plot.Annotations().IsVisible(true);
+            plot.Annotations().BackColor(Color.White);
+            plot.Annotations().BorderColor(Color.Black);
+            plot.YAxis().BindData(new NumericRange(plotTypeYLabel, 0f, 1f, 0.2f));
+            plot.XAxis().BindData(new NumericRange(plotTypeXLabel, 0f, 6f, 0.1f));
             plot.SettingsRequested += new Action(OnSettingsRequested);
             ChartHelper.ApplyStyle(plot);
             this.pPlot.Controls.Add(plot);            
@@ -214,15 +214,15 @@ namespace App.Panels
         {
             Func<FitStatistics, double> sortColumn;
             if (criterion == Strings.GetResourceString("SortByKS"))
-                sortColumn = s => s.KolmogorovSmirnov();
+                sortColumn = s => s.KolmogorovSmirnov;
             else if (criterion == Strings.GetResourceString("SortByAD"))
-                sortColumn = s => s.AndersonDarling();
+                sortColumn = s => s.AndersonDarling;
             else if (criterion == Strings.GetResourceString("SortByChiSquare"))
-                sortColumn = s => s.ChiSquare();
+                sortColumn = s => s.ChiSquare;
             else if (criterion == Strings.GetResourceString("SortByAIC"))
-                sortColumn = s => s.Aic();
+                sortColumn = s => s.Aic;
             else
-                sortColumn = s => s.Bic();
+                sortColumn = s => s.Bic;
 
             var sortedSummaries = this.summaries.ToList();
             sortedSummaries.Sort((x, y) => sortColumn(x.Value).CompareTo(sortColumn(y.Value)));
@@ -241,7 +241,7 @@ namespace App.Panels
         /// </summary>
         private float PlotChangeTextContDist()
         {
-            string selectedTabText = tcpGraphs.SelectedTab.Text;
+            string selectedTabText = tcpGraphs.SelectedTab.Title;
             if (selectedTabText.Equals(Strings.GetResourceString("PlotType1YLabel")))
             {
                 if (selectedDistribution.IsContinuous())
@@ -258,17 +258,17 @@ namespace App.Panels
                     // one and lines up with the PDF curve. For example, 200 values in bins 0.5
                     // wide give a scale of 1/200/0.5 = 0.01, and a bin holding 40 values is drawn
                     // at 0.4.
-                    histPlot.ValueScale(1f/data.Length/histPlot.BinWidth());
+                    histPlot.ValueScale = 1f/data.Length/histPlot.BinWidth;
                     histPlot.Text(Strings.GetResourceString("ShowHistogram"));
 
-                    histPlot.BarColor(Color.FromArgb(150, ColorPalette.GetColorAt(1)));
-                    histPlot.OutlineWidth(1f);
-                    histPlot.OutlineColor(ControlPaint.Dark(ColorPalette.GetColorAt(1)));
+                    histPlot.BarColor = Color.FromArgb(150, ColorPalette.GetColorAt(1));
+                    histPlot.OutlineWidth = 1f;
+                    histPlot.OutlineColor = ControlPaint.Dark(ColorPalette.GetColorAt(1));
                     plot.Series().Add(histPlot);
 
                     // The tallest scaled bar is returned as the y maximum of the empirical data.
                     // Plot then lets the fitted curve raise the axis to at most twice this value.
-                    return histPlot.Counts().Max() * histPlot.ValueScale();
+                    return histPlot.Counts.Max() * histPlot.ValueScale;
                 }
 
                 // Discrete distributions get no histogram. The relative frequencies computed in
@@ -278,13 +278,13 @@ namespace App.Panels
 
                 DotLineSeries vmp = new DotLineSeries();
                 vmp.AddPoints(values);
-                vmp.LineColor(ColorPalette.GetColorAt(1));
-                vmp.LineWidth(4f);
-                vmp.ShowMarkers(false);
-                vmp.MarkerBorderWidth(0f);
+                vmp.LineColor = ColorPalette.GetColorAt(1);
+                vmp.LineWidth = 4f;
+                vmp.ShowMarkers = false;
+                vmp.MarkerBorderWidth = 0f;
 
                 vmp.Text(Strings.GetResourceString("EmpiricalProbabilitiesLabel"));
-                vmp.MarkerColor(ColorPalette.GetColorAt(3));
+                vmp.MarkerColor = ColorPalette.GetColorAt(3);
                 plot.Series().Add(vmp);
                 return (float)(this.values.Values.Max() * 1.1);
             }
@@ -296,9 +296,9 @@ namespace App.Panels
                 List<double> ecdf = BaseDistribution.ECDF(data.Length);
                 StepLineSeries ecdfPlot = new StepLineSeries(this.data, ecdf);
                 ecdfPlot.Text(Strings.GetResourceString("ECDFPlotLabel"));
-                ecdfPlot.LineColor(ColorPalette.GetColorAt(1));
-                ecdfPlot.LineWidth(2f);
-                ecdfPlot.LineDashStyle(DashStyle.Dash);
+                ecdfPlot.LineColor = ColorPalette.GetColorAt(1);
+                ecdfPlot.LineWidth = 2f;
+                ecdfPlot.LineDashStyle = DashStyle.Dash;
                 ecdfPlot.RiserDashStyle(DashStyle.Solid);
                 plot.Series().Add(ecdfPlot);
             }
@@ -307,9 +307,9 @@ namespace App.Panels
                 List<double> iecdf = BaseDistribution.InverseECDF(data.Length);
                 StepLineSeries iecdfPlot = new StepLineSeries(this.data, iecdf);
                 iecdfPlot.Text(Strings.GetResourceString("InverseECDFPlotLabel"));
-                iecdfPlot.LineColor(ColorPalette.GetColorAt(1));
-                iecdfPlot.LineWidth(2f);
-                iecdfPlot.LineDashStyle(DashStyle.Dash);
+                iecdfPlot.LineColor = ColorPalette.GetColorAt(1);
+                iecdfPlot.LineWidth = 2f;
+                iecdfPlot.LineDashStyle = DashStyle.Dash;
                 iecdfPlot.RiserDashStyle(DashStyle.Solid);
                 plot.Series().Add(iecdfPlot);
 
@@ -324,24 +324,24 @@ namespace App.Panels
                     // puts the points on the 0–0 to 1–1 diagonal added below.
                     double[] th = this.selectedDistribution.CDF(data.ToArray());
                     PointSeries qqPlot = new PointSeries(fit, th);
-                    qqPlot.MarkerColor(ColorPalette.GetColorAt(0));
-                    qqPlot.MarkerSize(4f);
-                    qqPlot.ShowLine(false);
-                    qqPlot.ShowMarkers(true);
-                    qqPlot.MarkerBorderWidth(0f);
+                    qqPlot.MarkerColor = ColorPalette.GetColorAt(0);
+                    qqPlot.MarkerSize = 4f;
+                    qqPlot.ShowLine = false;
+                    qqPlot.ShowMarkers = true;
+                    qqPlot.MarkerBorderWidth = 0f;
                     plot.Series().Add(qqPlot);
 
 
                     PointSeries refLine = new PointSeries(new List<PointF>() { new PointF(0, 0), new PointF(1, 1) });
-                    refLine.LineColor(ColorPalette.GetColorAt(1));
-                    refLine.LineWidth(1f);
-                    refLine.ShowMarkers(false);
+                    refLine.LineColor = ColorPalette.GetColorAt(1);
+                    refLine.LineWidth = 1f;
+                    refLine.ShowMarkers = false;
                     plot.Series().Add(refLine);
 
                     this.plotTypeYLabel = Strings.GetResourceString("CdfGofYAxisLabel");
                     this.plotTypeXLabel = Strings.GetResourceString("ECDFPlotLabel");
-                    plot.XAxis().SetRange(new NumericRange(plotTypeXLabel, 0f, 1.1f, 0.2f));
-                    plot.YAxis().SetRange(new NumericRange(plotTypeYLabel, 0f, 1.1f, 0.2f));
+                    plot.XAxis().BindData(new NumericRange(plotTypeXLabel, 0f, 1.1f, 0.2f));
+                    plot.YAxis().BindData(new NumericRange(plotTypeYLabel, 0f, 1.1f, 0.2f));
                     plot.Invalidate();
                     return 1f;
                 } else if (selectedTabText.Equals(Strings.GetResourceString("QQTabText")))
@@ -354,20 +354,20 @@ namespace App.Panels
                     // and 1 become 0.125, 0.375, 0.625 and 0.875.
                     double[] th = this.selectedDistribution.InverseCDF((fit-0.5/data.Length).ToArray());
                     PointSeries qqPlot = new PointSeries(this.data, th);
-                    qqPlot.MarkerColor(ColorPalette.GetColorAt(0));
-                    qqPlot.MarkerSize(4f);
-                    qqPlot.ShowLine(false);
-                    qqPlot.ShowMarkers(true);
-                    qqPlot.MarkerBorderWidth(0f);
+                    qqPlot.MarkerColor = ColorPalette.GetColorAt(0);
+                    qqPlot.MarkerSize = 4f;
+                    qqPlot.ShowLine = false;
+                    qqPlot.ShowMarkers = true;
+                    qqPlot.MarkerBorderWidth = 0f;
                     plot.Series().Add(qqPlot);
 
                     // These locals hide the xMin and xMax fields. Both axes share the data range
                     // so the reference line y = x runs corner to corner.
                     float xMin = (float)data.Min(), xMax = (float)data.Max();
                     PointSeries refLine = new PointSeries(new List<PointF>() { new PointF(xMin, xMin), new PointF(xMax, xMax) });
-                    refLine.LineColor(ColorPalette.GetColorAt(1));
-                    refLine.LineWidth(2f);
-                    refLine.ShowMarkers(false);
+                    refLine.LineColor = ColorPalette.GetColorAt(1);
+                    refLine.LineWidth = 2f;
+                    refLine.ShowMarkers = false;
                     plot.Series().Add(refLine);
 
                     this.plotTypeYLabel = Strings.GetResourceString("QQYAxisLabel");
@@ -383,8 +383,8 @@ namespace App.Panels
                     yAxisRange.SetLabel(this.plotTypeYLabel);
                     yAxisRange.SetMin(xMin);
                     yAxisRange.SetMax(xMax);
-                    plot.XAxis().SetRange(xAxisRange);
-                    plot.YAxis().SetRange(yAxisRange);
+                    plot.XAxis().BindData(xAxisRange);
+                    plot.YAxis().BindData(yAxisRange);
                     plot.Invalidate();
                     return xMax;
                 } else if (selectedTabText.Equals(Strings.GetResourceString("PPTabText")))
@@ -398,9 +398,9 @@ namespace App.Panels
                     float xMin = (float)data.Min(), xMax = (float)data.Max(), yMin = (float)res.Min(), yMax = (float)res.Max();
 
                     DotLineSeries cont = new DotLineSeries(data, res);
-                    cont.LineColor(ColorPalette.GetColorAt(0));
-                    cont.LineWidth(2f);
-                    cont.ShowMarkers(false);
+                    cont.LineColor = ColorPalette.GetColorAt(0);
+                    cont.LineWidth = 2f;
+                    cont.ShowMarkers = false;
                     plot.Series().Add(cont);
 
 
@@ -408,9 +408,9 @@ namespace App.Panels
                     // xMax. The 10% uses the absolute value of xMax, so the line also extends to
                     // the right when xMax is negative.
                     PointSeries refLine = new PointSeries(new List<PointF>() { new PointF(0, 0), new PointF(xMax+Math.Abs(xMax)*0.1f, 0) });
-                    refLine.LineColor(ColorPalette.GetColorAt(1));
-                    refLine.LineWidth(2f);
-                    refLine.ShowMarkers(false);
+                    refLine.LineColor = ColorPalette.GetColorAt(1);
+                    refLine.LineWidth = 2f;
+                    refLine.ShowMarkers = false;
                     plot.Series().Add(refLine);
 
                     this.plotTypeYLabel = Strings.GetResourceString("PPYAxisLabel");
@@ -425,8 +425,8 @@ namespace App.Panels
                     NumericRange yAxisRange = NumericRange.CreateFromRange(yMin, yMax, 6f, false);
                     yAxisRange.SetLabel(this.plotTypeYLabel);
 
-                    plot.XAxis().SetRange(xAxisRange);
-                    plot.YAxis().SetRange(yAxisRange);
+                    plot.XAxis().BindData(xAxisRange);
+                    plot.YAxis().BindData(yAxisRange);
                     plot.Invalidate();
                     return 1f;
                 }
@@ -600,10 +600,10 @@ namespace App.Panels
             mainDistributionElement.Text(lbText);
             // Samples the fitted function at 1000 steps across the data range.
             mainDistributionElement.SetStep((float)(xMax - xMin) / 1000f);
-            mainDistributionElement.LineWidth(2f);
-            mainDistributionElement.LineColor(ColorPalette.GetColorAt(0));
+            mainDistributionElement.LineWidth = 2f;
+            mainDistributionElement.LineColor = ColorPalette.GetColorAt(0);
 
-            mainDistributionElement.ShowMarkers(false);
+            mainDistributionElement.ShowMarkers = false;
             this.plot.Series().Add(mainDistributionElement);
 
             // Set x-axis (default for main plot)
@@ -613,7 +613,7 @@ namespace App.Panels
             hAxisRange.SetMax((float)xMax + hAxisRange.GetStep());
             hAxisRange.SetMin((float)xMin - hAxisRange.GetStep());
             hAxisRange.SetLabel(Strings.GetResourceString("PlotTypeXLabel"));
-            this.plot.XAxis().SetRange(hAxisRange);
+            this.plot.XAxis().BindData(hAxisRange);
 
             // Set y-axis
             float functionMaxValue = getMaxYValue(this.selectedDistribution);
@@ -627,7 +627,7 @@ namespace App.Panels
             vAxisRange.SetMin(0f);
             vAxisRange.SetMax(yMaxValue * 1.2f);
             vAxisRange.SetLabel(this.plotTypeYLabel);
-            this.plot.YAxis().SetRange(vAxisRange);
+            this.plot.YAxis().BindData(vAxisRange);
 
             this.plot.Invalidate();
         }
@@ -873,12 +873,10 @@ namespace App.Panels
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DistributionForm2));
             this.SuspendLayout();
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1387, 754);
-            this.Icon = (System.Drawing.Icon)resources.GetObject(Strings.GetResourceString("FormIconResourceName"));
             this.MinimumSize = new System.Drawing.Size(1000, 800);
             this.Name = Strings.GetResourceString("FormName");
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

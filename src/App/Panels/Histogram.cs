@@ -191,11 +191,11 @@ namespace App.Panels
         /// Bars are converted from values to pixels with the chart's Scale and Anchor. Bar height
         /// is count times ValueScale, drawn upward from the anchor row.
         /// </summary>
-        protected override void DrawBars(Graphics gr, RenderContext cs, HorizontalAxis HA, VerticalAxis VA)
+        protected override void DrawItem(Graphics gr, RenderContext cs, HorizontalAxis HA, VerticalAxis VA)
         {
             if (Counts.Length == 0) return;
             SolidBrush sb = new SolidBrush(BarColor);
-            Single barwidth = BinWidth * cs.Scale.X;
+            Single barwidth = BinWidth * cs.Scale().X;
             Pen borderpen = GetBorderPen();
             // The loop runs to BinCount, so Counts must hold at least BinCount entries when the
             // properties are set directly.
@@ -203,9 +203,9 @@ namespace App.Panels
             {
                 Single stl = (Minimum + (i * BinWidth));
                 Single barheight = Counts[i] * ValueScale;
-                Single barleft = stl * cs.Scale.X + cs.Anchor.X;
-                Single bartop = cs.Anchor.Y - barheight * cs.Scale.Y;
-                RectangleF barrect = new RectangleF(barleft, bartop, barwidth, barheight * cs.Scale.Y);
+                Single barleft = stl * cs.Scale().X + cs.Anchor().X;
+                Single bartop = cs.Anchor().Y - barheight * cs.Scale().Y;
+                RectangleF barrect = new RectangleF(barleft, bartop, barwidth, barheight * cs.Scale().Y);
                 gr.FillRectangle(sb, barrect);
                 if (borderpen != null)
                 {
@@ -219,7 +219,7 @@ namespace App.Panels
         /// <summary>
         /// Draw the curve.
         /// </summary>
-        public override void FillBounds(Graphics gr, RectangleF chartRect)
+        public override void Render(Graphics gr, RectangleF chartRect)
         {
             // Fills the whole given rectangle with the bar style. Nothing is drawn before a
             // histogram has been built.
@@ -238,7 +238,7 @@ namespace App.Panels
             if (borderpen != null) borderpen.Dispose();
         }
 
-        public override PointF GetMinPoint(NumericRange ss)
+        public override PointF GetOffset(NumericRange ss)
         {
             if (Counts.Length == 0) return new PointF(Minimum, 0);
             // The Y extent is the count range times ValueScale, and the X extent is the data
@@ -247,7 +247,7 @@ namespace App.Panels
             return new PointF(Minimum, min);
         }
 
-        public override PointF GetMaxPoint(NumericRange ss)
+        public override PointF GetPosition(NumericRange ss)
         {
             if (Counts.Length == 0) return new PointF(Maximum, 0);
             Single max = (Single)Counts.Max() * ValueScale;

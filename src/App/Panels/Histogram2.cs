@@ -127,7 +127,7 @@ namespace App.Panels
             Bins = new HistogramBin[numberOfBuckets];
 
 
-            double p = 1f / numberOfBuckets;
+            double p = 1.0 / numberOfBuckets;
             Bins = new HistogramBin[numberOfBuckets];
 
             double min = DescriptiveSummary.Quantile(sortedData, 0);

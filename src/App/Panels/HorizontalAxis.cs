@@ -22,11 +22,11 @@ namespace App.Panels
         /// Draws minor dashed lines, then major lines, then the central axis line, stepping outward
         /// from the anchor in both directions at once.
         /// </summary>
-        protected override void DrawGridLines(Graphics gr)
+        protected override void DrawBody(Graphics gr)
         {
             RenderContext cs = plot;
-            PointF center = cs.Anchor;
-            RectangleF chartRect = cs.Bounds;
+            PointF center = cs.Anchor();
+            RectangleF chartRect = cs.Bounds();
             PointF left = new PointF(chartRect.X, center.Y);
             PointF right = new PointF(chartRect.Right, center.Y);
 
@@ -85,7 +85,7 @@ namespace App.Panels
                 counter++;
                 // Position 0 is drawn as a major line only when a border is shown; otherwise the
                 // solid central line drawn below takes its place.
-                if ((counter != 0) || (cs.ShowBorder))
+                if ((counter != 0) || (cs.ShowBorder()))
                 {
                     Single xShift = counter * length;
                     PointF tr = new PointF(center.X + xShift, chartRect.Y);
@@ -125,7 +125,7 @@ namespace App.Panels
                 }
             }
 
-            if (!(cs.ShowBorder))
+            if (!(cs.ShowBorder()))
             {
                 if (IsEnabled)
                 {
@@ -144,18 +144,18 @@ namespace App.Panels
         /// <summary>
         /// Draws the tick values under the axis line, then the axis caption, then the axis label.
         /// </summary>
-        protected override void DrawLabels2(Graphics gr)
+        protected override void DrawLabels(Graphics gr)
         {
             RenderContext cs = plot;
-            PointF center = cs.Anchor;
-            RectangleF chartRect = cs.Bounds;
+            PointF center = cs.Anchor();
+            RectangleF chartRect = cs.Bounds();
             // The test rectangle is widened by one pixel on each side so that ticks lying exactly
             // on an edge still get a label.
             RectangleF scaleRect = new RectangleF(chartRect.X - 1, chartRect.Y - 1, chartRect.Width + 2, chartRect.Height + 2);
             PointF topLabel = new PointF(chartRect.X, center.Y);
             // With a border the labels sit below the chart; without one they follow the axis line
             // through the anchor.
-            if (cs.ShowBorder) topLabel = new PointF(chartRect.X, chartRect.Bottom);
+            if (cs.ShowBorder()) topLabel = new PointF(chartRect.X, chartRect.Bottom);
             SolidBrush sb = cs.CreateTextBrush();
 
             PointF lastj = topLabel;
@@ -172,11 +172,11 @@ namespace App.Panels
                 if (scaleRect.Contains(tr))
                 {
                     String s = FormatValue(counter);
-                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont, 0, 0);
+                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 0, 0);
                     PointF ptr = new PointF(tr.X - (ms.Width / 2), topLabel.Y + primaryPenWidth);
                     // Without a border the label is clamped vertically into the chart, so it stays
                     // visible when the anchor lies outside or near an edge.
-                    if (!(cs.ShowBorder))
+                    if (!(cs.ShowBorder()))
                     {
                         ptr = new PointF(ptr.X, Math.Min(ptr.Y, chartRect.Bottom - ms.Height));
                         ptr = new PointF(ptr.X, Math.Max(ptr.Y, chartRect.Y));
@@ -184,35 +184,35 @@ namespace App.Panels
                     // Records the last label drawn so the axis label can later be moved clear of
                     // it.
                     lastj = ptr;
-                    gr.DrawString(s, cs.TitleFont, sb, ptr);
+                    gr.DrawString(s, cs.TitleFont(), sb, ptr);
                 }
 
                 if (scaleRect.Contains(tl))
                 {
                     String s = FormatValue(-counter);
-                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont, 0, 0);
+                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 0, 0);
                     PointF ptl = new PointF(tl.X - (ms.Width / 2), topLabel.Y + primaryPenWidth);
-                    if (!(cs.ShowBorder))
+                    if (!(cs.ShowBorder()))
                     {
                         ptl = new PointF(ptl.X, Math.Min(ptl.Y, chartRect.Bottom - ms.Height));
                         ptl = new PointF(ptl.X, Math.Max(ptl.Y, chartRect.Y));
                     }
                     lastj = ptl;
-                    gr.DrawString(s, cs.TitleFont, sb, ptl);
+                    gr.DrawString(s, cs.TitleFont(), sb, ptl);
                 }
                 run = ((tr.X <= chartRect.Right) || (tl.X >= chartRect.X));
             }
 
             //главное пояснение
             String common = Strings.cxv();
-            var cms = ImageExtensions.MeasureStringSize(common, cs.TitleFont, 0, 0);
+            var cms = ImageExtensions.MeasureStringSize(common, cs.TitleFont(), 0, 0);
             // The caption goes just left of the anchor, below the axis line.
             PointF cap = new PointF(center.X - cms.Width - primaryPenWidth - 2, center.Y + primaryPenWidth);
-            if (!(cs.ShowBorder))
+            if (!(cs.ShowBorder()))
             {
                 cap = new PointF(cap.X, Math.Min(cap.Y, chartRect.Bottom - cms.Height));
                 cap = new PointF(cap.X, Math.Max(cap.Y, chartRect.Y));
-                gr.DrawString(common, cs.TitleFont, sb, cap);
+                gr.DrawString(common, cs.TitleFont(), sb, cap);
             }
             else
             {
@@ -221,17 +221,17 @@ namespace App.Panels
                 // anchor lies within the widened chart rectangle.
                 if (scaleRect.Contains(center.X, chartRect.Bottom - primaryPenWidth))
                 {
-                    gr.DrawString(common, cs.TitleFont, sb, cap);
+                    gr.DrawString(common, cs.TitleFont(), sb, cap);
                 }
             }
 
             if (!String.IsNullOrEmpty(label))
             {
-                var tms = ImageExtensions.MeasureStringSize(label, cs.SubtitleFont, 0, 0);
+                var tms = ImageExtensions.MeasureStringSize(label, cs.SubtitleFont(), 0, 0);
                 PointF pt = new PointF(chartRect.Right - tms.Width - 16, center.Y + tms.Height);
-                if (cs.ShowBorder)
+                if (cs.ShowBorder())
                 {
-                    pt = new PointF(cs.Bounds.X + (cs.Bounds.Width / 2), topLabel.Y + cms.Height + 8);
+                    pt = new PointF(cs.Bounds().X + (cs.Bounds().Width / 2), topLabel.Y + cms.Height + 8);
                 }
                 else
                 {
@@ -252,7 +252,7 @@ namespace App.Panels
 
                 }
 
-                gr.DrawString(label, cs.SubtitleFont, sb, pt);
+                gr.DrawString(label, cs.SubtitleFont(), sb, pt);
             }
 
             sb.Dispose();
@@ -262,38 +262,38 @@ namespace App.Panels
         /// Converts a pixel X into a value: the distance from the anchor divided by pixels per
         /// unit.
         /// </summary>
-        public override float ValueToPosition(Single x)
+        public override float ValueToPixel(Single x)
         {
-            return ((x - plot.Anchor.X) / GetPixelsPerUnit());
+            return ((x - plot.Anchor().X) / GetPixelsPerUnit());
         }
 
-        public override void ApplyScale(NumericRange settings)
+        public override void BindData(NumericRange settings)
         {
             label = settings.GetLabel();
             // length is the pixel width of one major step and never drops below 1. Example: a 400
             // px width with 8 steps gives 50 px per step.
-            length = Math.Max(1, plot.Bounds.Width / settings.GetStepCountExact());
+            length = Math.Max(1, plot.Bounds().Width / settings.GetStepCountExact());
             valuePerTick = settings.GetStep();
             // Places the anchor, the pixel X of value zero, so that the range minimum lands on the
             // left edge. It may fall outside the chart.
-            Single shift = plot.Bounds.X - (GetPixelsPerUnit() * settings.GetMin());
-            plot.Anchor = new PointF(shift, plot.Anchor.Y);
+            Single shift = plot.Bounds().X - (GetPixelsPerUnit() * settings.GetMin());
+            plot.Anchor(new PointF(shift, plot.Anchor().Y));
         }
 
         /// <summary>
-        /// Builds the inverse of ApplyScale, reading the visible range back from the current anchor
+        /// Builds the inverse of BindData, reading the visible range back from the current anchor
         /// and step size.
         /// </summary>
-        public override NumericRange CreateScale()
+        public override NumericRange GetData()
         {
             NumericRange getSettings = new NumericRange(Strings.crv(), -2, 8, 1);
             getSettings.SetLabel(label);
             getSettings.SetStep((Single)Math.Round(valuePerTick, 5));
-            Single start = (plot.Bounds.X - plot.Anchor.X) / GetPixelsPerUnit();
+            Single start = (plot.Bounds().X - plot.Anchor().X) / GetPixelsPerUnit();
             getSettings.SetMin((Single)Math.Round(start, 4, MidpointRounding.AwayFromZero));
             // The maximum is the number of steps across the width times the value per step, added
             // to the start. Example: 400/50 = 8 steps of 0.5 from -1 gives 3.
-            Single finish = ((plot.Bounds.Width / length) * valuePerTick) + start;
+            Single finish = ((plot.Bounds().Width / length) * valuePerTick) + start;
             getSettings.SetMax((Single)Math.Round(finish, 4, MidpointRounding.AwayFromZero));
             return getSettings;
         }
@@ -301,11 +301,11 @@ namespace App.Panels
         /// <summary>
         /// Reserves room for one tick-label line, 16 px of padding and one subtitle line plus 2 px.
         /// </summary>
-        public override float GetRequiredHeight()
+        public override float GetSize()
         {
             String s = Strings.cxv();
-            var ms = ImageExtensions.MeasureStringSize(s, plot.TitleFont, 0, 0);
-            var cap = ImageExtensions.MeasureStringSize(s, plot.SubtitleFont, 0, 0);
+            var ms = ImageExtensions.MeasureStringSize(s, plot.TitleFont(), 0, 0);
+            var cap = ImageExtensions.MeasureStringSize(s, plot.SubtitleFont(), 0, 0);
             return ms.Height + 16 + (cap.Height + 2);
         }
     }

@@ -113,7 +113,7 @@ namespace App.Panels
             // comes from the Paint event arguments.
             g.Dispose();
         }
-        public override void Refresh2()
+        public override void Refresh()
         {
             // Returning early keeps a closed or never-built host from being drawn.
             if (this.HostControl == null || this.HostControl.IsDisposed)

@@ -111,7 +111,7 @@ namespace App.Panels
             this.HostControl.Height = ItemHeight;
             g.Dispose();
         }
-        public override void Refresh2()
+        public override void Refresh()
         {
             // Unlike ImageLabel, there is no check for a null or disposed host before drawing.
             HostControl.Invalidate();

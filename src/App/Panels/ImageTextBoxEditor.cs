@@ -33,7 +33,7 @@ namespace App.Panels
             InitializeField(true);
         }
 
-        protected override void PaintContent(Graphics graphics, int left, int top, int width)
+        protected override void PositionField(Graphics graphics, int left, int top, int width)
         {
             int size = this.imageSize;
             // The picture slot is imageSize pixels wide at the right end of the width given.

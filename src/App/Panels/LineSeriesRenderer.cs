@@ -148,7 +148,7 @@ namespace App.Panels {
         /// <param name="context">绘图区的坐标变换信息</param>
         /// <param name="xAxis">横轴</param>
         /// <param name="yAxis">纵轴</param>
-        protected override void DrawSeries(Graphics g,
+        protected override void DrawItem(Graphics g,
                                                     RenderContext context,
                                                     HorizontalAxis xAxis, VerticalAxis yAxis) {
             // Draws one series: each finite point is mapped to screen space, its marker is drawn
@@ -180,8 +180,8 @@ namespace App.Panels {
                 if (float.IsInfinity(x) || float.IsNaN(x) || float.IsInfinity(y) || float.IsNaN(y)) continue;
                 // Screen X = x * Scale.X + Anchor.X; for example x = 2, Scale.X = 50 and Anchor.X
                 // = 40 give 140 px.
-                float fiScreenX = x * context.Scale.X + context.Anchor.X;
-                float fiScreenY = context.Anchor.Y - y * context.Scale.Y;// 图像坐标与通常数值坐标的 Y 轴正方向相反
+                float fiScreenX = x * context.Scale().X + context.Anchor().X;
+                float fiScreenY = context.Anchor().Y - y * context.Scale().Y;// 图像坐标与通常数值坐标的 Y 轴正方向相反
                 // A finite value can still overflow to infinity once multiplied by a large scale,
                 // so the mapped pixel is checked again.
                 if (float.IsInfinity(fiScreenX) || float.IsNaN(fiScreenX) || float.IsInfinity(fiScreenY) || float.IsNaN(fiScreenY)) continue;
@@ -193,7 +193,7 @@ namespace App.Panels {
                             this.markerSize + this.markerBorderWidth, this.markerSize + this.markerBorderWidth);
                         // Markers that would stick out of the plot area are skipped, but their
                         // point is still kept for the line.
-                        if (context.Bounds.Contains(rect)) {
+                        if (context.Bounds().Contains(rect)) {
                             // The border is a larger filled disc with the fill disc painted over
                             // it, so the visible ring is markerBorderWidth / 2 wide on each side.
                             g.FillEllipse(sbMarkerStroke, rect);
@@ -230,7 +230,7 @@ namespace App.Panels {
         /// </summary>
         /// <param name="g">GDI+ 图形图像工具集</param>
         /// <param name="plgBound">外边界</param>
-        public override void DrawLegendSymbol(Graphics g, RectangleF plgBound) {
+        public override void Render(Graphics g, RectangleF plgBound) {
             SolidBrush sbMarkerFill = new SolidBrush(this.markerColor);
             SolidBrush sbMarkerStroke = new SolidBrush(this.markerBorderColor);
             Pen pnLineStroke = new Pen(this.lineColor, this.lineWidth);
@@ -268,7 +268,7 @@ namespace App.Panels {
         /// </summary>
         /// <param name="vtCoordMapper">坐标数据范围</param>
         /// <returns>线条的最小 X、Y 坐标</returns>
-        public override PointF GetMinPoint(NumericRange vtCoordMapper) {
+        public override PointF GetOffset(NumericRange vtCoordMapper) {
             List<PointF> points = this.GetPoints(vtCoordMapper);
             // Starts at float.MaxValue, so with no points the result is (MaxValue, MaxValue).
             // Math.Min passes NaN through, so one NaN coordinate makes that axis minimum NaN.
@@ -285,11 +285,11 @@ namespace App.Panels {
         /// </summary>
         /// <param name="vtCoordMapper">坐标数据范围</param>
         /// <returns>线条的最大 X、Y 坐标</returns>
-        public override PointF GetMaxPoint(NumericRange vtCoordMapper) {
+        public override PointF GetPosition(NumericRange vtCoordMapper) {
             List<PointF> points = this.GetPoints(vtCoordMapper);
             // float.MinValue is the most negative float, so with no points the result is
             // (MinValue, MinValue). A NaN coordinate carries through Math.Max the same way as in
-            // GetMinPoint.
+            // GetOffset.
             float maxX = float.MinValue, maxY = float.MinValue;
             foreach (PointF point in points) {
                 maxX = Math.Max(maxX, point.X);

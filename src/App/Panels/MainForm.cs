@@ -62,6 +62,9 @@ namespace App.Panels
 
         void MainForm_Load(object sender, EventArgs e)
         {
+            // Lays out the bars once the controls are in place; a window that is not maximised
+            // at show (no window manager) gets no later Resize.
+            MainForm_Resize(sender, e);
             // Removes column 0 before any archive is loaded, so a restored archive is added to an
             // emptied sheet.
             DataSheetPanel.GetInstance().RemoveSheetColumn(0);
@@ -241,14 +244,14 @@ namespace App.Panels
         {
             DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
             {
-                ChartHelper.ShowCandlestick(column);
+                ChartHelper.ShowBoxPlot(column);
             }, 5);
         }
         void ShowCdf()
         {
             DataSheetPanel.GetInstance().ShowColumnPicker(delegate (Column column)
             {
-                ChartHelper.ShowCdf(column);
+                ChartHelper.ShowEmpiricalCdf(column);
             }, 5);
         }
 
@@ -362,8 +365,8 @@ namespace App.Panels
         }
         void ShowOptions()
         {
-            OptionsDialog dialog = new OptionsDialog();
-            dialog.ShowOptions();
+            ModalOptions dialog = new ModalOptions();
+            dialog.ShowPage(ModalOptions.GeneralPage);
         }
 
         // -- Help

@@ -52,11 +52,11 @@ namespace App.Panels
                     TabBar.TabStyle.BACKGROUND, Color.WhiteSmoke, ThemeColors2.DarkGrayShade, false);
                 tabBar.DefaultColor = ThemeColors2.MutedGridColor;
                 toolTip = new ToolTip();
-                tabBar.AddTab(Strings.dks(), PdfTab_Click, tab, null).lo(toolTip, Strings.dkt());
-                tabBar.AddTab(Strings.dku(), CdfTab_Click, tab, null).lo(toolTip, Strings.dkv());
-                tabBar.AddTab(Strings.dkw(), SurvivalTab_Click, tab, null).lo(toolTip, Strings.dkx());
-                tabBar.AddTab(Strings.dky(), HazardTab_Click, tab, null).lo(toolTip, Strings.dkz());
-                tabBar.AddTab(Strings.dla(), CumulativeHazardTab_Click, tab, null).lo(toolTip, Strings.dlb());
+                tabBar.AddTab(Strings.dks(), PdfTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkt());
+                tabBar.AddTab(Strings.dku(), CdfTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkv());
+                tabBar.AddTab(Strings.dkw(), SurvivalTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkx());
+                tabBar.AddTab(Strings.dky(), HazardTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkz());
+                tabBar.AddTab(Strings.dla(), CumulativeHazardTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dlb());
                 Controls.Add(tabBar.Strip);
             }
             BackColor = ThemeColors2.SuccessColor;
@@ -159,19 +159,19 @@ namespace App.Panels
             t.graph = graph;
             graph.ZoomMode(Graph.GraphZoomMode.XAxis);
             graph.PanMode(Graph.GraphPanMode.XAxis);
-            graph.XAxis().anc(false);
-            graph.XAxis().amx(false);
-            graph.YAxis().anc(false);
-            graph.YAxis().amx(false);
-            graph.XAxis().anc(Strings.dlh());
+            graph.XAxis().IsVisible = false;
+            graph.XAxis().IsEnabled = false;
+            graph.YAxis().IsVisible = false;
+            graph.YAxis().IsEnabled = false;
+            graph.XAxis().Label = Strings.dlh();
             graph.PreserveAspect(true);
-            graph.Annotations().aqs(true);
-            graph.Annotations().aqs(Color.White);
-            graph.Annotations().aqt(Color.Black);
-            graph.YAxis().anc(new NumericRange(Strings.crv(), 0, 1, 0.2f));
-            graph.XAxis().anc(new NumericRange(Strings.dlh(), 0, 6, 0.1f));
+            graph.Annotations().IsVisible(true);
+            graph.Annotations().BackColor(Color.White);
+            graph.Annotations().BorderColor(Color.Black);
+            graph.YAxis().BindData(new NumericRange(Strings.crv(), 0, 1, 0.2f));
+            graph.XAxis().BindData(new NumericRange(Strings.dlh(), 0, 6, 0.1f));
             graph.SettingsRequested = ShowGraphSettings;
-            ChartHelper.bpr(graph);
+            ChartHelper.ApplyStyle(graph);
             chartPanel.Controls.Add(graph);
         }
 
@@ -332,9 +332,9 @@ namespace App.Panels
                     }
                     series.Text(label);
                     series.SetStep(0.01f);
-                    series.LineWidth(2f);
-                    series.LineColor(card.GetColor());
-                    series.ShowMarkers(false);
+                    series.LineWidth = 2f;
+                    series.LineColor = card.GetColor();
+                    series.ShowMarkers = false;
                     graph.Series().Add(series);
                 }
             }
@@ -344,13 +344,13 @@ namespace App.Panels
             yRange.SetMin(0f);
             yRange.SetMax(maxValue);
             yRange.SetLabel(axisTitle);
-            graph.YAxis().anc(yRange);
+            graph.YAxis().BindData(yRange);
             var xRange = NumericRange.CreateFromRange(l, r, 8, false);
             // Only the lower x bound is pinned to the data; the upper bound stays as
             // CreateFromRange chose it.
             xRange.SetMin(l);
             xRange.SetLabel(Strings.dlh());
-            graph.XAxis().anc(xRange);
+            graph.XAxis().BindData(xRange);
             graph.Invalidate();
         }
 
@@ -384,12 +384,10 @@ namespace App.Panels
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DistributionForm));
             this.SuspendLayout();
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1078, 744);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject(Strings.dlq())));
             this.MinimumSize = new System.Drawing.Size(1000, 600);
             this.Name = Strings.dmq();
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -442,7 +440,7 @@ namespace App.Panels
 
         private void ShowGraphSettings()
         {
-            ChartHelper.bpr(graph, null, null);
+            ChartHelper.ShowSettings(graph, null, null);
         }
 
         /// <summary>

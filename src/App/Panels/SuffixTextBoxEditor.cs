@@ -40,7 +40,7 @@ namespace App.Panels
             return this.InputControl as TextBox;
         }
 
-        protected override void PaintContent(Graphics graphics, int left, int top, int width)
+        protected override void PositionField(Graphics graphics, int left, int top, int width)
         {
             // Disposed only at the end, so an exception before then leaves the brush undisposed.
             Brush brush = new SolidBrush(Color.LightGray);

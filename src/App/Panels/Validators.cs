@@ -18,7 +18,7 @@ namespace App.Panels
         {
             this.pattern = pattern;
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             // Active turns on trimming of surrounding whitespace before the check; a null value
             // throws here or in the match.
@@ -66,7 +66,7 @@ namespace App.Panels
             minLength = minimum;
             maxLength = maximum;
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -112,7 +112,7 @@ namespace App.Panels
             this.maxValue = maximum;
             this.inclusive = inclusive;
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -158,7 +158,7 @@ namespace App.Panels
             this.minimum = minimum;
             this.inclusive = inclusive;
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -200,7 +200,7 @@ namespace App.Panels
             this.inclusive = inclusive;
         }
 
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -236,7 +236,7 @@ namespace App.Panels
         {
 
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -265,7 +265,7 @@ namespace App.Panels
         {
 
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -291,7 +291,7 @@ namespace App.Panels
         {
 
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -317,7 +317,7 @@ namespace App.Panels
         {
 
         }
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {
@@ -350,7 +350,7 @@ namespace App.Panels
             this.invert = invert;
         }
 
-        public override bool Validate(string value)
+        public override bool IsValid(string value)
         {
             if (this.Active)
             {

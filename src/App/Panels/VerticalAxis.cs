@@ -24,11 +24,11 @@ namespace App.Panels
         /// Mirrors the horizontal grid drawing with rows. Screen Y grows downward, so positive
         /// values are drawn at center.Y minus the shift.
         /// </summary>
-        protected override void DrawGridLines(Graphics gr)
+        protected override void DrawBody(Graphics gr)
         {
             RenderContext cs = plot;
-            PointF center = cs.Anchor;
-            RectangleF chartRect = cs.Bounds;
+            PointF center = cs.Anchor();
+            RectangleF chartRect = cs.Bounds();
             PointF top = new PointF(center.X, chartRect.Y);
             PointF bottom = new PointF(center.X, chartRect.Bottom);
             Pen pSolid = CreatePrimaryPen();
@@ -78,7 +78,7 @@ namespace App.Panels
             while ((run) && (counter < 10000))
             {
                 counter++;
-                if ((counter != 0) || (cs.ShowBorder))
+                if ((counter != 0) || (cs.ShowBorder()))
                 {
                     // The variable is named xShift, but it is a vertical offset of one major step
                     // length per counter.
@@ -117,7 +117,7 @@ namespace App.Panels
                 }
             }
 
-            if (!(cs.ShowBorder))
+            if (!(cs.ShowBorder()))
             {
                 if (IsEnabled)
                 {
@@ -137,16 +137,16 @@ namespace App.Panels
         /// Draws value labels to the left of the axis line, the caption, then the axis label
         /// rotated by -90 degrees.
         /// </summary>
-        protected override void DrawLabels3(Graphics gr)
+        protected override void DrawLabels(Graphics gr)
         {
             RenderContext cs = plot;
-            PointF center = cs.Anchor;
-            RectangleF chartRect = cs.Bounds;
+            PointF center = cs.Anchor();
+            RectangleF chartRect = cs.Bounds();
             RectangleF scaleRect = new RectangleF(chartRect.X - 1, chartRect.Y - 1, chartRect.Width + 2, chartRect.Height + 2);
             PointF lefttLabel = new PointF(center.X, chartRect.Y);
             // With a border the labels sit left of the chart; without one they sit left of the
             // anchor line.
-            if (cs.ShowBorder) lefttLabel = new PointF(chartRect.Left, chartRect.Y);
+            if (cs.ShowBorder()) lefttLabel = new PointF(chartRect.Left, chartRect.Y);
             RectangleF maxwidthlabel = new RectangleF(lefttLabel, new SizeF(0, 0));
             SolidBrush sb = cs.CreateTextBrush();
 
@@ -164,11 +164,11 @@ namespace App.Panels
                     String s = FormatValue(counter);
                     // Labels are measured with the extra arguments 2, 0, unlike the caption, which
                     // uses 0, 0.
-                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont, 2, 0);
+                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 2, 0);
                     PointF lrl = new PointF(lefttLabel.X - ms.Width - primaryPenWidth - 2, rl.Y - ms.Height / 2);
                     // Without a border the label X is clamped into the chart so it stays visible
                     // when the anchor line is off-screen.
-                    if (!(cs.ShowBorder))
+                    if (!(cs.ShowBorder()))
                     {
                         lrl = new PointF(Math.Min(lrl.X, chartRect.Right - ms.Width - primaryPenWidth), lrl.Y);
                         lrl = new PointF(Math.Max(lrl.X, chartRect.X), lrl.Y);
@@ -176,36 +176,36 @@ namespace App.Panels
                     // Keeps the widest label width seen so far, at the last label's position, so
                     // the rotated axis label can be placed clear of all the labels.
                     maxwidthlabel = new RectangleF(lrl, new SizeF(Math.Max(ms.Width, maxwidthlabel.Width), ms.Height));
-                    gr.DrawString(s, cs.TitleFont, sb, lrl);
+                    gr.DrawString(s, cs.TitleFont(), sb, lrl);
                 }
 
                 if (scaleRect.Contains(ll))
                 {
                     String s = FormatValue(-counter);
-                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont, 2, 0);
+                    var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 2, 0);
                     PointF lll = new PointF(lefttLabel.X - ms.Width - primaryPenWidth - 2, ll.Y - ms.Height / 2);
-                    if (!(cs.ShowBorder))
+                    if (!(cs.ShowBorder()))
                     {
                         lll = new PointF(Math.Min(lll.X, chartRect.Right - ms.Width - primaryPenWidth), lll.Y);
                         lll = new PointF(Math.Max(lll.X, chartRect.X), lll.Y);
                     }
                     maxwidthlabel = new RectangleF(lll, new SizeF(Math.Max(ms.Width, maxwidthlabel.Width), ms.Height));
-                    gr.DrawString(s, cs.TitleFont, sb, lll);
+                    gr.DrawString(s, cs.TitleFont(), sb, lll);
                 }
                 run = ((rl.Y >= chartRect.Y) || (ll.Y <= chartRect.Bottom));
             }
 
             //главное пояснение
             String common = Strings.cxv();
-            var cms = ImageExtensions.MeasureStringSize(common, cs.TitleFont, 0, 0);
-            if (cs.ShowBorder)
+            var cms = ImageExtensions.MeasureStringSize(common, cs.TitleFont(), 0, 0);
+            if (cs.ShowBorder())
             {
                 // The caption is drawn only with a border, left of the chart and centred on the
                 // anchor row, and only if that row is inside the chart.
-                PointF cap = new PointF(cs.Bounds.X - primaryPenWidth - cms.Width - 2, center.Y - (cms.Height / 2));
+                PointF cap = new PointF(cs.Bounds().X - primaryPenWidth - cms.Width - 2, center.Y - (cms.Height / 2));
                 if (chartRect.Contains(new PointF(lefttLabel.X, cap.Y)))
                 {
-                    gr.DrawString(common, cs.TitleFont, sb, cap);
+                    gr.DrawString(common, cs.TitleFont(), sb, cap);
                 }
             }
 
@@ -215,13 +215,13 @@ namespace App.Panels
 
             if (!String.IsNullOrEmpty(label))
             {
-                var tms = ImageExtensions.MeasureStringSize(label, cs.SubtitleFont, 0, 0);
+                var tms = ImageExtensions.MeasureStringSize(label, cs.SubtitleFont(), 0, 0);
                 // pt is the centre of the label before rotation. The label's width runs vertically
                 // after rotation, so half of it is added to Y to keep the top inside.
                 PointF pt = new PointF(center.X - (maxwidthlabel.Width) - (tms.Height * 0.5f), chartRect.Y + tms.Width / 2 + 16);
-                if (cs.ShowBorder)
+                if (cs.ShowBorder())
                 {
-                    pt = new PointF(cs.Bounds.X - valueCaption + (tms.Height / 2) + 8, cs.Bounds.Y + (cs.Bounds.Height / 2));
+                    pt = new PointF(cs.Bounds().X - valueCaption + (tms.Height / 2) + 8, cs.Bounds().Y + (cs.Bounds().Height / 2));
                 }
                 else
                 {
@@ -252,7 +252,7 @@ namespace App.Panels
                 GraphicsState state = gr.Save();
                 gr.MultiplyTransform(mtx);
 
-                gr.DrawString(label, cs.SubtitleFont, sb, ptr);
+                gr.DrawString(label, cs.SubtitleFont(), sb, ptr);
                 gr.Restore(state);
 
                 mtx.Dispose();
@@ -260,30 +260,30 @@ namespace App.Panels
             sb.Dispose();
         }
 
-        public override float ValueToPosition(Single y)
+        public override float ValueToPixel(Single y)
         {
             // Screen Y is inverted: values above the anchor have a smaller pixel Y.
-            return ((plot.Anchor.Y - y) / GetPixelsPerUnit());
+            return ((plot.Anchor().Y - y) / GetPixelsPerUnit());
         }
 
-        public override void ApplyScale(NumericRange settings)
+        public override void BindData(NumericRange settings)
         {
             label = settings.GetLabel();
-            length = Math.Max(1, plot.Bounds.Height / settings.GetStepCountExact());
+            length = Math.Max(1, plot.Bounds().Height / settings.GetStepCountExact());
             valuePerTick = settings.GetStep();
             // Places the anchor so the range minimum lands on the bottom edge. Example: a minimum
             // of -2 at 20 px per unit puts the anchor 40 px above the bottom.
-            Single shift = plot.Bounds.Bottom + (GetPixelsPerUnit() * settings.GetMin());
-            plot.Anchor = new PointF(plot.Anchor.X, shift);
+            Single shift = plot.Bounds().Bottom + (GetPixelsPerUnit() * settings.GetMin());
+            plot.Anchor(new PointF(plot.Anchor().X, shift));
         }
 
-        public override NumericRange CreateScale()
+        public override NumericRange GetData()
         {
             NumericRange getSettings = new NumericRange(Strings.crv(), -2, 8, 1);
             getSettings.SetLabel(label);
-            Single start = (plot.Anchor.Y - plot.Bounds.Bottom) / GetPixelsPerUnit();
+            Single start = (plot.Anchor().Y - plot.Bounds().Bottom) / GetPixelsPerUnit();
             getSettings.SetMin((Single)Math.Round(start, 4, MidpointRounding.AwayFromZero));
-            Single finish = ((plot.Bounds.Height / length) * valuePerTick) + start;
+            Single finish = ((plot.Bounds().Height / length) * valuePerTick) + start;
             getSettings.SetMax((Single)Math.Round(finish, 4, MidpointRounding.AwayFromZero));
             getSettings.SetStep((Single)Math.Round(valuePerTick, 5));
             return getSettings;
@@ -293,12 +293,12 @@ namespace App.Panels
         /// Reserves room for the widest expected tick label, 16 px of padding and the height of the
         /// rotated caption line.
         /// </summary>
-        public override float GetRequiredWidth()
+        public override float GetSize()
         {
             Single right = 0;
             String s = Strings.cxv();
-            var ms = ImageExtensions.MeasureStringSize(Strings.dpk(), plot.TitleFont, 0, 0);
-            var cap = ImageExtensions.MeasureStringSize(s, plot.SubtitleFont, 0, 0);
+            var ms = ImageExtensions.MeasureStringSize(Strings.dpk(), plot.TitleFont(), 0, 0);
+            var cap = ImageExtensions.MeasureStringSize(s, plot.SubtitleFont(), 0, 0);
             return right + ms.Width + 16 + cap.Height;
         }
     }

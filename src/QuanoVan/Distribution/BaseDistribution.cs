@@ -484,12 +484,11 @@ namespace QuanoVan.Distribution {
             double res = 0;
             Histogram2 binnData = new Histogram2(sortedData, binSize, method);
             binnData.Compact();
-            // Indexes up to the requested binSize after Compact; this assumes that many bins
-            // remain.
-            for (int i = 0; i < binSize; i++) {
-                HistogramBin bindProp = binnData.Bins()[i];
-                double dataFreq = bindProp.Count();
-                double normalFreq = N * (CDF(bindProp.Upper()) - CDF(bindProp.Lower()));
+            // Compact may have merged bins, so the loop runs over the bins that remain.
+            for (int i = 0; i < binnData.BinCount; i++) {
+                HistogramBin bindProp = binnData.Bins[i];
+                double dataFreq = bindProp.Count;
+                double normalFreq = N * (CDF(bindProp.Upper) - CDF(bindProp.Lower));
                 // Bins with zero expected frequency contribute infinity or NaN.
                 res += Math.Pow(dataFreq - normalFreq, 2) / normalFreq;
             }

@@ -8,7 +8,7 @@ namespace QuanoVan.Distribution {
   using MathNet.Numerics.LinearAlgebra.Double;
   using MathNet.Numerics.Optimization;
   using MathNet.Numerics.Statistics;
-  using QuanoVan.UI;
+  using Constants = QuanoVan.UI.Constants;
   using System;
   using System.Linq;
   using System.Runtime.CompilerServices;
@@ -316,8 +316,8 @@ namespace QuanoVan.Distribution {
       DescriptiveStatistics stats = new DescriptiveStatistics(data);
 
 
-      // {this._lower, shape1, shape2, this._upper}
-      return new double[] { stats.Minimum - 2,  4,  5, stats.Maximum + 2 };
+      // {this._lower, shape1, shape2, this._upper}; the upper start stays inside its fit bounds
+      return new double[] { stats.Minimum - 2,  4,  5, stats.Maximum + Math.Min(2, (stats.Maximum - stats.Minimum) / 2) };
     }
 
     /// <summary>

@@ -116,7 +116,7 @@ namespace QuanoVan.Distribution
         /// </summary>
         public override FitResult FitByMaxLikelihood(double[] data)
         {
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             double mean = stat.Mean;
             double variance = stat.Variance;
             Func<double, Tuple<double, double>> fn = (double shape) =>

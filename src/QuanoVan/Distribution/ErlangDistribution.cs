@@ -7,7 +7,7 @@ namespace QuanoVan.Distribution {
   using MathNet.Numerics.LinearAlgebra;
   using MathNet.Numerics.LinearAlgebra.Double;
   using MathNet.Numerics.Optimization;
-  using QuanoVan.UI;
+  using Constants = QuanoVan.UI.Constants;
   using System;
   using System.Collections.Generic;
   using System.Linq;

@@ -193,7 +193,7 @@ namespace QuanoVan.Distribution
 
         protected override double[] GetFitParametersUpperBound(double[] data)
         {
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             double num = 100000.0;
             if (!HasLocationParameter())
             {

@@ -8,7 +8,7 @@ namespace QuanoVan.Distribution {
   using MathNet.Numerics.LinearAlgebra.Double;
   using MathNet.Numerics.Optimization;
   using MathNet.Numerics.Statistics;
-  using QuanoVan.UI;
+  using Constants = QuanoVan.UI.Constants;
   using System;
   using System.Collections.Generic;
   using System.Linq;

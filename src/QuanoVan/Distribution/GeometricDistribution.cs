@@ -71,8 +71,9 @@ namespace QuanoVan.Distribution
         public override FitResult Fit(double[] data, string method)
         {
             var n = (float)data.Count();
-            // Probability becomes count over sum. All-zero data divides by zero.
-            Probability = n / data.Sum();
+            // Probability becomes count over count plus sum, the estimate for failures counted
+            // before the first success.
+            Probability = n / (n + data.Sum());
             return new FitResult(true, Strings.djd(), null);
         }
         public override double InverseCDF(double p)

@@ -86,7 +86,7 @@ namespace QuanoVan.Distribution
 
         protected override double[] GetInitialParameters(double[] data)
         {
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             double num = stat.StandardDeviation * Math.Sqrt(6.0) / Math.PI;
             // Moment start: Scale = sd * sqrt(6) / pi, and Location is the mean plus gamma *
             // Scale.

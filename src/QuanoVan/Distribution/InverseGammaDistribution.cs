@@ -185,9 +185,9 @@ namespace QuanoVan.Distribution
             };
 
             NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
-            // Newton iteration starts at shape 10; convergence depends on that start and on
-            // MaximumIteration.
-            double newShape = tr.FindRoot(derivative, 10);
+            // Newton iteration starts at the current shape; the equation is concave and increasing,
+            // so a start below the root converges.
+            double newShape = tr.FindRoot(derivative, Shape);
 
             // Scale is set before Shape from the same newShape, so both come from the one root.
             Scale = newShape * count / invSum;

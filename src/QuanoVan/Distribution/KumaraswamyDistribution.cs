@@ -208,7 +208,7 @@ namespace QuanoVan.Distribution
                 return lowerBounds;
             }
 
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             // Here epsilon uses half the range, while the upper-bound method uses the full range.
             double range = (stat.Maximum - stat.Minimum) / 2;
             // The offset is capped at 1e-4 and shrinks to a thousandth of the spread for narrow
@@ -234,7 +234,7 @@ namespace QuanoVan.Distribution
                 return upperBounds;
             }
 
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             double range = stat.Maximum - stat.Minimum;
             double epsilon = Math.Min(1e-4, range / 1000);
 
@@ -249,13 +249,13 @@ namespace QuanoVan.Distribution
 
         protected override double[] GetInitialParameters(double[] data)
         {
-            var stat = new DescriptiveStatistics(data, throwOnBadData: false);
+            var stat = new DescriptiveStatistics(data);
             return new[]
             {
                 stat.Minimum - 2,
                 4d,
                 5d,
-                stat.Maximum + 2
+                stat.Maximum + Math.Min(2, stat.Maximum - stat.Minimum)
             };
         }
 

@@ -1,0 +1,7 @@
+namespace App.Panels
+{
+    partial class StatusIndicator
+    {
+        private ImageLabelPlain statusLabel;
+    }
+}

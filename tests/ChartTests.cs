@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using App.Backup;
+using App.Panels;
+using ChartData;
+using Charting;
+using Xunit;
+
+namespace QuanoVan.Tests
+{
+    public class ChartTests
+    {
+        static Column ColumnOf(params double[] values)
+        {
+            var column = new Table("t").AddColumn("c", "c");
+            foreach (var v in values) column.Values().Add(v.ToString());
+            return column;
+        }
+
+        // Runs the chart job and returns the graph of the ChartForm it opened.
+        static GraphControl Chart(Action<Column> show, Column column)
+        {
+            int before = Application.OpenForms.OfType<ChartForm>().Count();
+            show(column);
+            var forms = Application.OpenForms.OfType<ChartForm>().ToList();
+            Assert.Equal(before + 1, forms.Count);
+            var form = forms.Last();
+            var graph = form.Graph;
+            form.Close();
+            return graph;
+        }
+
+        [Fact]
+        public void HistogramHasSturgesBinsAndCounts()
+        {
+            // 16 values give 1 + log2(16) = 5 bins of width 3 over 1..16.
+            var graph = Chart(ChartHelper.ShowHistogram, ColumnOf(Enumerable.Range(1, 16).Select(i => (double)i).ToArray()));
+            var histogram = (Histogram)graph.Series().Single();
+            Assert.Equal(5, histogram.BinCount);
+            Assert.Equal(3f, histogram.BinWidth);
+            Assert.Equal(new[] { 3, 3, 3, 3, 4 }, histogram.Counts);
+        }
+
+        [Fact]
+        public void BoxPlotQuartilesAndWhiskersMatchDescriptiveSummary()
+        {
+            double[] values = { 9, 2, 7, 1, 100, 4, 3, 6, 5, 8 };
+            var summary = new DescriptiveSummary(values.OrderBy(v => v).ToArray());
+            var series = Chart(ChartHelper.ShowBoxPlot, ColumnOf(values)).Series().Cast<PointSeries>().ToList();
+            Assert.Equal(new[] { summary.FirstQuartile(), summary.ThirdQuartile() }.Select(v => (float)v), series[0].GetYValues().Distinct());
+            Assert.Equal((float)summary.Median(), series[1].GetYValues().Distinct().Single());
+            // Whiskers end at the furthest values inside 1.5 IQR of the box; 100 is an outlier.
+            Assert.Equal(1f, series[2].Points[0].Y);
+            Assert.Equal(9f, series[3].Points[0].Y);
+            Assert.Equal(new[] { 100f }, series[4].GetYValues());
+        }
+
+        [Fact]
+        public void EmpiricalCdfStepsAreSortedValuesAtIOverN()
+        {
+            var steps = (StepLineSeries)Chart(ChartHelper.ShowEmpiricalCdf, ColumnOf(3, 1, 4, 2)).Series().Single();
+            Assert.Equal(new[] { 1f, 2f, 3f, 4f }, steps.GetXValues());
+            Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, steps.GetYValues());
+        }
+
+        [Theory]
+        [InlineData(new double[0])]
+        [InlineData(new double[] { 5, 5, 5 })]
+        public void EmptyOrConstantColumnShowsAMessage(double[] values)
+        {
+            int charts = Application.OpenForms.OfType<ChartForm>().Count();
+            var messages = new List<string>();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                foreach (var dialog in Application.OpenForms.OfType<ModalDialog>().ToList())
+                {
+                    messages.Add(dialog.Text);
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            ChartHelper.ShowHistogram(ColumnOf(values));
+            timer.Dispose();
+            Assert.Single(messages);
+            Assert.Equal(charts, Application.OpenForms.OfType<ChartForm>().Count());
+        }
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Panels;
+using QuanoVan.Data;
+using QuanoVan.Distribution;
+using Xunit;
+
+namespace QuanoVan.Tests
+{
+    public class CoreTests
+    {
+        // Parameters each catalogue entry's sample is drawn from; the fit starts from the
+        // catalogue's own values.
+        static readonly Dictionary<string, string> Drawn = new Dictionary<string, string>
+        {
+            ["Bernoulli"] = "Probability=0.3", ["Beta"] = "Lower=1 Shape1=2 Shape2=5 Upper=4",
+            ["Binomial"] = "Probability=0.3 Trial=20", ["Birnbaum-Saunders"] = "Shape=0.5 Scale=2",
+            ["Burr"] = "Scale=2 Shape1=4 Shape2=1.5", ["Cauchy"] = "Location=3 Scale=2",
+            ["Chi-Squared"] = "DegreeOfFreedom=5", ["Dagum"] = "Scale=2 Shape1=2 Shape2=4",
+            ["Discrete Uniform"] = "Lower=2 Upper=12", ["Erlang"] = "Scale=1.5 Shape=4",
+            ["Exponential"] = "Rate=2.5", ["F"] = "DegreeOfFreedom1=6 DegreeOfFreedom2=12",
+            ["Frechet"] = "Location=0 Scale=2 Shape=3", ["Gamma"] = "Rate=2 Shape=4",
+            ["Gamma-Rayleigh"] = "Rate=0.5 Shape=3", ["GEP"] = "Rate=2 Scale=0.5 Shape1=1.5 Shape2=1 Shape3=1.5",
+            ["Generalized Extreme Value"] = "Location=2 Scale=1.5 Shape=0.2", ["Geometric"] = "Probability=0.3",
+            ["Gumbel Max"] = "Location=2 Scale=1.5", ["Gumbel Min"] = "Location=2 Scale=1.5",
+            ["Hyperbolic Secant"] = "Location=2 Scale=1.5", ["Hypergeometric"] = "PopulationSize=50 SampleSize=20 SuccessTag=30",
+            ["Inverse Gamma"] = "Scale=3 Shape=4", ["Inverse Gaussian"] = "Mean=3 Shape=5",
+            ["Kumaraswamy"] = "Lower=1 Shape1=2 Shape2=3 Upper=3", ["Laplace"] = "Location=2 Scale=1.5",
+            ["Levy"] = "Location=1 Scale=2", ["Logarithmic"] = "Shape=0.6", ["Logistic"] = "Location=2 Scale=1.5",
+            ["Log-Normal"] = "Mean=1 StandardDeviation=0.5", ["Negative Binomial"] = "Probability=0.4 SuccessCount=5",
+            ["Normal"] = "Mean=5 StandardDeviation=2", ["Pareto"] = "Scale=2 Shape=3", ["Poisson"] = "Rate=6",
+            ["Rayleigh"] = "Scale=2.5", ["Uniform"] = "a=2 b=7", ["Weibull"] = "Scale=2 Shape=1.5",
+            ["Weibull Exponential"] = "Scale=0.5 Shape1=1.5 Shape2=2", ["Weibull Gumbel Max"] = "Scale=2 Shape=1.5",
+            ["WEP"] = "Rate=1 Scale=2 Shape1=1.5 Shape2=1", ["Weibull Rayleigh"] = "Scale=2 Shape=1.5",
+        };
+
+        // Known faults, left as they are: F's integer degrees of freedom defeat the numeric
+        // gradient (the line search fails) and GEP's five parameters never converge.
+        static readonly string[] CannotFit = { "F", "GEP" };
+
+        // Parameters that describe the same distribution in more than one way (WEP's rate and
+        // scale; Hypergeometric's sizes from one count): judged by the fitted CDF instead.
+        static readonly string[] JudgedByCdf = { "WEP", "Hypergeometric" };
+
+        [Fact]
+        public void EveryCatalogueEntryFitsASampleDrawnFromIt()
+        {
+            DistributionCatalog catalog = DistributionCatalog.GetInstance();
+            List<string> faults = new List<string>();
+            Assert.Equal(Drawn.Keys.OrderBy(n => n), catalog.GetNames().OrderBy(n => n));
+            // One entry for each concrete distribution class, each resolving to its own class.
+            IEnumerable<Type> classes = typeof(BaseDistribution).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseDistribution)) && !t.IsAbstract);
+            Assert.Equal(classes.OrderBy(t => t.Name), catalog.GetNames().Select(n => catalog.GetDistribution(n).GetType()).OrderBy(t => t.Name));
+            foreach (string name in catalog.GetNames().Except(CannotFit))
+            {
+                BaseDistribution.Random = new Random(1);
+                BaseDistribution drawn = catalog.GetDistribution(name);
+                foreach (string pair in Drawn[name].Split(' '))
+                {
+                    drawn.Parameters[pair.Split('=')[0]].Value = double.Parse(pair.Split('=')[1]);
+                }
+                double[] sample = drawn.Sample(1000).OrderBy(x => x).ToArray();
+
+                BaseDistribution fitted = catalog.GetDistribution(name);
+                if (!fitted.Fit(sample, "").acf() || !fitted.AreParametersValid())
+                {
+                    faults.Add(name + " fit failed");
+                    continue;
+                }
+                new FitStatistics(sample, fitted, false);
+                if (JudgedByCdf.Contains(name))
+                {
+                    if (sample.Max(x => Math.Abs(fitted.CDF(x) - drawn.CDF(x))) > 0.05) faults.Add(name + " CDF");
+                    continue;
+                }
+                foreach (string key in drawn.Parameters.Keys)
+                {
+                    double expected = drawn.Parameters[key].Value, actual = fitted.Parameters[key].Value;
+                    if (Math.Abs(actual - expected) > 0.2 * Math.Max(1, Math.Abs(expected)))
+                    {
+                        faults.Add(name + " " + key + " " + expected + " -> " + actual);
+                    }
+                }
+            }
+            Assert.Empty(faults);
+        }
+
+        [Fact]
+        public void EqualWidthBinsSpanTheDataAndPutTheMaximumInTheLastBin()
+        {
+            Histogram2 histogram = new Histogram2(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, 5, BinningMethod.EqualWidth);
+
+            Assert.Equal(new double[] { 0, 2, 4, 6, 8 }, histogram.Bins.Select(b => b.Lower));
+            Assert.Equal(new double[] { 2, 4, 6, 8, 10 }, histogram.Bins.Select(b => b.Upper));
+            Assert.Equal(new double[] { 2, 2, 2, 2, 3 }, histogram.Bins.Select(b => b.Count));
+        }
+
+        [Fact]
+        public void EqualProbabilityBinsEndAtQuantilesAndHoldTheExpectedCount()
+        {
+            // Three bins: 1f / 3 rounded in float made the last quantile pass 1 and index past the end.
+            Histogram2 histogram = new Histogram2(new double[] { 10, 1, 7, 4, 2, 9, 3, 8, 6, 5 }, 3, BinningMethod.EqualProbability);
+
+            Assert.Equal(new double[] { 1, 4, 7 }, histogram.Bins.Select(b => Math.Round(b.Lower, 9)));
+            Assert.Equal(new double[] { 4, 7, 10 }, histogram.Bins.Select(b => Math.Round(b.Upper, 9)));
+            Assert.All(histogram.Bins, b => Assert.Equal(10 / 3.0, b.Count, 9));
+        }
+
+        [Fact]
+        public void ChiSquareRunsOverTheBinsLeftAfterEmptyOnesAreMerged()
+        {
+            double[] data = { 0, 0, 0, 10 };
+            Histogram2 histogram = new Histogram2(data, 5, BinningMethod.EqualWidth);
+            histogram.Compact();
+            Assert.Equal(new double[] { 3, 1 }, histogram.Bins.Select(b => b.Count));
+            Assert.Equal(new double[] { 2, 10 }, histogram.Bins.Select(b => b.Upper));
+
+            BaseDistribution normal = DistributionCatalog.GetInstance().GetDistribution("Normal");
+            normal.Parameters["Mean"].Value = 5;
+            normal.Parameters["StandardDeviation"].Value = 5;
+            double first = 4 * (normal.CDF(2) - normal.CDF(0)), second = 4 * (normal.CDF(10) - normal.CDF(2));
+            double expected = Math.Pow(3 - first, 2) / first + Math.Pow(1 - second, 2) / second;
+            Assert.Equal(expected, normal.ChiSquareStatistic(data, 5, BinningMethod.EqualWidth), 9);
+        }
+
+        [Fact]
+        public void CatalogueOffersOnlyDistributionsWhoseSupportCoversTheData()
+        {
+            DistributionCatalog catalog = DistributionCatalog.GetInstance();
+            DescriptiveSummary negativeReals = new DescriptiveSummary(new double[] { -2.5, -1, 0.5, 3.25 });
+            DescriptiveSummary counts = new DescriptiveSummary(new double[] { 0, 1, 1, 2, 4 });
+
+            List<string> matching = catalog.GetNamesMatching(negativeReals);
+            Assert.Contains("Normal", matching);
+            Assert.DoesNotContain("Weibull", matching);
+            Assert.DoesNotContain("Poisson", matching);
+            Assert.Equal(catalog.GetNames().Except(matching), catalog.GetNamesExcluded(negativeReals));
+            Assert.Contains("Poisson", catalog.GetNamesMatching(counts));
+            Assert.DoesNotContain("Logarithmic", catalog.GetNamesMatching(counts));
+        }
+
+        [Fact]
+        public void SummaryStatisticsOfAKnownColumn()
+        {
+            DescriptiveSummary summary = new DescriptiveSummary(new double[] { 2, 4, 4, 4, 5, 5, 7, 9 });
+
+            Assert.Equal(5, summary.Mean());
+            Assert.Equal(4.5, summary.Median());
+            Assert.Equal(4, summary.FirstQuartile());
+            Assert.Equal(5.5, summary.ThirdQuartile());
+            Assert.Equal(4, summary.Variance());
+            Assert.Equal(32 / 7.0, summary.SampleVariance(), 12);
+            Assert.Equal(42 / 8.0 / 8, summary.Skewness(), 12);
+            Assert.Equal(356 / 8.0 / 16, summary.Kurtosis(), 12);
+            Assert.Equal(new List<double> { 4 }, summary.Modes());
+            Dictionary<string, double> shown = summary.ToDictionary();
+            Assert.Equal(4, shown["Variance"]);
+            Assert.Equal(summary.Skewness(), shown["Skewness"]);
+            Assert.Equal(summary.ExcessKurtosis(), shown["Kurtosis"]);
+        }
+
+        [Fact]
+        public void ModeOfRealValuesIsInterpolatedBetweenTheAdjacentBins()
+        {
+            // Five equal-width bins over 0..10 hold 2, 3, 6, 3, 3 values.
+            double[] values = { 0, 0.5, 2.5, 2.6, 2.7, 4.1, 4.2, 4.3, 4.4, 4.5, 4.6, 6.1, 6.2, 6.3, 8.5, 9, 10 };
+
+            // 4 + (6 - 3) * 2 / (2 * 6 - 3 - 3)
+            Assert.Equal(5, new DescriptiveSummary(values).Modes()[0], 12);
+        }
+    }
+}
