@@ -562,7 +562,7 @@ namespace Support
                 case "EditResultsTitle": return "Fit Results";
                 case "EmpiricalProbabilitiesLabel": return "Empirical Probabilities";
                 case "ErrorWriteTitle": return "The results could not be written.";
-                case "ExportHeadingSeparator": return ", ";
+                case "ExportHeadingSeparator": return " ";
                 case "ExportResultsDialogTitle": return "Export Results";
                 case "ExportResultsFilterCSV": return ".csv";
                 case "ExportResultsFilterXLS": return ".xlsx";

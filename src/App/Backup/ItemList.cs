@@ -76,7 +76,9 @@ namespace App.Backup
             foreach (ThemedControl item in items)
             {
                 Control host = item.GetHostControl();
-                host.Top = (panel.Height - host.Height) / 2;
+                // The item height is used rather than the host's, which follows it only once the
+                // item has painted.
+                host.Top = (panel.Height - item.GetItemHeight()) / 2;
                 if (item.GetAlignment() == ItemAlignment.Left)
                 {
                     host.Left = left;

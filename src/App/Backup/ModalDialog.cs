@@ -45,7 +45,7 @@ namespace App.Backup
         public ModalDialog()
         {
             this.FormBorderStyle = FormBorderStyle.None;
-            this.StartPosition = FormStartPosition.CenterParent;
+            this.StartPosition = FormStartPosition.CenterScreen;
             this.ShowInTaskbar = false;
             this.KeyPreview = true;
             this.Size = new Size(460, 300);
@@ -123,6 +123,7 @@ namespace App.Backup
             if (this.descriptionLabel != null)
             {
                 this.descriptionLabel.BackColor = color;
+                this.descriptionLabel.ForeColor = ImageExtensions.PickContrastColor(color, null, null);
             }
         }
 
@@ -195,7 +196,7 @@ namespace App.Backup
                 this.descriptionLabel = new Label
                 {
                     Font = AppFonts.SmallFont,
-                    ForeColor = ThemeColors2.DarkGrayShade,
+                    ForeColor = ImageExtensions.PickContrastColor(this.bodyColor, null, null),
                     BackColor = this.bodyColor,
                     TextAlign = ContentAlignment.MiddleCenter,
                     Height = LayoutSizes.Spacing32
@@ -315,7 +316,7 @@ namespace App.Backup
                 height = heightRatio > 0 ? Convert.ToInt32(RemainingHeight(inline) * heightRatio) : Convert.ToInt32(ImageExtensions.MeasureStringSize(text, font, width, 0).Height) + LayoutSizes.Spacing8;
             }
             control.Font = font;
-            control.ForeColor = ThemeColors2.DefaultForeColor;
+            control.ForeColor = ImageExtensions.PickContrastColor(this.bodyColor, null, null);
             PlaceControl(control, widthRatio, height, inline, key);
         }
 

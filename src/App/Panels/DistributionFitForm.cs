@@ -500,7 +500,9 @@ namespace App.Panels
         private void ctl_FormLoad(object sender, EventArgs e)
         {
             // The tab is selected first so plotFunction is set before choosing the distribution
-            // triggers the first plot.
+            // triggers the first plot. The layout runs first, because without a window manager the
+            // maximized state brings no Resize before Load.
+            this.ctl_Resize(sender, e);
             this.tabBar.SelectTab(0);
             this.distributionField.GetComboBox().SelectedIndex = 0;
         }

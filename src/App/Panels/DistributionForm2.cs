@@ -486,13 +486,12 @@ namespace App.Panels
                 // The chosen extension is appended without checking the name, so a name the user
                 // already ended with an extension gets a second one.
                 string fileName = saveDialog.FileName + ext;
-                try
+                // The same exporter call runs for both formats. Only the file extension
+                // differs between the CSV and spreadsheet exports.
+                if (ExcelExporter.TryExportWorkbook(fileName, sensFileData, Strings.GetResourceString("ExportSheetName")))
                 {
-                    // The same exporter call runs for both formats. Only the file extension
-                    // differs between the CSV and spreadsheet exports.
-                    ExcelExporter.TryExportWorkbook(fileName, sensFileData, Strings.GetResourceString("ExportSheetName"));
                     MessageBoxes.ShowInfo(Strings.GetResourceString("Actions"), Strings.GetResourceString("SaveSuccessfulText"), null);
-                } catch
+                } else
                 {
                     ControlFactory.ShowMessage(Strings.GetResourceString("ErrorWriteTitle"), Strings.GetResourceString("Actions"), Strings.GetResourceString("DefaultText"), null, null);
                 }               
@@ -619,8 +618,9 @@ namespace App.Panels
             float functionMaxValue = getMaxYValue(this.selectedDistribution);
             // Caps the fitted curve's peak at twice the empirical maximum, so a sharp or infinite
             // density does not flatten the data. For example, an empirical maximum of 0.4 and a
-            // PDF peak of 3 give a y limit of 0.8, shown up to 0.96 after the 20% margin.
-            if (functionMaxValue > yMaxValue * 2f)
+            // PDF peak of 3 give a y limit of 0.8, shown up to 0.96 after the 20% margin. Tabs
+            // without an empirical maximum (0) keep the function's own maximum.
+            if (yMaxValue > 0f && functionMaxValue > yMaxValue * 2f)
                 functionMaxValue = 2f * yMaxValue;
             yMaxValue = Math.Max(yMaxValue, functionMaxValue);
             NumericRange vAxisRange = NumericRange.CreateFromRange(0f, yMaxValue, 6f, false);

@@ -178,7 +178,9 @@ namespace App.Panels
         private void OnFormLoad(object sender, EventArgs e)
         {
             // The first tab is selected before the first card is added, so the value and scale
-            // functions are chosen when the initial plot is drawn.
+            // functions are chosen when the initial plot is drawn. The layout runs first, because
+            // without a window manager the maximized state brings no Resize before Load.
+            OnFormResize(sender, e);
             tabBar.SelectTab(0);
             AddDistribution();
         }
