@@ -46,15 +46,15 @@ namespace QuanoVan.Tests
         [Fact]
         public void BoxPlotQuartilesAndWhiskersMatchDescriptiveSummary()
         {
-            double[] values = { 9, 2, 7, 1, 100, 4, 3, 6, 5, 8 };
+            double[] values = { 0.9, 0.2, 0.7, 0.1, 10, 0.4, 0.3, 0.6, 0.5, 0.8 };
             var summary = new DescriptiveSummary(values.OrderBy(v => v).ToArray());
             var series = Chart(ChartHelper.ShowBoxPlot, ColumnOf(values)).Series().Cast<PointSeries>().ToList();
             Assert.Equal(new[] { summary.FirstQuartile(), summary.ThirdQuartile() }.Select(v => (float)v), series[0].GetYValues().Distinct());
             Assert.Equal((float)summary.Median(), series[1].GetYValues().Distinct().Single());
-            // Whiskers end at the furthest values inside 1.5 IQR of the box; 100 is an outlier.
-            Assert.Equal(1f, series[2].Points[0].Y);
-            Assert.Equal(9f, series[3].Points[0].Y);
-            Assert.Equal(new[] { 100f }, series[4].GetYValues());
+            // Whiskers end at the furthest values inside 1.5 IQR of the box; 10 is an outlier.
+            Assert.Equal(0.1f, series[2].Points[0].Y);
+            Assert.Equal(0.9f, series[3].Points[0].Y);
+            Assert.Equal(new[] { 10f }, series[4].GetYValues());
         }
 
         [Fact]

@@ -400,8 +400,8 @@ namespace Support
         public static string dfw() => "dfw";
         public static string dfx() => "dfx";
         public static string dfy() => "dfy";
-        public static string dfz() => "dfz";
-        public static string dga() => "dga";
+        public static string dfz() => " (";
+        public static string dga() => ")";
         public static string dgb() => "dgb";
         public static string dgc() => "dgc";
         public static string dgd() => App.Panels.ReportKeys.SampleSizeLabel;

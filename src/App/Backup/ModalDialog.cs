@@ -40,6 +40,7 @@ namespace App.Backup
         private int rowLeft = Spacing;
         private int rowHeight;
         private bool closeOnEnter;
+        private bool cancelVisible = true;
         private Color bodyColor = Color.White;
 
         public ModalDialog()
@@ -163,7 +164,7 @@ namespace App.Backup
             leftButtons.AddRange(this.footerButtons);
             foreach (Control button in leftButtons)
             {
-                if (!button.Visible && button == this.cancelButton)
+                if (button == this.cancelButton && !this.cancelVisible)
                 {
                     continue;
                 }
@@ -219,6 +220,7 @@ namespace App.Backup
 
         public void SetCancelVisible(bool visible)
         {
+            this.cancelVisible = visible;
             this.cancelButton.Visible = visible;
             LayoutButtons();
         }

@@ -163,7 +163,9 @@ namespace App.Backup
             Graphics g = e.Graphics;
             g.Clear(barColor);
             g.SmoothingMode = SmoothingMode.HighQuality;
-            Color normalColor = ControlPaint.Light(barColor, 0.4f);
+            // Unselected tabs are a light shade of the text colour over the bar, so they stand out
+            // on light and dark bars alike.
+            Color normalColor = Color.FromArgb(40, ImageExtensions.PickContrastColor(barColor, null, null));
             for (int i = 0; i < tabs.Count; i++)
             {
                 SheetTab tab = tabs[i];
@@ -182,7 +184,7 @@ namespace App.Backup
                     g.DrawImage(tab.Image, bounds.Left + Padding.Left, bounds.Top + (bounds.Height - tab.Image.Height) / 2);
                     textBounds = new Rectangle(bounds.Left + tab.Image.Width + Padding.Left, bounds.Top, bounds.Width - tab.Image.Width - Padding.Left, bounds.Height);
                 }
-                TextRenderer.DrawText(g, tab.Text, Font, textBounds, ImageExtensions.PickContrastColor(fill, null, null), TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
+                TextRenderer.DrawText(g, tab.Text, Font, textBounds, ImageExtensions.PickContrastColor(i == selectedIndex ? activeColor : barColor, null, null), TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
             }
         }
     }

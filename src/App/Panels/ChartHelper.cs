@@ -58,7 +58,7 @@ namespace App.Panels
             ComboBoxField positionField = dialog.AddComboField(UiStrings.LegendPositionLabel, positions, 1f, graph.Annotations().Alignment().ToString(), false, Strings.Empty());
             positionField.GetComboBox().SelectedItem = graph.Annotations().Alignment().ToString();
             dialog.SetCloseText(Strings.CancelText());
-            dialog.AddButton(Strings.Ok(), null, delegate (object sender, EventArgs e)
+            dialog.AddButton(UiStrings.UpdateButton, null, delegate (object sender, EventArgs e)
             {
                 graph.Caption(titleField.GetFormattedValue());
                 graph.XAxis().Label = xLabelField.GetFormattedValue();
@@ -122,15 +122,15 @@ namespace App.Panels
             float median = (float)summary.Median();
             float q3 = (float)summary.ThirdQuartile();
             double fence = 1.5 * summary.InterquartileRange();
-            float lower = (float)values.First(x => x >= summary.FirstQuartile() - fence);
-            float upper = (float)values.Last(x => x <= summary.ThirdQuartile() + fence);
+            double lower = values.First(x => x >= summary.FirstQuartile() - fence);
+            double upper = values.Last(x => x <= summary.ThirdQuartile() + fence);
             // The box spans 0.6 to 1.4 on the x axis; the whisker caps are half as wide.
             float left = 0.6f, right = 1.4f, center = 1f, cap = 0.2f;
 
             PointSeries box = new PointSeries(new List<PointF>() { new PointF(left, q1), new PointF(right, q1), new PointF(right, q3), new PointF(left, q3), new PointF(left, q1) });
             PointSeries medianLine = new PointSeries(new List<PointF>() { new PointF(left, median), new PointF(right, median) });
-            PointSeries lowerWhisker = new PointSeries(new List<PointF>() { new PointF(center - cap, lower), new PointF(center + cap, lower), new PointF(center, lower), new PointF(center, q1) });
-            PointSeries upperWhisker = new PointSeries(new List<PointF>() { new PointF(center - cap, upper), new PointF(center + cap, upper), new PointF(center, upper), new PointF(center, q3) });
+            PointSeries lowerWhisker = new PointSeries(new List<PointF>() { new PointF(center - cap, (float)lower), new PointF(center + cap, (float)lower), new PointF(center, (float)lower), new PointF(center, q1) });
+            PointSeries upperWhisker = new PointSeries(new List<PointF>() { new PointF(center - cap, (float)upper), new PointF(center + cap, (float)upper), new PointF(center, (float)upper), new PointF(center, q3) });
             PointSeries outliers = new PointSeries();
             foreach (double value in values)
             {
