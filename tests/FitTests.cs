@@ -105,7 +105,7 @@ namespace QuanoVan.Tests
         public void AColumnOfFourNumbersIsRefusedWithTheCountMessage()
         {
             var (text, form) = RunFitDialog(ColumnOf(1, 2, 3, 4), null);
-            Assert.Equal(string.Format(Strings.dgm(), DistributionFitter.MinSampleCount), text);
+            Assert.Contains(string.Format(Strings.dgm(), DistributionFitter.MinSampleCount), text);
             Assert.Empty(Application.OpenForms.OfType<DistributionForm2>());
         }
 

@@ -254,7 +254,7 @@ namespace Support
         public static string ctv() => "DodgerBlue";
         public static string ctw() => "Crimson";
         public static string ctx() => "Silver";
-        public static string cug() => "SeaGreen";
+        public static string cug() => "White";
         public static string cuk() => "DarkSlateGray";
         public static string cul() => "Red";
         public static string cun() => "Win32_DiskDrive";

@@ -108,19 +108,19 @@ namespace App.Backup
                 g.FillPath(brush, path);
             }
             Rectangle content = new Rectangle(0, 0, Width - shadow, Height - shadow);
-            Rectangle textBounds = content;
             if (Image != null)
             {
-                // Without text the image is centred; otherwise it sits at the left and the text
-                // takes the rest.
-                int imageLeft = string.IsNullOrEmpty(Text) ? (content.Width - Image.Width) / 2 : imagePadding;
+                // As on a plain Button, the image follows ImageAlign and the text keeps the whole
+                // face; without text the image is centred.
+                int imageLeft = (content.Width - Image.Width) / 2;
+                if (!string.IsNullOrEmpty(Text) && (ImageAlign == ContentAlignment.MiddleLeft || ImageAlign == ContentAlignment.TopLeft || ImageAlign == ContentAlignment.BottomLeft))
+                {
+                    imageLeft = imagePadding;
+                }
                 g.DrawImage(Image, imageLeft, (content.Height - Image.Height) / 2, Image.Width, Image.Height);
-                textBounds = new Rectangle(imageLeft + Image.Width + textPadding, 0, content.Width - imageLeft - Image.Width - 2 * textPadding, content.Height);
             }
-            else
-            {
-                textBounds.Inflate(-textPadding, 0);
-            }
+            Rectangle textBounds = content;
+            textBounds.Inflate(-textPadding, 0);
             if (!string.IsNullOrEmpty(Text))
             {
                 TextRenderer.DrawText(g, Text, Font, textBounds, Enabled ? ForeColor : Color.Gray, TextFlags(TextAlign));

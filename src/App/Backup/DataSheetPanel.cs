@@ -228,9 +228,12 @@ namespace App.Backup
             {
                 DeleteMenuRow();
             });
-            grid.RowHeaderMouseClick += delegate (object sender, DataGridViewCellMouseEventArgs e)
+            // The row header is found by hit test on the grid's own click: Mono's grid raises no
+            // RowHeaderMouseClick.
+            grid.MouseClick += delegate (object sender, MouseEventArgs e)
             {
-                if (e.Button == MouseButtons.Right)
+                DataGridView.HitTestInfo hit = grid.HitTest(e.X, e.Y);
+                if (e.Button == MouseButtons.Right && hit.Type == DataGridViewHitTestType.RowHeader)
                 {
                     // Existing row selections are cleared one at a time, so only the right-clicked
                     // row is selected when the row menu opens.
@@ -238,13 +241,9 @@ namespace App.Backup
                     {
                         grid.SelectedRows[0].Selected = false;
                     }
-                    grid.Rows[e.RowIndex].Selected = true;
-                    rowMenu.SetTag(e.RowIndex);
-                    // The header-relative mouse offset is added to the cell's display origin to
-                    // place the menu at the cursor in grid coordinates.
-                    Point cellLocation = grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false).Location;
-                    Point menuLocation = new Point(cellLocation.X + e.Location.X, cellLocation.Y + e.Location.Y);
-                    rowMenu.Show(grid, menuLocation);
+                    grid.Rows[hit.RowIndex].Selected = true;
+                    rowMenu.SetTag(hit.RowIndex);
+                    rowMenu.Show(grid, e.Location);
                 }
             };
             cellMenu = new ContextMenuHelper();
@@ -289,6 +288,29 @@ namespace App.Backup
                 {
                     Point location = grid.PointToClient(Cursor.Position);
                     cellMenu.Show(grid, location);
+                }
+            };
+            grid.KeyDown += delegate (object sender, KeyEventArgs e)
+            {
+                // Mono's grid removes the selected rows on Delete without raising UserDeletingRow,
+                // so they are removed from table and grid here; the grid's own delete then finds
+                // none selected.
+                if (e.KeyCode == Keys.Delete)
+                {
+                    List<int> rows = new List<int>();
+                    foreach (DataGridViewRow row in grid.SelectedRows)
+                    {
+                        if (!row.IsNewRow)
+                            rows.Add(row.Index);
+                    }
+                    rows.Sort();
+                    rows.Reverse();
+                    foreach (int index in rows)
+                    {
+                        DeleteRowAt(index);
+                        grid.Rows.RemoveAt(index);
+                    }
+                    e.Handled = rows.Count > 0;
                 }
             };
             grid.KeyUp += delegate (object sender, KeyEventArgs e)
@@ -591,6 +613,7 @@ namespace App.Backup
                 column.Title(name);
                 grid.Columns[index].Name = name;
                 grid.Columns[index].HeaderText = name;
+                grid.Invalidate();
             }, FieldFactory2.CreateVariableField(Strings.NameField(), table.ColumnNames().ToArray(), 0));
         }
 
@@ -836,17 +859,19 @@ namespace App.Backup
         private void DeleteMenuRow()
         {
             // The table row and the grid row are removed at the same index, keeping both counts in
-            // step without a rebuild.
+            // step without a rebuild. The grid's uncommitted new row holds no table row and stays.
             int index = (int)rowMenu.GetTag();
             DeleteRowAt(index);
-            grid.Rows.RemoveAt(index);
+            if (!grid.Rows[index].IsNewRow)
+                grid.Rows.RemoveAt(index);
         }
 
         private void DeleteCurrentRow()
         {
             int index = grid.CurrentCell.RowIndex;
             DeleteRowAt(index);
-            grid.Rows.RemoveAt(index);
+            if (!grid.Rows[index].IsNewRow)
+                grid.Rows.RemoveAt(index);
         }
 
         private void DeleteCurrentColumn()

@@ -115,8 +115,6 @@ namespace App.Backup
             itemBox = new CheckedListBox { Font = AppFonts.BodyFont, BackColor = Color.White, CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
             dialog.AddControlRow(groupBox, splitRatio, 1f, false, Strings.Empty());
             dialog.AddControlRow(itemBox, 1f - splitRatio, 1f, true, Strings.Empty());
-            // The inline gap pushes the item list past the body by as much, so it is taken back.
-            itemBox.Width -= LayoutSizes.Spacing8;
             groupBox.SelectedIndexChanged += delegate { FillItems(); };
             itemBox.ItemCheck += HandleItemCheck;
             selectButton = dialog.AddButton(Strings.SelectButton(), null, delegate (object sender, EventArgs e)

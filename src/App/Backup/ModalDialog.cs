@@ -264,7 +264,9 @@ namespace App.Backup
         /// </summary>
         private void PlaceControl(Control control, float widthRatio, int height, bool inline, string key)
         {
-            int width = widthRatio > 0 ? Convert.ToInt32((this.bodyPanel.ClientSize.Width - 2 * Spacing) * widthRatio) : control.Width;
+            // Ratios share the row with the gaps between controls, so two halves fill it as one
+            // whole does.
+            int width = widthRatio > 0 ? Convert.ToInt32((this.bodyPanel.ClientSize.Width - 2 * Spacing + Spacing / 2) * widthRatio) - Spacing / 2 : control.Width;
             if (!inline && this.rowHeight > 0)
             {
                 this.rowTop += this.rowHeight + Spacing / 2;

@@ -4,7 +4,6 @@ using System.Drawing;
 using App.Panels;
 using NiceViews;
 using QuanoVan.Data;
-using QuanoVan.Properties;
 using Support;
 
 namespace App.Backup
@@ -52,7 +51,7 @@ namespace App.Backup
             }
             dialog.AddText(UiStrings.NotLicensedMessage, false, ContentAlignment.MiddleCenter, 0F, 1F, false, Strings.Empty());
             dialog.AddTextField(UiStrings.ProductKeyPrompt, 1F, Strings.Empty(), false, FieldNames.ProductKeyField, FieldFactory2.CreateCodeField());
-            dialog.AddButton(UiStrings.EnterLicenseKeyButton, Resources.key, delegate (object sender, EventArgs e)
+            dialog.AddButton(UiStrings.EnterLicenseKeyButton, null, delegate (object sender, EventArgs e)
             {
                 if (!dialog.ValidateFields())
                 {
@@ -87,7 +86,7 @@ namespace App.Backup
             dialog.AddComboField("Graph Font", fonts, 1F, AppSettings.GraphFontName, false, FieldNames.GraphFontKey);
             dialog.AddTextField(UiStrings.BinSizeLabel, 0.5F, AppSettings.BinSize.ToString(), false, FieldNames.BinSizeKey, FieldFactory2.CreateIntegerField(UiStrings.BinSizeLabel, 0, 1000));
             dialog.AddComboField("Bin Method", new List<string>(Enum.GetNames(typeof(BinningMethod))), 0.5F, AppSettings.ParseBinningMethod().ToString(), true, FieldNames.BinMethodKey);
-            dialog.AddButton(UiStrings.SaveButton, Resources.save, delegate (object sender, EventArgs e)
+            dialog.AddButton(UiStrings.SaveButton, null, delegate (object sender, EventArgs e)
             {
                 if (!dialog.ValidateFields())
                 {
