@@ -313,6 +313,12 @@ namespace App.Backup
                     e.Handled = rows.Count > 0;
                 }
             };
+            grid.CellBeginEdit += delegate (object sender, DataGridViewCellCancelEventArgs e)
+            {
+                // Mono's grid opens the cell editor for any letter key, Ctrl+V included; with Ctrl
+                // held no edit begins, so the keys stay with the grid.
+                e.Cancel = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+            };
             grid.KeyUp += delegate (object sender, KeyEventArgs e)
             {
                 // Ctrl+V is handled on key release and pastes at the current cell.
@@ -400,6 +406,8 @@ namespace App.Backup
         public void RebuildColumns()
         {
             Table table = Workspace.GetInstance().ActiveTable();
+            // Mono's grid throws clearing columns while a cell past the first column is current.
+            grid.CurrentCell = null;
             grid.Columns.Clear();
             foreach (Column column in table.Columns())
             {

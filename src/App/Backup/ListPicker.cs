@@ -193,6 +193,12 @@ namespace App.Backup
 
         public void brp(ModalSize width, ModalSize height) => ShowPicker(width, height);
 
-        public void brr(List<string> items) => SetSelectedItems(items);
+        /// <summary>
+        /// Leaves the given names out of the offered items, and groups left empty out of the list.
+        /// </summary>
+        public void brr(List<string> items)
+        {
+            groups = groups.Where(group => group.Value.Except(items).Any()).ToDictionary(group => group.Key, group => group.Value.Except(items).ToList());
+        }
     }
 }

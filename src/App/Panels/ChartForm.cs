@@ -69,7 +69,9 @@ namespace App.Panels
 
         void ChartForm_Load(object sender, EventArgs e)
         {
-
+            // The layout runs here too, because without a window manager the maximized state
+            // brings no Resize.
+            ChartForm_Resize(sender, e);
         }
         void ChartForm_Resize(object sender, EventArgs e)
         {

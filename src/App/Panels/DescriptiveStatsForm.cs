@@ -82,6 +82,9 @@ namespace App.Panels
         #region Event Handlers
         private void ctl_UpdateDataTable(object sender, EventArgs e)
         {
+            // The layout runs first, because without a window manager the maximized state brings
+            // no Resize before Load.
+            this.ctl_Resize(sender, e);
             this.ctl_UpdateDataTable();
         }
         #endregion Events

@@ -673,7 +673,9 @@ namespace App.Panels
         void SetASCDistribution(object sender, EventArgs e)
         {
             // On load, the first tab is selected and the first distribution is picked, which
-            // builds the initial report and plot.
+            // builds the initial report and plot. The layout runs first, because without a window
+            // manager the maximized state brings no Resize before Load.
+            ResizeMainGUI();
             tcpGraphs.SelectTab(0);
             ascListBox.GetComboBox().SelectedIndex = 0;
         }
