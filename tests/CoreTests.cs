@@ -35,8 +35,10 @@ namespace QuanoVan.Tests
             ["WEP"] = "Rate=1 Scale=2 Shape1=1.5 Shape2=1", ["Weibull Rayleigh"] = "Scale=2 Shape=1.5",
         };
 
-        // Known faults, left as they are: F's integer degrees of freedom defeat the numeric
-        // gradient (the line search fails) and GEP's five parameters never converge.
+        // Known faults, left as they are: F reads its degrees of freedom as whole numbers, so the
+        // numeric gradient spans a whole step and the line search fails; GEP's five parameters
+        // form only three combinations, and from the catalogue's start its density overflows to
+        // NaN until the iteration cap.
         static readonly string[] CannotFit = { "F", "GEP" };
 
         // Parameters that describe the same distribution in more than one way (WEP's rate and

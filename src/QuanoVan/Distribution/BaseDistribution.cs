@@ -407,8 +407,8 @@ namespace QuanoVan.Distribution {
             /// Using L-BFGS-B method
             var result = new BfgsBMinimizer(gradientTolerance, parameterTolerance, functionProgressTolerance, MaximumIteration)
               .FindMinimum(ObjectiveFunction.Gradient(objectiveFunction), lowerBound, upperBound, startingPoint);
-            // Any exit other than InvalidValues, including hitting the iteration cap, keeps the
-            // last point.
+            // Any exit other than InvalidValues keeps the last point; hitting the iteration cap
+            // throws MaximumIterationsException instead, which the caller counts as a failed fit.
             if (result.ReasonForExit != ExitCondition.InvalidValues) {
                 var fit = result.MinimizingPoint;
                 for (int i = 0; i < numParameters; i++)
