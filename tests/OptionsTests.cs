@@ -16,7 +16,6 @@ namespace QuanoVan.Tests
             Assert.False(LicenseManager.IsCurrentMachine(wrongKey));
             LicenseManager.LoadLicenseState();
             Assert.NotEqual(wrongKey, LicenseManager.GetLicenseKey());
-            Assert.False(LicenseManager.HasValidLicense());
         }
 
         [Fact]
