@@ -100,7 +100,6 @@ namespace Support
         public static string HexByteFormat() => "{0:x2}";
         public static string Histogram() => App.Backup.UiStrings.HistogramLabel;
         public static string HistogramMenu() => App.Backup.UiStrings.HistogramLabel;
-        public static string IconResourceKey() => "$this.Icon";
         public static string ImportExtension1() => ".csv";
         public static string ImportExtension2() => ".xlsx";
         public static string ImportMenu() => App.Backup.UiStrings.ImportDataMenu;
@@ -306,11 +305,7 @@ namespace Support
         public static string cxn() => "#17BECF";
         public static string cxo() => "#D3D3D3";
         public static string cxp() => "#EBEBEB";
-        public static string cxq() => "0.";
-        public static string cxr() => "0.####E+0";
         public static string cxs() => "Calibri";
-        public static string cxt() => "cxt";
-        public static string cxu() => "cxu";
         public static string cxv() => "0";
         public static string cxw() => "cxw";
         public static string cxx() => "cxx";
@@ -484,7 +479,6 @@ namespace Support
         public static string dln() => "dln";
         public static string dlo() => ", ";
         public static string dlp() => "{0} = {1}";
-        public static string dlq() => "$this.Icon";
         public static string dlr() => "DistributionFitForm";
         public static string dls() => "dls";
         public static string dlt() => "dlt";

@@ -50,11 +50,6 @@ namespace App.Backup
             this.textHidden = value;
         }
 
-        public bool GetCloseHidden()
-        {
-            return this.closeHidden;
-        }
-
         public void SetCloseHidden(bool value)
         {
             this.closeHidden = value;
