@@ -244,7 +244,7 @@ namespace QuanoVan.Tests
             var expected = new Dictionary<string, Func<double, double>>
             {
                 ["Absolute"] = Math.Abs, ["Binary Step"] = v => v >= 0 ? 1 : 0, ["Ceil"] = Math.Ceiling,
-                ["Cos"] = Math.Cos, ["Cosh"] = Math.Cosh, ["Cube Root"] = v => Math.Pow(v, 1 / 3.0),
+                ["Cos"] = Math.Cos, ["Cosh"] = Math.Cosh, ["Cube Root"] = v => v < 0 ? -Math.Pow(-v, 1 / 3.0) : Math.Pow(v, 1 / 3.0),
                 ["Exp"] = Math.Exp, ["Floor"] = Math.Floor, ["Log"] = Math.Log,
                 ["Multiplicative Inverse"] = v => 1 / v, ["Round"] = v => Math.Round(v),
                 ["Sigmoid"] = v => 1 / (1 + Math.Exp(-v)), ["Sin"] = Math.Sin, ["Sinh"] = Math.Sinh,
@@ -254,32 +254,32 @@ namespace QuanoVan.Tests
             List<string> names = ImportDialogs.GetColumnChoices();
             Assert.Equal(21, names.Distinct().Count());
             Assert.Empty(expected.Keys.Except(names));
-            Column source = NumberColumn("0.5", "1.7", "3");
+            Column source = NumberColumn("-2", "0.5", "1.7", "3");
             foreach (string name in names)
             {
                 Assert.NotNull(QuanoVan.Analysis.BaseTransform.InstantiateFromString(name));
                 if (!expected.ContainsKey(name))
                     continue;
                 Column result = source.Transform(name, "t");
-                Assert.Equal(new[] { 0.5, 1.7, 3 }.Select(expected[name]), Numbers(result), new DoubleEq());
+                Assert.Equal(new[] { -2, 0.5, 1.7, 3 }.Select(expected[name]), Numbers(result), new DoubleEq());
             }
         }
 
         [Fact]
         public void MinMaxAndStandardizationUseTheColumnStatistics()
         {
-            Column source = NumberColumn("2", "", "4", "9");
+            Column source = NumberColumn("2", "", "abc", "4", "9");
             Column minMax = source.Transform("Min Max", "m");
             Column standard = source.Transform("Standardization", "s");
             Assert.Equal("", minMax.Values()[1]);
-            Assert.Equal(new[] { 0, 2 / 7.0, 1 }, minMax.Values().Where(v => v != "").Select(double.Parse), new DoubleEq());
+            Assert.Equal(new[] { 0, double.NaN, 2 / 7.0, 1 }, minMax.Values().Where(v => v != "").Select(double.Parse), new DoubleEq());
             double sd = Math.Sqrt((9 + 1 + 16) / 2.0);
-            Assert.Equal(new[] { -3 / sd, -1 / sd, 4 / sd }, standard.Values().Where(v => v != "").Select(double.Parse), new DoubleEq());
+            Assert.Equal(new[] { -3 / sd, double.NaN, -1 / sd, 4 / sd }, standard.Values().Where(v => v != "").Select(double.Parse), new DoubleEq());
         }
 
         class DoubleEq : IEqualityComparer<double>
         {
-            public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-9;
+            public bool Equals(double a, double b) => a.Equals(b) || Math.Abs(a - b) < 1e-9;
             public int GetHashCode(double d) => 0;
         }
     }

@@ -32,11 +32,13 @@ namespace QuanoVan.Tests
             });
             AppSettings.SignificantFigures = 0;
             AppSettings.MaximumIterations = 0;
+            QuanoVan.Distribution.BaseDistribution.MaximumIteration = 0;
 
             AppSettings.Initialize();
 
             Assert.Equal(7, AppSettings.SignificantFigures);
             Assert.Equal(80, AppSettings.MaximumIterations);
+            Assert.Equal(80, QuanoVan.Distribution.BaseDistribution.MaximumIteration);
             Assert.Equal(12, AppSettings.BinSize);
             Assert.Equal(QuanoVan.Data.BinningMethod.EqualWidth, AppSettings.ParseBinningMethod());
             AppSettings.SignificantFigures = saved;

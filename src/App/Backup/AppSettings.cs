@@ -126,6 +126,7 @@ namespace App.Backup
 
             // Maximum iteration
             MaximumIterations = Settings.Default.MaximumIteration;
+            BaseDistribution.MaximumIteration = MaximumIterations;
 
             // Stored as text and not checked here; it is only checked when ParseBinningMethod
             // runs.

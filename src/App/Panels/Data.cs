@@ -214,6 +214,10 @@ namespace App.Panels {
                     {
                         newdata.Values().Add(transform.Transform(v).ToString());
                     }
+                    else
+                    {
+                        newdata.Values().Add(double.NaN.ToString());
+                    }
                 } catch {
                     newdata.Values().Add(double.NaN.ToString());
                 }

@@ -8,8 +8,7 @@ namespace QuanoVan.Analysis
 	{
 		public override double Transform(double value)
 		{
-			// Math.Pow with a fractional exponent gives NaN for negative inputs.
-			return Math.Pow(value, 1 / 3.0);
+			return Math.Sign(value) * Math.Pow(Math.Abs(value), 1 / 3.0);
 		}
 	}
 }
