@@ -142,6 +142,17 @@ namespace QuanoVan.Tests
             Call("DeleteMenuRow");
             Assert.Equal(new[] { "", "", "3" }, table.Columns()[0].Values());
             Assert.Equal(rows, Grid.RowCount);
+
+            // A right-click on a cell whose editor is open, then the cell menu's Delete Row.
+            Grid.CurrentCell = Grid.Rows[2].Cells[0];
+            Grid.BeginEdit(true);
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid,
+                new object[] { new DataGridViewCellMouseEventArgs(0, 2, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)) });
+            ContextMenuStrip menu = (ContextMenuStrip)typeof(ContextMenuHelper).GetField("menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field("cellMenu"));
+            menu.Close();
+            menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == Strings.DeleteRow()).PerformClick();
+            Grid.CurrentCell = Grid.Rows[0].Cells[1];
+            Assert.Equal(new[] { "", "" }, table.Columns()[0].Values());
         }
 
         [Fact]
@@ -172,6 +183,14 @@ namespace QuanoVan.Tests
             Assert.Equal(new[] { "", "7", "9" }, table.Columns()[columns - 1].Values());
             Assert.Equal(new[] { "", "8", "10" }, table.Columns()[columns].Values());
             Assert.Equal(columns + 1, Grid.ColumnCount);
+
+            // Ctrl+C on the pasted block copies it back.
+            Clipboard.SetText("-");
+            Grid.ClearSelection();
+            foreach (int row in new[] { 1, 2 })
+                Grid.Rows[row].Cells[columns - 1].Selected = Grid.Rows[row].Cells[columns].Selected = true;
+            typeof(DataGridView).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { new KeyEventArgs(Keys.Control | Keys.C) });
+            Assert.Equal(new[] { "7\t8", "9\t10" }, Clipboard.GetText().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
         [Fact]

@@ -287,6 +287,7 @@ namespace App.Backup
                 if (e.Button == MouseButtons.Right && grid.CurrentCell != null)
                 {
                     Point location = grid.PointToClient(Cursor.Position);
+                    grid.EndEdit();
                     cellMenu.Show(grid, location);
                 }
             };
@@ -327,6 +328,11 @@ namespace App.Backup
                     if (e.KeyCode.Equals(Keys.V))
                     {
                         PasteClipboard();
+                        e.Handled = true;
+                    }
+                    if (e.KeyCode.Equals(Keys.C))
+                    {
+                        CopySelection();
                         e.Handled = true;
                     }
                 }
