@@ -39,6 +39,10 @@ namespace QuanoVan.Tests
         static void Call(string method) =>
             typeof(DataSheetPanel).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Panel, null);
 
+        // Raises one of the grid's own events, as Mono's grid does on mouse or key input.
+        static void Raise(string method, EventArgs args) =>
+            typeof(DataGridView).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { args });
+
         // The right-click that opens a context menu stores the index under the pointer.
         static void Tag(string menu, int index) => ((ContextMenuHelper)Field(menu)).SetTag(index);
 
@@ -146,8 +150,7 @@ namespace QuanoVan.Tests
             // A right-click on a cell whose editor is open, then the cell menu's Delete Row.
             Grid.CurrentCell = Grid.Rows[2].Cells[0];
             Grid.BeginEdit(true);
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid,
-                new object[] { new DataGridViewCellMouseEventArgs(0, 2, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)) });
+            Raise("OnCellMouseClick", new DataGridViewCellMouseEventArgs(0, 2, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             ContextMenuStrip menu = (ContextMenuStrip)typeof(ContextMenuHelper).GetField("menu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Field("cellMenu"));
             menu.Close();
             menu.Items.OfType<ToolStripMenuItem>().First(i => i.Text == Strings.DeleteRow()).PerformClick();
@@ -189,7 +192,7 @@ namespace QuanoVan.Tests
             Grid.ClearSelection();
             foreach (int row in new[] { 1, 2 })
                 Grid.Rows[row].Cells[columns - 1].Selected = Grid.Rows[row].Cells[columns].Selected = true;
-            typeof(DataGridView).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { new KeyEventArgs(Keys.Control | Keys.C) });
+            Raise("OnKeyUp", new KeyEventArgs(Keys.Control | Keys.C));
             Assert.Equal(new[] { "7\t8", "9\t10" }, Clipboard.GetText().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
         }
 

@@ -385,7 +385,7 @@ namespace App.Backup
         /// <summary>
         /// A null handler makes the button close the dialog.
         /// </summary>
-        private ActionButton CreateButton(string text, Image image, EventHandler handler, string toolTip, Color color)
+        private ActionButton CreateButton(List<Control> list, string text, Image image, EventHandler handler, string toolTip, Color color, string key)
         {
             ActionButton button = ControlFactory.CreateActionButton(text, 100, LayoutSizes.ButtonHeight, 0, 0, color, image);
             button.Click += handler ?? delegate (object sender, EventArgs e)
@@ -396,26 +396,21 @@ namespace App.Backup
             {
                 ControlFactory.Tooltip.SetToolTip(button, toolTip);
             }
+            button.Name = key;
             this.footerPanel.Controls.Add(button);
+            list.Add(button);
+            LayoutButtons();
             return button;
         }
 
         public ActionButton AddButton(string text, Image image = null, EventHandler handler = null, string toolTip = "", string key = "")
         {
-            ActionButton button = CreateButton(text, image, handler, toolTip, ControlFactory.AccentColor);
-            button.Name = key;
-            this.buttons.Add(button);
-            LayoutButtons();
-            return button;
+            return CreateButton(this.buttons, text, image, handler, toolTip, ControlFactory.AccentColor, key);
         }
 
         public ActionButton AddFooterButton(string text, Image image = null, EventHandler handler = null, string toolTip = "", string key = "")
         {
-            ActionButton button = CreateButton(text, image, handler, toolTip, ThemeColors2.LightGrayColor);
-            button.Name = key;
-            this.footerButtons.Add(button);
-            LayoutButtons();
-            return button;
+            return CreateButton(this.footerButtons, text, image, handler, toolTip, ThemeColors2.LightGrayColor, key);
         }
         #endregion
 
