@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Backup;
 using App.Panels;
@@ -63,6 +65,33 @@ namespace QuanoVan.Tests
             var steps = (StepLineSeries)Chart(ChartHelper.ShowEmpiricalCdf, ColumnOf(3, 1, 4, 2)).Series().Single();
             Assert.Equal(new[] { 1f, 2f, 3f, 4f }, steps.GetXValues());
             Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, steps.GetYValues());
+        }
+
+        [Fact]
+        public void RiserPenDrawsTheVerticalJoinsOfTheSteps()
+        {
+            var graph = Chart(ChartHelper.ShowEmpiricalCdf, ColumnOf(3, 1, 4, 2));
+            ((StepLineSeries)graph.Series().Single()).RiserColor(Color.Red);
+            using (var bitmap = new Bitmap(graph.ClientSize.Width, graph.ClientSize.Height))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    typeof(GraphControl).GetMethod("DrawGraph", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(graph, new object[] { g, false });
+                // The longest run of red pixels down one column is a riser, a quarter of the y range.
+                int longest = Enumerable.Range(0, bitmap.Width).Max(x => Enumerable.Range(0, bitmap.Height)
+                    .Aggregate(new[] { 0, 0 }, (run, y) => bitmap.GetPixel(x, y).ToArgb() == Color.Red.ToArgb()
+                        ? new[] { run[0] + 1, Math.Max(run[1], run[0] + 1) } : new[] { 0, run[1] })[1]);
+                Assert.True(longest > 20, longest.ToString());
+            }
+        }
+
+        [Fact]
+        public void FunctionWithZeroStepIsSampledAtThreeIntervalsOfTheRange()
+        {
+            var series = new FunctionSeries(x => x);
+            series.SetStep(0f);
+            var points = (List<PointF>)typeof(FunctionSeries).GetMethod("GetPoints", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(series, new object[] { new NumericRange("x", 0f, 3f, 1f) });
+            Assert.Equal(new[] { 0f, 1f, 2f, 3f }, points.Select(p => p.X));
         }
 
         [Theory]

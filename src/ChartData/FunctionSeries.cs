@@ -44,9 +44,9 @@ namespace ChartData
             float xMin = xAxis.GetMin();
             float xMax = xAxis.GetMax();
             // At least 3 intervals are used. A range of 0..1 with step 0.1 gives 10 intervals, so
-            // 11 samples; a step of zero or below gives 3.
-            int intervalCount = (int)Math.Max(3, Math.Ceiling((xMax - xMin) / this.GetStep()));
-            float xStep = (GetStep());
+            // 11 samples; a step of zero or below gives 3 across the range.
+            int intervalCount = this.GetStep() > 0 ? (int)Math.Max(3, Math.Ceiling((xMax - xMin) / this.GetStep())) : 3;
+            float xStep = this.GetStep() > 0 ? GetStep() : (xMax - xMin) / intervalCount;
             List<PointF> points = new List<PointF>();
             // The last sample can go past xMax by up to one step because the interval count is
             // rounded up.

@@ -87,8 +87,8 @@ namespace Charting
         }
         protected override void DrawItem(Graphics m, RenderContext n, HorizontalAxis p, VerticalAxis v)
         {
-            // The line pen draws the vertical joins between levels. It gets its dash pattern only
-            // when one is set, so a null pattern keeps the plain dash style.
+            // The line pen draws the levels. It gets its dash pattern only when one is set, so a
+            // null pattern keeps the plain dash style.
             Pen x = new Pen(lineColor, lineWidth);
             x.DashStyle = lineDashStyle;
             if (lineDashPattern != null)
@@ -97,7 +97,7 @@ namespace Charting
             }
             x.StartCap = lineCapStyle;
             x.EndCap = lineCapStyle;
-            // An empty RiserColor means the segments drawn with this pen take the line colour.
+            // The riser pen draws the vertical joins; an empty RiserColor means the line colour.
             Pen astd = new Pen(RiserColor().IsEmpty ?lineColor:RiserColor(), lineWidth);
             astd.DashStyle = RiserDashStyle();
             if (RiserDashPattern() != null)
@@ -129,13 +129,12 @@ namespace Charting
                     {
                         // dp sits at the current x on the previous level, so this is the vertical
                         // join up to ct. On the first move it has zero length, because dp equals
-                        // ct.
-                        m.DrawLine(x, dp, ct);
+                        // ct. Hiding risers removes only these joins.
+                        if (this.ShowRisers())
+                            m.DrawLine(astd, dp, ct);
                         desc = new PointF(lm, ct.Y);
-                         // Joins ct to the new x at ct's level. Hiding risers removes only this
-                         // segment.
-                         if (this.ShowRisers())
-                            m.DrawLine(astd, ct, desc);
+                         // Joins ct to the new x at ct's level.
+                         m.DrawLine(x, ct, desc);
                         dp = (desc);
                         desc = new PointF(lm, on);
                         
@@ -150,9 +149,9 @@ namespace Charting
             }
             // With two or more points, the last vertical join is still pending because the loop
             // draws each join one step late.
-            if (by > 1)
+            if (by > 1 && this.ShowRisers())
             {
-                m.DrawLine(x, dp, ct);
+                m.DrawLine(astd, dp, ct);
             }
             
             x.Dispose();
