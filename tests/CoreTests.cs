@@ -88,6 +88,52 @@ namespace QuanoVan.Tests
             Assert.Empty(faults);
         }
 
+        // Each case catches its own fault; the expected value comes from the distribution's own
+        // density, summed over whole values or integrated on a fine grid.
+        [Theory]
+        [InlineData("Weibull Gumbel Max", "Scale=2 Shape=1.5", "Skewness")]
+        [InlineData("Weibull Gumbel Max", "Scale=2 Shape=1.5", "Kurtosis")]
+        [InlineData("Discrete Uniform", "Lower=0 Upper=9", "Variance")]
+        [InlineData("Generalized Extreme Value", "Location=0 Scale=1 Shape=0", "Mean")]
+        [InlineData("Generalized Extreme Value", "Location=0 Scale=1 Shape=0", "Median")]
+        [InlineData("Generalized Extreme Value", "Location=0 Scale=1 Shape=0.1", "Kurtosis")]
+        [InlineData("Geometric", "Probability=0.3", "Median")]
+        [InlineData("Hypergeometric", "PopulationSize=2000 SampleSize=100 SuccessTag=500", "Variance")]
+        [InlineData("Hypergeometric", "PopulationSize=500 SampleSize=200 SuccessTag=150", "Skewness")]
+        [InlineData("Hypergeometric", "PopulationSize=300 SampleSize=30 SuccessTag=60", "Kurtosis")]
+        [InlineData("Negative Binomial", "Probability=0.6 SuccessCount=2", "Mode")]
+        [InlineData("GEP", "Rate=2 Scale=0.5 Shape1=1.5 Shape2=1 Shape3=1.5", "Mode")]
+        [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Median")]
+        [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Skewness")]
+        [InlineData("Bernoulli", "Probability=0.9", "Quantile")]
+        public void StatisticsAgreeWithTheDistributionsOwnDensity(string name, string parameters, string statistic)
+        {
+            BaseDistribution d = DistributionCatalog.GetInstance().GetDistribution(name);
+            foreach (string pair in parameters.Split(' '))
+            {
+                d.Parameters[pair.Split('=')[0]].Value = double.Parse(pair.Split('=')[1]);
+            }
+            bool discrete = d.IsDiscrete();
+            double lo = discrete ? -1000 : d.InverseCDF(1e-12), step = discrete ? 1 : (d.InverseCDF(1 - 1e-12) - lo) / 100000;
+            double[] x = Enumerable.Range(0, discrete ? 2001 : 100000).Select(i => lo + (discrete ? i : i + 0.5) * step).ToArray();
+            double[] w = x.Select(v => d.PDF(v) * step).ToArray();
+            double mean = x.Zip(w, (v, p) => v * p).Sum();
+            Func<int, double> central = k => x.Zip(w, (v, p) => Math.Pow(v - mean, k) * p).Sum();
+            Func<double, double> quantile = q => { double c = 0; return x[Array.FindIndex(w, p => (c += p) >= q)]; };
+            double expected = new Dictionary<string, double>
+            {
+                ["Mean"] = mean, ["Variance"] = central(2), ["Skewness"] = central(3) / Math.Pow(central(2), 1.5),
+                ["Kurtosis"] = central(4) / Math.Pow(central(2), 2) - 3, ["Median"] = quantile(0.5),
+                ["Mode"] = x[Array.IndexOf(w, w.Max())], ["Quantile"] = quantile(0.05),
+            }[statistic];
+            double actual = new Dictionary<string, Func<double>>
+            {
+                ["Mean"] = d.GetMean, ["Variance"] = d.GetVariance, ["Skewness"] = d.GetSkewness, ["Kurtosis"] = d.GetKurtosis,
+                ["Median"] = d.GetMedian, ["Mode"] = d.GetMode, ["Quantile"] = () => d.InverseCDF(0.05),
+            }[statistic]();
+            Assert.True(Math.Abs(actual - expected) < 0.01 * Math.Max(1, Math.Abs(expected)), statistic + " " + actual + ", density gives " + expected);
+        }
+
         [Fact]
         public void EqualWidthBinsSpanTheDataAndPutTheMaximumInTheLastBin()
         {

@@ -84,7 +84,8 @@ namespace QuanoVan.Distribution
         public override double InverseCDF(double p)
         {
             var p1 = Probability;
-            if (p <= p1) return 1;
+            // 0 holds the first 1 - Probability of the probability, 1 the rest.
+            if (p > 1 - p1) return 1;
             return 0;
         }
         public override double PDF(double x)

@@ -40,7 +40,7 @@ namespace QuanoVan.Distribution
         {
             var a = Lower;
             var b = Upper;
-            return (Math.Pow(b-a, 2) - 1)/12.0;
+            return (Math.Pow(b-a+1, 2) - 1)/12.0;
         }
         public override double GetSkewness()
         {

@@ -117,14 +117,20 @@ namespace QuanoVan.Distribution
 
 		#region ContinuousDistribution Members
 		/// <summary>
-		/// This returns the mode of the GEP Distribution. In all cases it is one.
+		/// This returns the mode of the GEP Distribution, the peak of its density found numerically.
 		/// </summary>
 		/// <returns>
-		/// The mode of the distribution; one for all cases (for all parameters)
+		/// The mode of the distribution; 1 when Shape3 is below one, where the density is unbounded at zero
 		/// </returns>
 		public override double GetMode()
 		{
-			return 1;
+			// With u = b·beta·(x/l)^gamma the density's slope has the sign of (gamma - 1) + gamma·u·(1 -
+			// alpha/beta·e^u), which is concave in u and starts at gamma - 1, so for gamma of one or more
+			// it changes sign at most once and the density has a single peak. Below one there is no
+			// finite peak; 1 stays there, as the explorer sizes its plot from the mode and this
+			// distribution has no mean or median to fall back on.
+			if (Shape3 < 1) return 1;
+			return MathNet.Numerics.FindMinimum.OfScalarFunctionConstrained(x => -PDF(x), GetMinimumBound(), InverseCDF(0.999));
 		}
 
 		/// <summary>

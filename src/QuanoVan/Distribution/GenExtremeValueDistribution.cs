@@ -135,7 +135,7 @@ namespace QuanoVan.Distribution
 			var gamma = Shape;
 			var sigma = Scale;
 			var mu = Location;
-			if (gamma == 0) return mu + sigma * Math.E;
+			if (gamma == 0) return mu + sigma * MathNet.Numerics.Constants.EulerMascheroni;
 			// The mean is infinite for gamma of 1 or more, since Gamma(1 - gamma) is not finite
 			// there.
 			if (gamma >= 1) return Double.PositiveInfinity;
@@ -154,7 +154,7 @@ namespace QuanoVan.Distribution
 			var gamma = Shape;
 			var sigma = Scale;
 			var mu = Location;
-			if (gamma == 0) return mu + sigma * Math.Log(Math.Log(2));
+			if (gamma == 0) return mu - sigma * Math.Log(Math.Log(2));
 			return mu + sigma * (Math.Pow(Math.Log(2), -gamma) - 1) / gamma;
 		}
 
@@ -211,7 +211,8 @@ namespace QuanoVan.Distribution
 			// Kurtosis needs Gamma(1 - 4·gamma), so it is defined only for gamma below 1/4.
 			if (gamma >= 1.0 / 4) return Double.NaN;
 			double g1 = MathNet.Numerics.SpecialFunctions.Gamma(1 - gamma), g2 = MathNet.Numerics.SpecialFunctions.Gamma(1 - 2 * gamma), g3 = MathNet.Numerics.SpecialFunctions.Gamma(1 - 3 * gamma), g4 = MathNet.Numerics.SpecialFunctions.Gamma(1 - 4 * gamma);
-			return (g4 - 4 * g3 * g1 + 6 * g1 * g1 * g2 - 3 * Math.Pow(g1, 4)) / Math.Pow(g2 - g1 * g1, 2);
+			// Excess kurtosis, as the gamma = 0 case above.
+			return (g4 - 4 * g3 * g1 + 6 * g1 * g1 * g2 - 3 * Math.Pow(g1, 4)) / Math.Pow(g2 - g1 * g1, 2) - 3;
 		}
 
 		/// <summary>

@@ -37,8 +37,9 @@ namespace QuanoVan.Distribution
         {
             var p = Probability;
             var q = 1 - p;
-            // -1/log2(q) - 1. With p = 0.5 this is -1/(-1) - 1 = 0.
-            return -1 / Math.Log(q, 2) - 1;
+            // ceil(-1/log2(q)) - 1, a whole count. With p = 0.5 this is 1 - 1 = 0; with p = 0.3
+            // it is 2 - 1 = 1.
+            return Math.Ceiling(-1 / Math.Log(q, 2)) - 1;
         }
         public override double GetVariance()
         {

@@ -46,8 +46,8 @@ namespace QuanoVan.Distribution
         public override double GetMedian()
         {
             double num = Scale;
-            // ln(ln 2) is negative, so this adds about 0.367 * Scale to Location.
-            return Location - num * Math.Log(Math.Log(2.0));
+            // ln(ln 2) is negative, so this takes about 0.367 * Scale from Location.
+            return Location + num * Math.Log(Math.Log(2.0));
         }
 
         public override double GetVariance()
@@ -61,9 +61,9 @@ namespace QuanoVan.Distribution
         {
             _ = Scale;
             _ = Location;
-            // Constants are returned regardless of parameters: 1.14 for skewness and 2.4 for
-            // kurtosis.
-            return 1.14;
+            // Constants are returned regardless of parameters: -1.14 for skewness (the long tail is
+            // on the left) and 2.4 for kurtosis.
+            return -1.14;
         }
 
         public override double GetKurtosis()

@@ -73,25 +73,24 @@ namespace QuanoVan.Distribution {
         }
         public override double GetVariance() {
             int n = SampleSize, N = PopulationSize, k = SuccessTag;
-            // N * N * (N - 1) is evaluated in int arithmetic before the division, so it overflows
-            // for populations above about 1290.
-            return ((double)n * k * (N - k) * (N - n) / (N * N * ( N - 1 )));
+            // The denominator is taken in double, as the numerator is, so large populations do not
+            // overflow int.
+            return ((double)n * k * (N - k) * (N - n) / ((double)N * N * ( N - 1 )));
         }
         public override double GetSkewness() {
             int n = SampleSize, N = PopulationSize, k = SuccessTag;
             double s = (N - 2 * k) * Math.Pow(N - 1, 0.5) * (N - 2 * n);
-            // The product inside the square root is int arithmetic and can overflow for moderate
-            // N.
-            double t = Math.Sqrt(n * k * (N - k) * (N - n)) * (N - 2);
+            // The product inside the square root is taken in double, so moderate N do not overflow.
+            double t = Math.Sqrt((double)n * k * (N - k) * (N - n)) * (N - 2);
             return s / t;
         }
         public override double GetKurtosis() {
             int n = SampleSize, N = PopulationSize, k = SuccessTag;
-            // The denominator product is int arithmetic, and any zero factor (for example N = 3, n
-            // = 0 or K = N) makes s infinite.
-            double s = 1.0 / (n * k * (N - k) * (N -n) * (N - 2) * (N - 3));
-            double t = (N - 1) * N * N * (N * (N + 1) - 6 * k * (N - k) - 6 * n * (N - n));
-            double u = 6 * n * k * (N - k) * (N - n) * (5 * N - 6);
+            // The products are taken in double so they do not overflow int; any zero factor (for
+            // example N = 3, n = 0 or K = N) makes s infinite.
+            double s = 1.0 / ((double)n * k * (N - k) * (N -n) * (N - 2) * (N - 3));
+            double t = (N - 1.0) * N * N * ((double)N * (N + 1) - 6.0 * k * (N - k) - 6.0 * n * (N - n));
+            double u = 6.0 * n * k * (N - k) * (N - n) * (5 * N - 6);
             return s * (t + u);
         }
         public override double CDF(double x) {

@@ -36,8 +36,9 @@ namespace QuanoVan.Distribution
             var p = Probability;
             var r = SuccessCount;
             if (r <= 1) return 0;
-            // With r = 3 and p = 0.5 the mode is 2 * 0.5 / 0.5 = 2. For r <= 1 it is 0.
-            return (r - 1) * (1 - p) / p;
+            // The floor of (r - 1)(1 - p)/p: with r = 3 and p = 0.5 the mode is 2, with r = 2 and
+            // p = 0.6 it is 0. For r <= 1 it is 0.
+            return Math.Floor((r - 1) * (1 - p) / p);
         }
         public override double GetMean()
         {
