@@ -135,6 +135,47 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void GumbelMinFitSolvesItsLikelihoodEquations()
+        {
+            DistributionCatalog catalog = DistributionCatalog.GetInstance();
+            BaseDistribution.Random = new Random(1);
+            BaseDistribution drawn = catalog.GetDistribution("Gumbel Min");
+            drawn.Parameters["Location"].Value = 2;
+            drawn.Parameters["Scale"].Value = 1.5;
+            double[] sample = drawn.Sample(1000);
+
+            BaseDistribution fitted = catalog.GetDistribution("Gumbel Min");
+            Assert.True(fitted.Fit(sample, "").acf());
+            // With z = (x - Location) / Scale, the likelihood is highest where the mean of e^z is 1
+            // and the mean of z (e^z - 1) is 1.
+            double[] z = sample.Select(x => (x - fitted.Parameters["Location"].Value) / fitted.Parameters["Scale"].Value).ToArray();
+            Assert.Equal(1, z.Average(v => Math.Exp(v)), 2);
+            Assert.Equal(1, z.Average(v => v * (Math.Exp(v) - 1)), 2);
+        }
+
+        [Fact]
+        public void FitsCopiesAndCumulativeProbabilityKeepToTheSupport()
+        {
+            DistributionCatalog catalog = DistributionCatalog.GetInstance();
+            // Thirty draws of 0..9, more draws than values: the fitted range still holds 9, and a
+            // fractional value counts the whole values up to it.
+            BaseDistribution uniform = catalog.GetDistribution("Discrete Uniform");
+            uniform.Fit(Enumerable.Range(0, 30).Select(i => (double)(i % 10)).ToArray(), "");
+            Assert.Equal(9, uniform.Parameters["Upper"].Value);
+            Assert.Equal(0.5, uniform.CDF(4.5));
+            // Past a set upper bound all of Burr's probability lies below.
+            BaseDistribution burr = catalog.GetDistribution("Burr");
+            burr.MaximumValue = 5;
+            Assert.Equal(1, burr.CDF(6));
+            // Without its parameter, Chi-Squared's CDF takes the same default of 2 as its PDF.
+            Assert.Equal(1 - Math.Exp(-1), new ChiSquaredDistribution().CDF(2), 12);
+            // A copied whole-number parameter at its minimum stays whole.
+            BaseDistribution chi = catalog.GetDistribution("Chi-Squared");
+            chi.Parameters["DegreeOfFreedom"].Value = 1;
+            Assert.Equal(1, chi.Copy().Parameters["DegreeOfFreedom"].Value);
+        }
+
+        [Fact]
         public void EqualWidthBinsSpanTheDataAndPutTheMaximumInTheLastBin()
         {
             Histogram2 histogram = new Histogram2(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, 5, BinningMethod.EqualWidth);

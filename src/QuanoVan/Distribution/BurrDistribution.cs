@@ -86,8 +86,8 @@ namespace QuanoVan.Distribution {
       beta = Shape2;
 
       if (x < GetMinimumBound() || x > GetMaximumBound()) {
-        // Returns 0 above the maximum bound as well as below the minimum, not 1.
-        return 0;
+        // 0 below the minimum bound, 1 above the maximum.
+        return x > GetMaximumBound() ? 1 : 0;
       }
 
       return MathNet.Numerics.Distributions.Burr.CDF(scale, alpha, beta, x);

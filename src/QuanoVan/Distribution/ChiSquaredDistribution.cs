@@ -89,7 +89,7 @@ namespace QuanoVan.Distribution {
         return 0;
       }
 
-      return ChiSquared.CDF(Parameters[Constants.DEGREE_FREEDOM_DIRECTIVE].Value, x - Location);
+      return ChiSquared.CDF(DegreeOfFreedom, x - Location);
     }
 
     public override FitResult Fit(double[] data, string method) {

@@ -62,8 +62,10 @@ namespace QuanoVan.Distribution
             var max = (int) data.Max();
             var num = data.Count();
             Lower = min;
-            // Integer arithmetic throughout. With max = 20 and num = 10, Upper = 20 + 2 - 1 = 21.
-            Upper = max + max/num - 1;
+            // Integer arithmetic throughout: the maximum plus the mean gap between draws over the
+            // observed range. With min = 0, max = 20 and num = 10, Upper = 20 + 2 = 22; with more
+            // draws than values, Upper stays at the maximum.
+            Upper = max + (max - min)/num;
             return new FitResult(true, Strings.djd(), null);
         }
         public override double CDF(double x)
@@ -72,8 +74,9 @@ namespace QuanoVan.Distribution
             var b = Upper;
             if (x < a) return 0;
             if (x > b) return 1;
-            // With a = 0, b = 9 and x = 4 this gives 5/10 = 0.5. Fractional x is not floored.
-            return (x - a + 1) / (float)(b - a + 1);
+            // With a = 0, b = 9 and x = 4 this gives 5/10 = 0.5. Fractional x is floored, so
+            // CDF(4.5) is CDF(4), as for the other discrete distributions.
+            return (Math.Floor(x) - a + 1) / (float)(b - a + 1);
         }
         public override double InverseCDF(double p)
         {

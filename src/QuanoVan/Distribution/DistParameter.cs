@@ -176,8 +176,9 @@ namespace QuanoVan.Distribution
                 Name = Name,
                 Minimum = Minimum,
                 Maximum = Maximum,
-                Value = Value,
-                IsInteger = IsInteger
+                // IsInteger first, so that the Value setter keeps a whole value at its minimum.
+                IsInteger = IsInteger,
+                Value = Value
             };
         }
 

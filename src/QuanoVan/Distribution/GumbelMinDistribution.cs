@@ -114,8 +114,11 @@ namespace QuanoVan.Distribution
                 num2 += (0.0 - num5) * Math.Exp(num5 / shape);
             }
 
-            double item = num4 / (double)num3 - num2 / num - shape;
-            double item2 = (0.0 - shape) * Math.Log(num / (double)num3) - scale;
+            // Each entry is the parameter less the value its likelihood equation gives it, so it has
+            // the sign of the negative log-likelihood's slope: Scale = sum(x e^(x/Scale)) /
+            // sum(e^(x/Scale)) - mean, and Location = Scale * ln(mean of e^(x/Scale)).
+            double item = num4 / (double)num3 + num2 / num + shape;
+            double item2 = scale - shape * Math.Log(num / (double)num3);
             // The result follows the order (Location, Scale) used by the initial parameters.
             return new double[2] { item2, item };
         }
