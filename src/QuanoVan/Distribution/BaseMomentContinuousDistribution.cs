@@ -83,7 +83,7 @@ namespace QuanoVan.Distribution
 		/// Deriving classes are expected to override this function with their own 
 		/// implementation insofar as one is available
 		/// </remarks>
-		/// <returns>The kurtosis, i.e. the 4th moment about the mean, of the distribution</returns>
+		/// <returns>The excess kurtosis, i.e. the 4th moment about the mean over the squared variance, less 3</returns>
 		public override double GetKurtosis()
 		{
 			double mean = GetMoment(1);
