@@ -46,8 +46,8 @@ namespace QuanoVan.Distribution
         public override double GetMedian()
         {
             double num = Scale;
-            // ln(ln 2) is negative, so this adds about 0.367 * Scale to Location.
-            return Location - num * Math.Log(Math.Log(2.0));
+            // ln(ln 2) is negative, so this takes about 0.367 * Scale from Location.
+            return Location + num * Math.Log(Math.Log(2.0));
         }
 
         public override double GetVariance()
@@ -61,9 +61,9 @@ namespace QuanoVan.Distribution
         {
             _ = Scale;
             _ = Location;
-            // Constants are returned regardless of parameters: 1.14 for skewness and 2.4 for
-            // kurtosis.
-            return 1.14;
+            // Constants are returned regardless of parameters: -1.14 for skewness (the long tail is
+            // on the left) and 2.4 for kurtosis.
+            return -1.14;
         }
 
         public override double GetKurtosis()
@@ -114,8 +114,11 @@ namespace QuanoVan.Distribution
                 num2 += (0.0 - num5) * Math.Exp(num5 / shape);
             }
 
-            double item = num4 / (double)num3 - num2 / num - shape;
-            double item2 = (0.0 - shape) * Math.Log(num / (double)num3) - scale;
+            // Each entry is the parameter less the value its likelihood equation gives it, so it has
+            // the sign of the negative log-likelihood's slope: Scale = sum(x e^(x/Scale)) /
+            // sum(e^(x/Scale)) - mean, and Location = Scale * ln(mean of e^(x/Scale)).
+            double item = num4 / (double)num3 + num2 / num + shape;
+            double item2 = scale - shape * Math.Log(num / (double)num3);
             // The result follows the order (Location, Scale) used by the initial parameters.
             return new double[2] { item2, item };
         }
