@@ -134,21 +134,23 @@ namespace QuanoVan.Tests
             Assert.True(Math.Abs(actual - expected) < 0.01 * Math.Max(1, Math.Abs(expected)), statistic + " " + actual + ", density gives " + expected);
         }
 
-        [Fact]
-        public void GumbelMinFitSolvesItsLikelihoodEquations()
+        [Theory]
+        [InlineData("Gumbel Min", 1)]
+        [InlineData("Gumbel Max", -1)]
+        public void GumbelFitSolvesItsLikelihoodEquations(string name, int sign)
         {
             DistributionCatalog catalog = DistributionCatalog.GetInstance();
             BaseDistribution.Random = new Random(1);
-            BaseDistribution drawn = catalog.GetDistribution("Gumbel Min");
+            BaseDistribution drawn = catalog.GetDistribution(name);
             drawn.Parameters["Location"].Value = 2;
             drawn.Parameters["Scale"].Value = 1.5;
             double[] sample = drawn.Sample(1000);
 
-            BaseDistribution fitted = catalog.GetDistribution("Gumbel Min");
+            BaseDistribution fitted = catalog.GetDistribution(name);
             Assert.True(fitted.Fit(sample, "").acf());
-            // With z = (x - Location) / Scale, the likelihood is highest where the mean of e^z is 1
-            // and the mean of z (e^z - 1) is 1.
-            double[] z = sample.Select(x => (x - fitted.Parameters["Location"].Value) / fitted.Parameters["Scale"].Value).ToArray();
+            // With z = (x - Location) / Scale for the minimum and its negative for the maximum, the
+            // likelihood is highest where the mean of e^z is 1 and the mean of z (e^z - 1) is 1.
+            double[] z = sample.Select(x => sign * (x - fitted.Parameters["Location"].Value) / fitted.Parameters["Scale"].Value).ToArray();
             Assert.Equal(1, z.Average(v => Math.Exp(v)), 2);
             Assert.Equal(1, z.Average(v => v * (Math.Exp(v) - 1)), 2);
         }

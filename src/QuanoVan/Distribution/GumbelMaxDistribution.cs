@@ -146,11 +146,13 @@ namespace QuanoVan.Distribution
                 sum2 += x * Math.Exp(-x / scale);
             }
             // Both entries are residuals of the fixed-point likelihood equations, which reach zero
-            // at the maximum-likelihood estimate, not raw partial derivatives.
-            double l_scale = sum / count - (sum2 / sum1) - scale;
+            // at the maximum-likelihood estimate, not raw partial derivatives: each is the parameter
+            // less the value its equation gives, so it has the sign of the negative log-likelihood's
+            // slope.
+            double l_scale = scale - (sum / count - (sum2 / sum1));
             // Location's residual uses scale*-ln(mean of exp(-x/scale)); exp(-x/scale) can
             // underflow to 0 for large x/scale, making the log infinite.
-            double l_location = -scale * Math.Log(sum1 / count) - location;
+            double l_location = location + scale * Math.Log(sum1 / count);
 
             return new[] { l_location, l_scale };
         }
