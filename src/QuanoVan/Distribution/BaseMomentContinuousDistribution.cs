@@ -67,10 +67,10 @@ namespace QuanoVan.Distribution
 			double mean = GetMoment(1);
 			double var = GetMoment(2);
 
-			// The numerator expands E[(X-μ)³] from raw moments, so the denominator uses the raw
-			// second moment as given.
-			return (GetMoment(3) - 3 * mean * var - Math.Pow(mean, 3))/
-				Math.Pow(var, 1.5);
+			// The numerator expands E[(X-μ)³] from raw moments; the denominator is the variance
+			// to the power 1.5.
+			return (GetMoment(3) - 3 * mean * var + 2 * Math.Pow(mean, 3))/
+				Math.Pow(GetVariance(), 1.5);
 		}
 
 		/// <summary>
@@ -90,10 +90,10 @@ namespace QuanoVan.Distribution
 			double var = GetMoment(2);
             double thirdMoment = GetMoment(3);
 
-			// Central fourth moment expanded from raw moments, divided by the square of the raw
-			// second moment.
+			// Central fourth moment expanded from raw moments, divided by the square of the
+			// variance, less 3: excess kurtosis, as the other distributions report it.
 			return (GetMoment(4) - 4*mean*thirdMoment +
-				6*Math.Pow(mean,2)*var - 3*Math.Pow(mean,4)) / Math.Pow(var,2);
+				6*Math.Pow(mean,2)*var - 3*Math.Pow(mean,4)) / Math.Pow(GetVariance(),2) - 3;
 		}
 	}
 }

@@ -35,36 +35,43 @@ namespace QuanoVan.Distribution
 
         public override double GetMode()
         {
-            if (Shape >= 1)
+            if (Shape > 0.5)
             {
-                // The mode, mean and moments below use the Gamma formulas of X^2, not of X itself.
-                return (Shape - 1) / Rate;
+                // The density 2 b^a / Gamma(a) x^(2a-1) exp(-b x^2) peaks where (2a-1)/x = 2bx.
+                return Math.Sqrt((2 * Shape - 1) / (2 * Rate));
             }
             return 0.0;
         }
 
         public override double GetMean()
         {
-            return Shape / Rate;
+            // E[X^k] = Gamma(a + k/2) / (Gamma(a) b^(k/2)), since X^2 is Gamma with shape a and rate b.
+            return Math.Exp(SpecialFunctions.GammaLn(Shape + 0.5) - SpecialFunctions.GammaLn(Shape)) / Math.Sqrt(Rate);
         }
 
         public override double GetVariance()
         {
             double shape = Shape;
             double beta = Rate;
-            return shape / Math.Pow(beta, 2);
+            return shape / beta - Math.Pow(GetMean(), 2);
         }
 
         public override double GetSkewness()
         {
             double num = Shape;
-            return 2 / Math.Sqrt(num);
+            // Scale-free, so taken with rate 1: E[X^3] = Gamma(a + 3/2) / Gamma(a) = (a + 1/2) * m.
+            double m = Math.Exp(SpecialFunctions.GammaLn(num + 0.5) - SpecialFunctions.GammaLn(num));
+            double v = num - m * m;
+            return ((num + 0.5) * m - 3 * m * v - Math.Pow(m, 3)) / Math.Pow(v, 1.5);
         }
 
         public override double GetKurtosis()
         {
             double num = Shape;
-            return 6 / num;
+            double m = Math.Exp(SpecialFunctions.GammaLn(num + 0.5) - SpecialFunctions.GammaLn(num));
+            double v = num - m * m;
+            // Excess kurtosis from E[X^4] = a(a+1) and E[X^3] = (a + 1/2) m, with rate 1.
+            return (num * (num + 1) - 4 * m * (num + 0.5) * m + 6 * m * m * num - 3 * Math.Pow(m, 4)) / (v * v) - 3;
         }
 
         public override double CDF(double x)

@@ -73,14 +73,14 @@ namespace QuanoVan.Distribution
             double n = Shape2;
             double beta = Lower;
             double delta = Upper;
-            // Returns NaN unless Shape1 and Upper are at least 1 and the interval is not empty.
-            if (k < 1.0 || delta < 1.0 || beta == delta)
+            // Returns NaN unless both shapes are at least 1 and the interval is not empty.
+            if (k < 1.0 || n < 1.0 || beta == delta)
             {
                 return double.NaN;
             }
-            // This is the mode on the unit interval; it is not rescaled to [Lower, Upper].
-            // Example: Shape1 = 2, Shape2 = 2 gives sqrt(1/3), about 0.577.
-            return Math.Pow((k - 1) / (k * n - 1), 1.0 / k);
+            // The mode on the unit interval, rescaled to [Lower, Upper].
+            // Example: Shape1 = 2, Shape2 = 2 on [0, 1] gives sqrt(1/3), about 0.577.
+            return Math.Pow((k - 1) / (k * n - 1), 1.0 / k) * (delta - beta) + beta;
         }
 
         /// <summary>
@@ -99,11 +99,11 @@ namespace QuanoVan.Distribution
             double n = Shape2;
             double beta = Lower;
             double delta = Upper;
-            if (k >= 1.0 && delta >= 1.0 && beta != delta)
+            if (beta != delta)
             {
-                // Unit-interval mean k * Gamma(1+1/k) * Gamma(n) / Gamma(1+1/k+n), stretched by
+                // Unit-interval mean n * Gamma(1+1/k) * Gamma(n) / Gamma(1+1/k+n), stretched by
                 // the width and shifted by Lower.
-                return (k * SpecialFunctions.Gamma(1.0 + (1.0 / k)) * SpecialFunctions.Gamma(n)) / SpecialFunctions.Gamma(1.0 + (1.0 / k) + n) * (delta - beta) + beta;
+                return (n * SpecialFunctions.Gamma(1.0 + (1.0 / k)) * SpecialFunctions.Gamma(n)) / SpecialFunctions.Gamma(1.0 + (1.0 / k) + n) * (delta - beta) + beta;
             }
             return double.NaN;
         }
@@ -114,9 +114,9 @@ namespace QuanoVan.Distribution
             double n = Shape2;
             _ = Lower;
             _ = Upper;
-            // Median on the unit interval, not rescaled. Example: both shapes 2 gives sqrt(1 -
-            // 1/sqrt 2), about 0.541.
-            return Math.Pow(1.0 - Math.Pow(2.0, -1.0 / n), 1.0 / Shape1);
+            // Median on the unit interval, rescaled to [Lower, Upper]. Example: both shapes 2 on
+            // [0, 1] gives sqrt(1 - 1/sqrt 2), about 0.541.
+            return Math.Pow(1.0 - Math.Pow(2.0, -1.0 / n), 1.0 / Shape1) * (Upper - Lower) + Lower;
         }
 
         public override double GetVariance()
@@ -125,10 +125,10 @@ namespace QuanoVan.Distribution
             _ = Shape2;
             double beta = Lower;
             double delta = Upper;
-            if (i >= 1.0 && delta >= 1.0 && beta != delta)
+            if (beta != delta)
             {
-                // Unit-interval variance m2 - m1^2, multiplied by the width once, not squared.
-                return (this.GetMoment(2.0) - Math.Pow(GetMoment(1), 2)) * (delta - beta);
+                // Unit-interval variance m2 - m1^2, multiplied by the squared width.
+                return (this.GetMoment(2.0) - Math.Pow(GetMoment(1), 2)) * Math.Pow(delta - beta, 2);
             }
             return double.NaN;
         }
@@ -139,12 +139,12 @@ namespace QuanoVan.Distribution
             _ = Shape2;
             double beta = Lower;
             double delta = Upper;
-            if (i >= 1.0 && delta >= 1.0 && beta != delta)
+            if (beta != delta)
             {
-                // GetMean is already shifted and scaled, while the moments are on the unit
-                // interval, so the two scales are mixed here.
-                double mean = GetMean();
-                double stdDev = Math.Sqrt(GetVariance());
+                // Skewness does not change with shift and scale, so all is taken on the unit
+                // interval.
+                double mean = GetMoment(1);
+                double stdDev = Math.Sqrt(GetMoment(2) - mean * mean);
                 return (this.GetMoment(3.0) - 3 * mean * GetMoment(2) + 2 * Math.Pow(mean, 3)) / Math.Pow(stdDev, 3);
             }
             return double.NaN;
@@ -156,14 +156,16 @@ namespace QuanoVan.Distribution
             _ = Shape2;
             double beta = Lower;
             double delta = Upper;
-            if (k >= 1.0 && delta >= 1.0 && beta != delta)
+            if (beta != delta)
             {
-                double mean = GetMean();
-                double stdDev = Math.Sqrt(GetVariance());
+                // On the unit interval, as for the skewness; excess kurtosis, as the other
+                // distributions report it.
+                double mean = GetMoment(1);
+                double stdDev = Math.Sqrt(GetMoment(2) - mean * mean);
                 // Moments 2 and 3 are cached; moment 4 is computed inline.
                 double moment2 = GetMoment(2.0);
                 double moment3 = GetMoment(3);
-                return (GetMoment(4) - 4 * mean * moment3 + 6 * Math.Pow(mean, 2) * moment2 - 3 * Math.Pow(mean, 4)) / Math.Pow(stdDev, 4);
+                return (GetMoment(4) - 4 * mean * moment3 + 6 * Math.Pow(mean, 2) * moment2 - 3 * Math.Pow(mean, 4)) / Math.Pow(stdDev, 4) - 3;
             }
             return double.NaN;
         }

@@ -31,11 +31,9 @@ namespace QuanoVan.Distribution
         }
         public override double GetMoment(int m)
         {
-            var shape1 = Shape1;
-            var shape2 = Shape2;
-            var scale = Scale;
-
-            return Math.Pow(shape1/Math.Pow(shape2, scale), m) * SpecialFunctions.Gamma(m / scale + 1);
+            // No closed form: E[X^m] is the integral over p in (0, 1) of InverseCDF(p)^m, whose
+            // only singularity, at p = 1, is logarithmic.
+            return Integrate.OnClosedInterval(p => Math.Pow(InverseCDF(p), m), 0, 1);
         }
         public override double CDF(double x)
         {

@@ -11,8 +11,9 @@ using Support;
 namespace QuanoVan.Distribution
 {
     /// <summary>
-    /// CDF is 1 - exp(-(x^2/Scale)^Shape). It is built directly on ContinuousDistributionBase, so
-    /// every moment is overridden here.
+    /// CDF is 1 - exp(-(x^2/Scale)^Shape), so X is Weibull with shape 2 * Shape and scale
+    /// sqrt(Scale). It is built directly on ContinuousDistributionBase, so every moment is
+    /// overridden here with those Weibull formulas.
     /// </summary>
     internal class WeibullRayleighDistribution : ContinuousDistributionBase
     {
@@ -34,30 +35,30 @@ namespace QuanoVan.Distribution
         }
         public override double GetMode()
         {
-            var lambda = Shape;
-            var b = Scale;
+            var lambda = 2 * Shape;
+            var b = Math.Sqrt(Scale);
 
-            // For Shape <= 1 the mode is taken as 0.
+            // For Shape <= 1/2 the mode is taken as 0.
             if (lambda > 1) return Math.Pow((lambda - 1) / lambda, 1 / lambda) * b;
             return 0;
         }
         public override double GetMean()
         {
-            var b = Scale;
+            var b = Math.Sqrt(Scale);
 
-            return b * SpecialFunctions.Gamma(1 + 1 / Shape);
+            return b * SpecialFunctions.Gamma(1 + 1 / (2 * Shape));
         }
         public override double GetMedian()
         {
-            var b = Scale;
-            var lambda = Shape;
+            var b = Math.Sqrt(Scale);
+            var lambda = 2 * Shape;
 
             return b * Math.Pow(Math.Log(2), 1 / lambda);
         }
         public override double GetVariance()
         {
-            var b = Scale;
-            var lambda = Shape;
+            var b = Math.Sqrt(Scale);
+            var lambda = 2 * Shape;
 
             var v1 = SpecialFunctions.Gamma(1 + 2 / lambda);
             var v2 = SpecialFunctions.Gamma(1 + 1 / lambda);
@@ -65,8 +66,8 @@ namespace QuanoVan.Distribution
         }
         public override double GetSkewness()
         {
-            var beta = Scale;
-            var lambda = Shape;
+            var beta = Math.Sqrt(Scale);
+            var lambda = 2 * Shape;
             var mean = GetMean();
             var variance = GetVariance();
             var stdev = Math.Sqrt(variance);
@@ -79,8 +80,8 @@ namespace QuanoVan.Distribution
 
         public override double GetKurtosis()
         {
-            var beta = Scale;
-            var lambda = Shape;
+            var beta = Math.Sqrt(Scale);
+            var lambda = 2 * Shape;
             var mean = GetMean();
             var variance = GetVariance();
             var stdev = Math.Sqrt(variance);
