@@ -93,9 +93,12 @@ namespace QuanoVan.Tests
             Assert.InRange(statistics[FitStatistics.KolmogorovSmirnovLabel], 0, 0.08);
         }
 
+        // Inverse Gaussian and Log-Normal take the location that the catalogue leaves out.
         static BaseDistribution Catalogued(string name, string parameters)
         {
             BaseDistribution distribution = DistributionCatalog.GetInstance().GetDistribution(name);
+            if (parameters.Contains("Location=") && !distribution.HasLocationParameter())
+                distribution.Parameters["Location"] = new DistParameter { Key = "Location", Name = "Location" };
             foreach (string pair in parameters.Split(' '))
                 distribution.Parameters[pair.Split('=')[0]].Value = double.Parse(pair.Split('=')[1]);
             return distribution;
@@ -129,6 +132,26 @@ namespace QuanoVan.Tests
             // An unbounded density at an end of the support has no mode: NaN.
             if (double.IsNaN(d.GetMode())) Assert.Contains(peak, new[] { 0, grid.Length - 1 });
             else Assert.InRange(d.GetMode(), grid[Math.Max(peak - 1, 0)], grid[Math.Min(peak + 1, grid.Length - 1)]);
+        }
+
+        // A location below the smallest sample, and a likelihood at least that of the parameters
+        // drawn, as a maximum-likelihood fit must have; the narrow Inverse Gaussian sample spans
+        // less than 0.01.
+        [Theory]
+        [InlineData("Levy", "Location=10 Scale=0.05", 200)]
+        [InlineData("Levy", "Location=1000 Scale=5000", 200)]
+        [InlineData("Inverse Gaussian", "Location=5 Mean=3 Shape=5", 1000)]
+        [InlineData("Inverse Gaussian", "Location=1 Mean=0.002 Shape=0.008", 100)]
+        [InlineData("Log-Normal", "Location=5 Mean=1 StandardDeviation=0.5", 1000)]
+        public void FittingWithALocationFindsTheDistributionSampled(string name, string parameters, int count)
+        {
+            BaseDistribution drawn = Catalogued(name, parameters);
+            BaseDistribution fitted = Catalogued(name, "Location=0");
+            BaseDistribution.Random = new Random(1);
+            double[] sample = drawn.Sample(count);
+            Assert.True(fitted.Fit(sample, "").acf());
+            Assert.True(fitted.Parameters["Location"].Value < sample.Min());
+            Assert.InRange(fitted.SumLogLikelihood(sample), drawn.SumLogLikelihood(sample), double.MaxValue);
         }
 
         [Fact]

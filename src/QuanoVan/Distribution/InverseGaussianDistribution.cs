@@ -232,8 +232,9 @@ namespace QuanoVan.Distribution
             {
 
                 // The starting location sits just below the minimum, at most 0.1 below, or one
-                // hundredth of the range for narrow data.
-                return new[] { ds.Minimum - Math.Min(0.1, range / 100), 2, s };
+                // hundredth of the range for narrow data, but at least 0.0001 below, the upper
+                // bound.
+                return new[] { ds.Minimum - Math.Max(0.0001, Math.Min(0.1, range / 100)), 2, s };
 
             }
         }
@@ -264,7 +265,7 @@ namespace QuanoVan.Distribution
 
             double l_shape = -n / (2 * shape) + 1.0 * sum_square_x_minus_mean_over_x / (2 * mean * mean);
             double l_mean = -1.0 * shape * sum_square_x_minus_mean_over_x / Math.Pow(mean, 3) - (1.0 * shape * sum_x_minus_mean_over_x) / (mean * mean);
-            double l_location = 1.5 * sum_x_inverse + 1.0 * (shape * (-2.0 * sum_x_minus_mean_over_x + sum_square_x_minus_mean_over_x_square)) / (2 * mean * mean);
+            double l_location = -1.5 * sum_x_inverse + 1.0 * (shape * (-2.0 * sum_x_minus_mean_over_x + sum_square_x_minus_mean_over_x_square)) / (2 * mean * mean);
 
             // Returned order must match the initial parameters and bounds: location first when one
             // exists.

@@ -180,18 +180,19 @@ namespace QuanoVan.Distribution
                 }
 
                 // The scale is profiled out with its closed form for the candidate location a,
-                // leaving one equation in a.
+                // leaving one equation in a; ssc is that scale's derivative in a.
                 double sc = count / sum1;
-                double ssc = count / sum2;
+                double ssc = -sc * sc * sum2 / count;
 
                 double firstDerivative = 0.5 * sc * sum2 - 1.5 * sum1;
                 double secondDerivative = 0.5 * ssc * sum2 + sc * sum2Drv - 1.5 * sum2;
 
                 return new Tuple<double, double>(firstDerivative, secondDerivative);
             };
-            // Newton starts one unit below the smallest sample, so every x - a is positive at the
-            // first step.
-            double prob = data.Min() - 1;
+            // Newton starts just below the smallest sample, a thousandth of its distance to the
+            // median, whatever the data's unit: there the equation is steep and concave, so the
+            // steps move down to the root without passing it or the smallest sample.
+            double prob = data.Min() - (data.Median() - data.Min()) / 1000;
 
             NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
 

@@ -206,9 +206,21 @@ namespace QuanoVan.Distribution
                     return new Tuple<double, double>(std, r);
                 };
 
-            // The location is placed 0.0001 below the smallest sample, so every log argument is
-            // positive.
-            var prob = data.Min() - 0.0001;
+            // Maximum-likelihood location c: root of the profile score, the sum of (1 + (log(x-c) -
+            // mean)/sigma^2)/(x-c), with its derivative, solved by Newton from just below the
+            // smallest sample, as Levy does.
+            Func<double, Tuple<double, double>> score = (location) =>
+            {
+                double mean = a(location).Item1, v = Math.Pow(b(location, mean, 0).Item1, 2);
+                double s1 = 0, s2 = 0, t1 = 0, t2 = 0;
+                foreach (var x in data)
+                {
+                    double w = 1.0 / (x - location), d = Math.Log(x - location) - mean;
+                    s1 += w; s2 += w * w; t1 += d * w; t2 += d * w * w;
+                }
+                return new Tuple<double, double>(s1 + t1 / v, s2 + (t2 - s2 + s1 * s1 / n) / v + 2 * t1 * t1 / (n * v * v));
+            };
+            var prob = new App.Panels.NewtonSolver(MaximumIteration).FindRoot(score, data.Min() - (data.Median() - data.Min()) / 1000);
             var meanProb = a(prob);
             var varProb = b(prob, meanProb.Item1, meanProb.Item2);
 
