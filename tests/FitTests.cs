@@ -117,8 +117,8 @@ namespace QuanoVan.Tests
         public void StatisticsAgreeWithTheDistributionsOwnDensity(string name, string parameters)
         {
             BaseDistribution d = Catalogued(name, parameters);
-            double lower = d.GetMinimumBound(), upper = Math.Min(d.GetMaximumBound(), 1);
-            while (d.CDF(upper) < 1 - 1e-15) upper *= 2;
+            double lower = d.GetMinimumBound(), upper = Math.Min(d.GetMaximumBound(), lower + 1);
+            while (d.CDF(upper) < 1 - 1e-15) upper = lower + 2 * (upper - lower);
             double Central(int k, double mean) => MathNet.Numerics.Integrate.OnClosedInterval(x => Math.Pow(x - mean, k) * d.PDF(x), lower, upper);
             double mu = Central(1, 0), variance = Central(2, mu);
             double[] expected = { mu, variance, Central(3, mu) / Math.Pow(variance, 1.5), Central(4, mu) / (variance * variance) - 3 };
