@@ -174,6 +174,21 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void DescriptiveReportShowsAColumnNameWithMarkupCharactersAsText()
+        {
+            Workspace workspace = Workspace.GetInstance();
+            workspace.AddTable("Stats").AddColumn("Cost <5 & tax", "").Values(new[] { "2", "4" }.ToList());
+            workspace.SetActiveIndex(workspace.TableCount() - 1);
+            using (var form = new DescriptiveStatsForm())
+            {
+                form.SetSelectedNames(new List<string> { "Cost <5 & tax" });
+                string html = (string)Call(form, "ctl_BuildReport");
+                workspace.RemoveTable(workspace.TableCount() - 1);
+                Assert.Contains("<th>Cost &lt;5 &amp; tax</th>", html);
+            }
+        }
+
+        [Fact]
         public void DescriptiveCsvExportHoldsTheSameNumbers()
         {
             string path = Path.GetTempFileName() + Strings.cyl();

@@ -117,19 +117,19 @@ namespace App.Panels
             }
             foreach (Column column in inputs)
             {
-                inputTable += Strings.dly() + column.Name() + Strings.dlz();
+                inputTable += Strings.dly() + System.Net.WebUtility.HtmlEncode(column.Name()) + Strings.dlz();
             }
             inputTable = Strings.dma() + inputTable + Strings.dmb();
             string statisticsTable = Strings.crv();
             List<string> keys = tD.ActiveTable().StatisticNames();
             foreach (string key in keys)
             {
-                string row = Strings.cyv() + key + Strings.cyw();
+                string row = Strings.cyv() + System.Net.WebUtility.HtmlEncode(key) + Strings.cyw();
                 // Every name from StatisticNames must be a key in statistics, or the indexer
                 // throws. Cells are written in the order of the selected columns.
                 foreach (string value in statistics[key])
                 {
-                    row = row + Strings.cyv() + value + Strings.cyw();
+                    row = row + Strings.cyv() + System.Net.WebUtility.HtmlEncode(value) + Strings.cyw();
                 }
                 row = Strings.dmc() + row + Strings.dmd();
                 statisticsTable = statisticsTable + row;
