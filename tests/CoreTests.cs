@@ -171,5 +171,11 @@ namespace QuanoVan.Tests
             // 4 + (6 - 3) * 2 / (2 * 6 - 3 - 3)
             Assert.Equal(5, new DescriptiveSummary(values).Modes()[0], 12);
         }
+
+        [Fact]
+        public void ModeOfEqualRealValuesIsThatValue()
+        {
+            Assert.Equal(2.5, new DescriptiveSummary(new double[] { 2.5, 2.5, 2.5 }).Modes()[0]);
+        }
     }
 }

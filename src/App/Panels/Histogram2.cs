@@ -81,8 +81,7 @@ namespace App.Panels
         {
             double min = data.Min();
             double max = data.Max();
-            // If all values are equal the width is 0. Then (d - min) / 0 is NaN, the cast to int
-            // is unspecified, and the bin index can be invalid.
+            // If all values are equal the width is 0, and every value goes in the first bin.
             double range = (max - min) / numberOfBuckets;
 
             int[] counts = new int[numberOfBuckets];
@@ -90,7 +89,7 @@ namespace App.Panels
             foreach(double d in data) {
                 // Without the clamp the maximum value would compute to index numberOfBuckets and
                 // fall outside the array.
-                int index = Math.Min(numberOfBuckets - 1, (int)((d - min) / range));
+                int index = range > 0 ? Math.Min(numberOfBuckets - 1, (int)((d - min) / range)) : 0;
                 counts[index]++;
             }
 
