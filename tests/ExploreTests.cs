@@ -94,5 +94,18 @@ namespace QuanoVan.Tests
                 Assert.NotEqual(first, Curve(graph).GetFunction()(0f));
             }
         }
+
+        [Fact]
+        public void AnimationDoesNotStartFromAnEndValueThatIsNotANumber()
+        {
+            using (var form = new DistributionFitForm())
+            {
+                Call(form, "ctl_FormLoad", form, EventArgs.Empty);
+                Get<ComboBoxField>(form, "distributionField").GetComboBox().SelectedItem = AppConstants.NormalDistributionName;
+                Get<TextBoxEditor>(form, "endValueField").GetTextBox().Text = "five";
+                Call(form, "ctl_StartStop", form, EventArgs.Empty);
+                Assert.False(Get<System.Windows.Forms.Timer>(form, "animationTimer").Enabled);
+            }
+        }
     }
 }

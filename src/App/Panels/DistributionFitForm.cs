@@ -336,6 +336,11 @@ namespace App.Panels
                 this.ctl_EnableInputs(true);
                 return;
             }
+            // Every tick reads the start and end values, so both must be valid before the start.
+            if (!this.startValueField.Validate() || !this.endValueField.Validate())
+            {
+                return;
+            }
             // The animation always starts from the start value. Inputs are locked so the parameter
             // list and the animated index cannot change while ticks run.
             this.animationStep = 0;
