@@ -192,6 +192,21 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void CsvExportThatCannotWriteReportsTheError()
+        {
+            Workspace.Reset().AddTable("A").AddColumn("x", "x").Values(new List<string> { "1" });
+            var form = (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
+            GC.SuppressFinalize(form);
+            using (var driver = new DialogDriver())
+            {
+                var task = (Task)typeof(MainForm).GetMethod("ExportToFile", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { System.IO.Path.Combine(TempFile(""), "a.csv"), false });
+                driver.PumpUntil(() => task.IsCompleted);
+                Assert.Contains(Support.Strings.ExportError(), driver.Texts);
+            }
+        }
+
+        [Fact]
         public void GeneratedNormalSampleHasItsMeanAndDeviation()
         {
             Workspace.Reset().AddTable("T").FillDefaultColumns();

@@ -48,7 +48,7 @@ namespace App.Panels
                     } else
                     {
                         Table table = Workspace.GetInstance().ActiveTable();
-                        ExcelExporter.TryExportWorkbook(path, table.ToRowDictionaries(), table.Name());
+                        return ExcelExporter.TryExportWorkbook(path, table.ToRowDictionaries(), table.Name());
                     }
                     return true;
                 } catch { }
