@@ -177,5 +177,20 @@ namespace QuanoVan.Tests
         {
             Assert.Equal(2.5, new DescriptiveSummary(new double[] { 2.5, 2.5, 2.5 }).Modes()[0]);
         }
+
+        [Theory]
+        [InlineData(typeof(ImageLabel))]
+        [InlineData(typeof(ImageLabelPlain))]
+        public void LabelPaintLeavesThePaintEventsGraphicsUsable(Type type)
+        {
+            var label = (App.Backup.ThemedControl)Activator.CreateInstance(type, "Save", null, 26);
+            using (var bitmap = new System.Drawing.Bitmap(200, 40))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                typeof(System.Windows.Forms.Control).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(label.GetHostControl(), new object[] { new System.Windows.Forms.PaintEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 200, 40)) });
+                graphics.FillRectangle(System.Drawing.Brushes.Black, 0, 0, 1, 1);
+            }
+        }
     }
 }

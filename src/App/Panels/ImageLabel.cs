@@ -109,9 +109,6 @@ namespace App.Panels
             this.HostControl.Width = reqWidth;
             this.HostControl.Height = ItemHeight;
             backBrush.Dispose();
-            // The Graphics is disposed here, both when it comes from CreateGraphics and when it
-            // comes from the Paint event arguments.
-            g.Dispose();
         }
         public override void Refresh()
         {
@@ -122,8 +119,10 @@ namespace App.Panels
             }
             HostControl.Invalidate();
             // Draws at once through a new Graphics rather than waiting for the queued Paint event.
+            // Only this Graphics is disposed here; the one from a Paint event belongs to the caller.
             Graphics g = HostControl.CreateGraphics();
             paintControl_Paint(g);
+            g.Dispose();
         }
     }
 }

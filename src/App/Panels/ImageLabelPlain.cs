@@ -109,7 +109,6 @@ namespace App.Panels
             // this paint.
             this.HostControl.Width = reqWidth;
             this.HostControl.Height = ItemHeight;
-            g.Dispose();
         }
         public override void Refresh()
         {
@@ -117,6 +116,7 @@ namespace App.Panels
             HostControl.Invalidate();
             Graphics g = HostControl.CreateGraphics();
             paintControl_Paint(g);
+            g.Dispose();
         }
     }
 }
