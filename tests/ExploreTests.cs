@@ -65,6 +65,21 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void OnlyCardWithInvalidParametersLeavesTheAxesAsTheyWere()
+        {
+            using (var form = ExplorerWith(AppConstants.NormalDistributionName))
+            {
+                var graph = Get<GraphControl>(form, "graph");
+                var card = Get<System.Collections.Generic.List<DistributionCard>>(form, "cards").Single();
+                var axes = new[] { graph.XAxis().GetData(), graph.YAxis().GetData() }.SelectMany(r => new[] { r.GetMin(), r.GetMax() }).ToArray();
+                card.GetPanel().Controls.OfType<TextBoxEditor>().ElementAt(card.GetDistribution().Parameters.Keys.ToList().IndexOf("Mean")).GetTextBox().Text = "NaN";
+                Get<TabBar>(form, "tabBar").SelectTab(1);
+                Assert.Empty(graph.Series());
+                Assert.Equal(axes, new[] { graph.XAxis().GetData(), graph.YAxis().GetData() }.SelectMany(r => new[] { r.GetMin(), r.GetMax() }));
+            }
+        }
+
+        [Fact]
         public void GatedCardEditorIsDisabledWithoutLicence()
         {
             var catalog = DistributionCatalog.GetInstance();

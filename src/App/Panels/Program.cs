@@ -340,6 +340,12 @@ namespace App.Panels
                     graph.Series().Add(series);
                 }
             }
+            // With no valid card l is still above r, so the axes keep their ranges.
+            if (l > r)
+            {
+                graph.Invalidate();
+                return;
+            }
             // CreateFromRange may round the bounds to tick values. The explicit SetMin and SetMax
             // calls pin the axis to exactly 0..maxValue.
             var yRange = NumericRange.CreateFromRange(0f, maxValue, 8, false);
