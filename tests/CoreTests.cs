@@ -179,6 +179,15 @@ namespace QuanoVan.Tests
         }
 
         [Theory]
+        [InlineData(true, "", false)]
+        [InlineData(true, ",,", false)]
+        [InlineData(false, "", true)]
+        public void ListFieldNeedsAnItemOnlyWhenRequired(bool required, string input, bool valid)
+        {
+            Assert.Equal(valid, new DelimitedListField("Names", required).Validate(input));
+        }
+
+        [Theory]
         [InlineData(typeof(ImageLabel))]
         [InlineData(typeof(ImageLabelPlain))]
         public void LabelPaintLeavesThePaintEventsGraphicsUsable(Type type)

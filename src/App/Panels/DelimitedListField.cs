@@ -56,7 +56,7 @@ namespace App.Panels {
 			if( input == null ) {
 				ErrorMessage = Support.Strings.cwl();
 				return false;
-			} else if( input.Length == 0 && this.GetIsRequired() ) {
+			} else if( input.Length == 0 && !this.GetIsRequired() ) {
 				ErrorMessage = Support.Strings.crv();
 				return true;
 			}
@@ -64,8 +64,8 @@ namespace App.Panels {
 			// Empty items are dropped, so "a,,b" yields two items if the delimiter is a comma.
 			string[] list = input.Split( new string[] { GetDelimiter() },
 				System.StringSplitOptions.RemoveEmptyEntries );
-			// Rejects input made only of delimiters unless the field is flagged as required.
-			if( list.Length == 0 && !this.GetIsRequired() ) {
+			// A required field is rejected when it holds no item, even if it holds delimiters.
+			if( list.Length == 0 && this.GetIsRequired() ) {
 				ErrorMessage = Support.Strings.cwl();
 				return false;
 			}
