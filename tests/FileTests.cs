@@ -113,6 +113,16 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void SavedColumnUnitOpensAgain()
+        {
+            Workspace.Reset().AddTable("T").AddColumn("Height", "Height").Unit("cm");
+            string path = TempFile(AppConstants.ProjectExtension);
+            Assert.True(new BackupManager().TryExportArchive(path));
+            Assert.True(OpenArchive(path));
+            Assert.Equal("cm", Workspace.GetInstance().FindTable("T").FindColumn("Height").Unit());
+        }
+
+        [Fact]
         public void DamagedArchiveReportsFailureAndKeepsTheWorkspace()
         {
             Workspace workspace = Workspace.Reset();

@@ -53,10 +53,11 @@ namespace App.Panels {
         /// <param name="n"></param>
         public Column(Table m, Dictionary<string, object> n) {
             table = m;
-            // Name, title and values are read back on load; the unit keeps its default.
+            // Name, title, values and unit are read back on load.
             Name(n[Strings.djl()].ToString());
             Title(n[Strings.dka()].ToString());
             Values(JsonListReader.ReadListFromDictionary<string>(n, Strings.die()));
+            Unit(n[Strings.dkb()].ToString());
         }
 
         public Table GetOwner() {
