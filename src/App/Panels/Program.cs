@@ -340,9 +340,11 @@ namespace App.Panels
                     graph.Series().Add(series);
                 }
             }
-            // With no valid card l is still above r, so the axes keep their ranges.
+            // With no valid card l is still above r, so the axes keep their ranges and only the
+            // y title follows the view.
             if (l > r)
             {
+                graph.YAxis().Label = axisTitle;
                 graph.Invalidate();
                 return;
             }
