@@ -260,5 +260,35 @@ namespace QuanoVan.Tests
             // 4 + (6 - 3) * 2 / (2 * 6 - 3 - 3)
             Assert.Equal(5, new DescriptiveSummary(values).Modes()[0], 12);
         }
+
+        [Fact]
+        public void ModeOfEqualRealValuesIsThatValue()
+        {
+            Assert.Equal(2.5, new DescriptiveSummary(new double[] { 2.5, 2.5, 2.5 }).Modes()[0]);
+        }
+
+        [Theory]
+        [InlineData(true, "", false)]
+        [InlineData(true, ",,", false)]
+        [InlineData(false, "", true)]
+        public void ListFieldNeedsAnItemOnlyWhenRequired(bool required, string input, bool valid)
+        {
+            Assert.Equal(valid, new DelimitedListField("Names", required).Validate(input));
+        }
+
+        [Theory]
+        [InlineData(typeof(ImageLabel))]
+        [InlineData(typeof(ImageLabelPlain))]
+        public void LabelPaintLeavesThePaintEventsGraphicsUsable(Type type)
+        {
+            var label = (App.Backup.ThemedControl)Activator.CreateInstance(type, "Save", null, 26);
+            using (var bitmap = new System.Drawing.Bitmap(200, 40))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                typeof(System.Windows.Forms.Control).GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(label.GetHostControl(), new object[] { new System.Windows.Forms.PaintEventArgs(graphics, new System.Drawing.Rectangle(0, 0, 200, 40)) });
+                graphics.FillRectangle(System.Drawing.Brushes.Black, 0, 0, 1, 1);
+            }
+        }
     }
 }

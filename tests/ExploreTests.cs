@@ -65,6 +65,21 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void OnlyCardWithInvalidParametersLeavesTheAxesAsTheyWere()
+        {
+            using (var form = ExplorerWith(AppConstants.NormalDistributionName))
+            {
+                var graph = Get<GraphControl>(form, "graph");
+                var card = Get<System.Collections.Generic.List<DistributionCard>>(form, "cards").Single();
+                var axes = new[] { graph.XAxis().GetData(), graph.YAxis().GetData() }.SelectMany(r => new[] { r.GetMin(), r.GetMax() }).ToArray();
+                card.GetPanel().Controls.OfType<TextBoxEditor>().ElementAt(card.GetDistribution().Parameters.Keys.ToList().IndexOf("Mean")).GetTextBox().Text = "NaN";
+                Get<TabBar>(form, "tabBar").SelectTab(1);
+                Assert.Empty(graph.Series());
+                Assert.Equal(axes, new[] { graph.XAxis().GetData(), graph.YAxis().GetData() }.SelectMany(r => new[] { r.GetMin(), r.GetMax() }));
+            }
+        }
+
+        [Fact]
         public void GatedCardEditorIsDisabledWithoutLicence()
         {
             var catalog = DistributionCatalog.GetInstance();
@@ -92,6 +107,19 @@ namespace QuanoVan.Tests
                 Call(form, "ctl_Animate", form, EventArgs.Empty);
                 Assert.Equal(0.1, dist.Parameters["Mean"].Value, 10);
                 Assert.NotEqual(first, Curve(graph).GetFunction()(0f));
+            }
+        }
+
+        [Fact]
+        public void AnimationDoesNotStartFromAnEndValueThatIsNotANumber()
+        {
+            using (var form = new DistributionFitForm())
+            {
+                Call(form, "ctl_FormLoad", form, EventArgs.Empty);
+                Get<ComboBoxField>(form, "distributionField").GetComboBox().SelectedItem = AppConstants.NormalDistributionName;
+                Get<TextBoxEditor>(form, "endValueField").GetTextBox().Text = "five";
+                Call(form, "ctl_StartStop", form, EventArgs.Empty);
+                Assert.False(Get<System.Windows.Forms.Timer>(form, "animationTimer").Enabled);
             }
         }
     }

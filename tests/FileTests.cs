@@ -113,6 +113,16 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void SavedColumnUnitOpensAgain()
+        {
+            Workspace.Reset().AddTable("T").AddColumn("Height", "Height").Unit("cm");
+            string path = TempFile(AppConstants.ProjectExtension);
+            Assert.True(new BackupManager().TryExportArchive(path));
+            Assert.True(OpenArchive(path));
+            Assert.Equal("cm", Workspace.GetInstance().FindTable("T").FindColumn("Height").Unit());
+        }
+
+        [Fact]
         public void DamagedArchiveReportsFailureAndKeepsTheWorkspace()
         {
             Workspace workspace = Workspace.Reset();
@@ -189,6 +199,21 @@ namespace QuanoVan.Tests
             var sheetB = MiniExcelLibs.MiniExcel.Query(xlsx, true, "B").Cast<IDictionary<string, object>>();
             Assert.Equal("z", sheetB.Single()["y"].ToString());
             Assert.Equal(new[] { "y", "z" }, System.IO.File.ReadAllLines(csv));
+        }
+
+        [Fact]
+        public void CsvExportThatCannotWriteReportsTheError()
+        {
+            Workspace.Reset().AddTable("A").AddColumn("x", "x").Values(new List<string> { "1" });
+            var form = (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));
+            GC.SuppressFinalize(form);
+            using (var driver = new DialogDriver())
+            {
+                var task = (Task)typeof(MainForm).GetMethod("ExportToFile", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { System.IO.Path.Combine(TempFile(""), "a.csv"), false });
+                driver.PumpUntil(() => task.IsCompleted);
+                Assert.Contains(Support.Strings.ExportError(), driver.Texts);
+            }
         }
 
         [Fact]
