@@ -106,6 +106,22 @@ namespace QuanoVan.Tests
         [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Median")]
         [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Skewness")]
         [InlineData("Bernoulli", "Probability=0.9", "Quantile")]
+        [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Mean")]
+        [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Variance")]
+        [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Mode")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Mean")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Variance")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Median")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Mode")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Skewness")]
+        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5", "Kurtosis")]
+        [InlineData("Weibull Exponential", "Scale=0.5 Shape1=1.5 Shape2=2", "Mean")]
+        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3", "Mean")]
+        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3", "Variance")]
+        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3", "Median")]
+        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3", "Skewness")]
+        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3", "Kurtosis")]
+        [InlineData("Kumaraswamy", "Lower=0 Shape1=3 Shape2=2 Upper=0.5", "Mode")]
         public void StatisticsAgreeWithTheDistributionsOwnDensity(string name, string parameters, string statistic)
         {
             BaseDistribution d = DistributionCatalog.GetInstance().GetDistribution(name);

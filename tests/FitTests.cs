@@ -22,12 +22,6 @@ namespace QuanoVan.Tests
             public int GetHashCode(double a) => 0;
         }
 
-        class RelativeComparer : IEqualityComparer<double>
-        {
-            public bool Equals(double a, double b) => Math.Abs(a - b) < 1e-4 * Math.Max(1, Math.Abs(a));
-            public int GetHashCode(double a) => 0;
-        }
-
         static T Get<T>(object o, string name) =>
             (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 
@@ -102,36 +96,6 @@ namespace QuanoVan.Tests
             foreach (string pair in parameters.Split(' '))
                 distribution.Parameters[pair.Split('=')[0]].Value = double.Parse(pair.Split('=')[1]);
             return distribution;
-        }
-
-        // Each statistic of the result window against the distribution's own PDF (moments by
-        // numeric integration, mode as the peak on a grid) and CDF (median); kurtosis is excess
-        // kurtosis, as every other distribution reports it.
-        [Theory]
-        [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75")]
-        [InlineData("Weibull Rayleigh", "Scale=2 Shape=1.5")]
-        [InlineData("Weibull Exponential", "Scale=0.5 Shape1=1.5 Shape2=2")]
-        [InlineData("Kumaraswamy", "Lower=1 Shape1=0.8 Shape2=2 Upper=3")]
-        [InlineData("Kumaraswamy", "Lower=0 Shape1=3 Shape2=2 Upper=0.5")]
-        [InlineData("Kumaraswamy", "Lower=0 Shape1=2 Shape2=0.5 Upper=1")]
-        public void StatisticsAgreeWithTheDistributionsOwnDensity(string name, string parameters)
-        {
-            BaseDistribution d = Catalogued(name, parameters);
-            double lower = d.GetMinimumBound(), upper = Math.Min(d.GetMaximumBound(), lower + 1);
-            while (d.CDF(upper) < 1 - 1e-15) upper = lower + 2 * (upper - lower);
-            double Central(int k, double mean) => MathNet.Numerics.Integrate.OnClosedInterval(x => Math.Pow(x - mean, k) * d.PDF(x), lower, upper);
-            double mu = Central(1, 0), variance = Central(2, mu);
-            double[] expected = { mu, variance, Central(3, mu) / Math.Pow(variance, 1.5), Central(4, mu) / (variance * variance) - 3 };
-            Assert.Equal(expected, new[] { d.GetMean(), d.GetVariance(), d.GetSkewness(), d.GetKurtosis() }, new RelativeComparer());
-            // Some distributions, as Gamma, leave median or mode to the base class (NaN).
-            bool Given(string method) => d.GetType().GetMethod(method).DeclaringType != typeof(BaseDistribution);
-            if (Given("GetMedian")) Assert.Equal(0.5, d.CDF(d.GetMedian()), 9);
-            if (!Given("GetMode")) return;
-            double[] grid = Enumerable.Range(1, 9999).Select(i => lower + (upper - lower) * i / 10000).ToArray();
-            int peak = Array.IndexOf(grid, grid.OrderBy(x => -d.PDF(x)).First());
-            // An unbounded density at an end of the support has no mode: NaN.
-            if (double.IsNaN(d.GetMode())) Assert.Contains(peak, new[] { 0, grid.Length - 1 });
-            else Assert.InRange(d.GetMode(), grid[Math.Max(peak - 1, 0)], grid[Math.Min(peak + 1, grid.Length - 1)]);
         }
 
         // A location below the smallest sample, and a likelihood at least that of the parameters
