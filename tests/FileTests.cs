@@ -226,6 +226,18 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void SampleAndTransformDialogsTellATableWithoutColumns()
+        {
+            Workspace.Reset().AddTable("T");
+            using (var driver = new DialogDriver())
+            {
+                SampleDialogs.ShowSampleDialog();
+                ImportDialogs.ShowMappingDialog(Workspace.GetInstance().ActiveTable(), null);
+                Assert.Equal(2, driver.Texts.Count(t => t == Support.Strings.NoColumnsMessage()));
+            }
+        }
+
+        [Fact]
         public void GatedDistributionIsRefusedWithoutLicence()
         {
             Assert.False(LicenseManager.HasValidLicense());

@@ -174,6 +174,15 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void ColumnPickerOnATableWithoutColumnsShowsOnlyAMessage()
+        {
+            Table table = Fresh();
+            table.Columns().Clear();
+            Panel.RebuildColumns();
+            Assert.False(Answer(() => Panel.ShowColumnPicker(), Strings.SelectButton()));
+        }
+
+        [Fact]
         public void PastedBlockFillsCellsAndAddsColumns()
         {
             Table table = Fresh();

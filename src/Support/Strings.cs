@@ -139,6 +139,7 @@ namespace Support
         public static string NameLabel() => App.Backup.UiStrings.NameLabel;
         public static string NegativeInfinityText() => "-Infinity";
         public static string NewMenu() => App.Backup.UiStrings.NewProjectMenu;
+        public static string NoColumnsMessage() => App.Backup.UiStrings.NoColumnsMessage;
         public static string NoResponseMessage() => App.Backup.UiStrings.NoServerResponseMessage;
         public static string NotAllowedValueSuffix() => " is not an allowed value.";
         public static string NotIntegerSuffix() => " is not an integer.";

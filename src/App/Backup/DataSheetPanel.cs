@@ -806,6 +806,12 @@ namespace App.Backup
         {
             Workspace workspace = Workspace.GetInstance();
             Table table = workspace.ActiveTable();
+            // The first column is preselected below, so a table without columns gets a message.
+            if (table.ColumnCount() == 0)
+            {
+                ControlFactory.ShowMessage(Strings.NoColumnsMessage(), Strings.SelectColumnTitle(), Strings.Empty());
+                return;
+            }
             ModalDialog dialog = ControlFactory.CreateModal(ModalSize.SMALL, ModalSize.SMALL);
             string title = Strings.SelectColumnTitle();
             dialog.SetTitle(title);

@@ -39,9 +39,14 @@ namespace App.Backup
 
         public static void ShowMappingDialog(Table _dataFile, Action _loadedCb)
         {
-            // ColumnNames[0] preselects the first column, so the table must have at least one
-            // column or this throws.
+            // ColumnNames[0] preselects the first column, so a table without columns gets a
+            // message instead of the dialog.
             List<string> availableSamples = _dataFile.ColumnNames();
+            if (availableSamples.Count == 0)
+            {
+                ControlFactory.ShowMessage(Strings.NoColumnsMessage(), Strings.dfv(), Strings.crv(), null, null);
+                return;
+            }
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             ComboBoxField fileSampleAdapter = m_Form.rw(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
             // The existing column names are passed to the name validator, presumably so the new

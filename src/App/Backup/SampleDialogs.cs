@@ -15,6 +15,12 @@ namespace App.Backup
         {
             List<string> availableDistributions = DistributionCatalog.GetInstance().GetNames();
             List<string> availableSamples = Workspace.GetInstance().ActiveTable().ColumnNames();
+            // A table without columns has nowhere to put the sample, so a message is shown instead.
+            if (availableSamples.Count == 0)
+            {
+                ControlFactory.ShowMessage(Strings.NoColumnsMessage(), Strings.dgh(), Strings.crv(), null, null);
+                return;
+            }
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             ComboBoxField distributionAdapter = m_Form.rw(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
             // The sample size field accepts integers from 1 to 1,000,000, which bounds the loop

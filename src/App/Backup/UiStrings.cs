@@ -121,6 +121,7 @@ namespace App.Backup
         public const string GraphSettingsTitle = "Graph Settings";
         public const string BinSizeLabel = "Bin Size";
         public const string NoValidDataMessage = "The column does not have any valid data.";
+        public const string NoColumnsMessage = "The active table has no columns.";
         public const string NoValidDistributionMessage = "No valid distribution found for the given data.";
         public const string SettingsMenu = "Settings";
         public const string GeneralTab = "General";
