@@ -158,6 +158,30 @@ namespace QuanoVan.Tests
             Assert.Equal(new[] { "4", "7" }, table.Columns()[1].Values());
         }
 
+        [Fact]
+        public void FailedImportIsReportedAndKeepsTheTable()
+        {
+            string workbook = TempFile(".xlsx"), ragged = TempFile(".csv");
+            System.IO.File.WriteAllText(workbook, "not a workbook");
+            System.IO.File.WriteAllText(ragged, "a,b\n1,2\n3\n");
+            Workspace.Reset().AddTable("T").AddColumn("old", "old").Values(new List<string> { "kept" });
+            Table table = Workspace.GetInstance().ActiveTable();
+
+            // A file that is no workbook, and a CSV whose third line is short.
+            using (var driver = new DialogDriver())
+            {
+                new FileImporter(null).ImportFile(workbook);
+                driver.PumpUntil(() => driver.Texts.Contains(Support.Strings.dpx()));
+            }
+            using (var driver = new DialogDriver(d => Click(d, Support.Strings.dde())))
+            {
+                new FileImporter(null).ImportFile(ragged);
+                driver.PumpUntil(() => driver.Texts.Contains(Support.Strings.dpx()));
+            }
+            Assert.Equal(new[] { "old" }, table.ColumnNames());
+            Assert.Equal(new[] { "kept" }, table.Columns()[0].Values());
+        }
+
         static void Export(string path, bool excel)
         {
             var form = (MainForm)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(MainForm));

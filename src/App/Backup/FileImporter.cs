@@ -55,8 +55,17 @@ namespace App.Backup
         {
             List<string> sheetNames = null;
             // Reading sheet names opens the workbook, so it runs off the UI thread. The dialog
-            // below is built only after this returns, back on the calling context.
-            await Task.Run(() => sheetNames = MiniExcelLibs.MiniExcel.GetSheetNames(path).ToList());
+            // below is built only after this returns, back on the calling context. A file that
+            // cannot be read as a workbook is reported as a failed import.
+            try
+            {
+                await Task.Run(() => sheetNames = MiniExcelLibs.MiniExcel.GetSheetNames(path).ToList());
+            }
+            catch (Exception)
+            {
+                ControlFactory.ShowMessage(Strings.dpx(), dialogTitle, Strings.crv(), null, null);
+                return;
+            }
 
             // A second size step is used only when there is more than one sheet, leaving room for
             // the sheet selector row.
@@ -119,6 +128,8 @@ namespace App.Backup
             await Task.Run(() =>
             {
                 FormField validator = FieldFactory2.CreateVariableField(Strings.ded(), null, 0);
+                // The columns held before the import, given back to the table if it fails.
+                List<Column> previous = new List<Column>(table.Columns());
                 try
                 {
                     MiniExcelLibs.ExcelType excelType = path.EndsWith(Strings.cyl()) ? MiniExcelLibs.ExcelType.CSV : MiniExcelLibs.ExcelType.XLSX;
@@ -207,6 +218,7 @@ namespace App.Backup
                 }
                 catch (Exception)
                 {
+                    table.Columns(previous);
                     loadResult = new FitResult(false, Strings.dpx(), null);
                 }
             });
