@@ -36,6 +36,13 @@ namespace QuanoVan.Tests
         }
 
         [Fact]
+        public void RequiredFieldRefusesEmptyInput()
+        {
+            Assert.False(new FormField("Note", true).Validate(""));
+            Assert.False(new DelimitedListField("Notes", true).Validate(""));
+        }
+
+        [Fact]
         public void ListPickerKeepsItsCounts()
         {
             ListPicker picker = new ListPicker("Columns", new List<string> { "a", "b", "c", "d" }, null);

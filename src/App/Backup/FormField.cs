@@ -111,14 +111,14 @@ namespace App.Backup {
 		/// <param name="input">Input to Validate</param>
 		/// <returns>Validation Success/Failure</returns>
 		public virtual bool Validate( string input ) {
-			// Null is always rejected. An empty string on a field flagged as required returns
-			// success at once, without running any rule.
+			// Null is always rejected, and so is an empty string on a field flagged as required,
+			// without running any rule.
 			if( input == null ) {
 				ErrorMessage = Support.Strings.cwl();
 				return false;
 			} else if( input.Length == 0 && this.GetIsRequired() ) {
-				ErrorMessage = Support.Strings.crv();
-				return true;
+				ErrorMessage = Support.Strings.cwl();
+				return false;
 			}
 
 			foreach( var info in Rules ) {

@@ -57,8 +57,8 @@ namespace App.Panels {
 				ErrorMessage = Support.Strings.cwl();
 				return false;
 			} else if( input.Length == 0 && this.GetIsRequired() ) {
-				ErrorMessage = Support.Strings.crv();
-				return true;
+				ErrorMessage = Support.Strings.cwl();
+				return false;
 			}
 
 			// Empty items are dropped, so "a,,b" yields two items if the delimiter is a comma.
