@@ -4,6 +4,8 @@ using Lib;
 using NiceViews;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Linq;
 using Xunit;
 
 namespace QuanoVan.Tests
@@ -52,6 +54,41 @@ namespace QuanoVan.Tests
             Assert.True(picker.IsCountAllowed(2));
             Assert.True(picker.IsCountAllowed(3));
             Assert.False(picker.IsCountAllowed(4));
+        }
+
+        [Fact]
+        public void ReplaceColorTurnsTheOldColourIntoTheNew()
+        {
+            Bitmap image = new Bitmap(2, 2);
+            using (Graphics g = Graphics.FromImage(image))
+                g.Clear(Color.Red);
+            Bitmap replaced = (Bitmap)ImageExtensions.ReplaceColor(image, Color.Blue, Color.Red);
+            Assert.Equal(Color.Blue.ToArgb(), replaced.GetPixel(1, 1).ToArgb());
+        }
+
+        [Fact]
+        public void BadgeBorderIsWholeAndTheFillReachesIt()
+        {
+            Bitmap badge = (Bitmap)ImageExtensions.CreateTextBadge("", new Size(40, 20), SystemFonts.DefaultFont, Color.Black, Color.White, true, 4, 2, Color.Red);
+            Assert.Equal(Color.Red.ToArgb(), badge.GetPixel(0, 10).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), badge.GetPixel(36, 10).ToArgb());
+        }
+
+        // The last points of the path, rounded.
+        static float[] Points(string data, int count) =>
+            ImageExtensions.ParsePathData(data).PathPoints.Reverse().Take(count).Reverse().SelectMany(p => new[] { p.X, p.Y }).Select(v => (float)System.Math.Round(v, 3)).ToArray();
+
+        [Fact]
+        public void PathDataDrawsEachCommandAsWritten()
+        {
+            // A second move starts a new figure.
+            Assert.Equal((byte)PathPointType.Start, ImageExtensions.ParsePathData("M0 0L10 0M0 10L10 10").PathTypes[2]);
+            // A quadratic's cubic controls lie two thirds of the way towards its control point.
+            Assert.Equal(new float[] { 2, 2, 4, 2, 6, 0 }, Points("M0 0Q3 3 6 0", 3));
+            // A smooth cubic after a line starts from the current point.
+            Assert.Equal(new float[] { 3, 0, 6, 3, 9, 0 }, Points("M0 0L3 0S6 3 9 0", 3));
+            // A smooth quadratic mirrors the control point of the quadratic before it.
+            Assert.Equal(new float[] { 8, -2, 10, -2, 12, 0 }, Points("M0 0Q3 3 6 0T12 0", 3));
         }
 
         [Fact]

@@ -407,11 +407,14 @@ namespace App.Backup
 
         public static Image LoadImageFile(String filename)
         {
-            // The stream is closed once the image is built. GDI+ may still read from the stream of
-            // an image made by FromStream, so some formats can fail to draw or save afterwards.
+            // GDI+ may still read from the stream of an image made by FromStream, so the image is
+            // built on a copy in memory that lives as long as the image; the file is closed.
             using (var theimagelink = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
-                var img = Image.FromStream(theimagelink);
+                var memory = new MemoryStream();
+                theimagelink.CopyTo(memory);
+                memory.Position = 0;
+                var img = Image.FromStream(memory);
                 theimagelink.Close();
                 return img;
             }
@@ -626,8 +629,8 @@ namespace App.Backup
             for (int i = 0; i < length; i++)
             {
                 ColorMap cmap = new ColorMap();
-                cmap.OldColor = newColor[i];
-                cmap.NewColor = oldColor[i];
+                cmap.OldColor = oldColor[i];
+                cmap.NewColor = newColor[i];
                 cm[i] = cmap;
             }
 
@@ -656,6 +659,9 @@ namespace App.Backup
             var brush = new SolidBrush(backColor);
             if (addBorder)
             {
+                // The fill sits inside the border and is drawn first, so the border stays whole.
+                var nr = new Rectangle(borderGap, borderGap, size.Width - 2 * borderGap, size.Height - 2 * borderGap);
+                g.FillRectangle(brush, nr);
                 var bigRect = CreateRoundedRectPath(r, borderThickness);
                 var bPen = new Pen(borderColor ?? Color.DarkOrange);
                 bPen.Width = borderGap;
@@ -664,8 +670,6 @@ namespace App.Backup
                 bPen.Alignment = PenAlignment.Inset;
                 g.DrawPath(bPen, bigRect);
                 bPen.Dispose();
-                var nr = new Rectangle(0, 0, size.Width - 2 * borderGap, size.Height - 2 * borderGap);
-                g.FillRectangle(brush, nr);
             }
             else
             {
@@ -855,6 +859,7 @@ namespace App.Backup
             var y1 = 0F;
             var x2 = 0F;
             var y2 = 0F;
+            String last = null;
             foreach (var pair in pathCoolected)
             {
                 var key = pair.Key;
@@ -864,11 +869,12 @@ namespace App.Backup
                 if (key == Strings.cte())
                 {
                     // nx and ny remember where the figure started, so that closing the figure can
-                    // return the current point there.
+                    // return the current point there. A move starts a new figure.
                     nx = val[0];
                     ny = val[1];
                     gx = nx;
                     gy = ny;
+                    gp.StartFigure();
                 }
                 else if (key == Strings.csr())
                 {
@@ -876,6 +882,7 @@ namespace App.Backup
                     ny = val[1] + gy;
                     gx = nx;
                     gy = ny;
+                    gp.StartFigure();
                 }
                 else if (key == Strings.ctf())
                 {
@@ -937,10 +944,12 @@ namespace App.Backup
                     y1 = val[1];
                     cpx = val[2];
                     cpy = val[3];
-                    // The one given control point is passed twice, once as each cubic control
-                    // point, because GraphicsPath has only a cubic Bezier method. The curve then
-                    // follows that control point as a cubic.
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(x1, y1), new PointF(x1, y1), new PointF(cpx, cpy) };
+                    // GraphicsPath has only a cubic Bezier method, so the one given control point
+                    // becomes two cubic control points, each two thirds of the way from an end
+                    // point towards it. x2 and y2 keep it for a following T to mirror.
+                    x2 = x1;
+                    y2 = y1;
+                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
                     gp.AddBeziers(points.ToArray());
                     gx = cpx;
                     gy = cpy;
@@ -953,7 +962,9 @@ namespace App.Backup
                     cpy = val[3] + gy;
                     // Relative form: the control point and the end point are offsets from the
                     // current point, taken before gx and gy move.
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(x1, y1), new PointF(x1, y1), new PointF(cpx, cpy) };
+                    x2 = x1;
+                    y2 = y1;
+                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
                     gp.AddBeziers(points.ToArray());
                     gx = cpx;
                     gy = cpy;
@@ -988,12 +999,16 @@ namespace App.Backup
                 }
                 else if (key == Strings.ctk())
                 {
+                    // The first control point mirrors the previous second control point (x2, y2)
+                    // through the current point when the previous command was a cubic; otherwise
+                    // it is the current point.
+                    if (last != Strings.ctj() && last != Strings.csx() && last != Strings.ctk() && last != Strings.csf())
+                    {
+                        x2 = gx;
+                        y2 = gy;
+                    }
                     x1 = gx * 2 - x2;
                     y1 = gy * 2 - y2;
-                    // The first control point mirrors the previous second control point (x2, y2)
-                    // through the current point, so this relies on x2 and y2 still holding the
-                    // last curve's values. Before any curve has run, both are zero and the
-                    // reflection is taken about the origin.
                     x2 = val[0];
                     y2 = val[1];
                     cpx = val[2];
@@ -1008,6 +1023,11 @@ namespace App.Backup
                     // Same reflection as the absolute form. The new control and end points are
                     // offsets from gx, gy, and the reflection uses x2, y2 in absolute coordinates
                     // from the previous segment.
+                    if (last != Strings.ctj() && last != Strings.csx() && last != Strings.ctk() && last != Strings.csf())
+                    {
+                        x2 = gx;
+                        y2 = gy;
+                    }
                     x1 = gx * 2 - x2;
                     y1 = gy * 2 - y2;
                     x2 = val[0] + gx;
@@ -1021,20 +1041,28 @@ namespace App.Backup
                 }
                 else if (key == Strings.ctl())
                 {
+                    // The control point mirrors the previous quadratic control point through the
+                    // current point when the previous command was a quadratic; otherwise it is
+                    // the current point.
+                    if (last != Strings.cti() && last != Strings.csw() && last != Strings.ctl())
+                    {
+                        x2 = gx;
+                        y2 = gy;
+                    }
                     x1 = gx * 2 - x2;
                     y1 = gy * 2 - y2;
-                    // The reflected point serves as both control points, so a single stored
-                    // control point becomes a cubic Bezier. x2 and y2 are updated too, so the next
-                    // reflecting segment keeps mirroring from here.
+                    // The reflected point becomes two cubic control points as in Q. x2 and y2 are
+                    // updated too, so the next reflecting segment keeps mirroring from here.
                     x2 = x1;
                     y2 = y1;
                     cpx = val[0];
                     cpy = val[1];
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(x1, y1), new PointF(x2, y2), new PointF(cpx, cpy) };
+                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
                     gp.AddBeziers(points.ToArray());
                     gx = cpx;
                     gy = cpy;
                 }
+                last = key;
             }
             return gp;
         }
