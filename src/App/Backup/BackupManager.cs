@@ -195,15 +195,13 @@ namespace App.Backup
                     ZipFile.ExtractToDirectory(archivePath, extractDir);
                     string dataDir = Path.Combine(extractDir, Strings.die());
                     bool loaded = Workspace.GetInstance().LoadAll(dataDir);
-                    Dictionary<string, object> meta = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(Path.Combine(extractDir, Strings.dih())));
-                    // The active index is restored even when LoadAll reported failure; the result
-                    // is only returned afterwards, so a failed load still changes the active
-                    // table.
-                    Workspace.GetInstance().SetActiveIndex(Convert.ToInt32(meta[Strings.dig()]));
+                    // The active index is restored only when LoadAll succeeded.
                     if (!loaded)
                     {
                         return false;
                     }
+                    Dictionary<string, object> meta = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(Path.Combine(extractDir, Strings.dih())));
+                    Workspace.GetInstance().SetActiveIndex(Convert.ToInt32(meta[Strings.dig()]));
 
                     return true;
                 }

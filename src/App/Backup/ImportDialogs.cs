@@ -88,7 +88,7 @@ namespace App.Backup
             // sibling columns.
             TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
-            ComboBoxField transformationAdapter = m_Form.rw(Strings.ddn(), enTransfor, 1f, enTransfor[0]);
+            ComboBoxField transformationAdapter = m_Form.rw(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
             m_Form.rw(Strings.dfv());
             m_Form.sa(false);
             m_Form.rx(Strings.dec());

@@ -209,7 +209,7 @@ namespace App.Backup
         public Color GetCurrentColor()
         {
             // Error takes priority over focus, and focus over idle.
-            return !hasError ? inputControl.Focused ? focusColor : idleColor : errorColor;
+            return !hasError ? hasFocus ? focusColor : idleColor : errorColor;
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace App.Backup
             // The height is split into units: 8 when a message line is shown, 6 otherwise. Integer
             // division happens before the conversion, so an 80 px field gives 10, not 10.0.
             float unit = height / (showHelperText ? 8 : 6);
-            Color color = hasError ? errorColor : inputControl.Focused ? focusColor : idleColor;
+            Color color = hasError ? errorColor : hasFocus ? focusColor : idleColor;
             Pen pen = new(color, 1);
             // The frame starts one unit down so the title, two units tall, sits across its top
             // edge; with unit 10 the frame runs from y=10 to y=59.
