@@ -39,9 +39,14 @@ namespace App.Backup
 
         public static void ShowMappingDialog(Table _dataFile, Action _loadedCb)
         {
-            // ColumnNames[0] preselects the first column, so the table must have at least one
-            // column or this throws.
+            // ColumnNames[0] preselects the first column, so a table without columns gets a
+            // message instead of the dialog.
             List<string> availableSamples = _dataFile.ColumnNames();
+            if (availableSamples.Count == 0)
+            {
+                ControlFactory.ShowMessage(UiStrings.NoColumnsMessage, Strings.dfv(), Strings.crv(), null, null);
+                return;
+            }
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             ComboBoxField fileSampleAdapter = m_Form.rw(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
             // The existing column names are passed to the name validator, presumably so the new
@@ -83,7 +88,7 @@ namespace App.Backup
             // sibling columns.
             TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
-            ComboBoxField transformationAdapter = m_Form.rw(Strings.ddn(), enTransfor, 1f, enTransfor[0]);
+            ComboBoxField transformationAdapter = m_Form.rw(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
             m_Form.rw(Strings.dfv());
             m_Form.sa(false);
             m_Form.rx(Strings.dec());
