@@ -93,6 +93,7 @@ namespace QuanoVan.Tests
             Table first = workspace.AddTable("Sales");
             first.AddColumn("Price", "Price").Values(new List<string> { "1.5", "", "3" });
             first.AddColumn("Item", "Item").Values(new List<string> { "pen", "cup" });
+            first.FindColumn("Price").Unit("cm");
             workspace.AddTable("Empty");
             workspace.SetActiveIndex(1);
             string path = TempFile(AppConstants.ProjectExtension);
@@ -107,19 +108,10 @@ namespace QuanoVan.Tests
             Table sales = opened.FindTable("Sales");
             Assert.Equal(new[] { "Price", "Item" }, sales.ColumnNames());
             Assert.Equal(new[] { "1.5", "", "3" }, sales.FindColumn("Price").Values());
+            Assert.Equal("cm", sales.FindColumn("Price").Unit());
             Assert.Equal(new[] { "pen", "cup" }, sales.FindColumn("Item").Values());
             Assert.Empty(opened.FindTable("Empty").Columns());
             Assert.Equal(path, AppConstants.UserDataPath);
-        }
-
-        [Fact]
-        public void SavedColumnUnitOpensAgain()
-        {
-            Workspace.Reset().AddTable("T").AddColumn("Height", "Height").Unit("cm");
-            string path = TempFile(AppConstants.ProjectExtension);
-            Assert.True(new BackupManager().TryExportArchive(path));
-            Assert.True(OpenArchive(path));
-            Assert.Equal("cm", Workspace.GetInstance().FindTable("T").FindColumn("Height").Unit());
         }
 
         [Fact]
