@@ -125,6 +125,16 @@ namespace QuanoVan.Tests
             Assert.False(OpenArchive(path));
             Assert.Equal(1, Workspace.GetInstance().TableCount());
             Assert.NotEqual(path, AppConstants.UserDataPath);
+
+            // A readable archive whose second table's file is broken leaves the workspace as it was.
+            workspace.AddTable("Second");
+            Assert.True(new BackupManager().TryExportArchive(path));
+            using (var zip = System.IO.Compression.ZipFile.Open(path, System.IO.Compression.ZipArchiveMode.Update))
+            using (var writer = new System.IO.StreamWriter(zip.Entries.Where(e => e.FullName.StartsWith(ReportKeys.DataKey)).OrderBy(e => e.FullName.Length).ThenBy(e => e.FullName).Last().Open()))
+                writer.Write("{ broken");
+            Workspace.Reset().AddTable("Kept");
+            Assert.False(OpenArchive(path));
+            Assert.Equal(new[] { "Kept" }, Workspace.GetInstance().TableNames());
         }
 
         static void Import(string path, bool header)

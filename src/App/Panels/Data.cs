@@ -804,16 +804,18 @@ namespace App.Panels {
         }
         public bool LoadAll(string m) {
             try {
-                // Tables are cleared before reading. If a file fails partway, the workspace keeps
-                // only the tables loaded so far and returns false.
-                Tables().Clear();
+                // Tables are replaced only once every file has been read. If a file fails, the
+                // workspace keeps its tables and false is returned.
+                List<Table> read = new List<Table>();
                 // Every file in the folder is read as a table regardless of its extension. Table
                 // order follows the file number, shorter names first, so "data2" comes before
                 // "data10".
                 foreach (string s in System.IO.Directory.GetFiles(m).OrderBy(x => x.Length).ThenBy(x => x, StringComparer.Ordinal)) {
                     Dictionary<string, object> dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(s));
-                    Tables().Add(new Table(dic));
+                    read.Add(new Table(dic));
                 }
+                Tables().Clear();
+                Tables().AddRange(read);
                 // Selects the first table; with no files, clamping sets the index to -1.
                 SetActiveIndex(0);
                 return true;
