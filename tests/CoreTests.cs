@@ -106,6 +106,8 @@ namespace QuanoVan.Tests
         [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Median")]
         [InlineData("Gumbel Min", "Location=2 Scale=1.5", "Skewness")]
         [InlineData("Bernoulli", "Probability=0.9", "Quantile")]
+        [InlineData("WEP", "Rate=1 Scale=2 Shape1=1.5 Shape2=1", "Kurtosis")]
+        [InlineData("Birnbaum-Saunders", "Shape=0.5 Scale=2", "Kurtosis")]
         [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Mean")]
         [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Variance")]
         [InlineData("Gamma-Rayleigh", "Rate=2 Shape=0.75", "Mode")]

@@ -85,7 +85,8 @@ namespace QuanoVan.Distribution
         {
             double k = Shape;
             double scale = Scale;
-            return 3 + 6 * k * k * (93 * k * k + 40) / Math.Pow(5 * k * k + 4, 2);
+            // Excess kurtosis, as the other distributions report it.
+            return 6 * k * k * (93 * k * k + 40) / Math.Pow(5 * k * k + 4, 2);
         }
 
         public override double CDF(double x)

@@ -91,9 +91,9 @@ namespace QuanoVan.Distribution
             var std = Math.Sqrt(GetVariance());
             var m2 = GetMoment(2);
             var m3 = GetMoment(3);
-            // Fourth central moment over sigma^4. No 3 is subtracted here, so this is not the
-            // excess form.
-            return (GetMoment(4) - 4 * mean * m3 + 6 * Math.Pow(mean, 2) * m2 - 3 * Math.Pow(mean, 4)) / Math.Pow(std, 4);
+            // Fourth central moment over sigma^4, less 3: the excess form the other distributions
+            // report.
+            return (GetMoment(4) - 4 * mean * m3 + 6 * Math.Pow(mean, 2) * m2 - 3 * Math.Pow(mean, 4)) / Math.Pow(std, 4) - 3;
         }
         public override double CDF(double x)
         {
