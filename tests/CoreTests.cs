@@ -193,6 +193,11 @@ namespace QuanoVan.Tests
             BaseDistribution chi = catalog.GetDistribution("Chi-Squared");
             chi.Parameters["DegreeOfFreedom"].Value = 1;
             Assert.Equal(1, chi.Copy().Parameters["DegreeOfFreedom"].Value);
+            // Fitted with a location, Inverse Gaussian keeps that location below equal values.
+            BaseDistribution inverseGaussian = catalog.GetDistribution("Inverse Gaussian");
+            inverseGaussian.Parameters["Location"] = new DistParameter { Key = "Location", Name = "Location" };
+            Assert.True(inverseGaussian.Fit(Enumerable.Repeat(3.0, 20).ToArray(), "").acf());
+            Assert.InRange(inverseGaussian.Parameters["Location"].Value, double.MinValue, 3 - 0.0001);
         }
 
         [Fact]

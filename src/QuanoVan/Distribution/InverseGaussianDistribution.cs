@@ -177,8 +177,8 @@ namespace QuanoVan.Distribution
         }
 
         /// <summary>
-        /// Location search range runs from one data range below the minimum up to the minimum;
-        /// other parameter bounds are kept as is.
+        /// Location search range runs from one data range, at least 0.0001, below the minimum up to
+        /// the minimum; other parameter bounds are kept as is.
         /// </summary>
         protected override double[] GetFitParametersLowerBound(double[] data)
         {
@@ -195,7 +195,7 @@ namespace QuanoVan.Distribution
 
             // Index 0 is location, matching the parameter order the gradient uses when a location
             // exists.
-            return new[] { ds.Minimum - range, bounds[1], bounds[2] };
+            return new[] { ds.Minimum - Math.Max(range, 0.0001), bounds[1], bounds[2] };
 
         }
         protected override double[] GetFitParametersUpperBound(double[] data)
