@@ -819,6 +819,15 @@ namespace App.Backup
             return ret;
         }
 
+        /// <summary>
+        /// The cubic Bezier points of a quadratic curve from (x0, y0) to (x, y): each control point
+        /// lies two thirds of the way from an end point towards the one quadratic control point.
+        /// </summary>
+        private static PointF[] QuadraticAsCubic(float x0, float y0, float cx, float cy, float x, float y)
+        {
+            return new[] { new PointF(x0, y0), new PointF(x0 + (cx - x0) * 2 / 3, y0 + (cy - y0) * 2 / 3), new PointF(x + (cx - x) * 2 / 3, y + (cy - y) * 2 / 3), new PointF(x, y) };
+        }
+
         //doc https://www.w3.org/TR/SVG/paths.html#PathElement
         public static GraphicsPath ParsePathData(String path)
         {
@@ -944,13 +953,11 @@ namespace App.Backup
                     y1 = val[1];
                     cpx = val[2];
                     cpy = val[3];
-                    // GraphicsPath has only a cubic Bezier method, so the one given control point
-                    // becomes two cubic control points, each two thirds of the way from an end
-                    // point towards it. x2 and y2 keep it for a following T to mirror.
+                    // GraphicsPath has only a cubic Bezier method, so the curve is added as a cubic.
+                    // x2 and y2 keep the control point for a following T to mirror.
                     x2 = x1;
                     y2 = y1;
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
-                    gp.AddBeziers(points.ToArray());
+                    gp.AddBeziers(QuadraticAsCubic(gx, gy, x1, y1, cpx, cpy));
                     gx = cpx;
                     gy = cpy;
                 }
@@ -964,8 +971,7 @@ namespace App.Backup
                     // current point, taken before gx and gy move.
                     x2 = x1;
                     y2 = y1;
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
-                    gp.AddBeziers(points.ToArray());
+                    gp.AddBeziers(QuadraticAsCubic(gx, gy, x1, y1, cpx, cpy));
                     gx = cpx;
                     gy = cpy;
                 }
@@ -1057,8 +1063,7 @@ namespace App.Backup
                     y2 = y1;
                     cpx = val[0];
                     cpy = val[1];
-                    var points = new List<PointF> { new PointF(gx, gy), new PointF(gx + (x1 - gx) * 2 / 3, gy + (y1 - gy) * 2 / 3), new PointF(cpx + (x1 - cpx) * 2 / 3, cpy + (y1 - cpy) * 2 / 3), new PointF(cpx, cpy) };
-                    gp.AddBeziers(points.ToArray());
+                    gp.AddBeziers(QuadraticAsCubic(gx, gy, x1, y1, cpx, cpy));
                     gx = cpx;
                     gy = cpy;
                 }
