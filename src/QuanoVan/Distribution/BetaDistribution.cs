@@ -25,27 +25,27 @@ namespace QuanoVan.Distribution {
       get {
         // A missing parameter falls back to a default on read, but every setter indexes the
         // dictionary directly, so it needs the key to exist already.
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE1_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE1_DIRECTIVE)) {
           return 2;
         }
 
-        return Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value;
+        return Parameters[Constants.SHAPE1_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE1_DIRECTIVE].Value = value;
       }
     }
 
     public double Shape2 {
       get {
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE2_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE2_DIRECTIVE)) {
           return 2;
         }
 
-        return Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value;
+        return Parameters[Constants.SHAPE2_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE2_DIRECTIVE].Value = value;
       }
     }
 

@@ -32,27 +32,27 @@ namespace QuanoVan.Distribution {
 
     public double Shape1 {
       get {
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE1_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE1_DIRECTIVE)) {
           return 3;
         }
 
-        return Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value;
+        return Parameters[Constants.SHAPE1_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE1_DIRECTIVE].Value = value;
       }
     }
 
     public double Shape2 {
       get {
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE2_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE2_DIRECTIVE)) {
           return 2;
         }
 
-        return Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value;
+        return Parameters[Constants.SHAPE2_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE2_DIRECTIVE].Value = value;
       }
     }
 
@@ -108,16 +108,16 @@ namespace QuanoVan.Distribution {
 
       // Unlike the properties, these direct lookups throw if a parameter key is absent.
       var c = Parameters[Constants.SCALE_DIRECTIVE].Value;
-      var alpha = Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value;
-      var beta = Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value;
+      var alpha = Parameters[Constants.SHAPE1_DIRECTIVE].Value;
+      var beta = Parameters[Constants.SHAPE2_DIRECTIVE].Value;
 
       return Burr.PDF(c, alpha, beta, x);
     }
 
     public override double Sample() {
       var c = Parameters[Constants.SCALE_DIRECTIVE].Value;
-      var k = Parameters[Constants.QF_SHAPE1_DIRECTIVE].Value;
-      var sigma = Parameters[Constants.QF_SHAPE2_DIRECTIVE].Value;
+      var k = Parameters[Constants.SHAPE1_DIRECTIVE].Value;
+      var sigma = Parameters[Constants.SHAPE2_DIRECTIVE].Value;
 
       return Burr.Sample(Random, c, k, sigma);
     }

@@ -22,15 +22,15 @@ namespace QuanoVan.Distribution {
 
     public int Shape {
       get {
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE_DIRECTIVE)) {
           return 2;
         }
 
         // Cast truncates a non-integer stored shape.
-        return (int)Parameters[Constants.QF_SHAPE_DIRECTIVE].Value;
+        return (int)Parameters[Constants.SHAPE_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE_DIRECTIVE].Value = value;
       }
     }
 

@@ -23,14 +23,14 @@ namespace QuanoVan.Distribution {
 
     public double Shape {
       get {
-        if (!Parameters.ContainsKey(Constants.QF_SHAPE_DIRECTIVE)) {
+        if (!Parameters.ContainsKey(Constants.SHAPE_DIRECTIVE)) {
           return 3;
         }
 
-        return Parameters[Constants.QF_SHAPE_DIRECTIVE].Value;
+        return Parameters[Constants.SHAPE_DIRECTIVE].Value;
       }
       set {
-        Parameters[Constants.QF_SHAPE_DIRECTIVE].Value = value;
+        Parameters[Constants.SHAPE_DIRECTIVE].Value = value;
       }
     }
 

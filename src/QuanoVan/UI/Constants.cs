@@ -12,9 +12,9 @@ namespace QuanoVan.UI
         public const string LOCATION_DIRECTIVE = ParameterNames.Location;
         public const string LOWER_DIRECTIVE = "Lower";
         public const string UPPER_DIRECTIVE = "Upper";
-        public const string QF_SHAPE_DIRECTIVE = ParameterNames.Shape;
-        public const string QF_SHAPE1_DIRECTIVE = ParameterNames.Shape1;
-        public const string QF_SHAPE2_DIRECTIVE = ParameterNames.Shape2;
+        public const string SHAPE_DIRECTIVE = ParameterNames.Shape;
+        public const string SHAPE1_DIRECTIVE = ParameterNames.Shape1;
+        public const string SHAPE2_DIRECTIVE = ParameterNames.Shape2;
         public const string RATE_DIRECTIVE = "Rate";
         public const string SCALE_DIRECTIVE = ParameterNames.Scale;
         public const string I18N_CALCULATION_CONVERGED_MSG = "Calculation converged";
