@@ -80,17 +80,17 @@ namespace QuanoVan.Analysis
 			className = className + "Transform";
 
 			// The lookup ignores case and does not throw; an unknown name gives null.
-			Type type1 = Assembly.GetExecutingAssembly().GetType(
+			Type type = Assembly.GetExecutingAssembly().GetType(
 				className,
 				false,
 				true);
-			if (type1 != null)
+			if (type != null)
 			{
 				// Only types deriving from BaseTransform are created, using their parameterless
 				// constructor; otherwise null is returned.
-				if (typeof(Analysis.BaseTransform).IsAssignableFrom(type1))
+				if (typeof(Analysis.BaseTransform).IsAssignableFrom(type))
 				{
-					BaseTransform newRef = Activator.CreateInstance(type1) as BaseTransform;
+					BaseTransform newRef = Activator.CreateInstance(type) as BaseTransform;
 					if (newRef != null)
 					{
 						return newRef;
