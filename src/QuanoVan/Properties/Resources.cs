@@ -1,5 +1,5 @@
-// The program's resources. The images and the icon are blank placeholders for the missing
-// originals; the texts are read from the files in Properties/Resources, embedded at build time.
+// The program's resources. The images and the icon are blank placeholders; the texts are read
+// from the files in Properties/Resources, embedded at build time.
 using System.Drawing;
 using System.IO;
 using System.Reflection;
