@@ -21,38 +21,38 @@ namespace Charting
         {
             return riserColor;
         }
-        public void RiserColor(Color m) {riserColor = m;}
+        public void RiserColor(Color value) {riserColor = value;}
         public bool ShowRisers()
         {
             return showRisers;
         }
-        public void ShowRisers(bool m)
+        public void ShowRisers(bool value)
         {
-             showRisers= m;
+            showRisers = value;
         }
         public DashStyle RiserDashStyle()
         {
             return riserDashStyle;
         }
-        public void RiserDashStyle(DashStyle m)
+        public void RiserDashStyle(DashStyle value)
         {
-             riserDashStyle= m;
+            riserDashStyle = value;
         }
         public float[] RiserDashPattern()
         {
             return riserDashPattern;
         }
-        public void RiserDashPattern(float[] m)
+        public void RiserDashPattern(float[] value)
         {
-             riserDashPattern= m;
+            riserDashPattern = value;
         }
         public LineCap RiserCap()
         {
             return riserCap;
         }
-        public void RiserCap(LineCap m)
+        public void RiserCap(LineCap value)
         {
-             riserCap= m;
+            riserCap = value;
         }
         public StepLineSeries() {
             riserColor = Color.Empty;
@@ -60,102 +60,102 @@ namespace Charting
             riserCap = LineCap.Round;
             points = new List<PointF>();
         }
-        public StepLineSeries( List<PointF> m)
+        public StepLineSeries(List<PointF> points)
         {
             riserColor = Color.Empty;
             showRisers = true;
             riserCap = LineCap.Round;
-            points = m;
+            this.points = points;
         }
-        public StepLineSeries(IEnumerable<float> m, IEnumerable<float> n):base(m,n)
-        {
-            riserColor = Color.Empty;
-            showRisers = true;
-            riserCap = LineCap.Round;
-        }
-        public StepLineSeries(IEnumerable<double> m, IEnumerable<double> n):base(m,n)
+        public StepLineSeries(IEnumerable<float> xValues, IEnumerable<float> yValues):base(xValues,yValues)
         {
             riserColor = Color.Empty;
             showRisers = true;
             riserCap = LineCap.Round;
         }
-        public StepLineSeries(List<float> m):base(m)
+        public StepLineSeries(IEnumerable<double> xValues, IEnumerable<double> yValues):base(xValues,yValues)
         {
             riserColor = Color.Empty;
             showRisers = true;
             riserCap = LineCap.Round;
         }
-        protected override void DrawItem(Graphics m, RenderContext n, HorizontalAxis p, VerticalAxis v)
+        public StepLineSeries(List<float> values):base(values)
+        {
+            riserColor = Color.Empty;
+            showRisers = true;
+            riserCap = LineCap.Round;
+        }
+        protected override void DrawItem(Graphics g, RenderContext context, HorizontalAxis xAxis, VerticalAxis yAxis)
         {
             // The line pen draws the levels. It gets its dash pattern only when one is set, so a
             // null pattern keeps the plain dash style.
-            Pen x = new Pen(lineColor, lineWidth);
-            x.DashStyle = lineDashStyle;
+            Pen linePen = new Pen(lineColor, lineWidth);
+            linePen.DashStyle = lineDashStyle;
             if (lineDashPattern != null)
             {
-                x.DashPattern = lineDashPattern;
+                linePen.DashPattern = lineDashPattern;
             }
-            x.StartCap = lineCapStyle;
-            x.EndCap = lineCapStyle;
+            linePen.StartCap = lineCapStyle;
+            linePen.EndCap = lineCapStyle;
             // The riser pen draws the vertical joins; an empty RiserColor means the line colour.
-            Pen astd = new Pen(RiserColor().IsEmpty ?lineColor:RiserColor(), lineWidth);
-            astd.DashStyle = RiserDashStyle();
+            Pen riserPen = new Pen(RiserColor().IsEmpty ?lineColor:RiserColor(), lineWidth);
+            riserPen.DashStyle = RiserDashStyle();
             if (RiserDashPattern() != null)
             {
-                astd.DashPattern = RiserDashPattern();
+                riserPen.DashPattern = RiserDashPattern();
             }
-            astd.StartCap = RiserCap();
-            astd.EndCap = RiserCap();
-            List<PointF> xs = GetPoints(p.GetData());
-            int by = 0;
-            PointF ct= new PointF ();
-            PointF dp = new PointF();
+            riserPen.StartCap = RiserCap();
+            riserPen.EndCap = RiserCap();
+            List<PointF> dataPoints = GetPoints(xAxis.GetData());
+            int pointCount = 0;
+            PointF lastPoint = new PointF();
+            PointF riserStart = new PointF();
             // Tolerance is in pixels, after scaling. Points closer than this in x count as the
-            // same column: nothing is drawn, and only ct moves to the newer y.
-            float fh = 0.001f;
-            foreach (PointF pt in xs)
+            // same column: nothing is drawn, and only lastPoint moves to the newer y.
+            float tolerance = 0.001f;
+            foreach (PointF pt in dataPoints)
             {
-                float hi = pt.X;
-                float jk = pt.Y;
+                float xValue = pt.X;
+                float yValue = pt.Y;
                 // Data to pixels: x grows right from the anchor, y is flipped so larger values go
                 // up. With Anchor (10,200), Scale (2,3), the point (5,4) maps to (20,188).
-                float lm = (hi) * n.Scale().X + n.Anchor().X;
-                float on = (n.Anchor().Y - jk * n.Scale().Y);
-                PointF desc = new PointF(lm, on);
-                if (by > 0)
+                float px = xValue * context.Scale().X + context.Anchor().X;
+                float py = context.Anchor().Y - yValue * context.Scale().Y;
+                PointF pixel = new PointF(px, py);
+                if (pointCount > 0)
                 {
                     
-                    if (Math.Abs(lm - ct.X) > fh)
+                    if (Math.Abs(px - lastPoint.X) > tolerance)
                     {
-                        // dp sits at the current x on the previous level, so this is the vertical
-                        // join up to ct. On the first move it has zero length, because dp equals
-                        // ct. Hiding risers removes only these joins.
+                        // riserStart sits at the current x on the previous level, so this is the vertical
+                        // join up to lastPoint. On the first move it has zero length, because riserStart
+                        // equals lastPoint. Hiding risers removes only these joins.
                         if (this.ShowRisers())
-                            m.DrawLine(astd, dp, ct);
-                        desc = new PointF(lm, ct.Y);
-                         // Joins ct to the new x at ct's level.
-                         m.DrawLine(x, ct, desc);
-                        dp = (desc);
-                        desc = new PointF(lm, on);
+                            g.DrawLine(riserPen, riserStart, lastPoint);
+                        pixel = new PointF(px, lastPoint.Y);
+                         // Joins lastPoint to the new x at lastPoint's level.
+                         g.DrawLine(linePen, lastPoint, pixel);
+                        riserStart = pixel;
+                        pixel = new PointF(px, py);
                         
                     }
                 }
                 else
                 {
-                    dp = (desc);
+                    riserStart = pixel;
                 }
-                ct = new PointF(lm, on);
-                by++;
+                lastPoint = new PointF(px, py);
+                pointCount++;
             }
             // With two or more points, the last vertical join is still pending because the loop
             // draws each join one step late.
-            if (by > 1 && this.ShowRisers())
+            if (pointCount > 1 && this.ShowRisers())
             {
-                m.DrawLine(astd, dp, ct);
+                g.DrawLine(riserPen, riserStart, lastPoint);
             }
             
-            x.Dispose();
-            astd.Dispose ();
+            linePen.Dispose();
+            riserPen.Dispose ();
         }
     }
 }
