@@ -34,7 +34,6 @@ namespace ChartData
         public PointSeries()
         {
             points = new List<PointF>();
-            points = new List<PointF>();
         }
 
         /// <summary>
@@ -43,7 +42,6 @@ namespace ChartData
         /// <param name="SomePoints">Some points to insert to the list.</param>
         public PointSeries(List<PointF> SomePoints)
         {
-            points = new List<PointF>();
             // The caller's list is stored as-is, not copied, so changes made by either side are
             // seen by both.
             points = SomePoints;
@@ -60,7 +58,6 @@ namespace ChartData
             // The count is taken from X only. A Y sequence shorter than X throws an index
             // exception, and extra Y values are ignored.
             Int32 count = Xpoints.Count();
-            points = new List<PointF>();
             Single[] X = Xpoints.ToArray();
             Single[] Y = Ypoints.ToArray();
             for (Int32 n = 0; n < count; n++)
@@ -80,7 +77,6 @@ namespace ChartData
             // The count is taken from X only. A shorter Y sequence throws, and values are narrowed
             // from Double to Single.
             Int32 count = Xpoints.Count();
-            points = new List<PointF>();
             Double[] X = Xpoints.ToArray();
             Double[] Y = Ypoints.ToArray();
             for (Int32 n = 0; n < count; n++)
@@ -97,7 +93,6 @@ namespace ChartData
         {
             points = new List<PointF>();
             Int32 count = Ypoints.Count();
-            points = new List<PointF>();
             Single[] Y = Ypoints.ToArray();
             for (Int32 n = 0; n < count; n++)
             {
