@@ -210,7 +210,7 @@ namespace ChartData
         /// <summary>
         /// Returns the internal list itself, not a copy.
         /// </summary>
-        protected override List<PointF> GetPoints(NumericRange ss)
+        protected override List<PointF> GetPoints(NumericRange xAxis)
         {
             return points;
         }
