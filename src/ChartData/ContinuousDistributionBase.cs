@@ -117,7 +117,7 @@ namespace ChartData
                         else
                         {
                             x1 = x2;
-                            x2 = x2 * (10);
+                            x2 = x2 * 10;
                         }
                     }
                     highlimit++;
