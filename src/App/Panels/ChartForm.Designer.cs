@@ -13,7 +13,6 @@ namespace App.Panels
     partial class ChartForm
     {
 
-        // --
         IContainer components;
 
         void InitializeComponent()

@@ -6,7 +6,6 @@ namespace App.Panels
     internal static class HashHelper
     {
 
-        // --- Extentions
         /// <summary>
         /// 32-bit FNV-1a hash.
         /// </summary>

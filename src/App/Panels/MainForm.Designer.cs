@@ -12,7 +12,6 @@ namespace App.Panels
     partial class MainForm
     {
 
-        // -- 
         IContainer components;
         MenuStrip mgMenu;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 namespace App.Panels
 {
-    // --
     partial class MainForm
     {
 

@@ -15,10 +15,8 @@ namespace App.Panels
     public partial class MainForm : Form
     {
 
-        // -- 
         static MainForm instance;
 
-        // -- 
         public MainForm() : base()
         {
             // Settings are loaded first, and a default table is ensured, before any panel is
@@ -103,7 +101,6 @@ namespace App.Panels
             DataSheetPanel.GetInstance().ResizeLayout(ClientSize.Width, ctrH);
         }
 
-        // -- 
         ToolStripMenuItem CreateMenuItem(
             string text,
             Image icon = null,
@@ -144,7 +141,6 @@ namespace App.Panels
             mgMenu.Items.Add(fl);
 
         }
-        // --
         ToolStripMenuItem BuildExportMenu()
         {
             ToolStripMenuItem exM = CreateMenuItem(Strings.ExportTitle(), Resources.export, null);
@@ -169,7 +165,6 @@ namespace App.Panels
                 ExportToFile(path, excel);
             }
         }
-        // --
         void NewWorkspace()
         {
             // Clears all tables, then adds a default one, so the sheet always has a table to show.
@@ -255,7 +250,6 @@ namespace App.Panels
             }, 5);
         }
 
-        // --
         void BuildAnalyzeMenu()
         {
 
@@ -277,7 +271,6 @@ namespace App.Panels
             }, 0);
         }
 
-        // -- 
         void BuildExploreMenu()
         {
 
