@@ -45,7 +45,7 @@ namespace QuanoVan.Tests
 
         // Shows a fit dialog; the first ModalDialog that opens is read, then its action button
         // is clicked (or the dialog closed), and the message loop runs until a result window opens.
-        static (string text, DistributionForm2 form) RunFitDialog(Column column, string actionText)
+        static (string text, FitResultsForm form) RunFitDialog(Column column, string actionText)
         {
             string text = null;
             var timer = new Timer { Interval = 50 };
@@ -64,11 +64,11 @@ namespace QuanoVan.Tests
             timer.Start();
             DistributionFitter.ShowFitDialog(column);
             var clock = Stopwatch.StartNew();
-            DistributionForm2 form = null;
+            FitResultsForm form = null;
             while (actionText != null && form == null && clock.ElapsedMilliseconds < 30000)
             {
                 Application.DoEvents();
-                form = Application.OpenForms.OfType<DistributionForm2>().FirstOrDefault();
+                form = Application.OpenForms.OfType<FitResultsForm>().FirstOrDefault();
             }
             return (text, form);
         }
@@ -137,7 +137,7 @@ namespace QuanoVan.Tests
         {
             var (text, form) = RunFitDialog(ColumnOf(1, 2, 3, 4), null);
             Assert.Contains(string.Format(Strings.dgm(), DistributionFitter.MinSampleCount), text);
-            Assert.Empty(Application.OpenForms.OfType<DistributionForm2>());
+            Assert.Empty(Application.OpenForms.OfType<FitResultsForm>());
         }
 
         [Fact]
@@ -148,7 +148,7 @@ namespace QuanoVan.Tests
             var fitted = names.ToDictionary(n => n, n => FitOne(values, n));
             var statistics = names.ToDictionary(n => n, n => new FitStatistics(values, fitted[n], false));
             string path = Path.GetTempFileName() + Strings.GetResourceString("ExportResultsFilterCSV");
-            using (var form = new DistributionForm2())
+            using (var form = new FitResultsForm())
             {
                 form.LoadResults(fitted, statistics, values, "X");
                 var rows = (List<Dictionary<string, object>>)Call(form, "GetOutputData", Strings.GetResourceString("ExportHeadingSeparator"));

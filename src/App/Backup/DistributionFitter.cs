@@ -103,7 +103,7 @@ namespace App.Backup
                 int succeeded = names.Count - failed.Count;
                 ControlFactory.ShowMessage(string.Format(Support.Strings.dqa(), succeeded, names.Count) + string.Join(Support.Strings.dlo(), failed) + Support.Strings.dqb(), Support.Strings.ddr(), Support.Strings.dgp());
             }
-            DistributionForm2 form = new DistributionForm2();
+            FitResultsForm form = new FitResultsForm();
             form.LoadResults(fitted, statistics, values, title);
             form.Show(MainForm.GetInstance());
         }

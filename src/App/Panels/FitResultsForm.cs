@@ -20,7 +20,7 @@ using Support;
 namespace App.Panels
 {
     
-    public class DistributionForm2 : Form
+    public class FitResultsForm : Form
     {
         const int LEFT = 20, PLOT_SIZE = 380;
         TabBar tcpGraphs;
@@ -50,7 +50,7 @@ namespace App.Panels
 
         private Func<BaseDistribution, float> getMaxYValue = bd => 1f;
         private ContextMenuHelper contextMenuContinuous, contextMenuResults;
-        public DistributionForm2()
+        public FitResultsForm()
         {
         	InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
