@@ -203,7 +203,7 @@ namespace QuanoVan.Tests
         [Fact]
         public void EqualWidthBinsSpanTheDataAndPutTheMaximumInTheLastBin()
         {
-            Histogram2 histogram = new Histogram2(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, 5, BinningMethod.EqualWidth);
+            BinnedHistogram histogram = new BinnedHistogram(new double[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, 5, BinningMethod.EqualWidth);
 
             Assert.Equal(new double[] { 0, 2, 4, 6, 8 }, histogram.Bins.Select(b => b.Lower));
             Assert.Equal(new double[] { 2, 4, 6, 8, 10 }, histogram.Bins.Select(b => b.Upper));
@@ -214,7 +214,7 @@ namespace QuanoVan.Tests
         public void EqualProbabilityBinsEndAtQuantilesAndHoldTheExpectedCount()
         {
             // Three bins: 1f / 3 rounded in float made the last quantile pass 1 and index past the end.
-            Histogram2 histogram = new Histogram2(new double[] { 10, 1, 7, 4, 2, 9, 3, 8, 6, 5 }, 3, BinningMethod.EqualProbability);
+            BinnedHistogram histogram = new BinnedHistogram(new double[] { 10, 1, 7, 4, 2, 9, 3, 8, 6, 5 }, 3, BinningMethod.EqualProbability);
 
             Assert.Equal(new double[] { 1, 4, 7 }, histogram.Bins.Select(b => Math.Round(b.Lower, 9)));
             Assert.Equal(new double[] { 4, 7, 10 }, histogram.Bins.Select(b => Math.Round(b.Upper, 9)));
@@ -225,7 +225,7 @@ namespace QuanoVan.Tests
         public void ChiSquareRunsOverTheBinsLeftAfterEmptyOnesAreMerged()
         {
             double[] data = { 0, 0, 0, 10 };
-            Histogram2 histogram = new Histogram2(data, 5, BinningMethod.EqualWidth);
+            BinnedHistogram histogram = new BinnedHistogram(data, 5, BinningMethod.EqualWidth);
             histogram.Compact();
             Assert.Equal(new double[] { 3, 1 }, histogram.Bins.Select(b => b.Count));
             Assert.Equal(new double[] { 2, 10 }, histogram.Bins.Select(b => b.Upper));

@@ -368,7 +368,7 @@ namespace App.Panels
             {
                 this.ModeList.Clear();
                 int k = 1 + (int)Math.Log((double)values.Count(), 2);
-                Tuple<double, int> ret = EstimateHistogramMode(new Histogram2(values, k, QuanoVan.Data.BinningMethod.EqualWidth));
+                Tuple<double, int> ret = EstimateHistogramMode(new BinnedHistogram(values, k, QuanoVan.Data.BinningMethod.EqualWidth));
                 this.ModeList.Add(ret.Item1);
                 this.ModeFrequencyValue = ret.Item2;
 
@@ -411,7 +411,7 @@ namespace App.Panels
         /// <summary>
         /// Returns the estimated mode and the count of the modal bin when a distribution is binned
         /// </summary>
-        public static Tuple<double, int> EstimateHistogramMode(Histogram2 histogram)
+        public static Tuple<double, int> EstimateHistogramMode(BinnedHistogram histogram)
         {
             // Bins are ranked by count, so the modal bin is always at index 0 after sorting.
             List<HistogramBin> list = histogram.Bins.ToList<HistogramBin>();

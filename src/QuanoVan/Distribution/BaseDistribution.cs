@@ -482,7 +482,7 @@ namespace QuanoVan.Distribution {
                 binSize = 1 + (int)Math.Floor(Math.Log(N, 2));
             }
             double res = 0;
-            Histogram2 binnData = new Histogram2(sortedData, binSize, method);
+            BinnedHistogram binnData = new BinnedHistogram(sortedData, binSize, method);
             binnData.Compact();
             // Compact may have merged bins, so the loop runs over the bins that remain.
             for (int i = 0; i < binnData.BinCount; i++) {

@@ -9,7 +9,7 @@ namespace App.Panels
     /// Histogram built with either equal-width or equal-frequency bins; Compact merges empty bins
     /// for chi-square.
     /// </summary>
-    class Histogram2
+    class BinnedHistogram
     {
         /// <summary>
         /// Method used to create the Buckets
@@ -36,7 +36,7 @@ namespace App.Panels
         /// </summary>
         public HistogramBin[] Bins { get; private set; } = new HistogramBin[]{};
 
-        public Histogram2() {
+        public BinnedHistogram() {
         }
 
 
@@ -46,7 +46,7 @@ namespace App.Panels
         /// <param name="data"></param>
         /// <param name="numberOfBuckets"></param>
         /// <param name="method">Binningmethod to use</param>
-        public Histogram2(IEnumerable<double> data, int numberOfBuckets, BinningMethod method = BinningMethod.EqualWidth) {
+        public BinnedHistogram(IEnumerable<double> data, int numberOfBuckets, BinningMethod method = BinningMethod.EqualWidth) {
             Fill(data, numberOfBuckets,method);
         }
 
