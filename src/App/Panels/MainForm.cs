@@ -287,7 +287,7 @@ namespace App.Panels
         }
         void OpenAnimation()
         {
-            DistributionFitForm form = new DistributionFitForm();
+            DistributionAnimationForm form = new DistributionAnimationForm();
             form.Show(this);
         }
 

@@ -14,7 +14,7 @@ using Support;
 
 namespace App.Panels
 {
-    public class DistributionFitForm : Form
+    public class DistributionAnimationForm : Form
     {
         private const int OuterMargin = 20;
         private const int SidePanelWidth = 360;
@@ -45,7 +45,7 @@ namespace App.Panels
         private int animationInterval = 100;
 
         #region Initialization
-        public DistributionFitForm()
+        public DistributionAnimationForm()
         {
             InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
@@ -485,7 +485,7 @@ namespace App.Panels
         {
             this.SuspendLayout();
             // 
-            // DistributionFitForm
+            // DistributionAnimationForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
