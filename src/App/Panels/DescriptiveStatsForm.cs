@@ -19,8 +19,8 @@ namespace App.Panels
         private List<Dictionary<string, object>> exportRows;
         private List<string> selectedNames;
         private ContextMenuHelper exportMenu;
-        private ImageLabel cjg;
-        private ImageLabel cjh;
+        private ImageLabel exportButton;
+        private ImageLabel printButton;
         private IContainer components;
 
         #region Initialization
@@ -30,18 +30,18 @@ namespace App.Panels
             this.InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
             this.toolbar = new ItemList(ThemeColors2.HeaderBackColor, 36, 8);
-            this.cjg = ControlFactory.CreateMenuItem(Strings.dlt(), Resources.export, ItemAlignment.Left, Strings.crv(), 26);
-            this.ctl_ListStyleify(this.cjg);
-            this.cjh = ControlFactory.CreateMenuItem(Strings.dlu(), Resources.print, ItemAlignment.Left, Strings.crv(), 26);
-            this.ctl_ListStyleify(this.cjh);
-            this.toolbar.afd(this.cjg);
-            this.toolbar.afd(this.cjh);
-            this.cjh.SetClickHandler(ctl_PrintPreview);
+            this.exportButton = ControlFactory.CreateMenuItem(Strings.dlt(), Resources.export, ItemAlignment.Left, Strings.crv(), 26);
+            this.ctl_ListStyleify(this.exportButton);
+            this.printButton = ControlFactory.CreateMenuItem(Strings.dlu(), Resources.print, ItemAlignment.Left, Strings.crv(), 26);
+            this.ctl_ListStyleify(this.printButton);
+            this.toolbar.afd(this.exportButton);
+            this.toolbar.afd(this.printButton);
+            this.printButton.SetClickHandler(ctl_PrintPreview);
 
             this.exportMenu = new ContextMenuHelper();
             this.exportMenu.bhx(Strings.dlv(), Resources.xls_export, () => this.ctl_ExportStatistics(), Keys.None);
             this.exportMenu.bhx(Strings.dlw(), Resources.csv_export, () => this.ctl_ExportCSV(), Keys.None);
-            this.cjg.SetClickHandler(this.ctl_ExportButtonClick);
+            this.exportButton.SetClickHandler(this.ctl_ExportButtonClick);
             this.Controls.Add(this.toolbar.afi());
 
             // Script errors are suppressed so a template problem does not open dialogs. The
@@ -105,12 +105,12 @@ namespace App.Panels
             string fileContent = Resources.descriptive_stat_html;
             fileContent = fileContent.Replace(Strings.dak(), AppSettings.WebRootPath);
             string inputTable = Strings.dlx();
-            var tD = Workspace.GetInstance();
-            Dictionary<string, List<string>> statistics = tD.ActiveTable().ComputeStatistics(this.selectedNames);
-            List<Column> inputs = tD.ActiveTable().NumericColumns(this.selectedNames);
+            var workspace = Workspace.GetInstance();
+            Dictionary<string, List<string>> statistics = workspace.ActiveTable().ComputeStatistics(this.selectedNames);
+            List<Column> inputs = workspace.ActiveTable().NumericColumns(this.selectedNames);
             // Export rows are built before the check for numeric columns, so export still works
             // when the page stays empty.
-            this.exportRows = tD.ActiveTable().BuildSummaryRows(this.selectedNames);
+            this.exportRows = workspace.ActiveTable().BuildSummaryRows(this.selectedNames);
             if (inputs.Count == 0)
             {
                 return null;
@@ -121,7 +121,7 @@ namespace App.Panels
             }
             inputTable = Strings.dma() + inputTable + Strings.dmb();
             string statisticsTable = Strings.crv();
-            List<string> keys = tD.ActiveTable().StatisticNames();
+            List<string> keys = workspace.ActiveTable().StatisticNames();
             foreach (string key in keys)
             {
                 string row = Strings.cyv() + System.Net.WebUtility.HtmlEncode(key) + Strings.cyw();
