@@ -33,8 +33,8 @@ namespace App.Panels
         private Dictionary<string, FitStatistics> summaries = new Dictionary<string, FitStatistics>();
         private double[] data = new double[0];
         private Dictionary<double, double> values = new Dictionary<double, double>();
-        private ActionButton btnSort, btnExportMain, btnActions;
-        private ComboBoxField ascListBox;
+        private ActionButton btnSort, btnReport, btnActions;
+        private ComboBoxField distributionField;
         private BaseDistribution selectedDistribution;
         private double xMin = 0, xMax = 10;
         private Func<float, BaseDistribution, float> getPlotValueY;
@@ -49,7 +49,7 @@ namespace App.Panels
         private System.ComponentModel.IContainer components;
 
         private Func<BaseDistribution, float> getMaxYValue = bd => 1f;
-        private ContextMenuHelper contextMenuContinuous, contextMenuResults;
+        private ContextMenuHelper sortMenu, actionsMenu;
         public FitResultsForm()
         {
         	InitializeComponent();
@@ -61,22 +61,22 @@ namespace App.Panels
             tcpGraphs.DefaultColor = ThemeColors2.MutedGridColor;
 
             tooltip = new ToolTip();
-            tcpGraphs.AddTab(Strings.GetResourceString("PlotType1YLabel"), new EventHandler(TabObj_Plot), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PlotType1YLabel"), new EventHandler(PdfTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowPDFPlot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("PlotType2YLabel"), new EventHandler(TabObj_Plot2), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PlotType2YLabel"), new EventHandler(CdfTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowCFDPlot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("PlotType3YLabel"), new EventHandler(TabObj_Plot3), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PlotType3YLabel"), new EventHandler(SurvivalTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowSFPlot"));
            
-            tcpGraphs.AddTab(Strings.GetResourceString("PlotType4YLabel"), new EventHandler(TabObj_Plot4), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PlotType4YLabel"), new EventHandler(HazardTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowHazardPlot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("PlotType5YLabel"), new EventHandler(TabObj_Plot5), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PlotType5YLabel"), new EventHandler(CumulativeHazardTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowCHF2Plot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("CdfGofTabText"), new EventHandler(TabObj_Plot6), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("CdfGofTabText"), new EventHandler(CdfGofTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("TabTipShowCdfGofPlot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("QQTabText"), new EventHandler(TabObj_Plot7), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("QQTabText"), new EventHandler(QQTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowQQPlot"));
-            tcpGraphs.AddTab(Strings.GetResourceString("PPTabText"), new EventHandler(TabObj_Plot8), iTabButtWidth, null)
+            tcpGraphs.AddTab(Strings.GetResourceString("PPTabText"), new EventHandler(PPTab_Click), iTabButtWidth, null)
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowPPPlot"));
             Controls.Add(tcpGraphs.Strip);
 
@@ -101,42 +101,42 @@ namespace App.Panels
             btnActions = ControlFactory.CreateActionButton(Strings.GetResourceString("Actions"), iBtnWidth, 32, PLOT_SIZE - iBtnWidth - LEFT, 20, ThemeColors2.ChartFillColor, QuanoVan.Properties.Resources.export);
             pControls.Controls.Add(btnActions);
 
-			ascListBox = FieldFactory.CreateComboBox(Strings.GetResourceString("Distribution"), 340, 80, 4);
-			ascListBox.Top = btnSort.Bottom + 20;
-			ascListBox.Left = 20;
-            DistributionCatalog dskb = DistributionCatalog.GetInstance();
-            string[] distrNames = dskb.GetNames().ToArray();
-            ascListBox.GetComboBox().Items.AddRange(distrNames);
-            selectedDistribution = dskb.GetDistribution(distrNames[0]);
+			distributionField = FieldFactory.CreateComboBox(Strings.GetResourceString("Distribution"), 340, 80, 4);
+			distributionField.Top = btnSort.Bottom + 20;
+			distributionField.Left = 20;
+            DistributionCatalog catalog = DistributionCatalog.GetInstance();
+            string[] distrNames = catalog.GetNames().ToArray();
+            distributionField.GetComboBox().Items.AddRange(distrNames);
+            selectedDistribution = catalog.GetDistribution(distrNames[0]);
 
-            pControls.Controls.Add(ascListBox);
-            btnExportMain = ControlFactory.CreateActionButton(Strings.GetResourceString("Report"), 90, 32, 20, 0, ThemeColors2.ChartLineColor, QuanoVan.Properties.Resources.edit);
-			btnExportMain.Top = ascListBox.Bottom;
-			pControls.Controls.Add(btnExportMain);
+            pControls.Controls.Add(distributionField);
+            btnReport = ControlFactory.CreateActionButton(Strings.GetResourceString("Report"), 90, 32, 20, 0, ThemeColors2.ChartLineColor, QuanoVan.Properties.Resources.edit);
+			btnReport.Top = distributionField.Bottom;
+			pControls.Controls.Add(btnReport);
 			
 			// L2 Controls
-			wbBrowser = new WebBrowser() {Width = 340, Left = 20, Top = btnExportMain.Bottom+4, ScrollBarsEnabled = true};
+			wbBrowser = new WebBrowser() {Width = 340, Left = 20, Top = btnReport.Bottom+4, ScrollBarsEnabled = true};
 			pControls.Controls.Add(wbBrowser);
-			ascListBox.GetComboBox().SelectedIndexChanged += new EventHandler(ascListBox_SelectedIndexChanged);
+			distributionField.GetComboBox().SelectedIndexChanged += new EventHandler(distributionField_SelectedIndexChanged);
 
             // Dropdown menu for sort button
 
-            contextMenuContinuous = new ContextMenuHelper();
-            contextMenuContinuous.AddMenuItem(Strings.GetResourceString("SortByKS"), null, new Action(mnuSortKS_Click), Keys.None);
-            contextMenuContinuous.AddMenuItem(Strings.GetResourceString("SortByAD"), null, new Action(mnuSortAD_Click), Keys.None);
-            contextMenuContinuous.AddMenuItem(Strings.GetResourceString("SortByChiSquare"), null, new Action(mnuSortChiSquare_Click), Keys.None);
-            contextMenuContinuous.AddMenuItem(Strings.GetResourceString("SortByAIC"), null, new Action(mnuSortAIC_Click), Keys.None);
-            contextMenuContinuous.AddMenuItem(Strings.GetResourceString("SortByBIC"), null, new Action(mnuSortBIC_Click), Keys.None);
-            btnSort.Click += new EventHandler(ascMenuClick);
+            sortMenu = new ContextMenuHelper();
+            sortMenu.AddMenuItem(Strings.GetResourceString("SortByKS"), null, new Action(mnuSortKS_Click), Keys.None);
+            sortMenu.AddMenuItem(Strings.GetResourceString("SortByAD"), null, new Action(mnuSortAD_Click), Keys.None);
+            sortMenu.AddMenuItem(Strings.GetResourceString("SortByChiSquare"), null, new Action(mnuSortChiSquare_Click), Keys.None);
+            sortMenu.AddMenuItem(Strings.GetResourceString("SortByAIC"), null, new Action(mnuSortAIC_Click), Keys.None);
+            sortMenu.AddMenuItem(Strings.GetResourceString("SortByBIC"), null, new Action(mnuSortBIC_Click), Keys.None);
+            btnSort.Click += new EventHandler(SortButton_Click);
 
             // Dropdown menu for export
-            contextMenuResults = new ContextMenuHelper();
-            contextMenuResults.AddMenuItem(Strings.GetResourceString("mnuExportResults"), QuanoVan.Properties.Resources.csv_export, new Action(mnuExportResults_Click), Keys.None);
-            contextMenuResults.AddMenuItem(Strings.GetResourceString("mnuExportResultsXLS"), QuanoVan.Properties.Resources.xls_export, new Action(mnuExportResultsXLS_Click), Keys.None);
-            contextMenuResults.AddMenuItem(Strings.GetResourceString("mnuShowTable"), QuanoVan.Properties.Resources.table, new Action(mnuShowTable_Click), Keys.None);
-            btnActions.Click += new EventHandler(ascExportMenuClick);
+            actionsMenu = new ContextMenuHelper();
+            actionsMenu.AddMenuItem(Strings.GetResourceString("mnuExportResults"), QuanoVan.Properties.Resources.csv_export, new Action(mnuExportResults_Click), Keys.None);
+            actionsMenu.AddMenuItem(Strings.GetResourceString("mnuExportResultsXLS"), QuanoVan.Properties.Resources.xls_export, new Action(mnuExportResultsXLS_Click), Keys.None);
+            actionsMenu.AddMenuItem(Strings.GetResourceString("mnuShowTable"), QuanoVan.Properties.Resources.table, new Action(mnuShowTable_Click), Keys.None);
+            btnActions.Click += new EventHandler(ActionsButton_Click);
 
-            btnExportMain.Click += new EventHandler(mnuActionsClick);
+            btnReport.Click += new EventHandler(ReportButton_Click);
             mainGUILoaded = true;
         }
 
@@ -185,13 +185,13 @@ namespace App.Panels
 		/// </summary>
 		public void LoadResults(Dictionary<string, BaseDistribution> dists,
             Dictionary<string, FitStatistics> summaries,
-        	double[] mysqlData,
+        	double[] sampleData,
 			string dsTitle)
 		{
 			this.Text = Strings.GetResourceString("DistributionComponent.WindowTitle") + dsTitle;
             this.distributions = dists;
             this.summaries = summaries;
-			this.data = mysqlData;
+			this.data = sampleData;
             int cases = data.Length;
 
             var dct = NumberFormatter.CountFrequencies(data);
@@ -203,8 +203,8 @@ namespace App.Panels
 
             xMin = data.Min();
             xMax = data.Max();
-            this.ascListBox.GetComboBox().Items.Clear();
-            this.ascListBox.GetComboBox().Items.AddRange(distributions.Keys.ToArray());
+            this.distributionField.GetComboBox().Items.Clear();
+            this.distributionField.GetComboBox().Items.AddRange(distributions.Keys.ToArray());
         }
 
         /// <summary>
@@ -231,15 +231,15 @@ namespace App.Panels
             {
                 distList.Add(entry.Key);
             }
-            this.ascListBox.GetComboBox().Items.Clear();
-            this.ascListBox.GetComboBox().Items.AddRange(distList.ToArray());
-            this.ascListBox.GetComboBox().SelectedIndex = 0;
+            this.distributionField.GetComboBox().Items.Clear();
+            this.distributionField.GetComboBox().Items.AddRange(distList.ToArray());
+            this.distributionField.GetComboBox().SelectedIndex = 0;
         }
 
         /// <summary>
         /// Processes selection changes for PDF, CDF etc. plots
         /// </summary>
-        private float PlotChangeTextContDist()
+        private float PlotEmpiricalData()
         {
             string selectedTabText = tcpGraphs.SelectedTab.Title;
             if (selectedTabText.Equals(Strings.GetResourceString("PlotType1YLabel")))
@@ -442,13 +442,13 @@ namespace App.Panels
         /// <returns></returns>
         private List<Dictionary<string, object>> GetOutputData(string heading = " \n")
         {   
-            List<Dictionary<string, object>> sensFileData = new List<Dictionary<string, object>>();
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             
             // Rows follow the current combo box order, so the export reflects the last sort. This
             // assumes the box holds exactly the keys of distributions, which LoadResults and
             // SortDistributions keep true by refilling it from them.
             for (int i = 0; i < distributions.Count; i++) {
-            	string currentDist = ascListBox.GetComboBox().Items[i].ToString();
+            	string currentDist = distributionField.GetComboBox().Items[i].ToString();
                 BaseDistribution component = distributions[currentDist];
             	
                 Dictionary<string, object> d1 = new Dictionary<string, object> ();            
@@ -467,17 +467,17 @@ namespace App.Panels
                 foreach (string head2 in stats.Keys) {
             		d1[head2] = stats[head2];
 				}
-                sensFileData.Add(d1);
+                rows.Add(d1);
 			}
-			return sensFileData;
+			return rows;
 		}
 
         /// <summary>
         /// Exports the results to a spreadsheet or CSV file.
         /// </summary>
-        void ExportXLS(bool xls)
+        void ExportResults(bool xls)
         {
-            List<Dictionary<string, object>> sensFileData = this.GetOutputData(Strings.GetResourceString("ExportHeadingSeparator"));
+            List<Dictionary<string, object>> rows = this.GetOutputData(Strings.GetResourceString("ExportHeadingSeparator"));
             SaveFileDialog saveDialog = new SaveFileDialog();
             saveDialog.Title = Strings.GetResourceString("ExportResultsDialogTitle");
             string ext = xls ? Strings.GetResourceString("ExportResultsFilterXLS") : Strings.GetResourceString("ExportResultsFilterCSV");
@@ -488,7 +488,7 @@ namespace App.Panels
                 string fileName = saveDialog.FileName + ext;
                 // The same exporter call runs for both formats. Only the file extension
                 // differs between the CSV and spreadsheet exports.
-                if (ExcelExporter.TryExportWorkbook(fileName, sensFileData, Strings.GetResourceString("ExportSheetName")))
+                if (ExcelExporter.TryExportWorkbook(fileName, rows, Strings.GetResourceString("ExportSheetName")))
                 {
                     MessageBoxes.ShowInfo(Strings.GetResourceString("Actions"), Strings.GetResourceString("SaveSuccessfulText"), null);
                 } else
@@ -501,7 +501,7 @@ namespace App.Panels
         /// <summary>
 		/// Shows the results as a table.
 		/// </summary>
-		void ExportCSV()
+		void ShowResultsTable()
 		{
             List<Dictionary<string, object>> tableData = GetOutputData(Strings.GetResourceString("TableHeadingSeparator"));
             WebBrowser tableBrowser = ControlFactory.CreateWebBrowser(0, 0, 100, 50);
@@ -574,12 +574,12 @@ namespace App.Panels
 
         void Plot()
         {
-            // Plot first clears the series, then PlotChangeTextContDist adds the empirical layer
+            // Plot first clears the series, then PlotEmpiricalData adds the empirical layer
             // and returns its y maximum. The fitted curve goes on top only when a function tab has
             // set getPlotValueY.
             if (this.selectedDistribution == null) return;
             this.plot.Series().Clear();
-            float yMaxValue = PlotChangeTextContDist();
+            float yMaxValue = PlotEmpiricalData();
 
             if (getPlotValueY == null)
                 return;
@@ -653,14 +653,14 @@ namespace App.Panels
 		#endregion
 		
 		#region Eventhandlers for main GUI
-        void ascListBox_SelectedIndexChanged(object sender, EventArgs e)
+        void distributionField_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Clearing the items during a reload or sort raises this event with no selection.
-            if (ascListBox.GetComboBox().SelectedIndex < 0)
+            if (distributionField.GetComboBox().SelectedIndex < 0)
                 return;
             // The selected text is used as a key into both distributions and summaries. Entries
             // present in one dictionary but not the other throw here.
-            string key = ascListBox.GetInputText();
+            string key = distributionField.GetInputText();
             this.selectedDistribution = this.distributions[key];
             var summaryData = this.summaries[key];
             // The report is built from the stored summaries entry, which may hold the original fit
@@ -670,17 +670,17 @@ namespace App.Panels
             Plot();
         }
 
-        void SetASCDistribution(object sender, EventArgs e)
+        void OnFormLoad(object sender, EventArgs e)
         {
             // On load, the first tab is selected and the first distribution is picked, which
             // builds the initial report and plot. The layout runs first, because without a window
             // manager the maximized state brings no Resize before Load.
             ResizeMainGUI();
             tcpGraphs.SelectTab(0);
-            ascListBox.GetComboBox().SelectedIndex = 0;
+            distributionField.GetComboBox().SelectedIndex = 0;
         }
 
-        void ascPDF_Click() {
+        void ShowPdf() {
             this.getPlotValueY = (x, bd) => (float)bd.PDF((double)x);
             plotTypeYLabel = this.selectedDistribution.IsContinuous() ? Strings.GetResourceString("PlotType1YLabel") : Strings.GetResourceString("PlotTypeDiscreteYLabel");
         	// Sizes the y axis from the density at the mean plus 10%. When the distribution gives
@@ -693,14 +693,14 @@ namespace App.Panels
             Plot();
         }
 
-        void ascCDF_Click() {
+        void ShowCdf() {
             this.getPlotValueY = (x, bd) => (float)bd.CDF((double)x);
         	this.plotTypeYLabel = Strings.GetResourceString("PlotType2YLabel");
             getMaxYValue = bd => 1f;
             Plot();
         }
 
-        void ascSF_Click()
+        void ShowSurvival()
         {
             this.getPlotValueY = (x, bd) => (float)bd.SF((double)x);
             plotTypeYLabel = Strings.GetResourceString("PlotType3YLabel");
@@ -708,23 +708,23 @@ namespace App.Panels
             Plot();
         }
 
-        void ascHF_Click()
+        void ShowHazard()
         {
             this.getPlotValueY = (x, bd) => (float)bd.HF((double)x);
             this.plotTypeYLabel = Strings.GetResourceString("PlotType4YLabel");
+            this.getMaxYValue = GetHazardYMaxValue;
+            Plot();
+        }
+
+        void ShowCumulativeHazard()
+        {
+            this.getPlotValueY = (x, bd) => (float)bd.CHF((double)x);
+            this.plotTypeYLabel = Strings.GetResourceString("PlotType5YLabel");
             this.getMaxYValue = GetCumulativeHazardYMaxValue;
             Plot();
         }
 
-        void ascCHF_Click()
-        {
-            this.getPlotValueY = (x, bd) => (float)bd.CHF((double)x);
-            this.plotTypeYLabel = Strings.GetResourceString("PlotType5YLabel");
-            this.getMaxYValue = GetSecondCumHazardValueMax;
-            Plot();
-        }
-
-        void ascCdfGof_Click()
+        void ShowCdfGof()
         {
             // A null getPlotValueY makes Plot stop after the empirical and fit views, with no
             // curve drawn and no axis overwrite.
@@ -732,19 +732,19 @@ namespace App.Panels
             Plot();
         }
 
-        void ascQQ_Click()
+        void ShowQQ()
         {
             this.getPlotValueY = null;
             Plot();
         }
 
-        void ascPP_Click()
+        void ShowPP()
         {
             this.getPlotValueY = null;
             Plot();
         }
 
-        float GetCumulativeHazardYMaxValue(BaseDistribution d)
+        float GetHazardYMaxValue(BaseDistribution d)
         {
             // The search for the largest hazard value uses only ten steps over the data range, so
             // a narrow peak between grid points can be missed.
@@ -757,7 +757,7 @@ namespace App.Panels
             return (float)(1.2 * maxHF);
         }
 
-        float GetSecondCumHazardValueMax(BaseDistribution d)
+        float GetCumulativeHazardYMaxValue(BaseDistribution d)
         {
             // The cumulative hazard never decreases, so its value at the largest data point is its
             // maximum over the plotted data range.
@@ -789,69 +789,69 @@ namespace App.Panels
             SortDistributions(Strings.GetResourceString("SortByBIC"));
         }
 
-        private void ascMenuClick(object sender, EventArgs e)
+        private void SortButton_Click(object sender, EventArgs e)
         {
-            contextMenuContinuous.Show(btnSort, new Point(0, btnSort.Height));
+            sortMenu.Show(btnSort, new Point(0, btnSort.Height));
         }
         
-        private void mnuActionsClick(object sender, EventArgs e)
+        private void ReportButton_Click(object sender, EventArgs e)
         {
         	ShowParameterEditor();
         }
 
         void mnuExportResults_Click()
         {
-            ExportXLS(false);
+            ExportResults(false);
         }
 
         void mnuExportResultsXLS_Click()
         {
-            ExportXLS(true);
+            ExportResults(true);
         }
 
         void mnuShowTable_Click()
         {
-            ExportCSV();
+            ShowResultsTable();
         }
 
-        void ascExportMenuClick(object sender, EventArgs e)
+        void ActionsButton_Click(object sender, EventArgs e)
         {
-            contextMenuResults.Show(btnActions, new Point(0, btnActions.Height));
+            actionsMenu.Show(btnActions, new Point(0, btnActions.Height));
         }
         
-        void TabObj_Plot(object sender, EventArgs e) {
-        	ascPDF_Click();
+        void PdfTab_Click(object sender, EventArgs e) {
+        	ShowPdf();
         }
 
-        void TabObj_Plot2(object sender, EventArgs e) {
-        	ascCDF_Click();
+        void CdfTab_Click(object sender, EventArgs e) {
+        	ShowCdf();
         }
 
-        void TabObj_Plot3(object sender, EventArgs e) {
-        	ascSF_Click();
+        void SurvivalTab_Click(object sender, EventArgs e) {
+        	ShowSurvival();
         }
 
-        void TabObj_Plot4(object sender, EventArgs e) {
-        	ascHF_Click();
+        void HazardTab_Click(object sender, EventArgs e) {
+        	ShowHazard();
         }
 
-        void TabObj_Plot5(object sender, EventArgs e) {
-        	ascCHF_Click();
+        void CumulativeHazardTab_Click(object sender, EventArgs e) {
+        	ShowCumulativeHazard();
         }
 
-        private void TabObj_Plot6(object sender, System.EventArgs e)
+        private void CdfGofTab_Click(object sender, System.EventArgs e)
         {
-        	ascCdfGof_Click();
+        	ShowCdfGof();
         }
 
-        private void TabObj_Plot7(object sender, System.EventArgs e)
+        private void QQTab_Click(object sender, System.EventArgs e)
         {
-        	ascQQ_Click();
+        	ShowQQ();
         }
 
-        private void TabObj_Plot8(object sender, System.EventArgs e)
+        private void PPTab_Click(object sender, System.EventArgs e)
         {
-        	ascPP_Click();
+        	ShowPP();
         }
 
         /// <summary>
@@ -884,7 +884,7 @@ namespace App.Panels
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = Strings.GetResourceString("FormTitle");
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-            this.Load += new System.EventHandler(this.SetASCDistribution);
+            this.Load += new System.EventHandler(this.OnFormLoad);
             this.Resize += new System.EventHandler(this.Main_Resize);
             this.ResumeLayout(false);
         }
