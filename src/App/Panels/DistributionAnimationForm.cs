@@ -80,7 +80,7 @@ namespace App.Panels
             };
             this.Controls.Add(this.graphPanel);
 
-            this.ctl_SetupDist();
+            this.ctl_CreateGraph();
 
             // The graph must exist before the side panel fields, because selecting an entry
             // replots into it.
@@ -166,15 +166,14 @@ namespace App.Panels
                 this.animationTimer.Enabled = true;
             }
         }
-        private void ctl_SetupDist()
+        private void ctl_CreateGraph()
         {
-            var graphControl = new GraphControl
+            this.graph = new GraphControl
             {
                 Padding = new Padding(0),
                 Left = OuterMargin,
                 Top = OuterMargin,
             };
-            this.graph = graphControl;
             this.graph.TitleFont(AppFonts.CreateFont(true));
             this.graph.Font = AppFonts.CreateFont(false);
             this.graph.ZoomMode(GraphZoomMode.XAxis);
@@ -190,7 +189,7 @@ namespace App.Panels
             this.graph.Annotations().BorderColor(Color.Black);
             this.graph.YAxis().BindData(new NumericRange(Strings.crv(), 0F, 1F, 0.2F));
             this.graph.XAxis().BindData(new NumericRange(Strings.dlh(), 0F, 6F, 0.1F));
-            this.graph.SettingsRequested = this.ctl_ContextAction;
+            this.graph.SettingsRequested = this.ctl_ShowGraphSettings;
             ChartHelper.ApplyStyle(this.graph);
             this.graphPanel.Controls.Add(this.graph);
         }
@@ -511,7 +510,7 @@ namespace App.Panels
             this.tabBar.SelectTab(0);
             this.distributionField.GetComboBox().SelectedIndex = 0;
         }
-        private void ctl_ContextAction()
+        private void ctl_ShowGraphSettings()
         {
             ChartHelper.ShowSettings(this.graph, null, null);
         }
