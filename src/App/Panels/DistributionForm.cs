@@ -147,7 +147,6 @@ namespace App.Panels
         /// </summary>
         private void CreateGraph()
         {
-            var t = this;
             graph = new GraphControl()
             {
                 Padding = new Padding(0),
@@ -156,7 +155,6 @@ namespace App.Panels
             };
             graph.TitleFont(AppFonts.CreateFont(true));
             graph.Font = AppFonts.CreateFont(false);
-            t.graph = graph;
             graph.ZoomMode(Graph.GraphZoomMode.XAxis);
             graph.PanMode(Graph.GraphPanMode.XAxis);
             graph.XAxis().IsVisible = false;
