@@ -75,11 +75,9 @@ namespace App.Panels
                 options.ShowPage(0);
             })));
 
-            ImageLabel save = saveButton;
-            save.SetClickHandler((EventHandler)Delegate.Combine(save.GetClickHandler(), new EventHandler(OnSaveClicked)));
+            saveButton.SetClickHandler((EventHandler)Delegate.Combine(saveButton.GetClickHandler(), new EventHandler(OnSaveClicked)));
 
-            ImageLabel addColumn = addColumnButton;
-            addColumn.SetClickHandler((EventHandler)Delegate.Combine(addColumn.GetClickHandler(), new EventHandler(delegate (object sender, EventArgs e)
+            addColumnButton.SetClickHandler((EventHandler)Delegate.Combine(addColumnButton.GetClickHandler(), new EventHandler(delegate (object sender, EventArgs e)
             {
                 // -1 is passed as the column index for a toolbar insert.
                 DataSheetPanel.GetInstance().ShowInsertColumnDialog(-1);
