@@ -25,12 +25,12 @@ namespace App.Panels
                 Margin = new Padding(0),
                 Padding = new Padding(0)
             };
-            // Paint and Click both go to overloads named paintControl_Paint; the argument type
-            // picks drawing for Paint and ToggleSelected for Click.
+            // Paint goes to paintControl_Paint, which draws, and Click to paintControl_Click,
+            // which calls ToggleSelected.
             this.HostControl.Paint += paintControl_Paint;
             this.HostControl.MouseEnter += paintControl_MouseEnter;
             this.HostControl.MouseLeave += paintControl_MouseLeave;
-            this.HostControl.Click += paintControl_Paint;
+            this.HostControl.Click += paintControl_Click;
             this.CurrentBackColor = NormalBackColor;
             this.CurrentForeColor = NormalForeColor;
         }
@@ -40,7 +40,7 @@ namespace App.Panels
         {
             paintControl_Paint(e.Graphics);
         }
-        private void paintControl_Paint(object sender, EventArgs e)
+        private void paintControl_Click(object sender, EventArgs e)
         {
             ToggleSelected();
         }

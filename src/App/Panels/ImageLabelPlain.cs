@@ -30,7 +30,7 @@ namespace App.Panels
             this.HostControl.Paint += paintControl_Paint;
             this.HostControl.MouseEnter += paintControl_MouseEnter;
             this.HostControl.MouseLeave += paintControl_MouseLeave;
-            this.HostControl.Click += paintControl_Paint;
+            this.HostControl.Click += paintControl_Click;
             this.CurrentBackColor = NormalBackColor;
             this.CurrentForeColor = NormalForeColor;
         }
@@ -39,7 +39,7 @@ namespace App.Panels
         {            
             paintControl_Paint(e.Graphics);
         }
-        private void paintControl_Paint(object sender, EventArgs e)
+        private void paintControl_Click(object sender, EventArgs e)
         {
             ToggleSelected();
         }
