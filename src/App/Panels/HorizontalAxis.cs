@@ -158,7 +158,7 @@ namespace App.Panels
             if (cs.ShowBorder()) topLabel = new PointF(chartRect.X, chartRect.Bottom);
             SolidBrush sb = cs.CreateTextBrush();
 
-            PointF lastj = topLabel;
+            PointF lastLabel = topLabel;
 
             Boolean run = true;
             Int32 counter = 0;
@@ -183,7 +183,7 @@ namespace App.Panels
                     }
                     // Records the last label drawn so the axis label can later be moved clear of
                     // it.
-                    lastj = ptr;
+                    lastLabel = ptr;
                     gr.DrawString(s, cs.TitleFont(), sb, ptr);
                 }
 
@@ -197,7 +197,7 @@ namespace App.Panels
                         ptl = new PointF(ptl.X, Math.Min(ptl.Y, chartRect.Bottom - ms.Height));
                         ptl = new PointF(ptl.X, Math.Max(ptl.Y, chartRect.Y));
                     }
-                    lastj = ptl;
+                    lastLabel = ptl;
                     gr.DrawString(s, cs.TitleFont(), sb, ptl);
                 }
                 run = ((tr.X <= chartRect.Right) || (tl.X >= chartRect.X));
@@ -239,7 +239,7 @@ namespace App.Panels
                     // line and the tick labels.
                     if (pt.Y + tms.Height > chartRect.Bottom)
                     {
-                        Single shift = Math.Min(topLabel.Y, lastj.Y) - tms.Height;
+                        Single shift = Math.Min(topLabel.Y, lastLabel.Y) - tms.Height;
                         pt = new PointF(pt.X, shift);
                     }
                     else

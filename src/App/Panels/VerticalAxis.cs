@@ -80,13 +80,12 @@ namespace App.Panels
                 counter++;
                 if ((counter != 0) || (cs.ShowBorder()))
                 {
-                    // The variable is named xShift, but it is a vertical offset of one major step
-                    // length per counter.
-                    Single xShift = counter * length;
-                    PointF lt = new PointF(chartRect.X, center.Y - xShift);
-                    PointF rt = new PointF(chartRect.Right, center.Y - xShift);
-                    PointF lb = new PointF(chartRect.X, center.Y + xShift);
-                    PointF rb = new PointF(chartRect.Right, center.Y + xShift);
+                    // A vertical offset of one major step length per counter.
+                    Single yShift = counter * length;
+                    PointF lt = new PointF(chartRect.X, center.Y - yShift);
+                    PointF rt = new PointF(chartRect.Right, center.Y - yShift);
+                    PointF lb = new PointF(chartRect.X, center.Y + yShift);
+                    PointF rb = new PointF(chartRect.Right, center.Y + yShift);
 
                     if (chartRect.Contains(lt))
                     {
@@ -143,11 +142,11 @@ namespace App.Panels
             PointF center = cs.Anchor();
             RectangleF chartRect = cs.Bounds();
             RectangleF scaleRect = new RectangleF(chartRect.X - 1, chartRect.Y - 1, chartRect.Width + 2, chartRect.Height + 2);
-            PointF lefttLabel = new PointF(center.X, chartRect.Y);
+            PointF leftLabel = new PointF(center.X, chartRect.Y);
             // With a border the labels sit left of the chart; without one they sit left of the
             // anchor line.
-            if (cs.ShowBorder()) lefttLabel = new PointF(chartRect.Left, chartRect.Y);
-            RectangleF maxwidthlabel = new RectangleF(lefttLabel, new SizeF(0, 0));
+            if (cs.ShowBorder()) leftLabel = new PointF(chartRect.Left, chartRect.Y);
+            RectangleF maxwidthlabel = new RectangleF(leftLabel, new SizeF(0, 0));
             SolidBrush sb = cs.CreateTextBrush();
 
             Boolean run = true;
@@ -165,7 +164,7 @@ namespace App.Panels
                     // Labels are measured with the extra arguments 2, 0, unlike the caption, which
                     // uses 0, 0.
                     var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 2, 0);
-                    PointF lrl = new PointF(lefttLabel.X - ms.Width - primaryPenWidth - 2, rl.Y - ms.Height / 2);
+                    PointF lrl = new PointF(leftLabel.X - ms.Width - primaryPenWidth - 2, rl.Y - ms.Height / 2);
                     // Without a border the label X is clamped into the chart so it stays visible
                     // when the anchor line is off-screen.
                     if (!(cs.ShowBorder()))
@@ -183,7 +182,7 @@ namespace App.Panels
                 {
                     String s = FormatValue(-counter);
                     var ms = ImageExtensions.MeasureStringSize(s, cs.TitleFont(), 2, 0);
-                    PointF lll = new PointF(lefttLabel.X - ms.Width - primaryPenWidth - 2, ll.Y - ms.Height / 2);
+                    PointF lll = new PointF(leftLabel.X - ms.Width - primaryPenWidth - 2, ll.Y - ms.Height / 2);
                     if (!(cs.ShowBorder()))
                     {
                         lll = new PointF(Math.Min(lll.X, chartRect.Right - ms.Width - primaryPenWidth), lll.Y);
@@ -203,7 +202,7 @@ namespace App.Panels
                 // The caption is drawn only with a border, left of the chart and centred on the
                 // anchor row, and only if that row is inside the chart.
                 PointF cap = new PointF(cs.Bounds().X - primaryPenWidth - cms.Width - 2, center.Y - (cms.Height / 2));
-                if (chartRect.Contains(new PointF(lefttLabel.X, cap.Y)))
+                if (chartRect.Contains(new PointF(leftLabel.X, cap.Y)))
                 {
                     gr.DrawString(common, cs.TitleFont(), sb, cap);
                 }
@@ -229,7 +228,7 @@ namespace App.Panels
                     // anchor line and of the widest value label.
                     if (pt.X - (tms.Height / 2) < chartRect.X)
                     {
-                        Single bgn = Math.Max(lefttLabel.X, maxwidthlabel.Right) + (tms.Height * 0.5f);
+                        Single bgn = Math.Max(leftLabel.X, maxwidthlabel.Right) + (tms.Height * 0.5f);
                         pt = new PointF(bgn, pt.Y);
                     }
                     else
@@ -295,11 +294,10 @@ namespace App.Panels
         /// </summary>
         public override float GetSize()
         {
-            Single right = 0;
             String s = Strings.cxv();
             var ms = ImageExtensions.MeasureStringSize(Strings.dpk(), plot.TitleFont(), 0, 0);
             var cap = ImageExtensions.MeasureStringSize(s, plot.SubtitleFont(), 0, 0);
-            return right + ms.Width + 16 + cap.Height;
+            return ms.Width + 16 + cap.Height;
         }
     }
 }
