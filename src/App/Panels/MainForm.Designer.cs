@@ -13,23 +13,23 @@ namespace App.Panels
     {
 
         IContainer components;
-        MenuStrip mgMenu;
+        MenuStrip mainMenu;
 
         void InitializeComponent()
         {
-            mgMenu = new MenuStrip();
+            mainMenu = new MenuStrip();
             SuspendLayout();
 
             // 
-            // mgMenu
+            // mainMenu
             // 
-            mgMenu.GripMargin = new Padding(2, 2, 0, 2);
-            mgMenu.ImageScalingSize = new Size(24, 24);
-            mgMenu.Location = new Point(0, 0);
-            mgMenu.Name = Strings.MenuStripName();
-            mgMenu.Size = new Size(1190, 24);
-            mgMenu.TabIndex = 0;
-            mgMenu.Text = Strings.MenuStripName();
+            mainMenu.GripMargin = new Padding(2, 2, 0, 2);
+            mainMenu.ImageScalingSize = new Size(24, 24);
+            mainMenu.Location = new Point(0, 0);
+            mainMenu.Name = Strings.MenuStripName();
+            mainMenu.Size = new Size(1190, 24);
+            mainMenu.TabIndex = 0;
+            mainMenu.Text = Strings.MenuStripName();
 
             // 
             // Form
@@ -37,8 +37,8 @@ namespace App.Panels
             AutoScaleDimensions = new SizeF(9F, 20F);
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(1190, 544);
-            Controls.Add(mgMenu);
-            MainMenuStrip = mgMenu;
+            Controls.Add(mainMenu);
+            MainMenuStrip = mainMenu;
             MinimumSize = new Size(1000, 600);
             Name = Strings.MainFormName();
             StartPosition = FormStartPosition.CenterScreen;

@@ -18,15 +18,15 @@ namespace App.Panels
             // Runs the export on a worker thread so the UI stays responsive. Every exception is
             // caught inside, so the task itself never faults and the status entry below is always
             // removed.
-            bool rs = await Task.Run(delegate ()
+            bool exported = await Task.Run(delegate ()
             {
                 try
                 {
                     if (allSheets)
                     {
-                        var ls = new Dictionary<string, object>();
+                        var sheets = new Dictionary<string, object>();
                         foreach (Table table in Workspace.GetInstance().Tables())
-                            ls[table.Name()] = table.ToRowDictionaries();
+                            sheets[table.Name()] = table.ToRowDictionaries();
 
                         // Writes plain sheets, with no table styling and no auto filter.
                         var config = new MiniExcelLibs.OpenXml.OpenXmlConfiguration()
@@ -36,7 +36,7 @@ namespace App.Panels
                         };
                         MiniExcelLibs.MiniExcel.SaveAs(
                             path
-                            , ls
+                            , sheets
                             , true
                             , Strings.DefaultSheetName()
                             , MiniExcelLibs.ExcelType.UNKNOWN
@@ -55,7 +55,7 @@ namespace App.Panels
             });
             StatusIndicator.Instance().RemoveEntry(id);
 
-            if (rs)
+            if (exported)
                 MessageBoxes.ShowSuccess(Strings.ExportTitle(), Strings.ExportSuccess());
             else
                 ControlFactory.ShowMessage(Strings.ExportError(), Strings.ExportTitle(), Strings.EmptyText());

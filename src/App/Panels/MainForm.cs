@@ -35,17 +35,17 @@ namespace App.Panels
             BackColor = ThemeColors2.SmokeColor;
 
             // Set view content
-            StatusIndicator mgList = StatusIndicator.Instance();
-            Toolbar tabs = Toolbar.Instance();
+            StatusIndicator statusBar = StatusIndicator.Instance();
+            Toolbar toolbar = Toolbar.Instance();
             // Stacks the controls vertically: the menu strip, then the toolbar under it, then the
             // data view under the toolbar. Each Top depends on the control above it already being
             // placed.
-            tabs.ItemList().GetControl().Top = mgMenu.Bottom;
-            Controls.Add(tabs.ItemList().GetControl());
+            toolbar.ItemList().GetControl().Top = mainMenu.Bottom;
+            Controls.Add(toolbar.ItemList().GetControl());
             Control dataView = DataSheetPanel.GetInstance().GetRootPanel();
-            dataView.Top = tabs.ItemList().GetControl().Bottom;
+            dataView.Top = toolbar.ItemList().GetControl().Bottom;
             Controls.Add(dataView);
-            Controls.Add(mgList.ItemList().GetControl());
+            Controls.Add(statusBar.ItemList().GetControl());
 
             // Menus
             BuildFileMenu();
@@ -91,14 +91,14 @@ namespace App.Panels
             foreach (Control ctrl in Controls)
                 ctrl.Width = ClientSize.Width;
 
-            StatusIndicator mgList = StatusIndicator.Instance();
+            StatusIndicator statusBar = StatusIndicator.Instance();
             // Pins the status bar to the bottom. The data sheet gets the space between the toolbar
             // bottom and the status bar top, e.g. 745 - 30 = 715 for the status top, minus a
             // toolbar bottom of 60 gives 655.
-            mgList.ItemList().GetControl().Top = ClientSize.Height - mgList.ItemList().GetControl().Height;
-            int ctrT = Toolbar.Instance().ToolbarControl().Bottom;
-            int ctrH = mgList.ItemList().GetControl().Top - ctrT;
-            DataSheetPanel.GetInstance().ResizeLayout(ClientSize.Width, ctrH);
+            statusBar.ItemList().GetControl().Top = ClientSize.Height - statusBar.ItemList().GetControl().Height;
+            int dataTop = Toolbar.Instance().ToolbarControl().Bottom;
+            int dataHeight = statusBar.ItemList().GetControl().Top - dataTop;
+            DataSheetPanel.GetInstance().ResizeLayout(ClientSize.Width, dataHeight);
         }
 
         ToolStripMenuItem CreateMenuItem(
@@ -108,54 +108,54 @@ namespace App.Panels
             bool tint = true
         )
         {
-            ToolStripMenuItem rs = new ToolStripMenuItem(text);
-            rs.Font = AppFonts.BodyFont;
+            ToolStripMenuItem item = new ToolStripMenuItem(text);
+            item.Font = AppFonts.BodyFont;
 
             // Set icon
             if (icon != null)
-                rs.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, ThemeColors2.AccentColor) : icon, new Size(20, 20), true);
-            rs.ImageScaling = ToolStripItemImageScaling.None;
+                item.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, ThemeColors2.AccentColor) : icon, new Size(20, 20), true);
+            item.ImageScaling = ToolStripItemImageScaling.None;
 
             // Set action
             if (action != null)
-                rs.Click += delegate (object sender, EventArgs e) { action(); };
+                item.Click += delegate (object sender, EventArgs e) { action(); };
 
-            return rs;
+            return item;
         }
 
         // -- Files
         void BuildFileMenu()
         {
 
-            ToolStripMenuItem fl = CreateMenuItem(Strings.FileMenu(), Resources.file, null);
-            fl.DropDownItems.Add(CreateMenuItem(Strings.NewMenu(), Resources.new_file, NewWorkspace));
-            fl.DropDownItems.Add(CreateMenuItem(Strings.OpenMenu(), Resources.opened_folder, OpenArchive, false));
-            fl.DropDownItems.Add(new ToolStripSeparator());
-            fl.DropDownItems.Add(CreateMenuItem(Strings.ImportMenu(), Resources.Import_file, ImportData));
-            fl.DropDownItems.Add(BuildExportMenu());
-            fl.DropDownItems.Add(new ToolStripSeparator());
-            fl.DropDownItems.Add(CreateMenuItem(Strings.SaveMenu(), Resources.save, SaveArchive));
-            fl.DropDownItems.Add(CreateMenuItem(Strings.SaveAsMenu(), Resources.save_as, SaveArchiveAs));
-            fl.DropDownItems.Add(new ToolStripSeparator());
-            fl.DropDownItems.Add(CreateMenuItem(Strings.CloseMenu(), Resources.close, CloseForm));
-            mgMenu.Items.Add(fl);
+            ToolStripMenuItem menu = CreateMenuItem(Strings.FileMenu(), Resources.file, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.NewMenu(), Resources.new_file, NewWorkspace));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.OpenMenu(), Resources.opened_folder, OpenArchive, false));
+            menu.DropDownItems.Add(new ToolStripSeparator());
+            menu.DropDownItems.Add(CreateMenuItem(Strings.ImportMenu(), Resources.Import_file, ImportData));
+            menu.DropDownItems.Add(BuildExportMenu());
+            menu.DropDownItems.Add(new ToolStripSeparator());
+            menu.DropDownItems.Add(CreateMenuItem(Strings.SaveMenu(), Resources.save, SaveArchive));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.SaveAsMenu(), Resources.save_as, SaveArchiveAs));
+            menu.DropDownItems.Add(new ToolStripSeparator());
+            menu.DropDownItems.Add(CreateMenuItem(Strings.CloseMenu(), Resources.close, CloseForm));
+            mainMenu.Items.Add(menu);
 
         }
         ToolStripMenuItem BuildExportMenu()
         {
-            ToolStripMenuItem exM = CreateMenuItem(Strings.ExportTitle(), Resources.export, null);
-            exM.DropDownItems.Add(CreateMenuItem(Strings.CsvExportMenu(), Resources.csv_export, ExportCsv));
-            exM.DropDownItems.Add(CreateMenuItem(Strings.ExcelExportMenu(), Resources.xls_export, ExportExcel));
-            return exM;
+            ToolStripMenuItem menu = CreateMenuItem(Strings.ExportTitle(), Resources.export, null);
+            menu.DropDownItems.Add(CreateMenuItem(Strings.CsvExportMenu(), Resources.csv_export, ExportCsv));
+            menu.DropDownItems.Add(CreateMenuItem(Strings.ExcelExportMenu(), Resources.xls_export, ExportExcel));
+            return menu;
         }
         void ExportData(bool excel)
         {
             string ext = (excel) ? Strings.XlsxExtension() : Strings.CsvExtension();
-            SaveFileDialog sv = new SaveFileDialog();
-            sv.Title = Strings.ExportTitle();
-            if (sv.ShowDialog() == DialogResult.OK)
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Title = Strings.ExportTitle();
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                string path = sv.FileName;
+                string path = dialog.FileName;
                 // Adds the extension only when it is missing, compared ignoring case, so
                 // "data.CSV" is not turned into "data.CSV.csv".
                 if (!path.EndsWith(ext, StringComparison.OrdinalIgnoreCase))
@@ -202,7 +202,7 @@ namespace App.Panels
             ToolStripMenuItem menu = CreateMenuItem(Strings.DataMenu(), Resources.database, null);
             menu.DropDownItems.Add(CreateMenuItem(Strings.GenerateDataMenu(), Resources.generate_data, GenerateData));
             menu.DropDownItems.Add(CreateMenuItem(Strings.ProcessDataMenu(), Resources.process_data, ProcessData));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void GenerateData()
@@ -225,7 +225,7 @@ namespace App.Panels
             menu.DropDownItems.Add(CreateMenuItem(Strings.HistogramMenu(), Resources.histogram, ShowHistogram));
             menu.DropDownItems.Add(CreateMenuItem(Strings.PointPlotMenu(), Resources.candle_sticks, ShowCandlestick));
             menu.DropDownItems.Add(CreateMenuItem(Strings.CdfMenu(), Resources.emperical_cdf, ShowCdf));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void ShowHistogram()
@@ -256,7 +256,7 @@ namespace App.Panels
             ToolStripMenuItem menu = CreateMenuItem(Strings.AnalyzeMenu(), Resources.analyze, null);
             menu.DropDownItems.Add(CreateMenuItem(Strings.StatsMenu(), Resources.statistics, ShowStats));
             menu.DropDownItems.Add(CreateMenuItem(Strings.FitDistributionMenu(), Resources.distribution, FitDistribution));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void ShowStats()
@@ -277,7 +277,7 @@ namespace App.Panels
             ToolStripMenuItem menu = CreateMenuItem(Strings.ExploreMenu(), Resources.analyze, null);
             menu.DropDownItems.Add(CreateMenuItem(Strings.DatasetExplorerMenu(), Resources.explore, OpenExplorer));
             menu.DropDownItems.Add(CreateMenuItem(Strings.AnimationMenu(), Resources.animation, OpenAnimation));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void OpenExplorer()
@@ -299,7 +299,7 @@ namespace App.Panels
             menu.DropDownItems.Add(CreateMenuItem(Strings.CopyLicenseInfoMenu(), Resources.key, CopyLicenseInfo));
             menu.DropDownItems.Add(CreateMenuItem(Strings.LicenseKeyMenu(), Resources.key, ShowLicenseKey));
             menu.DropDownItems.Add(CreateMenuItem(Strings.TermsMenu(), Resources.terms_and_conditions, ShowTerms));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void CopyLicenseInfo()
@@ -353,7 +353,7 @@ namespace App.Panels
 
             ToolStripMenuItem menu = CreateMenuItem(Strings.SettingsMenu(), Resources.settings, null);
             menu.DropDownItems.Add(CreateMenuItem(Strings.OptionsMenu(), Resources.options, ShowOptions));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void ShowOptions()
@@ -370,7 +370,7 @@ namespace App.Panels
             menu.DropDownItems.Add(CreateMenuItem(Strings.GetHelpMenu(), Resources.documentation, ShowHelp));
             // The about label and dialog title both append AppConstants.BaseUrl to the title text.
             menu.DropDownItems.Add(CreateMenuItem(Strings.AboutTitle() + AppConstants.BaseUrl, Resources.info, ShowAbout));
-            mgMenu.Items.Add(menu);
+            mainMenu.Items.Add(menu);
 
         }
         void ShowAbout()
