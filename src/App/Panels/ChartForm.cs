@@ -57,8 +57,8 @@ namespace App.Panels
             NumericRange yAxis = new NumericRange(Strings.YAxisLabel(), 0f, 10f, 1f);
             graph.YAxis().BindData(yAxis);
 
-            NumericRange ctrAxis = new NumericRange(Strings.XAxisLabel(), 0f, 8f, 1f);
-            graph.XAxis().BindData(ctrAxis);
+            NumericRange xAxis = new NumericRange(Strings.XAxisLabel(), 0f, 8f, 1f);
+            graph.XAxis().BindData(xAxis);
             graph.SettingsRequested = new Action(OnSettingsRequested);
             
             ChartHelper.ApplyStyle(graph);
