@@ -37,17 +37,17 @@ namespace App.Panels
             return distributionNameSortedList;
         }
 
-        public List<string> GetNamesMatching(DescriptiveSummary range)
+        public List<string> GetNamesMatching(DescriptiveSummary summary)
         {
             var dists = new List<string>();
             foreach (var item in distributionNameSortedList)
             {
                 var dist = GetDistribution(item);
                 // Discrete distributions are offered only when every sample value is an integer.
-                if (!range.IsAllIntegers() && dist.IsDiscrete()) { continue; }
+                if (!summary.IsAllIntegers() && dist.IsDiscrete()) { continue; }
                 // Keeps a distribution only if its supported range covers the whole sample from
                 // minimum to maximum.
-                if (range.Minimum() < dist.MinimumValue || range.Maximum() > dist.MaximumValue) { continue; }
+                if (summary.Minimum() < dist.MinimumValue || summary.Maximum() > dist.MaximumValue) { continue; }
                 dists.Add(item);
             }
             return dists;
@@ -56,19 +56,19 @@ namespace App.Panels
         /// <summary>
         /// The exact complement of GetNamesMatching, so each name ends up in one of the two lists.
         /// </summary>
-        public List<string> GetNamesExcluded(DescriptiveSummary range)
+        public List<string> GetNamesExcluded(DescriptiveSummary summary)
         {
             var dists = new List<string>();
             foreach (var item in distributionNameSortedList)
             {
                 var dist = GetDistribution(item);
-                if (!range.IsAllIntegers() && dist.IsDiscrete())
+                if (!summary.IsAllIntegers() && dist.IsDiscrete())
                 {
                     dists.Add(item);
                 }
                 else
                 {
-                    if (range.Minimum() < dist.MinimumValue || range.Maximum() > dist.MaximumValue)
+                    if (summary.Minimum() < dist.MinimumValue || summary.Maximum() > dist.MaximumValue)
                     {
                         dists.Add(item);
                     }
@@ -83,22 +83,22 @@ namespace App.Panels
             var dist = distributions[name];
             // Builds a new instance for each call, so callers can fit it without changing the
             // catalogue.
-            var type = BaseDistribution.InstantiateFromString(dist["class"].ToString());
-            type.Name = name;
+            var distribution = BaseDistribution.InstantiateFromString(dist["class"].ToString());
+            distribution.Name = name;
             var parameters = JsonListReader.ReadListFromDictionary<Dictionary<string, object>>(dist, "parameters");
             // Parameters are set before the optional support bounds, and those bounds replace any
             // defaults set by the constructor, such as Weibull's 0.
-            type.SetParameters(parameters);
+            distribution.SetParameters(parameters);
             if (dist.ContainsKey("minimum_supported_value"))
             {
-                type.MinimumValue = System.Convert.ToDouble(dist["minimum_supported_value"]);
+                distribution.MinimumValue = System.Convert.ToDouble(dist["minimum_supported_value"]);
             }
             
             if (dist.ContainsKey("maximum_supported_value"))
             {
-                type.MaximumValue =  System.Convert.ToDouble(dist["maximum_supported_value"]);
+                distribution.MaximumValue =  System.Convert.ToDouble(dist["maximum_supported_value"]);
             }
-            return type;
+            return distribution;
         }
 
         /// <summary>
