@@ -70,7 +70,7 @@ namespace App.Panels {
 				return false;
 			}
 
-			List<string> ignored = new List<string>();
+			List<string> seen = new List<string>();
 			foreach( var text in list ) {
 				if( GetRequireUnique() ) {
 					// The duplicate key is trimmed when trimming is on and lower-cased unless case
@@ -84,21 +84,21 @@ namespace App.Panels {
 						cmp = cmp.ToLower();
 					}
 
-					if( ignored.Contains( cmp ) ) {
+					if( seen.Contains( cmp ) ) {
 						ErrorMessage = Support.Strings.dos() + text.Trim();
 						return false;
 					}
 
-					ignored.Add( cmp );
+					seen.Add( cmp );
 				}
 
-				foreach( var info in Rules ) {
-					info.SetDisplayName( Label );
-					info.SetActive( TrimInput );
-					info.SetRequired( CaseSensitive );
+				foreach( var rule in Rules ) {
+					rule.SetDisplayName( Label );
+					rule.SetActive( TrimInput );
+					rule.SetRequired( CaseSensitive );
 					// Rules see the untrimmed item, not the comparison key.
-					if(  !info.IsValid( text ) ) {
-						ErrorMessage = info.GetMessage() + Support.Strings.dfz() + text + Support.Strings.dga();
+					if(  !rule.IsValid( text ) ) {
+						ErrorMessage = rule.GetMessage() + Support.Strings.dfz() + text + Support.Strings.dga();
 						return false;
 					}
 				}
@@ -116,16 +116,16 @@ namespace App.Panels {
 		public DelimitedListField CloneDelimited( string title ) {
 			// The clone keeps the delimiter and case setting, shares rule instances, and does not
 			// copy the uniqueness setting.
-			DelimitedListField info = new DelimitedListField( title, this.GetIsRequired(), TrimInput );
+			DelimitedListField clone = new DelimitedListField( title, this.GetIsRequired(), TrimInput );
 
-			info.SetCaseSensitive( CaseSensitive );
-			info.SetDelimiter( GetDelimiter() );
+			clone.SetCaseSensitive( CaseSensitive );
+			clone.SetDelimiter( GetDelimiter() );
 
-			foreach( var ccl in Rules ) {
-				info.AddRule( ccl );
+			foreach( var rule in Rules ) {
+				clone.AddRule( rule );
 			}
 
-			return info;
+			return clone;
 		}
 	}
 }
