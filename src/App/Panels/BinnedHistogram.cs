@@ -97,7 +97,7 @@ namespace App.Panels
 
             for (int i=0; i < numberOfBuckets; i++)
             {
-                Bins[i] = new HistogramBin(min + range*i, min + range * (i + 1), (int)counts[i]);
+                Bins[i] = new HistogramBin(min + range*i, min + range * (i + 1), counts[i]);
             }
             LowerBound = min;
             UpperBound = max;
@@ -122,7 +122,7 @@ namespace App.Panels
             UpperBound = sortList[n - 1];
             // Every bin is given the expected count n / k instead of a counted number; with 10
             // values and 4 bins each bin holds 2.5.
-            double bucketSize = (double)n / (double)numberOfBuckets;
+            double bucketSize = (double)n / numberOfBuckets;
             Bins = new HistogramBin[numberOfBuckets];
 
 

@@ -336,7 +336,7 @@ namespace App.Panels
 
             // The mean must be known before the second pass, which sums powers of the deviations
             // from it.
-            this.MeanValue = this.TotalSum / (double)this.SampleSize;
+            this.MeanValue = this.TotalSum / this.SampleSize;
             this.VarianceValue = 0.0;
             this.AbsDeviationSum = 0.0;
             for (int j = 0; j < this.SampleSize; j++)
@@ -347,14 +347,14 @@ namespace App.Panels
                 this.VarianceValue += System.Math.Pow(x - this.MeanValue, 2);
                 this.AbsDeviationSum += System.Math.Abs(x - this.MeanValue);
             }
-            thirdMomentSum /= (double)this.SampleSize;
-            fourthMomentSum /= (double)this.SampleSize;
+            thirdMomentSum /= this.SampleSize;
+            fourthMomentSum /= this.SampleSize;
             // Divides the raw sum of squared deviations by n - 1 before the line below overwrites
             // it with the division by n. For a single value this divides by zero.
-            this.SampleVarianceValue = this.VarianceValue / (double)(this.SampleSize - 1);
-            this.VarianceValue /= (double)this.SampleSize;
+            this.SampleVarianceValue = this.VarianceValue / (this.SampleSize - 1);
+            this.VarianceValue /= this.SampleSize;
             this.StdDevValue = System.Math.Sqrt(this.VarianceValue);
-            this.AbsDeviationSum /= (double)this.SampleSize;
+            this.AbsDeviationSum /= this.SampleSize;
             // Expressed in percent; a zero mean yields an infinite or NaN result.
             this.CoefficientValue = (this.StdDevValue * 100.0) / this.MeanValue;
             // Skewness and kurtosis use the population moments divided by powers of the biased
@@ -367,7 +367,7 @@ namespace App.Panels
             if (!this.AllIntegers)
             {
                 this.ModeList.Clear();
-                int k = 1 + (int)Math.Log((double)values.Count(), 2);
+                int k = 1 + (int)Math.Log(values.Count(), 2);
                 Tuple<double, int> ret = EstimateHistogramMode(new BinnedHistogram(values, k, QuanoVan.Data.BinningMethod.EqualWidth));
                 this.ModeList.Add(ret.Item1);
                 this.ModeFrequencyValue = ret.Item2;
@@ -388,7 +388,7 @@ namespace App.Panels
             int upper = (int)System.Math.Ceiling(position);
             double lowerValue = values[lower];
             double upperValue = values[upper];
-            return lowerValue + ((upperValue - lowerValue) * (position - ((double)lower)));
+            return lowerValue + ((upperValue - lowerValue) * (position - lower));
         }
 
         /// <summary>

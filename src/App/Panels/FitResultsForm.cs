@@ -681,7 +681,7 @@ namespace App.Panels
         }
 
         void ShowPdf() {
-            this.getPlotValueY = (x, bd) => (float)bd.PDF((double)x);
+            this.getPlotValueY = (x, bd) => (float)bd.PDF(x);
             plotTypeYLabel = this.selectedDistribution.IsContinuous() ? Strings.GetResourceString("PlotType1YLabel") : Strings.GetResourceString("PlotTypeDiscreteYLabel");
         	// Sizes the y axis from the density at the mean plus 10%. When the distribution gives
         	// no usable mean, the axis falls back to 1.
@@ -694,7 +694,7 @@ namespace App.Panels
         }
 
         void ShowCdf() {
-            this.getPlotValueY = (x, bd) => (float)bd.CDF((double)x);
+            this.getPlotValueY = (x, bd) => (float)bd.CDF(x);
         	this.plotTypeYLabel = Strings.GetResourceString("PlotType2YLabel");
             getMaxYValue = bd => 1f;
             Plot();
@@ -702,7 +702,7 @@ namespace App.Panels
 
         void ShowSurvival()
         {
-            this.getPlotValueY = (x, bd) => (float)bd.SF((double)x);
+            this.getPlotValueY = (x, bd) => (float)bd.SF(x);
             plotTypeYLabel = Strings.GetResourceString("PlotType3YLabel");
             getMaxYValue = bd => 1f;
             Plot();
@@ -710,7 +710,7 @@ namespace App.Panels
 
         void ShowHazard()
         {
-            this.getPlotValueY = (x, bd) => (float)bd.HF((double)x);
+            this.getPlotValueY = (x, bd) => (float)bd.HF(x);
             this.plotTypeYLabel = Strings.GetResourceString("PlotType4YLabel");
             this.getMaxYValue = GetHazardYMaxValue;
             Plot();
@@ -718,7 +718,7 @@ namespace App.Panels
 
         void ShowCumulativeHazard()
         {
-            this.getPlotValueY = (x, bd) => (float)bd.CHF((double)x);
+            this.getPlotValueY = (x, bd) => (float)bd.CHF(x);
             this.plotTypeYLabel = Strings.GetResourceString("PlotType5YLabel");
             this.getMaxYValue = GetCumulativeHazardYMaxValue;
             Plot();
@@ -859,7 +859,7 @@ namespace App.Panels
         /// </summary>
         private float PlotValueY(float x)
         {
-            return this.getPlotValueY((float)x, this.selectedDistribution);
+            return this.getPlotValueY(x, this.selectedDistribution);
         }
 
         #endregion

@@ -243,14 +243,14 @@ namespace App.Panels
             if (Counts.Length == 0) return new PointF(Minimum, 0);
             // The Y extent is the count range times ValueScale, and the X extent is the data
             // range.
-            Single min = (Single)Counts.Min() * ValueScale;
+            Single min = Counts.Min() * ValueScale;
             return new PointF(Minimum, min);
         }
 
         public override PointF GetPosition(NumericRange ss)
         {
             if (Counts.Length == 0) return new PointF(Maximum, 0);
-            Single max = (Single)Counts.Max() * ValueScale;
+            Single max = Counts.Max() * ValueScale;
             return new PointF(Maximum, max);
         }
 
