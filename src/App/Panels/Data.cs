@@ -13,16 +13,16 @@ namespace App.Panels {
     public class Column {
 
         public string Name() { return name; }
-        public void Name(string m) { name = m; }
+        public void Name(string value) { name = value; }
 
         public string Title() { return title; }
-        public void Title(string m) { title = m; }
+        public void Title(string value) { title = value; }
 
         public string Unit() { return unit; }
-        public void Unit(string m) { unit = m; }
+        public void Unit(string value) { unit = value; }
 
         public List<string> Values() { return values; }
-        public void Values(List<string> m) { values = m; }
+        public void Values(List<string> value) { values = value; }
 
         private Table table;
         private string name = Strings.crv();
@@ -36,28 +36,28 @@ namespace App.Panels {
         public const string IntegerKind = "INTEGER";
 
 
-        public Column(Table m, string n, string p = "") {
-            table = m;
-            Name(n);
+        public Column(Table owner, string name, string title = "") {
+            table = owner;
+            Name(name);
             // An empty or null title falls back to the column name.
-            if (string.IsNullOrEmpty(p)) {
-                p = n;
+            if (string.IsNullOrEmpty(title)) {
+                title = name;
             }
-            Title(p);
+            Title(title);
         }
 
         /// <summary>
         /// Loading
         /// </summary>
-        /// <param name="m"></param>
-        /// <param name="n"></param>
-        public Column(Table m, Dictionary<string, object> n) {
-            table = m;
+        /// <param name="owner"></param>
+        /// <param name="data"></param>
+        public Column(Table owner, Dictionary<string, object> data) {
+            table = owner;
             // Name, title, values and unit are read back on load.
-            Name(n[Strings.djl()].ToString());
-            Title(n[Strings.dka()].ToString());
-            Values(JsonListReader.ReadListFromDictionary<string>(n, Strings.die()));
-            Unit(n[Strings.dkb()].ToString());
+            Name(data[Strings.djl()].ToString());
+            Title(data[Strings.dka()].ToString());
+            Values(JsonListReader.ReadListFromDictionary<string>(data, Strings.die()));
+            Unit(data[Strings.dkb()].ToString());
         }
 
         public Table GetOwner() {
@@ -72,25 +72,25 @@ namespace App.Panels {
         /// An index past the end returns the filler string instead of throwing. This lets tables
         /// hold columns of different lengths.
         /// </summary>
-        public string GetValue(int m) {
-            string n = Strings.crv();
-            if (m < Values().Count) {
-                n = Values()[m];
+        public string GetValue(int index) {
+            string value = Strings.crv();
+            if (index < Values().Count) {
+                value = Values()[index];
             }
-            return n;
+            return value;
         }
 
         /// <summary>
         /// Writing past the end pads with filler first. For example, with 3 values, SetValue(5, x)
         /// appends indices 3, 4 and 5, then overwrites index 5.
         /// </summary>
-        public void SetValue(int m, string n) {
-            if (m >= Values().Count) {
-                for (int p = Values().Count; p <= m; p++) {
+        public void SetValue(int index, string value) {
+            if (index >= Values().Count) {
+                for (int i = Values().Count; i <= index; i++) {
                     Values().Add(Strings.crv());
                 }
             }
-            Values()[m] = n;
+            Values()[index] = value;
         }
 
         public int Count() {
@@ -102,8 +102,8 @@ namespace App.Panels {
         /// Removing inside the loop would shift later indices; this way duplicates and out-of-range
         /// indices are harmless.
         /// </summary>
-        public void RemoveValues(int[] m) {
-            foreach (int i in m) {
+        public void RemoveValues(int[] indices) {
+            foreach (int i in indices) {
                 if (i >= 0 && i < Values().Count) {
                     Values()[i] = null;
                 }
@@ -111,14 +111,14 @@ namespace App.Panels {
             Values().RemoveAll(x => x == null);
         }
 
-        public void ClearValue(int m) {
-            if (m >= 0 && m < Values().Count) {
-                Values()[m] = Strings.crv();
+        public void ClearValue(int index) {
+            if (index >= 0 && index < Values().Count) {
+                Values()[index] = Strings.crv();
             }
         }
 
-        public void ClearValues(int[] m) {
-            foreach (int i in m) {
+        public void ClearValues(int[] indices) {
+            foreach (int i in indices) {
                 if (i >= 0 && i < Values().Count) {
                     Values()[i] = Strings.crv();
                 }
@@ -126,24 +126,24 @@ namespace App.Panels {
         }
 
         /// <summary>
-        /// Inserts only when m is inside the list. At or past the end the column is left unchanged,
+        /// Inserts only when index is inside the list. At or past the end the column is left unchanged,
         /// so InsertRow leaves short columns as they are.
         /// </summary>
-        public void InsertValue(int m) {
-            if (m < Values().Count) {
-                Values().Insert(m, Strings.crv());
+        public void InsertValue(int index) {
+            if (index < Values().Count) {
+                Values().Insert(index, Strings.crv());
             }
         }
 
         public List<double> ParseNumbers() {
-            List<double> n = new List<double>();
-            foreach (string j in Values()) {
-                double u;
-                if (double.TryParse(j, out u)) {
-                    n.Add(u);
+            List<double> numbers = new List<double>();
+            foreach (string text in Values()) {
+                double number;
+                if (double.TryParse(text, out number)) {
+                    numbers.Add(number);
                 }
             }
-            return n;
+            return numbers;
         }
 
         /// <summary>
@@ -151,24 +151,24 @@ namespace App.Panels {
         /// not parse is ignored.
         /// </summary>
         public Dictionary<double, int> CountFrequencies() {
-            Dictionary<double, int> n = new Dictionary<double, int>();
-            foreach (string j in Values()) {
-                double u;
-                if (double.TryParse(j, out u)) {
-                    if (n.ContainsKey(u)) {
-                        n[u] += 1;
+            Dictionary<double, int> counts = new Dictionary<double, int>();
+            foreach (string text in Values()) {
+                double number;
+                if (double.TryParse(text, out number)) {
+                    if (counts.ContainsKey(number)) {
+                        counts[number] += 1;
                     } else {
-                        n[u] = 1;
+                        counts[number] = 1;
                     }
                 }
             }
-            return n;
+            return counts;
         }
 
         public bool HasNumbers() {
-            foreach (string j in Values()) {
-                double u;
-                if (double.TryParse(j, out u)) {
+            foreach (string text in Values()) {
+                double number;
+                if (double.TryParse(text, out number)) {
                     return true;
                 }
             }
@@ -187,14 +187,14 @@ namespace App.Panels {
             // The second argument turns off the library's higher-accuracy mode.
             return new DescriptiveStatistics(newdoubles, false);
         }
-        public Column Transform(string tr, string s) {
+        public Column Transform(string transformName, string newName) {
             // The new column is added to the owner before any check. An empty source, unknown
             // transform or non-numeric source still leaves an empty new column behind.
-            Column newdata = GetOwner().AddColumn(s, s);
+            Column newdata = GetOwner().AddColumn(newName, newName);
             if (Values().Count == 0) {
                 return newdata;
             }
-            QuanoVan.Analysis.BaseTransform transform = QuanoVan.Analysis.BaseTransform.InstantiateFromString(tr);
+            QuanoVan.Analysis.BaseTransform transform = QuanoVan.Analysis.BaseTransform.InstantiateFromString(transformName);
             DescriptiveStatistics stats = Statistics();
             if (transform == null || stats == null) {
                 return newdata;
@@ -316,88 +316,88 @@ namespace App.Panels {
     public class Table {
         private string name = Strings.crv();
         public string Name() { return name; }
-        public void Name(string m) { name = m; }
+        public void Name(string value) { name = value; }
 
         private List<Column> columns = new List<Column>();
         public List<Column> Columns() { return columns; }
-        public void Columns(List<Column> m) { columns = m; }
+        public void Columns(List<Column> value) { columns = value; }
 
         public int ColumnCount() { return Columns().Count; } //Column Count
 
-        public Table(string m) {
-            Name(m);
+        public Table(string name) {
+            Name(name);
         }
 
         /// <summary>
         /// Loading
         /// </summary>
-        /// <param name="m"></param>
-        public Table(Dictionary<string, object> m) {
-            LoadFromDictionary(m);
+        /// <param name="data"></param>
+        public Table(Dictionary<string, object> data) {
+            LoadFromDictionary(data);
         }
 
-        public Column AddColumn(string m, string n, int p = -1) {
-            Column v = new Column(this, m, n);
-            if (p < 0 || p >= Columns().Count) {
-                Columns().Add(v);
+        public Column AddColumn(string name, string title, int index = -1) {
+            Column column = new Column(this, name, title);
+            if (index < 0 || index >= Columns().Count) {
+                Columns().Add(column);
             } else {
-                Columns().Insert(p, v);
+                Columns().Insert(index, column);
             }
-            return v;
+            return column;
         }
 
-        public int IndexOfColumn(Column m) {
-            return Columns().IndexOf(m);
+        public int IndexOfColumn(Column column) {
+            return Columns().IndexOf(column);
         }
 
         public List<string> ColumnNames() {
-            List<string> n = new List<string>();
-            foreach (Column j in Columns()) {
-                n.Add(j.Name());
+            List<string> names = new List<string>();
+            foreach (Column column in Columns()) {
+                names.Add(column.Name());
             }
-            return n;
+            return names;
         }
 
-        public Column FindColumn(string m) {
-            foreach (Column j in Columns()) {
-                if (j.Name().Equals(m, StringComparison.OrdinalIgnoreCase)) {
-                    return j;
+        public Column FindColumn(string name) {
+            foreach (Column column in Columns()) {
+                if (column.Name().Equals(name, StringComparison.OrdinalIgnoreCase)) {
+                    return column;
                 }
             }
             return null;
         }
 
-        public string GetValue(int m, int n) {
-            if (m >= ColumnCount()) {
+        public string GetValue(int column, int row) {
+            if (column >= ColumnCount()) {
                 return null;
             }
-            return Columns()[m].GetValue(n);
+            return Columns()[column].GetValue(row);
         }
 
-        public string GetValue(string m, int n) {
-            return FindColumn(m).GetValue(n);
+        public string GetValue(string name, int row) {
+            return FindColumn(name).GetValue(row);
         }
 
-        public void SetValue(int m, int n, string p) {
-            Columns()[m].SetValue(n, p);
+        public void SetValue(int column, int row, string value) {
+            Columns()[column].SetValue(row, value);
         }
 
-        public void SetValue(string m, int index, string s) {
-            FindColumn(m).SetValue(index, s);
+        public void SetValue(string name, int row, string value) {
+            FindColumn(name).SetValue(row, value);
         }
 
         /// <summary>
         /// Create default columns
         /// </summary>
-        /// <param name="j"></param>
-        public void FillDefaultColumns(int j = ReportKeys.DefaultColumnCount) {
+        /// <param name="count"></param>
+        public void FillDefaultColumns(int count = ReportKeys.DefaultColumnCount) {
             // Runs only on an empty table, so calling it again never adds columns.
             if (Columns().Count > 0) {
                 return;
             }
-            for (int i = 0; i < j; i++) {
-                string ms = Strings.dkc() + (i + 1).ToString();
-                AddColumn(ms, ms);
+            for (int i = 0; i < count; i++) {
+                string columnName = Strings.dkc() + (i + 1).ToString();
+                AddColumn(columnName, columnName);
             }
         }
 
@@ -409,8 +409,8 @@ namespace App.Panels {
             // Columns may differ in length. The longest one sets the row count, and the result is
             // 0 when there are no columns.
             int maxrow = 0;
-            foreach (Column j in Columns()) {
-                maxrow = Math.Max(maxrow, j.Count());
+            foreach (Column column in Columns()) {
+                maxrow = Math.Max(maxrow, column.Count());
             }
             return maxrow;
         }
@@ -419,77 +419,77 @@ namespace App.Panels {
             // Checks Count + 2 candidates. n existing names can block at most n of them, so a free
             // name is always found. For example, with col1..col3 present, the loop tries 1 to 5
             // and returns the first number not in use.
-            List<string> s = ColumnNames();
-            int total = s.Count + 2;
+            List<string> names = ColumnNames();
+            int total = names.Count + 2;
             for (int i = 1; i <= total; i++) {
-                string ms = Strings.dkc() + i.ToString();
-                if (!s.Contains(ms, StringComparer.OrdinalIgnoreCase)) {
-                    return ms;
+                string columnName = Strings.dkc() + i.ToString();
+                if (!names.Contains(columnName, StringComparer.OrdinalIgnoreCase)) {
+                    return columnName;
                 }
             }
             return Strings.crv();
         }
 
-        public void ForEachColumn(Action<Column> m) {
+        public void ForEachColumn(Action<Column> action) {
             foreach (Column column in Columns()) {
-                m?.Invoke(column);
+                action?.Invoke(column);
             }
         }
 
         /// <summary>
         /// Remove a row from all cols
         /// </summary>
-        /// <param name="m"></param>
-        public void RemoveRow(int m) {
-            // Columns shorter than m are skipped, so ragged tables lose only the cells that exist.
+        /// <param name="row"></param>
+        public void RemoveRow(int row) {
+            // Columns shorter than row are skipped, so ragged tables lose only the cells that exist.
             ForEachColumn(delegate (Column x) {
-                if (m < 0 || m >= x.Values().Count) {
+                if (row < 0 || row >= x.Values().Count) {
                     return;
                 }
-                x.Values().RemoveAt(m);
+                x.Values().RemoveAt(row);
             });
         }
 
         /// <summary>
         /// Delete Multiple
         /// </summary>
-        /// <param name="m"></param>
-        public void RemoveRows(int[] m) {
+        /// <param name="rows"></param>
+        public void RemoveRows(int[] rows) {
             ForEachColumn(delegate (Column x) {
-                x.RemoveValues(m);
+                x.RemoveValues(rows);
             });
         }
 
         /// <summary>
         /// Clear the row, set datum to empty string
         /// </summary>
-        /// <param name="m"></param>
-        public void ClearRow(int m) {
+        /// <param name="row"></param>
+        public void ClearRow(int row) {
             ForEachColumn(delegate (Column x) {
-                x.ClearValue(m);
+                x.ClearValue(row);
             });
         }
 
         /// <summary>
         /// Clear multiple rows
         /// </summary>
-        /// <param name="m"></param>
-        public void ClearRows(int[] m) {
+        /// <param name="rows"></param>
+        public void ClearRows(int[] rows) {
             ForEachColumn(delegate (Column x) {
-                x.ClearValues(m);
+                x.ClearValues(rows);
             });
         }
 
         /// <summary>
         /// Insert empty datum into all cols
         /// </summary>
-        public void InsertRow(int m) {
+        public void InsertRow(int row) {
             ForEachColumn(delegate (Column x) {
-                x.InsertValue(m);
+                x.InsertValue(row);
             });
         }
 
-        public Dictionary<string, List<string>> ComputeStatistics(List<string> m = null) {
+        public Dictionary<string, List<string>> ComputeStatistics(List<string> names = null) {
             Dictionary<string, List<string>> statistic = new Dictionary<string, List<string>>();
             List<string> mean = new List<string>();
             List<string> stdev = new List<string>();
@@ -507,8 +507,8 @@ namespace App.Panels {
             List<string> exkurt = new List<string>();
             List<string> vc = new List<string>();
             List<string> mode = new List<string>();
-            foreach (Column j in Columns()) {
-                List<double> doubles = j.ParseNumbers(); //Get the doubles
+            foreach (Column column in Columns()) {
+                List<double> doubles = column.ParseNumbers(); //Get the doubles
                 // Columns with no parsable numbers are skipped before the name filter. This keeps
                 // each list in the same order as NumericColumns, which BuildSummaryRows relies on
                 // to pair values with columns.
@@ -516,8 +516,8 @@ namespace App.Panels {
                     continue;
                 }
                 // The name filter is exact and case-sensitive, unlike FindColumn.
-                if (m != null && m.Count > 0) {
-                    if (!m.Contains(j.Name())) {
+                if (names != null && names.Count > 0) {
+                    if (!names.Contains(column.Name())) {
                         continue;
                     }
                 }
@@ -563,15 +563,15 @@ namespace App.Panels {
             return statistic;
         }
 
-        public List<Dictionary<string, object>> BuildSummaryRows(List<string> m = null) {
+        public List<Dictionary<string, object>> BuildSummaryRows(List<string> names = null) {
             List<Dictionary<string, object>> newlist = new List<Dictionary<string, object>>();
-            List<Column> list = NumericColumns(m);
+            List<Column> list = NumericColumns(names);
             if (list.Count == 0) {
                 return newlist;
             }
             // ComputeStatistics and NumericColumns apply the same filter and the same has-numbers
             // test, so value k of each statistic belongs to list[k].
-            Dictionary<string, List<string>> d = ComputeStatistics(m);
+            Dictionary<string, List<string>> d = ComputeStatistics(names);
             List<string> objs = StatisticNames();
             // Builds one row per statistic. The dkm cell holds the statistic key and each other
             // cell is keyed by a column name.
@@ -609,17 +609,17 @@ namespace App.Panels {
             };
         }
 
-        public List<Column> NumericColumns(List<string> m = null) {
+        public List<Column> NumericColumns(List<string> names = null) {
             List<Column> newdata = new List<Column>();
-            foreach (Column j in Columns()) {
-                if (m != null && m.Count > 0) {
-                    if (!m.Contains(j.Name())) {
+            foreach (Column column in Columns()) {
+                if (names != null && names.Count > 0) {
+                    if (!names.Contains(column.Name())) {
                         continue;
                     }
                 }
 
-                if (j.HasNumbers()) {
-                    newdata.Add(j);
+                if (column.HasNumbers()) {
+                    newdata.Add(column);
                 }
             }
             return newdata;
@@ -633,19 +633,19 @@ namespace App.Panels {
             // the list alone.
             newdic[Strings.dkn()] = ColumnCount();
             List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
-            foreach (Column j in Columns()) {
-                list.Add(j.ToDictionary());
+            foreach (Column column in Columns()) {
+                list.Add(column.ToDictionary());
             }
             newdic[Strings.dko()] = list;
             return newdic;
         }
 
-        public void LoadFromDictionary(Dictionary<string, object> m) {
+        public void LoadFromDictionary(Dictionary<string, object> data) {
             // Existing columns are dropped before loading, so the table reflects only the
             // dictionary.
             Columns().Clear();
-            Name(m[Strings.djl()].ToString());
-            var processedlist = JsonListReader.ReadListFromDictionary<Dictionary<string, object>>(m, Strings.dko());
+            Name(data[Strings.djl()].ToString());
+            var processedlist = JsonListReader.ReadListFromDictionary<Dictionary<string, object>>(data, Strings.dko());
             foreach (Dictionary<string, object> dic in processedlist) {
                 Columns().Add(new Column(this, dic));
             }
@@ -659,15 +659,15 @@ namespace App.Panels {
             // Rows run to the longest column. Shorter columns yield the filler string for missing
             // rows, and columns with the same name overwrite each other in a row.
             int maxrow = MaxRowCount();
-            List<Dictionary<string, object>> n = new List<Dictionary<string, object>>();
+            List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             for (int i = 0; i < maxrow; i++) {
                 Dictionary<string, object> newrow = new Dictionary<string, object>();
                 foreach (Column col in Columns()) {
                     newrow[col.Name()] = col.GetValue(i);
                 }
-                n.Add(newrow);
+                rows.Add(newrow);
             }
-            return n;
+            return rows;
         }
     }
 
@@ -692,19 +692,19 @@ namespace App.Panels {
         /// Indices past the end go to the last table. Negative values are stored and then clamped
         /// to 0 on the next read.
         /// </summary>
-        public void SetActiveIndex(int m) {
+        public void SetActiveIndex(int index) {
             ActiveIndex();
-            if (m >= Tables().Count) {
+            if (index >= Tables().Count) {
                 activeIndex = Tables().Count - 1;
                 return;
             }
-            activeIndex = m;
+            activeIndex = index;
         }
 
 
-        public Table FindTable(string m) {
+        public Table FindTable(string name) {
             foreach (Table table in Tables()) {
-                if (table.Name().Equals(m, StringComparison.OrdinalIgnoreCase)) {
+                if (table.Name().Equals(name, StringComparison.OrdinalIgnoreCase)) {
                     return table;
                 }
 
@@ -716,8 +716,8 @@ namespace App.Panels {
         /// Clamping after removal keeps the active index valid when the last or active table is
         /// removed.
         /// </summary>
-        public void RemoveTable(int m) {
-            Tables().RemoveAt(m);
+        public void RemoveTable(int index) {
+            Tables().RemoveAt(index);
             ClampActiveIndex();
         }
 
@@ -738,11 +738,11 @@ namespace App.Panels {
         /// </summary>
         /// <returns></returns>
         public List<string> TableNames() {
-            List<string> n = new List<string>();
+            List<string> names = new List<string>();
             foreach (Table table in Tables()) {
-                n.Add(table.Name());
+                names.Add(table.Name());
             }
-            return n;
+            return names;
         }
 
         /// <summary>
@@ -758,8 +758,8 @@ namespace App.Panels {
             return Tables()[cur];
         }
 
-        public Table AddTable(string m) {
-            Table newtable = new Table(m);
+        public Table AddTable(string name) {
+            Table newtable = new Table(name);
             Tables().Add(newtable);
             return newtable;
         }
@@ -773,12 +773,12 @@ namespace App.Panels {
 
         public string NextTableName() {
             // Same scheme as NextColumnName: Count + 2 candidates guarantee a free name.
-            List<string> s = TableNames();
-            int total = s.Count + 2;
+            List<string> names = TableNames();
+            int total = names.Count + 2;
             for (int i = 1; i <= total; i++) {
-                string ms = Strings.dkq() + i.ToString();
-                if (!s.Contains(ms, StringComparer.OrdinalIgnoreCase)) {
-                    return ms;
+                string name = Strings.dkq() + i.ToString();
+                if (!names.Contains(name, StringComparer.OrdinalIgnoreCase)) {
+                    return name;
                 }
             }
             return Strings.crv();
@@ -787,13 +787,13 @@ namespace App.Panels {
         /// One file per table, numbered from 1 in list order. On an exception the method returns
         /// false, but files already written stay on disk.
         /// </summary>
-        public bool SaveAll(string m) {
+        public bool SaveAll(string folder) {
             try {
                 int i = 0;
                 foreach (Table table in Tables()) {
                     i += 1;
                     Dictionary<string, object> newdic = table.ToDictionary();
-                    string path = System.IO.Path.Combine(m, Strings.die() + $"{i}" + Strings.dkr());
+                    string path = System.IO.Path.Combine(folder, Strings.die() + $"{i}" + Strings.dkr());
                     string json = JsonConvert.SerializeObject(newdic);
                     System.IO.File.WriteAllText(path, json);
                 }
@@ -802,7 +802,7 @@ namespace App.Panels {
                 return false;
             }
         }
-        public bool LoadAll(string m) {
+        public bool LoadAll(string folder) {
             try {
                 // Tables are replaced only once every file has been read. If a file fails, the
                 // workspace keeps its tables and false is returned.
@@ -810,8 +810,8 @@ namespace App.Panels {
                 // Every file in the folder is read as a table regardless of its extension. Table
                 // order follows the file number, shorter names first, so "data2" comes before
                 // "data10".
-                foreach (string s in System.IO.Directory.GetFiles(m).OrderBy(x => x.Length).ThenBy(x => x, StringComparer.Ordinal)) {
-                    Dictionary<string, object> dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(s));
+                foreach (string file in System.IO.Directory.GetFiles(folder).OrderBy(x => x.Length).ThenBy(x => x, StringComparer.Ordinal)) {
+                    Dictionary<string, object> dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(System.IO.File.ReadAllText(file));
                     read.Add(new Table(dic));
                 }
                 Tables().Clear();
