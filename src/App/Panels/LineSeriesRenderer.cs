@@ -171,7 +171,7 @@ namespace App.Panels {
             // the range that axis currently shows.
             List<PointF> points = this.GetPoints(xAxis.GetData());
             // Sized for every point, then shrunk to the j points that survive the filters below.
-            PointF[] xyv = new PointF[points.Count];
+            PointF[] screenPoints = new PointF[points.Count];
             int j = 0;
             foreach (PointF point in points) {
                 float x = point.X, y = point.Y;
@@ -203,22 +203,22 @@ namespace App.Panels {
                     }
                     // Only points that reach this line are passed to the line drawing, so a point
                     // whose marker drawing threw is left out of the line too.
-                    xyv[j] = new PointF(fiScreenX, fiScreenY);
+                    screenPoints[j] = new PointF(fiScreenX, fiScreenY);
                     j++;
                 } catch { }
             }
-            Array.Resize(ref xyv, j);
+            Array.Resize(ref screenPoints, j);
 
             // A line needs at least two points; with zero or one surviving point only markers are
             // drawn.
-            if (this.showLine && xyv.Length > 1) {
+            if (this.showLine && screenPoints.Length > 1) {
                 if (this.smoothLine) {
                     // With exactly two points and smoothing on, no line is drawn at all; the
                     // straight DrawLines branch is not used as a fallback.
-                    if (xyv.Length > 2)
-                        g.DrawCurve(pnLineStroke, xyv);
+                    if (screenPoints.Length > 2)
+                        g.DrawCurve(pnLineStroke, screenPoints);
                 } else
-                    g.DrawLines(pnLineStroke, xyv);
+                    g.DrawLines(pnLineStroke, screenPoints);
             }
             sbMarkerFill.Dispose();
             sbMarkerStroke.Dispose();
