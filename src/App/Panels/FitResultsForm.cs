@@ -451,9 +451,9 @@ namespace App.Panels
             	string currentDist = distributionField.GetComboBox().Items[i].ToString();
                 BaseDistribution component = distributions[currentDist];
             	
-                Dictionary<string, object> d1 = new Dictionary<string, object> ();            
-                d1[Strings.GetResourceString("Distribution")] = currentDist;
-                d1[Strings.GetResourceString("ParametersText1")] = component.ParametersToString(heading);
+                Dictionary<string, object> row = new Dictionary<string, object> ();            
+                row[Strings.GetResourceString("Distribution")] = currentDist;
+                row[Strings.GetResourceString("ParametersText1")] = component.ParametersToString(heading);
 
                 // The statistics are recomputed from the current data and parameters rather than
                 // taken from summaries, so edited parameters show up in the export.
@@ -461,13 +461,13 @@ namespace App.Panels
                 Dictionary<string, double> stats = fitStatistics.ToDictionary();
                 foreach (string head1 in stats.Keys)
 			    {
-                    d1[head1] = stats[head1];
+                    row[head1] = stats[head1];
 			    }
                 stats = component.DescriptiveStatisticsToMap();
                 foreach (string head2 in stats.Keys) {
-            		d1[head2] = stats[head2];
+            		row[head2] = stats[head2];
 				}
-                rows.Add(d1);
+                rows.Add(row);
 			}
 			return rows;
 		}
