@@ -9,7 +9,7 @@ namespace App.Panels
     /// Histogram built with either equal-width or equal-frequency bins; Compact merges empty bins
     /// for chi-square.
     /// </summary>
-    class Histogram2
+    class BinnedHistogram
     {
         /// <summary>
         /// Method used to create the Buckets
@@ -36,7 +36,7 @@ namespace App.Panels
         /// </summary>
         public HistogramBin[] Bins { get; private set; } = new HistogramBin[]{};
 
-        public Histogram2() {
+        public BinnedHistogram() {
         }
 
 
@@ -46,7 +46,7 @@ namespace App.Panels
         /// <param name="data"></param>
         /// <param name="numberOfBuckets"></param>
         /// <param name="method">Binningmethod to use</param>
-        public Histogram2(IEnumerable<double> data, int numberOfBuckets, BinningMethod method = BinningMethod.EqualWidth) {
+        public BinnedHistogram(IEnumerable<double> data, int numberOfBuckets, BinningMethod method = BinningMethod.EqualWidth) {
             Fill(data, numberOfBuckets,method);
         }
 
@@ -97,7 +97,7 @@ namespace App.Panels
 
             for (int i=0; i < numberOfBuckets; i++)
             {
-                Bins[i] = new HistogramBin(min + range*i, min + range * (i + 1), (int)counts[i]);
+                Bins[i] = new HistogramBin(min + range*i, min + range * (i + 1), counts[i]);
             }
             LowerBound = min;
             UpperBound = max;
@@ -122,7 +122,7 @@ namespace App.Panels
             UpperBound = sortList[n - 1];
             // Every bin is given the expected count n / k instead of a counted number; with 10
             // values and 4 bins each bin holds 2.5.
-            double bucketSize = (double)n / (double)numberOfBuckets;
+            double bucketSize = (double)n / numberOfBuckets;
             Bins = new HistogramBin[numberOfBuckets];
 
 
