@@ -92,7 +92,7 @@ namespace QuanoVan.Tests
         [Fact]
         public void AnimationStepMovesTheParameterAndTheCurve()
         {
-            using (var form = new DistributionAnimationForm())
+            using (var form = new DistributionFitForm())
             {
                 Call(form, "ctl_FormLoad", form, EventArgs.Empty);
                 Get<ComboBoxField>(form, "distributionField").GetComboBox().SelectedItem = AppConstants.NormalDistributionName;
@@ -113,7 +113,7 @@ namespace QuanoVan.Tests
         [Fact]
         public void AnimationDoesNotStartFromAnEndValueThatIsNotANumber()
         {
-            using (var form = new DistributionAnimationForm())
+            using (var form = new DistributionFitForm())
             {
                 Call(form, "ctl_FormLoad", form, EventArgs.Empty);
                 Get<ComboBoxField>(form, "distributionField").GetComboBox().SelectedItem = AppConstants.NormalDistributionName;

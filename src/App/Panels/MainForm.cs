@@ -287,7 +287,7 @@ namespace App.Panels
         }
         void OpenAnimation()
         {
-            DistributionAnimationForm form = new DistributionAnimationForm();
+            DistributionFitForm form = new DistributionFitForm();
             form.Show(this);
         }
 

@@ -14,7 +14,7 @@ using Support;
 
 namespace App.Panels
 {
-    public class DistributionAnimationForm : Form
+    public class DistributionFitForm : Form
     {
         private const int OuterMargin = 20;
         private const int SidePanelWidth = 360;
@@ -45,7 +45,7 @@ namespace App.Panels
         private int animationInterval = 100;
 
         #region Initialization
-        public DistributionAnimationForm()
+        public DistributionFitForm()
         {
             InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
@@ -484,7 +484,7 @@ namespace App.Panels
         {
             this.SuspendLayout();
             // 
-            // DistributionAnimationForm
+            // DistributionFitForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
