@@ -29,11 +29,9 @@ namespace App.Panels
         private Color   idleColor, busyColor;
 
         private ItemList itemList;
-        [System.Runtime.CompilerServices.SpecialName]
         public int RowHeight() {
             return BarHeight;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public ItemList ItemList() {
             return itemList;
         }

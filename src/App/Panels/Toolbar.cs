@@ -21,23 +21,18 @@ namespace App.Panels
         private static Toolbar instance;
 
         private ItemList itemList;
-        [System.Runtime.CompilerServices.SpecialName]
         public ItemList ItemList() {
             return itemList;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public ImageLabel SaveButton() {
             return saveButton;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public ImageLabelPlain SpacerButton() {
             return spacerButton;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public ImageLabel ColumnButton() {
             return addColumnButton;
         }
-        [System.Runtime.CompilerServices.SpecialName]
         public ImageLabel KeyButton() {
             return keyButton;
         }
