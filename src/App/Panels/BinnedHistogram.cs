@@ -123,7 +123,6 @@ namespace App.Panels
             // Every bin is given the expected count n / k instead of a counted number; with 10
             // values and 4 bins each bin holds 2.5.
             double bucketSize = (double)n / numberOfBuckets;
-            Bins = new HistogramBin[numberOfBuckets];
 
 
             double p = 1.0 / numberOfBuckets;
