@@ -63,14 +63,14 @@ namespace QuanoVan.Distribution
 		/// <returns>The skew, i.e. the 3rd moment about the mean, of the distribution</returns>
 		public override double GetSkewness()
 		{
-			// The variable named var holds the raw second moment E[X²], not the variance.
+			// secondMoment is the raw moment E[X²], not the variance.
 			double mean = GetMoment(1);
-			double var = GetMoment(2);
+			double secondMoment = GetMoment(2);
 
 			// The numerator expands E[(X-μ)³] from raw moments; the denominator is the variance,
 			// E[X²] - μ², to the power 1.5.
-			return (GetMoment(3) - 3 * mean * var + 2 * Math.Pow(mean, 3))/
-				Math.Pow(var - mean * mean, 1.5);
+			return (GetMoment(3) - 3 * mean * secondMoment + 2 * Math.Pow(mean, 3))/
+				Math.Pow(secondMoment - mean * mean, 1.5);
 		}
 
 		/// <summary>
@@ -87,13 +87,13 @@ namespace QuanoVan.Distribution
 		public override double GetKurtosis()
 		{
 			double mean = GetMoment(1);
-			double var = GetMoment(2);
+			double secondMoment = GetMoment(2);
             double thirdMoment = GetMoment(3);
 
 			// Central fourth moment expanded from raw moments, divided by the squared variance,
 			// less 3: excess kurtosis, as the other distributions report it.
 			return (GetMoment(4) - 4*mean*thirdMoment +
-				6*Math.Pow(mean,2)*var - 3*Math.Pow(mean,4)) / Math.Pow(var - mean * mean,2) - 3;
+				6*Math.Pow(mean,2)*secondMoment - 3*Math.Pow(mean,4)) / Math.Pow(secondMoment - mean * mean,2) - 3;
 		}
 	}
 }
