@@ -86,7 +86,6 @@ namespace QuanoVan.Distribution
         public override double GetSkewness()
         {
             double shape = Shape;
-            _ = Scale;
             // The Gamma values are evaluated before the shape guard, so they may be infinite or
             // NaN when the early return is taken.
             double g1 = SpecialFunctions.Gamma(1 - 1.0 / shape);
@@ -104,7 +103,6 @@ namespace QuanoVan.Distribution
         public override double GetKurtosis()
         {
             double shape = Shape;
-            _ = Scale;
             double g1 = SpecialFunctions.Gamma(1 - 1.0 / shape);
             double g2 = SpecialFunctions.Gamma(1 - 2.0 / shape);
             double g3 = SpecialFunctions.Gamma(1 - 3.0 / shape);
@@ -143,38 +141,38 @@ namespace QuanoVan.Distribution
         /// </summary>
         public override double[] GradientNegativeLogLikelihood(double[] data)
         {
-            double num = Scale;
-            double num2 = Shape;
-            double num3 = Location;
-            double num4 = 0.0;
-            double num5 = 0.0;
-            double num6 = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
-            int num9 = data.Count();
-            foreach (double num10 in data)
+            double scale = Scale;
+            double shape = Shape;
+            double location = Location;
+            double sumInverse = 0.0;
+            double sumPower = 0.0;
+            double sumPowerPlusOne = 0.0;
+            double sumPowerLog = 0.0;
+            double sumLog = 0.0;
+            int count = data.Count();
+            foreach (double x in data)
             {
-                double num11 = 1.0 / (num10 - num3);
-                num4 += num11;
-                double num12 = Math.Pow(num11 * num, num2);
-                num5 += num12;
-                num6 += Math.Pow(num11 * num, num2 + 1.0);
-                num7 += num12 * Math.Log(num11);
-                num8 += Math.Log(num10 - num3);
+                double inverse = 1.0 / (x - location);
+                sumInverse += inverse;
+                double power = Math.Pow(inverse * scale, shape);
+                sumPower += power;
+                sumPowerPlusOne += Math.Pow(inverse * scale, shape + 1.0);
+                sumPowerLog += power * Math.Log(inverse);
+                sumLog += Math.Log(x - location);
             }
 
             // Derivative with respect to Shape.
-            double item = (double)(-num9) / num2 - (double)num9 * Math.Log(num) + num8 + Math.Log(num) * num5 + num7;
+            double dShape = -count / shape - count * Math.Log(scale) + sumLog + Math.Log(scale) * sumPower + sumPowerLog;
             // Derivative with respect to Scale.
-            double item2 = (double)num9 / num - (double)num9 * (num2 + 1.0) / num + num2 / num * num5;
+            double dScale = count / scale - count * (shape + 1.0) / scale + shape / scale * sumPower;
             // Derivative with respect to Location.
-            double item3 = -(num2 + 1.0) * num4 + num2 / num * num6;
+            double dLocation = -(shape + 1.0) * sumInverse + shape / scale * sumPowerPlusOne;
             if (HasLocationParameter())
             {
-                return new double[3] { item3, item2, item };
+                return new double[3] { dLocation, dScale, dShape };
             }
 
-            return new double[2] { item2, item };
+            return new double[2] { dScale, dShape };
         }
 
         protected override void CorrectFitParameters(DescriptiveStatistics stat)
@@ -183,10 +181,10 @@ namespace QuanoVan.Distribution
             {
                 // Keeps Location at least 1e-3 below the smallest sample, so x - Location stays
                 // positive in the likelihood.
-                double num = 1E-3;
-                if (stat.Minimum - Location < num)
+                double margin = 1E-3;
+                if (stat.Minimum - Location < margin)
                 {
-                    Location = stat.Minimum - num;
+                    Location = stat.Minimum - margin;
                 }
             }
         }
@@ -194,10 +192,10 @@ namespace QuanoVan.Distribution
         protected override double[] GetFitParametersUpperBound(double[] data)
         {
             var stat = new DescriptiveStatistics(data);
-            double num = 100000.0;
+            double limit = 100000.0;
             if (!HasLocationParameter())
             {
-                return new double[2] { num, num };
+                return new double[2] { limit, limit };
             }
 
             // The Location bound stays strictly below the data minimum; Scale and Shape are capped
@@ -205,8 +203,8 @@ namespace QuanoVan.Distribution
             return new double[3]
             {
             stat.Minimum - 1E-3,
-            num,
-            num
+            limit,
+            limit
             };
         }
 
@@ -215,36 +213,36 @@ namespace QuanoVan.Distribution
             List<double> list = new List<double>(data);
             list.Sort();
             DescriptiveSummary summary = new DescriptiveSummary(list.ToArray(), 3);
-            double num = 0.0;
+            double location = 0.0;
             if (HasLocationParameter())
             {
                 // The starting Location is put below the minimum: a positive minimum is halved, a
                 // negative one doubled, and zero becomes -2.
-                num = summary.Minimum();
-                if (num > 0.0)
+                location = summary.Minimum();
+                if (location > 0.0)
                 {
-                    num /= 2.0;
+                    location /= 2.0;
                 }
-                else if (num == 0.0)
+                else if (location == 0.0)
                 {
-                    num = -2.0;
+                    location = -2.0;
                 }
                 else
                 {
-                    num *= 2.0;
+                    location *= 2.0;
                 }
             }
 
-            double num2 = 2.0;
+            double shape = 2.0;
             // The starting Scale comes from the median formula with Shape = 2. Example: median 5
             // and Location 0 gives 5 * ln(2)^2, about 2.40.
-            double num3 = (summary.Median() - num) * Math.Pow(Math.Log(2.0), num2);
+            double scale = (summary.Median() - location) * Math.Pow(Math.Log(2.0), shape);
             if (HasLocationParameter())
             {
-                return new double[3] { num, num3, num2 };
+                return new double[3] { location, scale, shape };
             }
 
-            return new double[2] { num3, num2 };
+            return new double[2] { scale, shape };
         }
 
         public override double InverseCDF(double p)
@@ -264,10 +262,10 @@ namespace QuanoVan.Distribution
                 return 0.0;
             }
             x -= Location;
-            double num = scale / x;
+            double ratio = scale / x;
             // The density is worked out in log space to avoid overflow from the powers with large
             // Shape.
-            return Math.Exp(Math.Log(shape) - Math.Log(scale) + Math.Log(num) * (shape + 1.0) - Math.Pow(num, shape));
+            return Math.Exp(Math.Log(shape) - Math.Log(scale) + Math.Log(ratio) * (shape + 1.0) - Math.Pow(ratio, shape));
         }
     }
 }
