@@ -91,8 +91,8 @@ namespace QuanoVan.Distribution
 
         public override double CDF(double x)
         {
-            double N = Shape;
-            double X2 = Scale;
+            double shape = Shape;
+            double scale = Scale;
             // Open at Location: x equal to the minimum returns 0 and avoids dividing by zero
             // below.
             if (x <= GetMinimumBound())
@@ -100,9 +100,9 @@ namespace QuanoVan.Distribution
                 return 0.0;
             }
             x -= Location;
-            double num = Math.Sqrt(x / X2);
-            double num2 = Math.Sqrt(X2 / x);
-            double z = (num - num2) / N;
+            double sqrtRatio = Math.Sqrt(x / scale);
+            double sqrtInverseRatio = Math.Sqrt(scale / x);
+            double z = (sqrtRatio - sqrtInverseRatio) / shape;
             return Normal.CDF(0.0, 1.0, z);
         }
 
@@ -158,12 +158,12 @@ namespace QuanoVan.Distribution
                 return 0.0;
             }
             x -= Location;
-            double num = Math.Sqrt(x / scale);
-            double num2 = Math.Sqrt(scale / x);
-            double z = (num - num2) / shape;
+            double sqrtRatio = Math.Sqrt(x / scale);
+            double sqrtInverseRatio = Math.Sqrt(scale / x);
+            double z = (sqrtRatio - sqrtInverseRatio) / shape;
             // Density is (sqrt(x/b) + sqrt(b/x)) * phi(z) / (2 * Shape * x), with x taken after
             // the shift.
-            return (num + num2) * Normal.PDF(0, 1, z) / (2 * shape * x);
+            return (sqrtRatio + sqrtInverseRatio) * Normal.PDF(0, 1, z) / (2 * shape * x);
         }
     }
 }

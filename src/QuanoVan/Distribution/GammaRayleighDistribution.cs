@@ -58,32 +58,32 @@ namespace QuanoVan.Distribution
 
         public override double GetSkewness()
         {
-            double num = Shape;
+            double shape = Shape;
             // Scale-free, so taken with rate 1: E[X^3] = Gamma(a + 3/2) / Gamma(a) = (a + 1/2) * m.
-            double m = Math.Exp(SpecialFunctions.GammaLn(num + 0.5) - SpecialFunctions.GammaLn(num));
-            double v = num - m * m;
-            return ((num + 0.5) * m - 3 * m * v - Math.Pow(m, 3)) / Math.Pow(v, 1.5);
+            double m = Math.Exp(SpecialFunctions.GammaLn(shape + 0.5) - SpecialFunctions.GammaLn(shape));
+            double v = shape - m * m;
+            return ((shape + 0.5) * m - 3 * m * v - Math.Pow(m, 3)) / Math.Pow(v, 1.5);
         }
 
         public override double GetKurtosis()
         {
-            double num = Shape;
-            double m = Math.Exp(SpecialFunctions.GammaLn(num + 0.5) - SpecialFunctions.GammaLn(num));
-            double v = num - m * m;
+            double shape = Shape;
+            double m = Math.Exp(SpecialFunctions.GammaLn(shape + 0.5) - SpecialFunctions.GammaLn(shape));
+            double v = shape - m * m;
             // Excess kurtosis from E[X^4] = a(a+1) and E[X^3] = (a + 1/2) m, with rate 1.
-            return (num * (num + 1) - 4 * m * (num + 0.5) * m + 6 * m * m * num - 3 * Math.Pow(m, 4)) / (v * v) - 3;
+            return (shape * (shape + 1) - 4 * m * (shape + 0.5) * m + 6 * m * m * shape - 3 * Math.Pow(m, 4)) / (v * v) - 3;
         }
 
         public override double CDF(double x)
         {
-            double N = Shape;
-            double B = Rate;
+            double shape = Shape;
+            double rate = Rate;
             if (x < GetMinimumBound())
             {
                 return 0.0;
             }
             // Uses the Gamma CDF with unit scale at Rate * x^2.
-            return Gamma.CDF(N, 1, B * x * x);
+            return Gamma.CDF(shape, 1, rate * x * x);
         }
 
         public override FitResult Fit(double[] data, string method)
@@ -93,29 +93,29 @@ namespace QuanoVan.Distribution
 
         public override FitResult FitByMaxLikelihood(double[] data)
         {
-            Vector<double> vector = DenseVector.OfArray(data.ToArray());
-            Vector<double> vector2 = vector.PointwisePower(2);
-            double sumx = vector2.Sum();
-            double sumlogx = vector.PointwiseLog().Sum();
-            int num = data.Count();
+            Vector<double> values = DenseVector.OfArray(data.ToArray());
+            Vector<double> squares = values.PointwisePower(2);
+            double sumSquares = squares.Sum();
+            double sumlogx = values.PointwiseLog().Sum();
+            int count = data.Count();
             Func<double, Tuple<double, double>> fn = (double shape) =>
             {
-                double num2 = MathNet.Numerics.SpecialFunctions.DiGamma(shape);
+                double digamma = MathNet.Numerics.SpecialFunctions.DiGamma(shape);
                 // Score equation in Shape after Rate is replaced by n * Shape / sum(x^2). Every
                 // sample must be positive, or the log sum becomes NaN or -infinity.
-                double num3 = (double)num * Math.Log((double)num * shape / sumx) - (double)num * num2 + 2.0 * sumlogx;
+                double score = count * Math.Log(count * shape / sumSquares) - count * digamma + 2.0 * sumlogx;
                 // Derivative term for Newton's method, standing in for the trigamma of Shape.
-                double num4 = NumberFormatter.ComputeApproximation(shape);
-                double num5 = (double)num / shape - (double)num * num4;
-                return new Tuple<double, double>(num3, num5);
+                double trigamma = NumberFormatter.ComputeApproximation(shape);
+                double scoreDerivative = count / shape - count * trigamma;
+                return new Tuple<double, double>(score, scoreDerivative);
             };
 
             var solver = new NewtonSolver(BaseDistribution.MaximumIteration);
-              var N = solver.FindRoot(fn, 2.0);
+              var fittedShape = solver.FindRoot(fn, 2.0);
               // Closed-form Rate once Shape is known: n * Shape / sum(x^2).
-              var B = num * N / sumx;
-              Shape = N;
-              Rate = B;
+              var fittedRate = count * fittedShape / sumSquares;
+              Shape = fittedShape;
+              Rate = fittedRate;
 
             return new FitResult(true, Strings.FitSucceededMessage(), null);
         }
