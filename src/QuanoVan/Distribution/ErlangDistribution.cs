@@ -108,14 +108,14 @@ namespace QuanoVan.Distribution {
 
     public override double CDF(double x) {
       int k = Shape;
-      double b = Scale;
-      double l = 1 / b;
+      double scale = Scale;
+      double rate = 1 / scale;
 
       if (x < GetMinimumBound()) {
         return 0;
       }
 
-      return MathNet.Numerics.Distributions.Erlang.CDF(k, l, x - Location);
+      return MathNet.Numerics.Distributions.Erlang.CDF(k, rate, x - Location);
     }
 
     public override FitResult Fit(double[] data, string method) {
@@ -124,13 +124,13 @@ namespace QuanoVan.Distribution {
 
     public override FitResult FitByMaxLikelihood(double[] data) {
       if (HasLocationParameter()) {
-        return FitThreeParamters(data);
+        return FitThreeParameters(data);
       } else {
-        return FitTwoParamters(data);
+        return FitTwoParameters(data);
       }
     }
 
-    private FitResult FitTwoParamters(IEnumerable<double> data) {
+    private FitResult FitTwoParameters(IEnumerable<double> data) {
       double sum = 0;
       double logSum = 0;
       foreach (var x in data) {
@@ -148,26 +148,26 @@ namespace QuanoVan.Distribution {
         // the shape.
         double scale = sum / shape / dataLength;
         double sumLogLike = dataLength * Math.Log(scale) + dataLength * SpecialFunctions.DiGamma(shape) - logSum;
-        double sumLogFdLomLike = dataLength * NumberFormatter.ComputeApproximation(shape) - (sum / scale / Math.Pow(shape, 2));
+        double sumLogLikeDerivative = dataLength * NumberFormatter.ComputeApproximation(shape) - (sum / scale / Math.Pow(shape, 2));
 
-        return new Tuple<double, double>(sumLogLike, sumLogFdLomLike);
+        return new Tuple<double, double>(sumLogLike, sumLogLikeDerivative);
       };
 
-      NewtonSolver rf = new NewtonSolver(MaximumIteration);
+      NewtonSolver solver = new NewtonSolver(MaximumIteration);
       // Erlang shape must be whole, so the Newton iterates are rounded and the result is rounded
       // again.
-      rf.RoundToInteger = true;
-      int shape = (int)Math.Round(rf.FindRoot(sumFunc, Shape));
+      solver.RoundToInteger = true;
+      int shape = (int)Math.Round(solver.FindRoot(sumFunc, Shape));
       Scale = sum / shape / dataLength;
       Shape = shape;
 
       return new FitResult(true, Constants.I18N_CALCULATION_CONVERGED_MSG);
     }
 
-    private FitResult FitThreeParamters(IEnumerable<double> data) {
+    private FitResult FitThreeParameters(IEnumerable<double> data) {
       // The three-parameter fit resets the shift to 0 and then fits as two-parameter.
       Location = 0;
-      return FitTwoParamters(data);
+      return FitTwoParameters(data);
     }
 
     public override double PDF(double x) {
@@ -184,10 +184,10 @@ namespace QuanoVan.Distribution {
 
     public override double Sample() {
       var k = Shape;
-      var b = Scale;
-      var l = 1 / b;
+      var scale = Scale;
+      var rate = 1 / scale;
 
-      return MathNet.Numerics.Distributions.Erlang.Sample(Random, k, l) + Location;
+      return MathNet.Numerics.Distributions.Erlang.Sample(Random, k, rate) + Location;
     }
 
     #endregion

@@ -132,15 +132,15 @@ namespace QuanoVan.Distribution {
         Location = stats.Minimum;
       }
 
-      double u = stats.Mean - Location;
-      double sigma = stats.Variance;
+      double mean = stats.Mean - Location;
+      double variance = stats.Variance;
       // Moment matching gives rate = mean/variance and shape = mean^2/variance. Example: mean 6,
       // variance 12 gives rate 0.5 and shape 3.
-      double b = u / sigma;
-      double k = b * u;
+      double rate = mean / variance;
+      double shape = rate * mean;
 
-      Rate = b;
-      Shape = k;
+      Rate = rate;
+      Shape = shape;
 
       return new FitResult(true, Constants.I18N_CALCULATION_CONVERGED_MSG);
     }
@@ -173,10 +173,10 @@ namespace QuanoVan.Distribution {
       };
 
 
-      double initialGuess = 0.5;
-      NewtonSolver rf = new NewtonSolver(MaximumIteration);
+      double startFraction = 0.5;
+      NewtonSolver solver = new NewtonSolver(MaximumIteration);
       // Starts at half the mean, capped at 25, to keep Newton steps in range for large data.
-      double shape = rf.FindRoot(sumFunc, Math.Min(mean, 50) * initialGuess);
+      double shape = solver.FindRoot(sumFunc, Math.Min(mean, 50) * startFraction);
 
       Rate = shape / mean;
       Shape = shape;

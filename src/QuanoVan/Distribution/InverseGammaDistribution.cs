@@ -184,10 +184,10 @@ namespace QuanoVan.Distribution
                 return new Tuple<double, double>(firstDerivative, secondDerivative);
             };
 
-            NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
+            NewtonSolver solver = new NewtonSolver(BaseDistribution.MaximumIteration);
             // Newton iteration starts at the current shape; the equation is concave and increasing,
             // so a start below the root converges.
-            double newShape = tr.FindRoot(derivative, Shape);
+            double newShape = solver.FindRoot(derivative, Shape);
 
             // Scale is set before Shape from the same newShape, so both come from the one root.
             Scale = newShape * count / invSum;

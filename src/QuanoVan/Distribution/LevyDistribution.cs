@@ -192,11 +192,11 @@ namespace QuanoVan.Distribution
             // Newton starts just below the smallest sample, a thousandth of its distance to the
             // median, whatever the data's unit: there the equation is steep and concave, so the
             // steps move down to the root without passing it or the smallest sample.
-            double prob = data.Min() - (data.Median() - data.Min()) / 1000;
+            double startLocation = data.Min() - (data.Median() - data.Min()) / 1000;
 
-            NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
+            NewtonSolver solver = new NewtonSolver(BaseDistribution.MaximumIteration);
 
-            double newLocation = tr.FindRoot(derivative, prob);
+            double newLocation = solver.FindRoot(derivative, startLocation);
 
             Location = newLocation;
 
