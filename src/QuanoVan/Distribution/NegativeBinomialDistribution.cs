@@ -95,31 +95,31 @@ namespace QuanoVan.Distribution
             // Takes a candidate r rounded to an integer. It returns the score equation for r, with
             // p already profiled out, together with the term NewtonSolver uses as that equation's
             // derivative.
-            Func<double, Tuple<double, double>> m = (nn) =>
+            Func<double, Tuple<double, double>> score = (candidate) =>
             {
-                var n_int = (int) Math.Round(nn);
-                var h = 0.0;
-                var h2 = 0.0;
+                var r = (int) Math.Round(candidate);
+                var sumDigamma = 0.0;
+                var sumTrigamma = 0.0;
                 foreach (var xi in data)
                 {
-                    h += MathNet.Numerics.SpecialFunctions.DiGamma(xi + n_int);
-                    h2 += NumberFormatter.ComputeApproximation(xi + n_int);
+                    sumDigamma += MathNet.Numerics.SpecialFunctions.DiGamma(xi + r);
+                    sumTrigamma += NumberFormatter.ComputeApproximation(xi + r);
                 }
-                var eq1 = h - n * SpecialFunctions.DiGamma((int)n_int) + n * Math.Log((n_int) / (n_int + xbar));
-                var eq2 = h2 - n * NumberFormatter.ComputeApproximation((int)n_int) + n * xbar / (n_int * (n_int + xbar));
+                var eq1 = sumDigamma - n * SpecialFunctions.DiGamma(r) + n * Math.Log(r / (r + xbar));
+                var eq2 = sumTrigamma - n * NumberFormatter.ComputeApproximation(r) + n * xbar / (r * (r + xbar));
                 return new Tuple<double, double>(eq1, eq2);
             };
 
-            var nls = new NewtonSolver(MaximumIteration) { Tolerance = 1E-7 };
+            var solver = new NewtonSolver(MaximumIteration) { Tolerance = 1E-7 };
             // Keeps every Newton iterate integral, because r is an integer parameter.
-            nls.RoundToInteger = true;
-            var n_star = (int)Math.Round(nls.FindRoot(m, 2));
+            solver.RoundToInteger = true;
+            var successCount = (int)Math.Round(solver.FindRoot(score, 2));
             // p = n*r / (n*r + sum), which equals r/(r + mean). For example, n = 4, r = 2 and sum
             // = 8 give 8/16 = 0.5.
-            var p_star = n * n_star / (n * n_star + data.Sum());
+            var probability = n * successCount / (n * successCount + data.Sum());
 
-            Probability = p_star;
-            SuccessCount = n_star;
+            Probability = probability;
+            SuccessCount = successCount;
 
             return new FitResult(true, Strings.djd(), null);
         }

@@ -82,10 +82,10 @@ namespace QuanoVan.Distribution
                 sls += Math.Pow(x, alpha) * Math.Log(x);
             }
 
-            var dda = -n / beta + s;
-            var ddb = -n / alpha - ls + beta * sls;
+            var dScale = -n / beta + s;
+            var dShape = -n / alpha - ls + beta * sls;
             
-            return new[] { dda , ddb };
+            return new[] { dScale , dShape };
         }
         public override double PDF(double x)
         {

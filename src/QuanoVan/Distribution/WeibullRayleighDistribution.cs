@@ -94,14 +94,14 @@ namespace QuanoVan.Distribution
         public override double CDF(double x)
         {
             // Safety checks
-            var b = Shape;
-            var beta = Scale;
+            var shape = Shape;
+            var scale = Scale;
             if (x < GetMinimumBound())
                 return 0;
 
             // With Shape = 1, Scale = 1 and x = 1 this is 1 - e^-1 ≈ 0.632. There is no
             // upper-bound check, so large x simply tends to 1.
-            return 1 - Math.Exp(-Math.Pow(x*x / beta, b));
+            return 1 - Math.Exp(-Math.Pow(x*x / scale, shape));
         }
         public override FitResult Fit(double[] data, string method)
         {
@@ -139,35 +139,35 @@ namespace QuanoVan.Distribution
                 return new Tuple<double, double>(eq1, deriv);
             };
 
-            var nls = new NewtonSolver(MaximumIteration);
+            var solver = new NewtonSolver(MaximumIteration);
             // Starts at shape 2. The result is whatever NewtonSolver reaches within
             // MaximumIteration steps.
-            var xStar = nls.FindRoot(derivfcn, 2);
-            var ys = scalefcn(xStar);
+            var fittedShape = solver.FindRoot(derivfcn, 2);
+            var fittedScale = scalefcn(fittedShape);
 
             // Scale is recomputed from the final shape so that the pair stays consistent.
-            Shape = xStar;
-            Scale = ys;
+            Shape = fittedShape;
+            Scale = fittedScale;
 
             return new FitResult(true, Strings.djd(), null);
         }
 
         public override double InverseCDF(double p)
         {
-            var b = Shape;
+            var shape = Shape;
             // Inverse of the CDF: x = sqrt(Scale) * (-ln(1 - p))^(1/(2*Shape)). p = 0 gives 0.
-            return Math.Pow(Scale, 0.5) * Math.Pow(-Math.Log(1 - p), 1 / (2 * b));
+            return Math.Pow(Scale, 0.5) * Math.Pow(-Math.Log(1 - p), 1 / (2 * shape));
         }
         public override double PDF(double x)
         {
-            var b = Shape;
-            var beta = Scale;
+            var shape = Shape;
+            var scale = Scale;
 
             if (x < GetMinimumBound())
                 return 0;
 
             // Derivative of the CDF. With Shape = 1 and Scale = 1 it reduces to 2x * e^(-x^2).
-            return 2 * b / Math.Pow(beta, b) * Math.Pow(x, 2 * b - 1) * Math.Exp(-Math.Pow(Math.Pow(x, 2) / beta, b));
+            return 2 * shape / Math.Pow(scale, shape) * Math.Pow(x, 2 * shape - 1) * Math.Exp(-Math.Pow(Math.Pow(x, 2) / scale, shape));
         }
         public override bool IsConvoluted()
         {
