@@ -295,18 +295,18 @@ namespace QuanoVan.Distribution
 		/// </returns>
 		protected override double[] GetInitialParameters(double[] data)
 		{
-			var sdata = data.ToList();
-			sdata.Sort();
+			var sortedData = data.ToList();
+			sortedData.Sort();
 
-			var stats = new DescriptiveSummary(sdata.ToArray(), 3);
+			var stats = new DescriptiveSummary(sortedData.ToArray(), 3);
 
 			var count = data.Count();
-			var pdf = new double[count];
+			var positions = new double[count];
 			for (var i = 0; i < count; i++)
 			{
 				// Plotting positions (i + 0.5)/n; for n = 4 these are 0.125, 0.375, 0.625 and
 				// 0.875.
-				pdf[i] = (i + 0.5) / count;
+				positions[i] = (i + 0.5) / count;
 			}
 
 			// Works on a copy with location 0 and scale 1 so the fitted instance is left unchanged
@@ -321,19 +321,19 @@ namespace QuanoVan.Distribution
 			{
 				var shape = parameters[0];
 				copyDist.Shape = shape;
-				var p = copyDist.InverseCDF(pdf);
-				var cor = Correlation.Pearson(sdata, p);
+				var p = copyDist.InverseCDF(positions);
+				var cor = Correlation.Pearson(sortedData, p);
 				return 1 - cor;
 			};
 
-			var all = DenseVector.OfArray(new[] { 0.0 }); //asume initial guess = 0
-			var minimum = NelderMeadSimplex.Minimum(ObjectiveFunction.Value(f), all, 1e-8, 500);
+			var initialGuess = DenseVector.OfArray(new[] { 0.0 }); //asume initial guess = 0
+			var minimum = NelderMeadSimplex.Minimum(ObjectiveFunction.Value(f), initialGuess, 1e-8, 500);
 			double shapeHat = minimum.MinimizingPoint[0];
 
 			copyDist.Shape = shapeHat;
 			// A regression of the data on the quantiles gives the location as intercept and the
 			// scale as slope.
-			var t = SimpleRegression.Fit(copyDist.InverseCDF(pdf).ToArray(), sdata.ToArray());
+			var t = SimpleRegression.Fit(copyDist.InverseCDF(positions).ToArray(), sortedData.ToArray());
 
 			var muHat = t.Item1;
 			// The scale is kept strictly positive.
@@ -345,7 +345,7 @@ namespace QuanoVan.Distribution
 			{
 				muHat = stats.Median();
 				copyDist.Location = muHat;
-				sigmaHat = SimpleRegression.FitThroughOrigin(copyDist.InverseCDF(pdf).ToArray(), sdata.ToArray());
+				sigmaHat = SimpleRegression.FitThroughOrigin(copyDist.InverseCDF(positions).ToArray(), sortedData.ToArray());
 			}
 
 			// The order is location, scale, shape.

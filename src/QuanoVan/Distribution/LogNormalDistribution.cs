@@ -153,10 +153,10 @@ namespace QuanoVan.Distribution
             {
                 // Requires positive data, since the estimator works on the logarithm of each
                 // sample.
-                MathNet.Numerics.Distributions.LogNormal ligist = MathNet.Numerics.Distributions.LogNormal.Estimate(data);
+                MathNet.Numerics.Distributions.LogNormal estimate = MathNet.Numerics.Distributions.LogNormal.Estimate(data);
 
-                Mean = ligist.Mu;
-                StandardDeviation = ligist.Sigma;
+                Mean = estimate.Mu;
+                StandardDeviation = estimate.Sigma;
 
                 return new FitResult(true, FitResultMessage.Successful, null);
             }
@@ -166,7 +166,7 @@ namespace QuanoVan.Distribution
         {
             int n = data.Length;
 
-            Func<double, Tuple<double, double>> a = (location) =>
+            Func<double, Tuple<double, double>> logMeanAt = (location) =>
             {
                 double sum = 0;
                 double sum2 = 0;
@@ -185,7 +185,7 @@ namespace QuanoVan.Distribution
                 return new Tuple<double, double>(mean, -meanDerivative);
             };
 
-            Func<double, double, double, Tuple<double, double>> b =
+            Func<double, double, double, Tuple<double, double>> logDeviationAt =
                 (location, mean, sdd) =>
                 {
                     double sum = 0;
@@ -211,7 +211,7 @@ namespace QuanoVan.Distribution
             // smallest sample, as Levy does.
             Func<double, Tuple<double, double>> score = (location) =>
             {
-                double mean = a(location).Item1, v = Math.Pow(b(location, mean, 0).Item1, 2);
+                double mean = logMeanAt(location).Item1, v = Math.Pow(logDeviationAt(location, mean, 0).Item1, 2);
                 double s1 = 0, s2 = 0, t1 = 0, t2 = 0;
                 foreach (var x in data)
                 {
@@ -220,14 +220,14 @@ namespace QuanoVan.Distribution
                 }
                 return new Tuple<double, double>(s1 + t1 / v, s2 + (t2 - s2 + s1 * s1 / n) / v + 2 * t1 * t1 / (n * v * v));
             };
-            var prob = new App.Panels.NewtonSolver(MaximumIteration).FindRoot(score, data.Min() - (data.Median() - data.Min()) / 1000);
-            var meanProb = a(prob);
-            var varProb = b(prob, meanProb.Item1, meanProb.Item2);
+            var fittedLocation = new App.Panels.NewtonSolver(MaximumIteration).FindRoot(score, data.Min() - (data.Median() - data.Min()) / 1000);
+            var logMean = logMeanAt(fittedLocation);
+            var logDeviation = logDeviationAt(fittedLocation, logMean.Item1, logMean.Item2);
 
-            Location = prob;
-            Mean = meanProb.Item1;
-            // Only the first item of varProb is used.
-            StandardDeviation = varProb.Item1;
+            Location = fittedLocation;
+            Mean = logMean.Item1;
+            // Only the first item of logDeviation is used.
+            StandardDeviation = logDeviation.Item1;
             
             return new FitResult(true, FitResultMessage.Successful, null);
         }
