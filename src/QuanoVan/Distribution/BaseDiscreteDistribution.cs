@@ -68,7 +68,7 @@ namespace QuanoVan.Distribution
             // Start bisecting until we find the point
             var iter = 0;
             var isFound = false;
-            var hi = low;
+            var previousMid = low;
 
             while (!isFound)
             {
@@ -96,9 +96,9 @@ namespace QuanoVan.Distribution
                 // Stops if the midpoint repeats between rounds, which guards against a bracket
                 // that no longer shrinks.
                 if (iter > 0)
-                    if (Math.Abs(hi - mid) == 0) return mid;
+                    if (Math.Abs(previousMid - mid) == 0) return mid;
 
-                hi = mid;
+                previousMid = mid;
                 iter += 1;
             }
 

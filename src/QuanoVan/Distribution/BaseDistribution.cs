@@ -449,9 +449,9 @@ namespace QuanoVan.Distribution {
                 // The empirical CDF steps from i/n to (i + 1)/n at each sorted point, so both
                 // sides of each step are compared.
                 double ecdf = (i + 1.0) / size;
-                double normalValue = CDF(sortedData[i]);
-                double temp1 = Math.Abs(ecdf - normalValue); // (i + 1)/ size
-                double temp2 = Math.Abs(normalValue - (double)i / size); // i / size
+                double cdf = CDF(sortedData[i]);
+                double temp1 = Math.Abs(ecdf - cdf); // (i + 1)/ size
+                double temp2 = Math.Abs(cdf - (double)i / size); // i / size
                 KS = Math.Max(KS, temp1);
                 CK = Math.Max(CK, temp2);
             }
@@ -462,14 +462,14 @@ namespace QuanoVan.Distribution {
         public double AndersonDarlingStatistic(double[] sortedData) {
             int size = sortedData.Length;
             double temp = 0;
-            double inf = MIN_PROBABILITY;
+            double epsilon = MIN_PROBABILITY;
             for (int i = 0; i < size; i++) {
                 int temp1 = i + 1;
-                double normal1 = CDF(sortedData[i]);
-                double normal2 = CDF(sortedData[size - 1 - i]);
+                double cdf = CDF(sortedData[i]);
+                double mirroredCdf = CDF(sortedData[size - 1 - i]);
                 // MIN_PROBABILITY keeps the logs finite when CDF is exactly 0 or 1; sortedData
                 // must be ascending.
-                temp += (2 * temp1 - 1) * (Math.Log(normal1 + inf) + Math.Log(1 - normal2 + inf)) / size;
+                temp += (2 * temp1 - 1) * (Math.Log(cdf + epsilon) + Math.Log(1 - mirroredCdf + epsilon)) / size;
             }
 
             return -1.0 * size - temp;
@@ -482,15 +482,15 @@ namespace QuanoVan.Distribution {
                 binSize = 1 + (int)Math.Floor(Math.Log(N, 2));
             }
             double res = 0;
-            Histogram2 binnData = new Histogram2(sortedData, binSize, method);
-            binnData.Compact();
+            Histogram2 histogram = new Histogram2(sortedData, binSize, method);
+            histogram.Compact();
             // Compact may have merged bins, so the loop runs over the bins that remain.
-            for (int i = 0; i < binnData.BinCount; i++) {
-                HistogramBin bindProp = binnData.Bins[i];
-                double dataFreq = bindProp.Count;
-                double normalFreq = N * (CDF(bindProp.Upper) - CDF(bindProp.Lower));
+            for (int i = 0; i < histogram.BinCount; i++) {
+                HistogramBin bin = histogram.Bins[i];
+                double dataFreq = bin.Count;
+                double expectedFreq = N * (CDF(bin.Upper) - CDF(bin.Lower));
                 // Bins with zero expected frequency contribute infinity or NaN.
-                res += Math.Pow(dataFreq - normalFreq, 2) / normalFreq;
+                res += Math.Pow(dataFreq - expectedFreq, 2) / expectedFreq;
             }
             return res;
         }
@@ -573,10 +573,9 @@ namespace QuanoVan.Distribution {
         }
 
         public static List<double> InverseECDF(int dataSize) {
-            int ps = dataSize;
             List<double> result = new List<double>();
-            for (int i = 1; i <= ps; i++) {
-                result.Add(1.0 - (double)i / ps);
+            for (int i = 1; i <= dataSize; i++) {
+                result.Add(1.0 - (double)i / dataSize);
             }
             return result;
         }
