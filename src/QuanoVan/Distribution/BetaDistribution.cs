@@ -246,8 +246,8 @@ namespace QuanoVan.Distribution {
       // The objective writes each candidate into Shape1 and Shape2 before SumLogLikelihood reads
       // them. The final assignment after minimizing is what leaves the best point in place.
       Func<Vector<double>, Tuple<double, Vector<double>>> objFunc = (parameters) => {
-        double newAlpha = (double)(parameters[0]);
-        double newBeta = (double)(parameters[1]);
+        double newAlpha = parameters[0];
+        double newBeta = parameters[1];
         
         Shape1 = newAlpha;
         Shape2 = newBeta;
@@ -266,12 +266,12 @@ namespace QuanoVan.Distribution {
         return new Tuple<double, Vector<double>>(llh, DenseVector.OfArray(new double[] { grad1, grad2 }));
       };
             
-      GradientDescent objectiveFunction = new GradientDescent(0.001, MaximumIteration);
-      objectiveFunction.LowerBound = DenseVector.OfArray(new double[] { 1e-6, 1e-6 });
+      GradientDescent optimizer = new GradientDescent(0.001, MaximumIteration);
+      optimizer.LowerBound = DenseVector.OfArray(new double[] { 1e-6, 1e-6 });
 
-      FitResult fitRes = objectiveFunction.Minimize(objFunc, DenseVector.OfArray(new double[] { 2, 3}));
+      FitResult fitRes = optimizer.Minimize(objFunc, DenseVector.OfArray(new double[] { 2, 3}));
 
-      Vector<Double> newParams = objectiveFunction.Solution;
+      Vector<Double> newParams = optimizer.Solution;
       Shape1 = newParams[0];
       Shape2 = newParams[1];
 

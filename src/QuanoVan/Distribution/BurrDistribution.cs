@@ -94,11 +94,7 @@ namespace QuanoVan.Distribution {
     }
 
     public override FitResult Fit(double[] data, string method) {
-      FitResult fitResult;
-
-      fitResult = FitByMaxLikelihood(data);
-
-      return fitResult;
+      return FitByMaxLikelihood(data);
     }
 
     public override double PDF(double x) {

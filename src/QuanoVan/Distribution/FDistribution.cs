@@ -109,8 +109,6 @@ namespace QuanoVan.Distribution
 
         public override double GetKurtosis()
         {
-            _ = DegreeOfFreedom1;
-            _ = DegreeOfFreedom2;
             // Kurtosis is not computed and always returns NaN.
             return double.NaN;
         }
@@ -134,10 +132,10 @@ namespace QuanoVan.Distribution
 
         public override double InverseCDF(double p)
         {
-            double num = DegreeOfFreedom1;
-            double num2 = DegreeOfFreedom2;
+            double v = DegreeOfFreedom1;
+            double v2 = DegreeOfFreedom2;
             // A p outside [0, 1] goes straight to the library, which decides how to handle it.
-            return FisherSnedecor.InvCDF(num, num2, p);
+            return FisherSnedecor.InvCDF(v, v2, p);
         }
 
         public override double PDF(double x)

@@ -27,7 +27,7 @@ namespace QuanoVan.Distribution
 				if (!Parameters.ContainsKey(Support.Strings.dqp()))
                 {
 					// The shape, scale and rate parameters all default to 3 when absent.
-					return new Tuple<double, double>(3, 3).Item1;
+					return 3;
 				}
 				return Parameters[Support.Strings.dqp()].Value;
 			}
@@ -46,7 +46,7 @@ namespace QuanoVan.Distribution
 			{
 				if (!Parameters.ContainsKey(Support.Strings.dqq()))
                 {
-					return new Tuple<double, double>(3, 3).Item2;
+					return 3;
 				}
 				return Parameters[Support.Strings.dqq()].Value;
 			}
@@ -65,7 +65,7 @@ namespace QuanoVan.Distribution
 			{
 				if (!Parameters.ContainsKey(Support.Strings.dqr()))
                 {
-					return new Tuple<double, double, double>(3, 3, 3).Item3;
+					return 3;
 				}
 				return Parameters[Support.Strings.dqr()].Value;
 			}
@@ -84,7 +84,7 @@ namespace QuanoVan.Distribution
 			{
 				if (!Parameters.ContainsKey(Support.Strings.dqo()))
                 {
-					return new Tuple<double, double, double, double>(3, 3, 3, 3).Item4;
+					return 3;
 				}
 				return Parameters[Support.Strings.dqo()].Value;
 			}
@@ -103,7 +103,7 @@ namespace QuanoVan.Distribution
 			{
 				if (!Parameters.ContainsKey(Support.Strings.dqs()))
                 {
-					return new Tuple<double, double, double, double, double>(3, 3, 3, 3, 3).Item5;
+					return 3;
 				}
 				return Parameters[Support.Strings.dqs()].Value;
 			}

@@ -110,13 +110,13 @@ namespace QuanoVan.Distribution {
             /// Using Method of Moments as an estimate of parameters
             Func<Vector<double>, double> objectiveFunction = delegate(Vector<double> parameters) {
                 int N = (int)Math.Round(parameters[0]);
-                int m = (int)Math.Round(parameters[1]);
+                int k = (int)Math.Round(parameters[1]);
                 // The draw count comes from matching the sample mean, n = mean * N / K; K = 0
                 // divides by zero before rounding.
-                int n = (int)Math.Round(stat.Mean * N / m);
+                int n = (int)Math.Round(stat.Mean * N / k);
                 copyDist.PopulationSize = N;
                 copyDist.SampleSize = n;
-                copyDist.SuccessTag = m;
+                copyDist.SuccessTag = k;
                 // Writes into the copy so that trial points never change this instance's
                 // parameters before the search ends.
                 return -copyDist.SumLogLikelihood(data);

@@ -69,18 +69,18 @@ namespace QuanoVan.Distribution
 
         public override double GetMode()
         {
-            double k = Shape1;
-            double n = Shape2;
-            double beta = Lower;
-            double delta = Upper;
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            double lower = Lower;
+            double upper = Upper;
             // Returns NaN unless both shapes are at least 1 and the interval is not empty.
-            if (k < 1.0 || n < 1.0 || beta == delta)
+            if (shape1 < 1.0 || shape2 < 1.0 || lower == upper)
             {
                 return double.NaN;
             }
             // The mode on the unit interval, rescaled to [Lower, Upper].
             // Example: Shape1 = 2, Shape2 = 2 on [0, 1] gives sqrt(1/3), about 0.577.
-            return Math.Pow((k - 1) / (k * n - 1), 1.0 / k) * (delta - beta) + beta;
+            return Math.Pow((shape1 - 1) / (shape1 * shape2 - 1), 1.0 / shape1) * (upper - lower) + lower;
         }
 
         /// <summary>
@@ -88,58 +88,51 @@ namespace QuanoVan.Distribution
         /// </summary>
         private double GetMoment(double x)
         {
-            double k = Shape1;
-            double n = Shape2;
-            return n * SpecialFunctions.Beta(1.0 + (x / k), n);
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            return shape2 * SpecialFunctions.Beta(1.0 + (x / shape1), shape2);
         }
 
         public override double GetMean()
         {
-            double k = Shape1;
-            double n = Shape2;
-            double beta = Lower;
-            double delta = Upper;
-            if (beta != delta)
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            double lower = Lower;
+            double upper = Upper;
+            if (lower != upper)
             {
-                // Unit-interval mean n * Gamma(1+1/k) * Gamma(n) / Gamma(1+1/k+n), stretched by
-                // the width and shifted by Lower.
-                return (n * SpecialFunctions.Gamma(1.0 + (1.0 / k)) * SpecialFunctions.Gamma(n)) / SpecialFunctions.Gamma(1.0 + (1.0 / k) + n) * (delta - beta) + beta;
+                // Unit-interval mean shape2 * Gamma(1+1/shape1) * Gamma(shape2) / Gamma(1+1/shape1+shape2),
+                // stretched by the width and shifted by Lower.
+                return (shape2 * SpecialFunctions.Gamma(1.0 + (1.0 / shape1)) * SpecialFunctions.Gamma(shape2)) / SpecialFunctions.Gamma(1.0 + (1.0 / shape1) + shape2) * (upper - lower) + lower;
             }
             return double.NaN;
         }
 
         public override double GetMedian()
         {
-            _ = Shape1;
-            double n = Shape2;
-            _ = Lower;
-            _ = Upper;
+            double shape2 = Shape2;
             // Median on the unit interval, rescaled to [Lower, Upper]. Example: both shapes 2 on
             // [0, 1] gives sqrt(1 - 1/sqrt 2), about 0.541.
-            return Math.Pow(1.0 - Math.Pow(2.0, -1.0 / n), 1.0 / Shape1) * (Upper - Lower) + Lower;
+            return Math.Pow(1.0 - Math.Pow(2.0, -1.0 / shape2), 1.0 / Shape1) * (Upper - Lower) + Lower;
         }
 
         public override double GetVariance()
         {
-            double i = Shape1;
-            _ = Shape2;
-            double beta = Lower;
-            double delta = Upper;
-            if (beta != delta)
+            double lower = Lower;
+            double upper = Upper;
+            if (lower != upper)
             {
                 // Unit-interval variance m2 - m1^2, multiplied by the squared width.
-                return (this.GetMoment(2.0) - Math.Pow(GetMoment(1), 2)) * Math.Pow(delta - beta, 2);
+                return (this.GetMoment(2.0) - Math.Pow(GetMoment(1), 2)) * Math.Pow(upper - lower, 2);
             }
             return double.NaN;
         }
 
         public override double GetSkewness()
         {
-            double i = Shape1;
-            _ = Shape2;
-            double beta = Lower;
-            double delta = Upper;
-            if (beta != delta)
+            double lower = Lower;
+            double upper = Upper;
+            if (lower != upper)
             {
                 // Skewness does not change with shift and scale, so all is taken on the unit
                 // interval.
@@ -152,11 +145,9 @@ namespace QuanoVan.Distribution
 
         public override double GetKurtosis()
         {
-            double k = Shape1;
-            _ = Shape2;
-            double beta = Lower;
-            double delta = Upper;
-            if (beta != delta)
+            double lower = Lower;
+            double upper = Upper;
+            if (lower != upper)
             {
                 // On the unit interval, as for the skewness; excess kurtosis, as the other
                 // distributions report it.
@@ -182,8 +173,6 @@ namespace QuanoVan.Distribution
             }
             double shape1 = Shape1;
             double shape2 = Shape2;
-            _ = Lower;
-            _ = Upper;
             // Both bounds have been checked above, so x2 lies in [0, 1] and 1 - x2^Shape1 is never
             // negative.
             double x2 = (x - Lower) / (Upper - Lower);
@@ -279,12 +268,12 @@ namespace QuanoVan.Distribution
             {
                 return 0.0;
             }
-            double k = Shape1;
-            double n = Shape2;
-            double beta = Lower;
-            double delta = Upper;
+            double shape1 = Shape1;
+            double shape2 = Shape2;
+            double lower = Lower;
+            double upper = Upper;
             double x2 = (x - Lower) / (Upper - Lower);
-            return Shape1 * n * Math.Pow(x2, k - 1.0) * Math.Pow(1.0 - Math.Pow(x2, k), n - 1.0) / (delta - beta);
+            return Shape1 * shape2 * Math.Pow(x2, shape1 - 1.0) * Math.Pow(1.0 - Math.Pow(x2, shape1), shape2 - 1.0) / (upper - lower);
         }
 
         public override bool AreParametersValid()

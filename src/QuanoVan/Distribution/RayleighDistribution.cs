@@ -89,8 +89,7 @@ namespace QuanoVan.Distribution
 
         public override FitResult Fit(double[] data, string method)
         {
-            var res = FitByMaxLikelihood(data);
-            return res;
+            return FitByMaxLikelihood(data);
         }
 
         /// <summary>
@@ -107,7 +106,7 @@ namespace QuanoVan.Distribution
             }
 
             double sumOfSquares = 0;
-            double n = (double)data.Count();
+            double n = data.Count();
             foreach (var d in data)
             {
                 sumOfSquares += d*d;
@@ -128,7 +127,7 @@ namespace QuanoVan.Distribution
             double loc = minVal - Math.Min((maxVal - minVal) / 100, 100);
             // this is the MM estimated σ
             double sumOfSquares = 0;
-            double n = (double)data.Count();
+            double n = data.Count();
             foreach (var d in data)
             {
                  sumOfSquares += d * d;
