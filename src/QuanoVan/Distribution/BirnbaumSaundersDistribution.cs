@@ -45,7 +45,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMode()
         {
-            double k = Shape;
             double scale = Scale;
             // The mode is taken as equal to the median, Scale + Location.
             return scale + Location;
@@ -60,7 +59,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMedian()
         {
-            double k = Shape;
             double scale = Scale;
             return scale + Location;
         }
@@ -77,14 +75,12 @@ namespace QuanoVan.Distribution
         public override double GetSkewness()
         {
             double k = Shape;
-            double scale = Scale;
             return 4 * k * (11 * k * k + 6) / Math.Pow(5 * k * k + 4, 1.5);
         }
 
         public override double GetKurtosis()
         {
             double k = Shape;
-            double scale = Scale;
             // Excess kurtosis, as the other distributions report it.
             return 6 * k * k * (93 * k * k + 40) / Math.Pow(5 * k * k + 4, 2);
         }

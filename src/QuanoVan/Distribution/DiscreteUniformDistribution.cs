@@ -60,12 +60,12 @@ namespace QuanoVan.Distribution
         {
             var min = (int) data.Min();
             var max = (int) data.Max();
-            var num = data.Count();
+            var count = data.Count();
             Lower = min;
             // Integer arithmetic throughout: the maximum plus the mean gap between draws over the
-            // observed range. With min = 0, max = 20 and num = 10, Upper = 20 + 2 = 22; with more
+            // observed range. With min = 0, max = 20 and count = 10, Upper = 20 + 2 = 22; with more
             // draws than values, Upper stays at the maximum.
-            Upper = max + (max - min)/num;
+            Upper = max + (max - min)/count;
             return new FitResult(true, Strings.djd(), null);
         }
         public override double CDF(double x)

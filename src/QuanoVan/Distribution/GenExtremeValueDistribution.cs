@@ -169,7 +169,6 @@ namespace QuanoVan.Distribution
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
 			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return Math.Pow(Math.PI * sigma, 2) / 6;
 			// The variance is infinite for gamma of 0.5 or more.
 			if (gamma >= 0.5) return double.PositiveInfinity;
@@ -186,8 +185,6 @@ namespace QuanoVan.Distribution
 		public override double GetSkewness()
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
-			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return 12 * Math.Sqrt(6) * 1.2020569 / Math.Pow(Math.PI, 3);
 			// Skewness needs Gamma(1 - 3·gamma), so it is defined only for gamma below 1/3.
 			if (gamma >= 1.0 / 3) return Double.NaN;
@@ -205,8 +202,6 @@ namespace QuanoVan.Distribution
 		public override double GetKurtosis()
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
-			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return 12.0 / 5;
 			// Kurtosis needs Gamma(1 - 4·gamma), so it is defined only for gamma below 1/4.
 			if (gamma >= 1.0 / 4) return Double.NaN;

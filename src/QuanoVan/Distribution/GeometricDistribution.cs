@@ -25,7 +25,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMode()
         {
-            var p = Probability;
             return 0;
         }
         public override double GetMean()

@@ -56,7 +56,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMode()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -82,7 +81,6 @@ namespace QuanoVan.Distribution
         public override double GetVariance()
         {
             double scale = Scale;
-            double location = Location;
 
             // Variance is pi^2*scale^2/6 and does not depend on location; scale 3 gives about
             // 14.8.
@@ -90,9 +88,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             // Skewness and kurtosis are fixed for this family, independent of both parameters.
             return 1.14;
         }

@@ -54,21 +54,18 @@ namespace QuanoVan.Distribution
         
         public override double GetMode()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
         }
         public override double GetMean()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
         }
         public override double GetMedian()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -76,16 +73,12 @@ namespace QuanoVan.Distribution
         public override double GetVariance()
         {
             double scale = Scale;
-            double location = Location;
 
             // With this parameterisation the variance is exactly scale squared.
             return Math.Pow(scale, 2);
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             return 0;
         }
         public override double GetKurtosis()

@@ -51,7 +51,7 @@ namespace QuanoVan.Distribution {
             return Math.Max(0, n + k - N);
         }
         public override double GetMaximumBound() {
-            int N = PopulationSize, n = SampleSize, k = SuccessTag;
+            int n = SampleSize, k = SuccessTag;
             // A sample cannot hold more successes than were drawn or than exist in the population.
             return Math.Min(n, k);
         }
@@ -68,7 +68,6 @@ namespace QuanoVan.Distribution {
             return (double)n * k / N;
         }
         public override double GetMedian( ) {
-            int n = SampleSize, N = PopulationSize, k = SuccessTag;
             return double.NaN;
         }
         public override double GetVariance() {

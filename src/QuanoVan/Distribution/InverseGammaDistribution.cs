@@ -81,9 +81,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMedian()
         {
-            double shape = Shape;
-            double scale = Scale;
-
             // No closed-form median is given, so NaN is always returned.
             return Double.NaN;
         }
@@ -106,7 +103,6 @@ namespace QuanoVan.Distribution
         public override double GetSkewness()
         {
             double shape = Shape;
-            double scale = Scale;
 
             if (shape <= 3)
             {
@@ -120,7 +116,6 @@ namespace QuanoVan.Distribution
         public override double GetKurtosis()
         {
             double shape = Shape;
-            double scale = Scale;
 
             if (shape <= 4)
             {

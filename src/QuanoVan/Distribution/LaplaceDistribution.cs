@@ -52,27 +52,23 @@ namespace QuanoVan.Distribution
         public override double GetMode()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetMean()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetMedian()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetVariance()
         {
-            double location = Location;
             double scale = Scale;
 
             // Variance is 2*scale^2; scale 2 gives 8.
@@ -80,9 +76,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetSkewness()
         {
-            double location = Location;
-            double scale = Scale;
-
             return 0;
         }
         public override double GetKurtosis()

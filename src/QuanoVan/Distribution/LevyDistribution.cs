@@ -62,9 +62,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMean()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.PositiveInfinity;
         }
         public override double GetMedian()
@@ -77,16 +74,10 @@ namespace QuanoVan.Distribution
         }
         public override double GetVariance()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.PositiveInfinity;
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.NaN;
         }
         public override double GetKurtosis()

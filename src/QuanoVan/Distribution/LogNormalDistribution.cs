@@ -120,7 +120,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetKurtosis()
         {
-            double mean = Mean;
             double std = StandardDeviation;
 
             // Excess kurtosis depends only on sigma, so it is computed directly instead of through

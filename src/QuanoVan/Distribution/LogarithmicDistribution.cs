@@ -27,7 +27,6 @@ namespace QuanoVan.Distribution {
             MinimumValue = 1.0;
         }
         public override double GetMode() {
-            double p = Shape;
             return 1.0;
         }
         public override double GetMean() {
@@ -36,7 +35,6 @@ namespace QuanoVan.Distribution {
             return - p / Math.Log(1 - p) / (1 - p);
         }
         public override double GetMedian() {
-            double p = Shape;
             return double.NaN;
         }
         public override double GetVariance() {
@@ -47,11 +45,9 @@ namespace QuanoVan.Distribution {
             return - (p * p + p * lnq) / Math.Pow(q * lnq, 2);
         }
         public override double GetSkewness() {
-            double p = Shape;
             return double.NaN;
         }
         public override double GetKurtosis() {
-            double p = Shape;
             return double.NaN;
         }
         public override double CDF(double x) {

@@ -46,7 +46,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMode()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -54,7 +53,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMean()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -62,7 +60,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMedian()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -71,7 +68,6 @@ namespace QuanoVan.Distribution
         public override double GetVariance()
         {
             double scale = Scale;
-            double location = Location;
 
             // Variance is scale^2*pi^2/3; scale 2 gives about 13.2.
             return Math.Pow(scale, 2) * Math.PI * Math.PI / 3;
@@ -79,9 +75,6 @@ namespace QuanoVan.Distribution
 
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             return 0;
         }
 

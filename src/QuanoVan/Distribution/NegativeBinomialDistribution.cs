@@ -48,8 +48,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMedian()
         {
-            var p = Probability;
-            var r = SuccessCount;
             // Always NaN; no closed form is used here.
             return double.NaN;
         }

@@ -99,7 +99,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
             double shape = Shape;
             
             // Skewness needs shape > 3 and kurtosis shape > 4; otherwise NaN is returned.
@@ -117,7 +116,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetKurtosis()
         {
-            double scale = Scale;
             double shape = Shape;
 
             if (shape <= 4)

@@ -37,10 +37,6 @@ namespace QuanoVan.Distribution
         /// </summary>
         public override double GetMode()
         {
-            var shape1 = Shape1;
-            var shape2 = Shape2;
-            var scale = Scale;
-            var rate = Rate;
             // Not currently possible to calculate this directly
 
             return double.NaN;
@@ -63,11 +59,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMedian()
         {
-            var shape1 = Shape1;
-            var shape2 = Shape2;
-            var scale = Scale;
-            var rate = Rate;
-
             // Always NaN, like the mode.
             return double.NaN;
         }
