@@ -152,10 +152,10 @@ namespace QuanoVan.Distribution
 			// The CDF is zero at or below the lower bound; there is no upper clamp.
 			if (x <= GetMinimumBound()) return 0;
 
-			var temp1 = Math.Exp(b * beta * Math.Pow(x / l, gamma));
+			var innerExp = Math.Exp(b * beta * Math.Pow(x / l, gamma));
 			// F(x) = 1 - exp((alpha/beta)(1 - e^(b·beta·(x/l)^gamma))). It is 0 at x = 0 and tends
 			// to 1 as x grows when alpha/beta is positive.
-			return 1 - Math.Exp(alpha / beta * (1 - temp1));
+			return 1 - Math.Exp(alpha / beta * (1 - innerExp));
 		}
 
 		/// <summary>
@@ -177,9 +177,9 @@ namespace QuanoVan.Distribution
 
 			// This inverts the CDF step by step: ln(1-p) is undone, then the inner exponential,
 			// then the power. p = 1 gives infinity.
-			var temp1 = 1 - beta * Math.Log(1 - p) / alpha;
-			var temp2 = Math.Log(temp1) / (b * beta);
-			return Math.Pow(temp2, 1 / gamma) * l;
+			var innerExp = 1 - beta * Math.Log(1 - p) / alpha;
+			var scaledPower = Math.Log(innerExp) / (b * beta);
+			return Math.Pow(scaledPower, 1 / gamma) * l;
 		}
 
 		/// <summary>
@@ -224,11 +224,11 @@ namespace QuanoVan.Distribution
 			if (x <= GetMinimumBound()) return 0;
 			// The density follows the remark above, split into the constant factor, the power term
 			// and the inner exponential.
-			var temp1 = shape1 * scale * shape3 / rate;
-			var temp2 = Math.Pow(x / rate, shape3 - 1);
-			// temp3 is reused both as a factor and inside the outer exponential.
-			var temp3 = Math.Exp(scale * shape2 * Math.Pow(x / rate, shape3));
-			return temp1 * temp2 * temp3 * Math.Exp(shape1 / shape2 * (1 - temp3));
+			var factor = shape1 * scale * shape3 / rate;
+			var power = Math.Pow(x / rate, shape3 - 1);
+			// innerExp is reused both as a factor and inside the outer exponential.
+			var innerExp = Math.Exp(scale * shape2 * Math.Pow(x / rate, shape3));
+			return factor * power * innerExp * Math.Exp(shape1 / shape2 * (1 - innerExp));
 		}
 
 		public override bool IsConvoluted()

@@ -118,11 +118,11 @@ namespace QuanoVan.Distribution
             {
                 // Standardised argument pi*(x-location)/(2*scale), shared by both partial
                 // derivatives.
-                double nsqExp = Math.PI * (x - location) / (2 * scale);
-                double tanh = Math.Tanh(nsqExp);
+                double z = Math.PI * (x - location) / (2 * scale);
+                double tanh = Math.Tanh(z);
 
                 l_m += tanh;
-                l_s += tanh * nsqExp;
+                l_s += tanh * z;
             }
             // Partial derivatives of the negative log-likelihood for location and scale, in that
             // order.
@@ -146,11 +146,11 @@ namespace QuanoVan.Distribution
         {
             double scale = Scale;
             double location = Location;
-            double nsqExp = Math.PI * ((x - location) / (2 * scale));
+            double z = Math.PI * ((x - location) / (2 * scale));
 
             // sech(pi*z/2)/(2*scale) integrates to one; the scale division is what keeps it a
             // density.
-            return Trig.Sech(nsqExp) / (2 * scale);
+            return Trig.Sech(z) / (2 * scale);
         }
     }
 }

@@ -31,26 +31,26 @@ namespace QuanoVan.Distribution {
             return Rate;
         }
         public override double GetMedian() {
-            double p = Rate;
+            double lambda = Rate;
             // Approximate median floor(lambda + 1/3 - 1/(50 lambda)); lambda = 4 gives 4.
-            return Math.Floor(p + 1.0 / 3 - 1.0 / (50 * p));
+            return Math.Floor(lambda + 1.0 / 3 - 1.0 / (50 * lambda));
         }
         public override double GetVariance() {
             return Rate;
         }
         public override double GetSkewness() {
-            double p = Rate;
-            return 1.0 / Math.Sqrt(p);
+            double lambda = Rate;
+            return 1.0 / Math.Sqrt(lambda);
         }
         public override double GetKurtosis() {
-            double p = Rate;
+            double lambda = Rate;
             // Excess kurtosis: returns 1/lambda, with no added 3.
-            return 1.0 / p;
+            return 1.0 / lambda;
         }
         public override double CDF(double x) {
-            double p = Rate;
+            double lambda = Rate;
             if (x < GetMinimumBound()) return 0;
-            return MathNet.Numerics.Distributions.Poisson.CDF(p, (int)x);
+            return MathNet.Numerics.Distributions.Poisson.CDF(lambda, (int)x);
         }     
         public override FitResult Fit(double[] data, string method) {
             int count = data.Count();
@@ -60,9 +60,9 @@ namespace QuanoVan.Distribution {
             return new FitResult(true, Strings.RESULT_OK, null);
         }
         public override double PDF(double x) {
-            double p = Rate;
+            double lambda = Rate;
             if (x < GetMinimumBound()) return 0;
-            return MathNet.Numerics.Distributions.Poisson.PMF(p, (int)x);
+            return MathNet.Numerics.Distributions.Poisson.PMF(lambda, (int)x);
         }
     }
 }

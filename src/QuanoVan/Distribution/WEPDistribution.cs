@@ -122,15 +122,15 @@ namespace QuanoVan.Distribution
             var rate = Rate;
             if (x <= GetMinimumBound()) return 0;
 
-            // xdb and adra are the same powers that appear in the exponent, so each is computed
-            // once.
-            var xdb = Math.Pow(x / scale, shape2);
-            var powx = Math.Pow(x / scale, shape2 - 1);
-            var adra = Math.Pow(rate * xdb, shape1 - 1);
+            // scaledPower and innerPower are the same powers that appear in the exponent, so each is
+            // computed once.
+            var scaledPower = Math.Pow(x / scale, shape2);
+            var scaledPowerLess1 = Math.Pow(x / scale, shape2 - 1);
+            var innerPower = Math.Pow(rate * scaledPower, shape1 - 1);
 
             // Chain-rule derivative of the CDF; the trailing division by Scale comes from
             // d(x/Scale)/dx.
-            return shape1 * rate * shape2 * powx * adra / scale * Math.Exp(- Math.Pow(rate * xdb, shape1));
+            return shape1 * rate * shape2 * scaledPowerLess1 * innerPower / scale * Math.Exp(- Math.Pow(rate * scaledPower, shape1));
         }
         public override bool IsConvoluted()
         {
