@@ -31,8 +31,7 @@ namespace QuanoVan.Distribution
         }
         public override double GetMean()
         {
-            var p = Probability;
-            return p;
+            return Probability;
         }
         public override double GetMedian()
         {

@@ -91,8 +91,7 @@ namespace QuanoVan.Distribution
             Probability = p;
             // Trial is at least the largest observation, so every sample lies inside the support.
             // With mean 4 and p = 0.5 this gives 8.
-            var trialNew = (int) Math.Max(stat.Mean/p, stat.Maximum);
-            Trial = trialNew;
+            Trial = (int) Math.Max(stat.Mean/p, stat.Maximum);
             return new FitResult(true, Strings.djd(), null);
         }
 

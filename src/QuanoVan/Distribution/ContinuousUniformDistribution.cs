@@ -102,10 +102,8 @@ namespace QuanoVan.Distribution
             // The sample minimum and maximum are the maximum-likelihood estimates. Constant data
             // gives Lower == Upper, which AreParametersValid rejects. The Parameter setter may
             // nudge values that fall at or below a parameter's Minimum.
-            double minVal = data.Min();
-            double maxVal = data.Max();
-            Lower = minVal;
-            Upper = maxVal;
+            Lower = data.Min();
+            Upper = data.Max();
             return new FitResult(true, "OK", null);
         }
 

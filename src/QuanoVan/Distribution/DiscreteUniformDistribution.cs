@@ -21,8 +21,7 @@ namespace QuanoVan.Distribution
         }
         public override double GetMode()
         {
-            var a = Lower;
-            return a;
+            return Lower;
         }
         public override double GetMean()
         {

@@ -100,7 +100,7 @@ namespace QuanoVan.Distribution {
 
       // Estimates the rate from the standard deviation rather than the mean, since the mean also
       // absorbs the shift. Example: variance 4 gives rate 0.5.
-      double rate = (double)Math.Sqrt(1 / stats.Variance);
+      double rate = Math.Sqrt(1 / stats.Variance);
       Rate = rate;
 
       if (HasLocationParameter()) {

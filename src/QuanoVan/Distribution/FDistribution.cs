@@ -38,8 +38,7 @@ namespace QuanoVan.Distribution
             if (v > 2.0)
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double mode = fisherSnedecor.Mode;
-                return mode;
+                return fisherSnedecor.Mode;
             }
             return 0.0;
         }
@@ -52,8 +51,7 @@ namespace QuanoVan.Distribution
             if (v2 > 2.0)
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double mean = fisherSnedecor.Mean;
-                return mean;
+                return fisherSnedecor.Mean;
             }
             return double.NaN;
         }
@@ -66,8 +64,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double median = fisherSnedecor.Median;
-                return median;
+                return fisherSnedecor.Median;
             }
             catch
             {
@@ -82,8 +79,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double variance = fisherSnedecor.Variance;
-                return variance;
+                return fisherSnedecor.Variance;
             }
             catch
             {
@@ -98,8 +94,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double skewness = fisherSnedecor.Skewness;
-                return skewness;
+                return fisherSnedecor.Skewness;
             }
             catch
             {

@@ -109,10 +109,7 @@ namespace QuanoVan.Distribution
             }
             // The scale estimate is the mean absolute deviation from the median; data {1,2,6}
             // gives median 2 and scale (1+0+4)/3 = 5/3. Empty data divides by zero.
-            double scale = s / data.Count();
-
-
-            Scale = scale;
+            Scale = s / data.Count();
 
             return new FitResult(true, FitResultMessage.Successful, null);
         }    

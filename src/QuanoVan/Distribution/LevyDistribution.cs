@@ -142,9 +142,7 @@ namespace QuanoVan.Distribution
             }
 
             // Maximum-likelihood scale: the harmonic-mean form n / Sum(1/(x-location)).
-            double newScale = count / summ;
-
-            Scale = newScale;
+            Scale = count / summ;
 
             return new FitResult(true, FitResultMessage.Successful, null);
         }

@@ -164,8 +164,7 @@ namespace QuanoVan.Distribution
                 summ += Math.Log(d/scale);
             }
             // If all samples are equal every log is zero and the shape becomes infinite.
-            double shape = count / summ;
-            Shape = shape;
+            Shape = count / summ;
 
             return new FitResult(true, FitResultMessage.Successful, null);
         }
