@@ -45,7 +45,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMode()
         {
-            double k = Shape;
             double scale = Scale;
             // The mode is taken as equal to the median, Scale + Location.
             return scale + Location;
@@ -60,7 +59,6 @@ namespace QuanoVan.Distribution
 
         public override double GetMedian()
         {
-            double k = Shape;
             double scale = Scale;
             return scale + Location;
         }
@@ -77,22 +75,20 @@ namespace QuanoVan.Distribution
         public override double GetSkewness()
         {
             double k = Shape;
-            double scale = Scale;
             return 4 * k * (11 * k * k + 6) / Math.Pow(5 * k * k + 4, 1.5);
         }
 
         public override double GetKurtosis()
         {
             double k = Shape;
-            double scale = Scale;
             // Excess kurtosis, as the other distributions report it.
             return 6 * k * k * (93 * k * k + 40) / Math.Pow(5 * k * k + 4, 2);
         }
 
         public override double CDF(double x)
         {
-            double N = Shape;
-            double X2 = Scale;
+            double shape = Shape;
+            double scale = Scale;
             // Open at Location: x equal to the minimum returns 0 and avoids dividing by zero
             // below.
             if (x <= GetMinimumBound())
@@ -100,9 +96,9 @@ namespace QuanoVan.Distribution
                 return 0.0;
             }
             x -= Location;
-            double num = Math.Sqrt(x / X2);
-            double num2 = Math.Sqrt(X2 / x);
-            double z = (num - num2) / N;
+            double sqrtRatio = Math.Sqrt(x / scale);
+            double sqrtInverseRatio = Math.Sqrt(scale / x);
+            double z = (sqrtRatio - sqrtInverseRatio) / shape;
             return Normal.CDF(0.0, 1.0, z);
         }
 
@@ -158,12 +154,12 @@ namespace QuanoVan.Distribution
                 return 0.0;
             }
             x -= Location;
-            double num = Math.Sqrt(x / scale);
-            double num2 = Math.Sqrt(scale / x);
-            double z = (num - num2) / shape;
+            double sqrtRatio = Math.Sqrt(x / scale);
+            double sqrtInverseRatio = Math.Sqrt(scale / x);
+            double z = (sqrtRatio - sqrtInverseRatio) / shape;
             // Density is (sqrt(x/b) + sqrt(b/x)) * phi(z) / (2 * Shape * x), with x taken after
             // the shift.
-            return (num + num2) * Normal.PDF(0, 1, z) / (2 * shape * x);
+            return (sqrtRatio + sqrtInverseRatio) * Normal.PDF(0, 1, z) / (2 * shape * x);
         }
     }
 }

@@ -38,8 +38,7 @@ namespace QuanoVan.Distribution
             if (v > 2.0)
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double mode = fisherSnedecor.Mode;
-                return mode;
+                return fisherSnedecor.Mode;
             }
             return 0.0;
         }
@@ -52,8 +51,7 @@ namespace QuanoVan.Distribution
             if (v2 > 2.0)
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double mean = fisherSnedecor.Mean;
-                return mean;
+                return fisherSnedecor.Mean;
             }
             return double.NaN;
         }
@@ -66,8 +64,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double median = fisherSnedecor.Median;
-                return median;
+                return fisherSnedecor.Median;
             }
             catch
             {
@@ -82,8 +79,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double variance = fisherSnedecor.Variance;
-                return variance;
+                return fisherSnedecor.Variance;
             }
             catch
             {
@@ -98,8 +94,7 @@ namespace QuanoVan.Distribution
             try
             {
                 FisherSnedecor fisherSnedecor = new FisherSnedecor(v, v2);
-                double skewness = fisherSnedecor.Skewness;
-                return skewness;
+                return fisherSnedecor.Skewness;
             }
             catch
             {
@@ -109,8 +104,6 @@ namespace QuanoVan.Distribution
 
         public override double GetKurtosis()
         {
-            _ = DegreeOfFreedom1;
-            _ = DegreeOfFreedom2;
             // Kurtosis is not computed and always returns NaN.
             return double.NaN;
         }
@@ -134,10 +127,10 @@ namespace QuanoVan.Distribution
 
         public override double InverseCDF(double p)
         {
-            double num = DegreeOfFreedom1;
-            double num2 = DegreeOfFreedom2;
+            double v = DegreeOfFreedom1;
+            double v2 = DegreeOfFreedom2;
             // A p outside [0, 1] goes straight to the library, which decides how to handle it.
-            return FisherSnedecor.InvCDF(num, num2, p);
+            return FisherSnedecor.InvCDF(v, v2, p);
         }
 
         public override double PDF(double x)

@@ -169,7 +169,6 @@ namespace QuanoVan.Distribution
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
 			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return Math.Pow(Math.PI * sigma, 2) / 6;
 			// The variance is infinite for gamma of 0.5 or more.
 			if (gamma >= 0.5) return double.PositiveInfinity;
@@ -186,8 +185,6 @@ namespace QuanoVan.Distribution
 		public override double GetSkewness()
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
-			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return 12 * Math.Sqrt(6) * 1.2020569 / Math.Pow(Math.PI, 3);
 			// Skewness needs Gamma(1 - 3·gamma), so it is defined only for gamma below 1/3.
 			if (gamma >= 1.0 / 3) return Double.NaN;
@@ -205,8 +202,6 @@ namespace QuanoVan.Distribution
 		public override double GetKurtosis()
 		{//https://en.wikipedia.org/wiki/Generalized_extreme_value_distribution
 			var gamma = Shape;
-			var sigma = Scale;
-			var mu = Location;
 			if (gamma == 0) return 12.0 / 5;
 			// Kurtosis needs Gamma(1 - 4·gamma), so it is defined only for gamma below 1/4.
 			if (gamma >= 1.0 / 4) return Double.NaN;
@@ -295,18 +290,18 @@ namespace QuanoVan.Distribution
 		/// </returns>
 		protected override double[] GetInitialParameters(double[] data)
 		{
-			var sdata = data.ToList();
-			sdata.Sort();
+			var sortedData = data.ToList();
+			sortedData.Sort();
 
-			var stats = new DescriptiveSummary(sdata.ToArray(), 3);
+			var stats = new DescriptiveSummary(sortedData.ToArray(), 3);
 
 			var count = data.Count();
-			var pdf = new double[count];
+			var positions = new double[count];
 			for (var i = 0; i < count; i++)
 			{
 				// Plotting positions (i + 0.5)/n; for n = 4 these are 0.125, 0.375, 0.625 and
 				// 0.875.
-				pdf[i] = (i + 0.5) / count;
+				positions[i] = (i + 0.5) / count;
 			}
 
 			// Works on a copy with location 0 and scale 1 so the fitted instance is left unchanged
@@ -321,19 +316,19 @@ namespace QuanoVan.Distribution
 			{
 				var shape = parameters[0];
 				copyDist.Shape = shape;
-				var p = copyDist.InverseCDF(pdf);
-				var cor = Correlation.Pearson(sdata, p);
+				var p = copyDist.InverseCDF(positions);
+				var cor = Correlation.Pearson(sortedData, p);
 				return 1 - cor;
 			};
 
-			var all = DenseVector.OfArray(new[] { 0.0 }); //asume initial guess = 0
-			var minimum = NelderMeadSimplex.Minimum(ObjectiveFunction.Value(f), all, 1e-8, 500);
+			var initialGuess = DenseVector.OfArray(new[] { 0.0 }); //asume initial guess = 0
+			var minimum = NelderMeadSimplex.Minimum(ObjectiveFunction.Value(f), initialGuess, 1e-8, 500);
 			double shapeHat = minimum.MinimizingPoint[0];
 
 			copyDist.Shape = shapeHat;
 			// A regression of the data on the quantiles gives the location as intercept and the
 			// scale as slope.
-			var t = SimpleRegression.Fit(copyDist.InverseCDF(pdf).ToArray(), sdata.ToArray());
+			var t = SimpleRegression.Fit(copyDist.InverseCDF(positions).ToArray(), sortedData.ToArray());
 
 			var muHat = t.Item1;
 			// The scale is kept strictly positive.
@@ -345,7 +340,7 @@ namespace QuanoVan.Distribution
 			{
 				muHat = stats.Median();
 				copyDist.Location = muHat;
-				sigmaHat = SimpleRegression.FitThroughOrigin(copyDist.InverseCDF(pdf).ToArray(), sdata.ToArray());
+				sigmaHat = SimpleRegression.FitThroughOrigin(copyDist.InverseCDF(positions).ToArray(), sortedData.ToArray());
 			}
 
 			// The order is location, scale, shape.

@@ -54,21 +54,18 @@ namespace QuanoVan.Distribution
         
         public override double GetMode()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
         }
         public override double GetMean()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
         }
         public override double GetMedian()
         {
-            double scale = Scale;
             double location = Location;
 
             return location;
@@ -76,16 +73,12 @@ namespace QuanoVan.Distribution
         public override double GetVariance()
         {
             double scale = Scale;
-            double location = Location;
 
             // With this parameterisation the variance is exactly scale squared.
             return Math.Pow(scale, 2);
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             return 0;
         }
         public override double GetKurtosis()
@@ -125,11 +118,11 @@ namespace QuanoVan.Distribution
             {
                 // Standardised argument pi*(x-location)/(2*scale), shared by both partial
                 // derivatives.
-                double nsqExp = Math.PI * (x - location) / (2 * scale);
-                double tanh = Math.Tanh(nsqExp);
+                double z = Math.PI * (x - location) / (2 * scale);
+                double tanh = Math.Tanh(z);
 
                 l_m += tanh;
-                l_s += tanh * nsqExp;
+                l_s += tanh * z;
             }
             // Partial derivatives of the negative log-likelihood for location and scale, in that
             // order.
@@ -153,11 +146,11 @@ namespace QuanoVan.Distribution
         {
             double scale = Scale;
             double location = Location;
-            double nsqExp = Math.PI * ((x - location) / (2 * scale));
+            double z = Math.PI * ((x - location) / (2 * scale));
 
             // sech(pi*z/2)/(2*scale) integrates to one; the scale division is what keeps it a
             // density.
-            return Trig.Sech(nsqExp) / (2 * scale);
+            return Trig.Sech(z) / (2 * scale);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace QuanoVan.Distribution {
             return Math.Max(0, n + k - N);
         }
         public override double GetMaximumBound() {
-            int N = PopulationSize, n = SampleSize, k = SuccessTag;
+            int n = SampleSize, k = SuccessTag;
             // A sample cannot hold more successes than were drawn or than exist in the population.
             return Math.Min(n, k);
         }
@@ -68,7 +68,6 @@ namespace QuanoVan.Distribution {
             return (double)n * k / N;
         }
         public override double GetMedian( ) {
-            int n = SampleSize, N = PopulationSize, k = SuccessTag;
             return double.NaN;
         }
         public override double GetVariance() {
@@ -110,13 +109,13 @@ namespace QuanoVan.Distribution {
             /// Using Method of Moments as an estimate of parameters
             Func<Vector<double>, double> objectiveFunction = delegate(Vector<double> parameters) {
                 int N = (int)Math.Round(parameters[0]);
-                int m = (int)Math.Round(parameters[1]);
+                int k = (int)Math.Round(parameters[1]);
                 // The draw count comes from matching the sample mean, n = mean * N / K; K = 0
                 // divides by zero before rounding.
-                int n = (int)Math.Round(stat.Mean * N / m);
+                int n = (int)Math.Round(stat.Mean * N / k);
                 copyDist.PopulationSize = N;
                 copyDist.SampleSize = n;
-                copyDist.SuccessTag = m;
+                copyDist.SuccessTag = k;
                 // Writes into the copy so that trial points never change this instance's
                 // parameters before the search ends.
                 return -copyDist.SumLogLikelihood(data);

@@ -81,9 +81,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMedian()
         {
-            double shape = Shape;
-            double scale = Scale;
-
             // No closed-form median is given, so NaN is always returned.
             return Double.NaN;
         }
@@ -106,7 +103,6 @@ namespace QuanoVan.Distribution
         public override double GetSkewness()
         {
             double shape = Shape;
-            double scale = Scale;
 
             if (shape <= 3)
             {
@@ -120,7 +116,6 @@ namespace QuanoVan.Distribution
         public override double GetKurtosis()
         {
             double shape = Shape;
-            double scale = Scale;
 
             if (shape <= 4)
             {
@@ -184,10 +179,10 @@ namespace QuanoVan.Distribution
                 return new Tuple<double, double>(firstDerivative, secondDerivative);
             };
 
-            NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
+            NewtonSolver solver = new NewtonSolver(BaseDistribution.MaximumIteration);
             // Newton iteration starts at the current shape; the equation is concave and increasing,
             // so a start below the root converges.
-            double newShape = tr.FindRoot(derivative, Shape);
+            double newShape = solver.FindRoot(derivative, Shape);
 
             // Scale is set before Shape from the same newShape, so both come from the one root.
             Scale = newShape * count / invSum;

@@ -52,27 +52,23 @@ namespace QuanoVan.Distribution
         public override double GetMode()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetMean()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetMedian()
         {
             double location = Location;
-            double scale = Scale;
 
             return location;
         }
         public override double GetVariance()
         {
-            double location = Location;
             double scale = Scale;
 
             // Variance is 2*scale^2; scale 2 gives 8.
@@ -80,9 +76,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetSkewness()
         {
-            double location = Location;
-            double scale = Scale;
-
             return 0;
         }
         public override double GetKurtosis()
@@ -116,10 +109,7 @@ namespace QuanoVan.Distribution
             }
             // The scale estimate is the mean absolute deviation from the median; data {1,2,6}
             // gives median 2 and scale (1+0+4)/3 = 5/3. Empty data divides by zero.
-            double scale = s / data.Count();
-
-
-            Scale = scale;
+            Scale = s / data.Count();
 
             return new FitResult(true, FitResultMessage.Successful, null);
         }    

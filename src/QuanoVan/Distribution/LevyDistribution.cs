@@ -62,9 +62,6 @@ namespace QuanoVan.Distribution
         }
         public override double GetMean()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.PositiveInfinity;
         }
         public override double GetMedian()
@@ -77,16 +74,10 @@ namespace QuanoVan.Distribution
         }
         public override double GetVariance()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.PositiveInfinity;
         }
         public override double GetSkewness()
         {
-            double scale = Scale;
-            double location = Location;
-
             return Double.NaN;
         }
         public override double GetKurtosis()
@@ -151,9 +142,7 @@ namespace QuanoVan.Distribution
             }
 
             // Maximum-likelihood scale: the harmonic-mean form n / Sum(1/(x-location)).
-            double newScale = count / summ;
-
-            Scale = newScale;
+            Scale = count / summ;
 
             return new FitResult(true, FitResultMessage.Successful, null);
         }
@@ -192,11 +181,11 @@ namespace QuanoVan.Distribution
             // Newton starts just below the smallest sample, a thousandth of its distance to the
             // median, whatever the data's unit: there the equation is steep and concave, so the
             // steps move down to the root without passing it or the smallest sample.
-            double prob = data.Min() - (data.Median() - data.Min()) / 1000;
+            double startLocation = data.Min() - (data.Median() - data.Min()) / 1000;
 
-            NewtonSolver tr = new NewtonSolver(BaseDistribution.MaximumIteration);
+            NewtonSolver solver = new NewtonSolver(BaseDistribution.MaximumIteration);
 
-            double newLocation = tr.FindRoot(derivative, prob);
+            double newLocation = solver.FindRoot(derivative, startLocation);
 
             Location = newLocation;
 
