@@ -65,7 +65,7 @@ namespace QuanoVan.Tests
                 double[] sample = drawn.Sample(1000).OrderBy(x => x).ToArray();
 
                 BaseDistribution fitted = catalog.GetDistribution(name);
-                if (!fitted.Fit(sample, "").acf() || !fitted.AreParametersValid())
+                if (!fitted.Fit(sample, "").IsSuccess() || !fitted.AreParametersValid())
                 {
                     faults.Add(name + " fit failed");
                     continue;
@@ -165,7 +165,7 @@ namespace QuanoVan.Tests
             double[] sample = drawn.Sample(1000);
 
             BaseDistribution fitted = catalog.GetDistribution(name);
-            Assert.True(fitted.Fit(sample, "").acf());
+            Assert.True(fitted.Fit(sample, "").IsSuccess());
             // With z = (x - Location) / Scale for the minimum and its negative for the maximum, the
             // likelihood is highest where the mean of e^z is 1 and the mean of z (e^z - 1) is 1.
             double[] z = sample.Select(x => sign * (x - fitted.Parameters["Location"].Value) / fitted.Parameters["Scale"].Value).ToArray();
@@ -196,7 +196,7 @@ namespace QuanoVan.Tests
             // Fitted with a location, Inverse Gaussian keeps that location below equal values.
             BaseDistribution inverseGaussian = catalog.GetDistribution("Inverse Gaussian");
             inverseGaussian.Parameters["Location"] = new DistParameter { Key = "Location", Name = "Location" };
-            Assert.True(inverseGaussian.Fit(Enumerable.Repeat(3.0, 20).ToArray(), "").acf());
+            Assert.True(inverseGaussian.Fit(Enumerable.Repeat(3.0, 20).ToArray(), "").IsSuccess());
             Assert.InRange(inverseGaussian.Parameters["Location"].Value, double.MinValue, 3 - 0.0001);
         }
 

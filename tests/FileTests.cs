@@ -77,7 +77,7 @@ namespace QuanoVan.Tests
         static T Field<T>(ModalDialog dialog, int index) => All(dialog).OfType<T>().ElementAt(index);
 
         static string TempFile(string extension) =>
-            System.IO.Path.Combine(System.IO.Path.GetTempPath(), g.ji(8) + extension);
+            System.IO.Path.Combine(System.IO.Path.GetTempPath(), RandomName.Generate(8) + extension);
 
         static bool OpenArchive(string path)
         {

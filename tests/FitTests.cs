@@ -113,7 +113,7 @@ namespace QuanoVan.Tests
             BaseDistribution fitted = Catalogued(name, "Location=0");
             BaseDistribution.Random = new Random(1);
             double[] sample = drawn.Sample(count);
-            Assert.True(fitted.Fit(sample, "").acf());
+            Assert.True(fitted.Fit(sample, "").IsSuccess());
             Assert.True(fitted.Parameters["Location"].Value < sample.Min());
             Assert.InRange(fitted.SumLogLikelihood(sample), drawn.SumLogLikelihood(sample), double.MaxValue);
         }

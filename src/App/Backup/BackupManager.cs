@@ -35,7 +35,7 @@ namespace App.Backup
         {
             try
             {
-                string tempDir = Path.Combine(Path.GetTempPath(), g.ji(10));
+                string tempDir = Path.Combine(Path.GetTempPath(), RandomName.Generate(10));
                 Directory.CreateDirectory(tempDir);
                 string dataDir = Path.Combine(tempDir, Strings.die());
                 Directory.CreateDirectory(dataDir);
@@ -177,7 +177,7 @@ namespace App.Backup
 
         public async Task ImportArchiveAsync(string archivePath, bool showProgress, Action<bool> onCompleted)
         {
-            string extractDir = Path.Combine(Path.GetTempPath(), g.ji(10));
+            string extractDir = Path.Combine(Path.GetTempPath(), RandomName.Generate(10));
             Directory.CreateDirectory(extractDir);
             // Without progress display the id keeps this value and is never passed to RemoveEntry.
             string progressId = Strings.crv();

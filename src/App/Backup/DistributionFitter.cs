@@ -120,7 +120,7 @@ namespace App.Backup
                     // A fit counts only when the fit result passes its check and the parameters
                     // are valid; either failure, or any exception below, yields null and the name
                     // is listed as failed.
-                    if (!baseDistribution.Fit(values, Support.Strings.crv()).acf() || !baseDistribution.AreParametersValid())
+                    if (!baseDistribution.Fit(values, Support.Strings.crv()).IsSuccess() || !baseDistribution.AreParametersValid())
                     {
                         return null;
                     }

@@ -225,17 +225,17 @@ namespace App.Backup
 
             // Runs after the await, back on the calling context, so the callback and message boxes
             // touch UI controls from there.
-            bool isSuccess = loadResult.acf();
+            bool isSuccess = loadResult.IsSuccess();
             if (!isSuccess)
             {
-                ControlFactory.ShowMessage(loadResult.acg(), dialogTitle, Strings.crv(), null, null);
+                ControlFactory.ShowMessage(loadResult.Message(), dialogTitle, Strings.crv(), null, null);
             }
             else
             {
                 // The callback runs before the success message so the view is already refreshed
                 // behind the message box.
                 importedCallback?.Invoke();
-                MessageBoxes.ShowInfo(dialogTitle, loadResult.acg(), null);
+                MessageBoxes.ShowInfo(dialogTitle, loadResult.Message(), null);
             }
 
         }

@@ -19,12 +19,12 @@ namespace App.Backup
             this.solution = solution;
         }
 
-        public bool acf()
+        public bool IsSuccess()
         {
             return success;
         }
 
-        public string acg()
+        public string Message()
         {
             return message;
         }

@@ -2,7 +2,7 @@ using System;
 
 namespace App.Backup
 {
-    class g
+    class RandomName
     {
         private const string Letters = "abcdefghijklmnopqrstuvwxyz0123456789";
         private static Random random = new Random();
@@ -11,7 +11,7 @@ namespace App.Backup
         /// A random name of the given length, made of lower-case letters and digits; used for
         /// temporary folders.
         /// </summary>
-        public static string ji(int length)
+        public static string Generate(int length)
         {
             char[] name = new char[length];
             lock (random)
