@@ -34,7 +34,7 @@ namespace App.Backup
         /// Runs the action on the UI thread once the delay in milliseconds has passed; must be
         /// called from the UI thread.
         /// </summary>
-        public static void abf(Action action, int delay)
+        public static void RunAfterDelay(Action action, int delay)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, delay) };
             timer.Tick += delegate

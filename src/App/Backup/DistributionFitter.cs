@@ -43,7 +43,7 @@ namespace App.Backup
             {
                 ControlFactory.ShowMessage(Support.Strings.dgo(), Support.Strings.ddr(), Support.Strings.dgp(), delegate (ModalDialog args)
                 {
-                    AsyncRunner.abf(delegate
+                    AsyncRunner.RunAfterDelay(delegate
                     {
                         FitAllAsync(column.Name(), sortedData, new List<string> { Support.Strings.dca() });
                     }, 500);
