@@ -25,8 +25,6 @@ namespace App.Backup
 
         public ToolStripMenuItem AddMenuItem(string text, Image image, Action action, Keys shortcut = Keys.None) => AddItem(text, image, action, shortcut);
 
-        public ToolStripMenuItem bhx(string text, Image image, Action action, Keys shortcut = Keys.None) => AddItem(text, image, action, shortcut);
-
         public void AddSeparator()
         {
             menu.Items.Add(new ToolStripSeparator());
@@ -46,7 +44,5 @@ namespace App.Backup
         {
             menu.Show(control, location);
         }
-
-        public void bhx(Control control, Point location) => Show(control, location);
     }
 }

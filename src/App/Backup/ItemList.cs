@@ -105,9 +105,5 @@ namespace App.Backup
                 }
             }
         }
-
-        public void afd(ThemedControl item) => AddItem(item);
-
-        public Control afi() => GetControl();
     }
 }

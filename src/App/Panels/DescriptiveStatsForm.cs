@@ -34,15 +34,15 @@ namespace App.Panels
             this.ctl_ListStyleify(this.cjg);
             this.cjh = ControlFactory.CreateMenuItem(Strings.dlu(), Resources.print, ItemAlignment.Left, Strings.crv(), 26);
             this.ctl_ListStyleify(this.cjh);
-            this.toolbar.afd(this.cjg);
-            this.toolbar.afd(this.cjh);
+            this.toolbar.AddItem(this.cjg);
+            this.toolbar.AddItem(this.cjh);
             this.cjh.SetClickHandler(ctl_PrintPreview);
 
             this.exportMenu = new ContextMenuHelper();
-            this.exportMenu.bhx(Strings.dlv(), Resources.xls_export, () => this.ctl_ExportStatistics(), Keys.None);
-            this.exportMenu.bhx(Strings.dlw(), Resources.csv_export, () => this.ctl_ExportCSV(), Keys.None);
+            this.exportMenu.AddItem(Strings.dlv(), Resources.xls_export, () => this.ctl_ExportStatistics(), Keys.None);
+            this.exportMenu.AddItem(Strings.dlw(), Resources.csv_export, () => this.ctl_ExportCSV(), Keys.None);
             this.cjg.SetClickHandler(this.ctl_ExportButtonClick);
-            this.Controls.Add(this.toolbar.afi());
+            this.Controls.Add(this.toolbar.GetControl());
 
             // Script errors are suppressed so a template problem does not open dialogs. The
             // browser's own menu and shortcuts stay on, so its copy and print commands remain
@@ -53,7 +53,7 @@ namespace App.Panels
                 ScrollBarsEnabled = true,
                 IsWebBrowserContextMenuEnabled = true,
                 WebBrowserShortcutsEnabled = true,
-                Top = this.toolbar.afi().Bottom,
+                Top = this.toolbar.GetControl().Bottom,
             };
             this.Controls.Add(this.browser);
 
@@ -190,7 +190,7 @@ namespace App.Panels
             {
                 return;
             }
-            this.toolbar.afi().Width = this.ClientSize.Width;
+            this.toolbar.GetControl().Width = this.ClientSize.Width;
             this.browser.Width = this.ClientSize.Width;
             // A 10 px gap is left below the browser.
             this.browser.Height = this.ClientSize.Height - this.browser.Top - 10;
@@ -237,7 +237,7 @@ namespace App.Panels
         {
             // The export choices open as a menu at the mouse pointer, converted to client
             // coordinates.
-            this.exportMenu.bhx(this, PointToClient(Cursor.Position));
+            this.exportMenu.Show(this, PointToClient(Cursor.Position));
         }
         #endregion
     }
