@@ -28,7 +28,7 @@ namespace App.Backup
         /// <summary>
         /// Sets the corner radius as a share of the height, e.g. 0.1 of 60 px gives 6 px.
         /// </summary>
-        public void uc(float ratio)
+        public void SetCornerRatio(float ratio)
         {
             cornerRatio = ratio;
             Invalidate();

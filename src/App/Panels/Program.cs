@@ -90,7 +90,7 @@ namespace App.Panels
                         lbl.Height = 60;
                         lbl.Left = Spacing;
                         lbl.Top = Spacing;
-                        lbl.uc(0.1f);
+                        lbl.SetCornerRatio(0.1f);
                         lbl.TextAlign = ContentAlignment.MiddleCenter;
                         sidebarPanel.Controls.Add(lbl);
                         // When the licence notice is shown, the distribution field is moved below
