@@ -58,11 +58,11 @@ namespace App.Backup
                 FitAllAsync(column.Name(), sortedData, selected);
             });
             // Names excluded for this summary are passed to the picker.
-            picker.brr(list);
-            picker.brp(is_multi_select: true);
-            picker.brp(1);
-            picker.brp(0.333f);
-            picker.brp(NiceViews.ModalSize.MEDIUM, NiceViews.ModalSize.LARGE);
+            picker.ExcludeItems(list);
+            picker.SetMultiSelect(multiSelect: true);
+            picker.SetMinimumCount(1);
+            picker.SetSplitRatio(0.333f);
+            picker.ShowPicker(NiceViews.ModalSize.MEDIUM, NiceViews.ModalSize.LARGE);
         }
 
         public static async Task FitAllAsync(string title, double[] values, List<string> names)

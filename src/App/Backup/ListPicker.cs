@@ -73,9 +73,9 @@ namespace App.Backup
         /// <summary>
         /// With single selection, ticking an item unticks the one ticked before.
         /// </summary>
-        public void SetMultiSelect(bool is_multi_select)
+        public void SetMultiSelect(bool multiSelect)
         {
-            isMultiSelect = is_multi_select;
+            isMultiSelect = multiSelect;
         }
 
         /// <summary>
@@ -185,18 +185,10 @@ namespace App.Backup
             selectButton.Enabled = IsCountAllowed(selectedItems.Count);
         }
 
-        public void brp(bool is_multi_select) => SetMultiSelect(is_multi_select);
-
-        public void brp(int count) => SetMinimumCount(count);
-
-        public void brp(float ratio) => SetSplitRatio(ratio);
-
-        public void brp(ModalSize width, ModalSize height) => ShowPicker(width, height);
-
         /// <summary>
         /// Leaves the given names out of the offered items, and groups left empty out of the list.
         /// </summary>
-        public void brr(List<string> items)
+        public void ExcludeItems(List<string> items)
         {
             groups = groups.Where(group => group.Value.Except(items).Any()).ToDictionary(group => group.Key, group => group.Value.Except(items).ToList());
         }
