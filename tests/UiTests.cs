@@ -25,7 +25,7 @@ namespace QuanoVan.Tests
 
             name.GetTextBox().Text = "weight";
             Assert.True(dialog.ValidateFields());
-            Assert.Equal(new Dictionary<string, string> { { "name", "weight" }, { "size", "10" } }, dialog.tf());
+            Assert.Equal(new Dictionary<string, string> { { "name", "weight" }, { "size", "10" } }, dialog.GetValues());
             Assert.Equal("b", choice.GetFormattedValue());
 
             // A name already taken and a size out of range both fail.

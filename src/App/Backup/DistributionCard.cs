@@ -156,9 +156,9 @@ namespace App.Backup
             // The report is rendered once when the dialog opens; later parameter edits are not
             // reflected until it is reopened.
             wbBrowser.DocumentText = ReportBuilder.BuildDistributionHtml(distribution);
-            m_Form.rw(wbBrowser, 1f, 1f, false, Strings.crv());
-            m_Form.rw(distribution.Name + Strings.dgb());
-            m_Form.rx(Strings.dfy());
+            m_Form.AddControlRow(wbBrowser, 1f, 1f, false, Strings.crv());
+            m_Form.SetTitle(distribution.Name + Strings.dgb());
+            m_Form.SetCloseText(Strings.dfy());
             m_Form.ShowDialog();
         }
 

@@ -70,18 +70,18 @@ namespace App.Backup
             // A second size step is used only when there is more than one sheet, leaving room for
             // the sheet selector row.
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, sheetNames.Count > 1 ? NiceViews.ModalSize.MEDIUM : NiceViews.ModalSize.SMALL);
-            ComboBoxField headerSelector = m_Form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            ComboBoxField headerSelector = m_Form.AddComboField(Strings.dew(), headerChoices, 1f, headerChoices[1]);
             ComboBoxField sheetSelector = null;
             // With a single sheet no selector is shown and sheetName stays null, letting the
             // reader use its default sheet.
             if (sheetNames.Count > 1)
             {
-                sheetSelector = m_Form.rw(Strings.dps(), sheetNames, 1f, sheetNames[0]);
+                sheetSelector = m_Form.AddComboField(Strings.dps(), sheetNames, 1f, sheetNames[0]);
             }
-            m_Form.rw(dialogTitle);
-            m_Form.rx(Strings.dec());
-            m_Form.sa(false);
-            m_Form.rw(Strings.dde(), null, (sender, e) =>
+            m_Form.SetTitle(dialogTitle);
+            m_Form.SetCloseText(Strings.dec());
+            m_Form.SetShowCloseButton(false);
+            m_Form.AddButton(Strings.dde(), null, (sender, e) =>
             {
                 // Index 1 of headerChoices is the default selection and means the first row holds
                 // column names. Any other index treats every row as data.
@@ -91,7 +91,7 @@ namespace App.Backup
                 {
                     sheetName = sheetSelector.GetFormattedValue();
                 }
-                m_Form.st();
+                m_Form.CloseDialog();
                 ImportAsync(path, hasHeader, sheetName);
             }, Strings.crv(), Strings.crv());
             m_Form.ShowDialog();
@@ -100,14 +100,14 @@ namespace App.Backup
         private void ShowCsvOptions(string path)
         {
             ModalDialog form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.SMALL);
-            ComboBoxField headerSelector = form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
-            form.rw(dialogTitle);
-            form.rx(Strings.dec());
-            form.sa(false);
-            form.rw(Strings.dde(), null, (sender, e) =>
+            ComboBoxField headerSelector = form.AddComboField(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            form.SetTitle(dialogTitle);
+            form.SetCloseText(Strings.dec());
+            form.SetShowCloseButton(false);
+            form.AddButton(Strings.dde(), null, (sender, e) =>
             {
                 bool hasHeader = headerSelector.GetComboBox().SelectedIndex == 1;
-                form.st();
+                form.CloseDialog();
                 ImportAsync(path, hasHeader);
             }, Strings.crv(), Strings.crv());
             form.ShowDialog();

@@ -48,26 +48,26 @@ namespace App.Backup
                 return;
             }
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
-            ComboBoxField fileSampleAdapter = m_Form.rw(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
+            ComboBoxField fileSampleAdapter = m_Form.AddComboField(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
             // The existing column names are passed to the name validator, presumably so the new
             // label is checked against them.
-            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), availableSamples.ToArray(), 0));
+            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), availableSamples.ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
-            ComboBoxField transformationAdapter = m_Form.rw(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
-            m_Form.rw(Strings.dfv());
-            m_Form.sa(false);
-            m_Form.rx(Strings.dec());
-            m_Form.rw(Strings.ddn(), null, (sender, e) =>
+            ComboBoxField transformationAdapter = m_Form.AddComboField(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
+            m_Form.SetTitle(Strings.dfv());
+            m_Form.SetShowCloseButton(false);
+            m_Form.SetCloseText(Strings.dec());
+            m_Form.AddButton(Strings.ddn(), null, (sender, e) =>
             {
-                // tg reports whether every field passed validation. When it fails, the dialog
-                // stays open and nothing is changed.
-                bool flag = !m_Form.tg();
+                // ValidateFields reports whether every field passed validation. When it fails, the
+                // dialog stays open and nothing is changed.
+                bool flag = !m_Form.ValidateFields();
                 if (!flag)
                 {
                     string text = fileSampleAdapter.GetFormattedValue();
                     string text2 = labelAdapter.GetFormattedValue();
                     string text3 = transformationAdapter.GetFormattedValue();
-                    m_Form.st();
+                    m_Form.CloseDialog();
                     // FindColumn receives a name from ColumnNames, so the lookup targets a column
                     // that existed when the dialog opened.
                     _dataFile.FindColumn(text).Transform(text3, text2);
@@ -86,20 +86,20 @@ namespace App.Backup
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             // Names are taken from the column's owning table, so the label is checked against its
             // sibling columns.
-            TextBoxEditor labelAdapter = m_Form.rw(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
+            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FieldFactory2.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
-            ComboBoxField transformationAdapter = m_Form.rw(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
-            m_Form.rw(Strings.dfv());
-            m_Form.sa(false);
-            m_Form.rx(Strings.dec());
-            m_Form.rw(Strings.ddn(), null, (sender, e) =>
+            ComboBoxField transformationAdapter = m_Form.AddComboField(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
+            m_Form.SetTitle(Strings.dfv());
+            m_Form.SetShowCloseButton(false);
+            m_Form.SetCloseText(Strings.dec());
+            m_Form.AddButton(Strings.ddn(), null, (sender, e) =>
             {
-                bool flag = !m_Form.tg();
+                bool flag = !m_Form.ValidateFields();
                 if (!flag)
                 {
                     string text = labelAdapter.GetFormattedValue();
                     string text2 = transformationAdapter.GetFormattedValue();
-                    m_Form.st();
+                    m_Form.CloseDialog();
                     _sample.Transform(text2, text);
                     _loadedCb?.Invoke();
                 }

@@ -31,7 +31,7 @@ namespace App.Backup
         private List<Control> footerButtons = new List<Control>();
 
         /// <summary>
-        /// Every field is checked by ValidateFields; only fields given a key are returned by tf.
+        /// Every field is checked by ValidateFields; only fields given a key are returned by GetValues.
         /// </summary>
         private List<InputBase> fields = new List<InputBase>();
         private Dictionary<string, InputBase> keyedFields = new Dictionary<string, InputBase>();
@@ -431,7 +431,7 @@ namespace App.Backup
         /// <summary>
         /// The formatted values of the keyed fields, by key.
         /// </summary>
-        public Dictionary<string, string> tf()
+        public Dictionary<string, string> GetValues()
         {
             Dictionary<string, string> values = new Dictionary<string, string>();
             foreach (KeyValuePair<string, InputBase> pair in this.keyedFields)
@@ -450,25 +450,5 @@ namespace App.Backup
                 LayoutFrame();
             }
         }
-
-        #region Short names
-        public void rw(string title) => SetTitle(title);
-
-        public ActionButton rw(string text, Image image, EventHandler handler, string toolTip, string key) => AddButton(text, image, handler, toolTip, key);
-
-        public ComboBoxField rw(string label, List<string> items, float widthRatio, string selected, bool inline = false, string key = "") => AddComboField(label, items, widthRatio, selected, inline, key);
-
-        public TextBoxEditor rw(string label, float widthRatio, string value, bool inline, string key, FormField validator = null) => AddTextField(label, widthRatio, value, inline, key, validator);
-
-        public void rw(Control control, float widthRatio, float heightRatio, bool inline, string key) => AddControlRow(control, widthRatio, heightRatio, inline, key);
-
-        public void rx(string text) => SetCloseText(text);
-
-        public void sa(bool show) => SetShowCloseButton(show);
-
-        public void st() => CloseDialog();
-
-        public bool tg() => ValidateFields();
-        #endregion
     }
 }

@@ -57,7 +57,7 @@ namespace App.Backup
                 {
                     return;
                 }
-                string key = dialog.tf()[FieldNames.ProductKeyField];
+                string key = dialog.GetValues()[FieldNames.ProductKeyField];
                 if (!LicenseManager.IsCurrentMachine(key) || !LicenseManager.SaveLicenseKey(key))
                 {
                     ControlFactory.ShowMessage(UiStrings.InvalidLicenseKeyMessage, UiStrings.OopsTitle, Strings.Empty(), null, dialog);
@@ -92,7 +92,7 @@ namespace App.Backup
                 {
                     return;
                 }
-                Apply(dialog.tf());
+                Apply(dialog.GetValues());
                 dialog.CloseDialog();
             });
         }

@@ -22,24 +22,24 @@ namespace App.Backup
                 return;
             }
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
-            ComboBoxField distributionAdapter = m_Form.rw(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
+            ComboBoxField distributionAdapter = m_Form.AddComboField(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
             // The sample size field accepts integers from 1 to 1,000,000, which bounds the loop
             // that fills the column.
-            TextBoxEditor sizeAdapter = m_Form.rw(Strings.dgd(), 1f, Strings.dge(), false, Strings.crv(), FieldFactory2.CreateIntegerField(Strings.dgf(), 1, 1000000));
+            TextBoxEditor sizeAdapter = m_Form.AddTextField(Strings.dgd(), 1f, Strings.dge(), false, Strings.crv(), FieldFactory2.CreateIntegerField(Strings.dgf(), 1, 1000000));
             // Preselects the first column, so the active table needs at least one column.
-            ComboBoxField sampleAdapter = m_Form.rw(Strings.dgg(), availableSamples, 1f, availableSamples[0]);
-            m_Form.sa(false);
-            m_Form.rw(Strings.dgh());
-            m_Form.rx(Strings.dec());
-            m_Form.rw(Strings.dde(), null, (sender, e) =>
+            ComboBoxField sampleAdapter = m_Form.AddComboField(Strings.dgg(), availableSamples, 1f, availableSamples[0]);
+            m_Form.SetShowCloseButton(false);
+            m_Form.SetTitle(Strings.dgh());
+            m_Form.SetCloseText(Strings.dec());
+            m_Form.AddButton(Strings.dde(), null, (sender, e) =>
             {
-                bool flag = !m_Form.tg();
+                bool flag = !m_Form.ValidateFields();
                 if (!flag)
                 {
                     string text = distributionAdapter.GetFormattedValue();
                     string text2 = sampleAdapter.GetFormattedValue();
                     int num = Convert.ToInt32(sizeAdapter.GetFormattedValue());
-                    m_Form.st();
+                    m_Form.CloseDialog();
                     ShowSampleDialogFor(text, text2, num);
                 }
             }, Strings.crv(), Strings.crv());
@@ -64,29 +64,29 @@ namespace App.Backup
                 ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
                 foreach (DistParameter current in distribution.Parameters.Values)
                 {
-                    // Each field is keyed by the parameter key, so tf returns a dictionary whose
-                    // keys index Parameters directly.
-                    m_Form.rw(current.Name + Strings.dfz() + current.Symbol + Strings.dga(), 1f, current.Value.ToString() ?? Strings.crv(), false, current.Key, current.GetInputValidation());
+                    // Each field is keyed by the parameter key, so GetValues returns a dictionary
+                    // whose keys index Parameters directly.
+                    m_Form.AddTextField(current.Name + Strings.dfz() + current.Symbol + Strings.dga(), 1f, current.Value.ToString() ?? Strings.crv(), false, current.Key, current.GetInputValidation());
                 }
 
-                m_Form.rw(Strings.dgj() + distributionName);
-                m_Form.rx(Strings.dec());
-                m_Form.sa(false);
-                m_Form.rw(Strings.dgk(), null, (sender, e) =>
+                m_Form.SetTitle(Strings.dgj() + distributionName);
+                m_Form.SetCloseText(Strings.dec());
+                m_Form.SetShowCloseButton(false);
+                m_Form.AddButton(Strings.dgk(), null, (sender, e) =>
                 {
-                    bool flag2 = !m_Form.tg();
+                    bool flag2 = !m_Form.ValidateFields();
                     if (!flag2)
                     {
-                        Dictionary<string, string> dictionary = m_Form.tf();
+                        Dictionary<string, string> dictionary = m_Form.GetValues();
                         foreach (string key in dictionary.Keys)
                         {
-                            // Fields have already passed tg, so each value is expected to convert
-                            // to double.
+                            // Fields have already passed ValidateFields, so each value is expected
+                            // to convert to double.
                             double value = Convert.ToDouble(dictionary[key]);
                             distribution.Parameters[key].Value = value;
                         }
 
-                        m_Form.st();
+                        m_Form.CloseDialog();
                         Column column = Workspace.GetInstance().ActiveTable().FindColumn(columnName);
                         // The column's existing values are replaced, not appended to. After this
                         // the column holds exactly sampleCount drawn values.

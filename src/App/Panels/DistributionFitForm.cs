@@ -317,8 +317,8 @@ namespace App.Panels
                     {
                         if (dialog != null)
                         {
-                            dialog.sa(false);
-                            dialog.st();
+                            dialog.SetShowCloseButton(false);
+                            dialog.CloseDialog();
                         }
 
                         ModalOptions options = new ModalOptions();
