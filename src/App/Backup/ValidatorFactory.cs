@@ -3,7 +3,7 @@ using Support;
 
 namespace App.Backup
 {
-    internal class FieldFactory2
+    internal class ValidatorFactory
     {
         public const int DefaultNameLength = 30;
 
