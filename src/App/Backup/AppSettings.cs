@@ -55,7 +55,7 @@ namespace App.Backup
             AppConstants.Initialize(); // Setup the file paths and substitution values
             InitializePaths(); // Setup the data paths and read the app settings
             LogoResources.LoadResources(); // Load images from resource
-            ThemeColors2.LoadColors(); // Setup palette
+            AppColors.LoadColors(); // Setup palette
         }
 
         /**

@@ -37,8 +37,8 @@ namespace App.Backup
         {
             TextDivider divider = new TextDivider();
             divider.Font = AppFonts.BodyBoldFont;
-            divider.ForeColor = ThemeColors2.DarkGrayShade;
-            divider.LineColor = ThemeColors2.AccentColor;
+            divider.ForeColor = AppColors.DarkGrayShade;
+            divider.LineColor = AppColors.AccentColor;
             divider.Text = text;
             divider.Width = width;
             divider.Height = ItemHeight;
@@ -53,7 +53,7 @@ namespace App.Backup
         /// </summary>
         public static ActionButton CreateActionButton(string text, int minWidth = 0, int height = 40, int left = 0, int top = 0, Color? color = null, Image image = null)
         {
-            Color backColor = (color != null) ? (Color)color : ThemeColors2.ChartFillColor;
+            Color backColor = (color != null) ? (Color)color : AppColors.ChartFillColor;
             int buttonHeight = height;
             int width = Math.Max(minWidth, TextRenderer.MeasureText(text, AppFonts.BodyFont).Width + ButtonPaddingX);
             ActionButton button = new ActionButton();
@@ -92,7 +92,7 @@ namespace App.Backup
         {
             font = GetFontOrDefault(font);
             Label label = new Label { Text = text, Top = top, Left = left, AutoSize = false, 
-                                            Font = font, ForeColor = ThemeColors2.DefaultForeColor, 
+                                            Font = font, ForeColor = AppColors.DefaultForeColor, 
                                             TextAlign = ContentAlignment.MiddleLeft };
             if ((width == 0) || (height == 0))
             {
@@ -144,8 +144,8 @@ namespace App.Backup
         public static ImageLabel CreateMenuItem(string text, Image image, ItemAlignment alignment, string toolTip = "", int height = 26)
         {
             ImageLabel item = new ImageLabel(text, image, height);
-            item.SetNormalBackColor(ThemeColors2.TertiaryColor);
-            item.SetActiveBackColor(ThemeColors2.AccentColor);
+            item.SetNormalBackColor(AppColors.TertiaryColor);
+            item.SetActiveBackColor(AppColors.AccentColor);
             item.SetNormalForeColor(Color.WhiteSmoke);
             item.SetActiveForeColor(Color.White);
             item.SetFont(AppFonts.BodyBoldFont);
@@ -162,8 +162,8 @@ namespace App.Backup
         public static ImageLabelPlain CreateMenuButton(string text, Image image, ItemAlignment alignment, string toolTip = "", int height = 26)
         {
             ImageLabelPlain item = new ImageLabelPlain(text, image, height);
-            item.SetNormalBackColor(ThemeColors2.AccentColor);
-            item.SetActiveBackColor(ThemeColors2.TertiaryColor);
+            item.SetNormalBackColor(AppColors.AccentColor);
+            item.SetActiveBackColor(AppColors.TertiaryColor);
             item.SetNormalForeColor(Color.WhiteSmoke);
             item.SetActiveForeColor(Color.White);
             item.SetFont(AppFonts.BodyBoldFont);
@@ -182,8 +182,8 @@ namespace App.Backup
             };
             modal.SetWidthSize(width);
             modal.SetHeightSize(height);
-            modal.SetHeaderColor(ThemeColors2.DarkTertiaryColor);
-            modal.SetBodyColor(ThemeColors2.SecondaryColor);
+            modal.SetHeaderColor(AppColors.DarkTertiaryColor);
+            modal.SetBodyColor(AppColors.SecondaryColor);
             modal.Icon = LogoResources.GetLogoIcon(); return modal;
         }
 
@@ -220,7 +220,7 @@ namespace App.Backup
         public static CheckBox CreateCheckBox(string text, int width = 30, int left = 0, int top = 0, bool isChecked = false) =>
             new CheckBox
             {
-                Text = text, Width = width, Left = left, Top = top, Font = AppFonts.BodyFont, ForeColor = ThemeColors2.DefaultForeColor, Checked = isChecked
+                Text = text, Width = width, Left = left, Top = top, Font = AppFonts.BodyFont, ForeColor = AppColors.DefaultForeColor, Checked = isChecked
             };
 
         public static WebBrowser CreateWebBrowser(int left = 0, int top = 0, int width = 100, int height = 50) =>
@@ -238,7 +238,7 @@ namespace App.Backup
         public static CaptionLabel CreateCaption(string text, Color? backColor = null, Font font = null)
         {
             font = ((((font == null) ? AppFonts.BodyFont : font)));
-            Color fillColor = ((backColor == null) ? ThemeColors2.HeaderLightColor : ((Color)backColor));
+            Color fillColor = ((backColor == null) ? AppColors.HeaderLightColor : ((Color)backColor));
             Color foreColor = ImageExtensions.PickContrastColor(fillColor, null, null);
             SizeF size = ImageExtensions.MeasureStringSize(text, font, 0, 0);
             CaptionLabel caption = new CaptionLabel

@@ -39,7 +39,7 @@ namespace App.Backup
         private void InitializeComponents()
         {
             rootPanel = new Panel();
-            Color headerColor = ThemeColors2.HeaderBackColor;
+            Color headerColor = AppColors.HeaderBackColor;
             tabBar = new Panel()
             {
                 Height = TabBarHeight,
@@ -57,7 +57,7 @@ namespace App.Backup
             tabBar.Controls.Add(scrollLeftButton);
             tabBar.Controls.Add(scrollRightButton);
             tabStrip = new SheetTabStrip();
-            tabStrip.SetActiveColor(ThemeColors2.SmokeColor);
+            tabStrip.SetActiveColor(AppColors.SmokeColor);
             tabStrip.SetBarColor(headerColor);
             tabStrip.SetCornerRadius(10);
             tabStrip.Height = TabBarHeight;

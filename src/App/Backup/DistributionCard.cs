@@ -79,7 +79,7 @@ namespace App.Backup
             lblHeader.Left = padding;
             lblHeader.Top = padding;
             panel.Controls.Add(lblHeader);
-            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, 28, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, ThemeColors2.PanelColor));
+            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, 28, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, AppColors.PanelColor));
             // The same button is added to Controls twice. Adding a control that is already present
             // leaves it in place, so one button appears.
             panel.Controls.Add(btnHistogram);
@@ -90,7 +90,7 @@ namespace App.Backup
             {
                 // Right-aligned: its left edge is width minus padding minus its own 28 px. For
                 // width 200 that is 200 - 8 - 28 = 164.
-                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), 28, 28, width - padding - 28, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, ThemeColors2.PanelColor));
+                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), 28, 28, width - padding - 28, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, AppColors.PanelColor));
                 panel.Controls.Add(btnClose);
                 btnClose.Click += new EventHandler(OnDeleteClicked);
                 toolTip.SetToolTip(btnClose, Strings.dfy());

@@ -16,7 +16,7 @@ namespace App.Backup
         public static void ResetDefaults()
         {
             valueFont = AppFonts.BodyFont;
-            focusColor = ThemeColors2.TertiaryTintColor;
+            focusColor = AppColors.TertiaryTintColor;
             idleColor = Color.Black;
         }
 

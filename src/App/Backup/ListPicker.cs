@@ -107,12 +107,12 @@ namespace App.Backup
             ModalDialog dialog = ControlFactory.CreateModal(width, height);
             dialog.SetTitle(title);
             dialog.SetShowCloseButton(false);
-            groupBox = new ListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = ThemeColors2.DefaultForeColor, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
+            groupBox = new ListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = AppColors.DefaultForeColor, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
             foreach (string group in groups.Keys)
             {
                 groupBox.Items.Add(isFlatList && !string.IsNullOrEmpty(columnLabel) ? columnLabel : group);
             }
-            itemBox = new CheckedListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = ThemeColors2.DefaultForeColor, CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
+            itemBox = new CheckedListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = AppColors.DefaultForeColor, CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
             dialog.AddControlRow(groupBox, splitRatio, 1f, false, Strings.Empty());
             dialog.AddControlRow(itemBox, 1f - splitRatio, 1f, true, Strings.Empty());
             groupBox.SelectedIndexChanged += delegate { FillItems(); };

@@ -69,7 +69,7 @@ namespace App.Backup
             this.frame.Controls.Add(this.bodyPanel);
             this.frame.Controls.Add(this.footerPanel);
             this.Controls.Add(this.frame);
-            this.cancelButton = ControlFactory.CreateActionButton(Strings.CancelText(), 100, LayoutSizes.ButtonHeight, 0, 0, ThemeColors2.LightGrayColor);
+            this.cancelButton = ControlFactory.CreateActionButton(Strings.CancelText(), 100, LayoutSizes.ButtonHeight, 0, 0, AppColors.LightGrayColor);
             this.cancelButton.Click += delegate (object sender, EventArgs e)
             {
                 CloseDialog();
@@ -410,7 +410,7 @@ namespace App.Backup
 
         public ActionButton AddFooterButton(string text, Image image = null, EventHandler handler = null, string toolTip = "", string key = "")
         {
-            return CreateButton(this.footerButtons, text, image, handler, toolTip, ThemeColors2.LightGrayColor, key);
+            return CreateButton(this.footerButtons, text, image, handler, toolTip, AppColors.LightGrayColor, key);
         }
         #endregion
 

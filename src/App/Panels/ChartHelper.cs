@@ -24,14 +24,14 @@ namespace App.Panels
         /// </summary>
         public static void ApplyStyle(GraphControl graph)
         {
-            graph.BackColor = ThemeColors2.PlainBackColor;
-            graph.ForeColor = ThemeColors2.TextForeColor;
-            graph.Viewport().LineColor(ThemeColors2.ChartLineColor);
+            graph.BackColor = AppColors.PlainBackColor;
+            graph.ForeColor = AppColors.TextForeColor;
+            graph.Viewport().LineColor(AppColors.ChartLineColor);
             graph.Viewport().LineWidth(1);
             foreach (ChartElement axis in new ChartElement[] { graph.XAxis(), graph.YAxis() })
             {
-                axis.PrimaryColor = ThemeColors2.ChartLineColor;
-                axis.SecondaryColor = ThemeColors2.GridLineColor;
+                axis.PrimaryColor = AppColors.ChartLineColor;
+                axis.SecondaryColor = AppColors.GridLineColor;
                 axis.PrimaryPenWidth = 1f;
                 axis.SecondaryPenWidth = 1f;
             }

@@ -29,7 +29,7 @@ namespace App.Panels
             this.selectedNames = new List<string>();
             this.InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
-            this.toolbar = new ItemList(ThemeColors2.HeaderBackColor, 36, 8);
+            this.toolbar = new ItemList(AppColors.HeaderBackColor, 36, 8);
             this.cjg = ControlFactory.CreateMenuItem(Strings.dlt(), Resources.export, ItemAlignment.Left, Strings.crv(), 26);
             this.ctl_ListStyleify(this.cjg);
             this.cjh = ControlFactory.CreateMenuItem(Strings.dlu(), Resources.print, ItemAlignment.Left, Strings.crv(), 26);
@@ -64,11 +64,11 @@ namespace App.Panels
         #region Methods
         private void ctl_ListStyleify(ThemedControl item)
         {
-            item.SetActiveBackColor(ThemeColors2.AccentColor);
-            item.SetNormalBackColor(ThemeColors2.TertiaryColor);
+            item.SetActiveBackColor(AppColors.AccentColor);
+            item.SetNormalBackColor(AppColors.TertiaryColor);
             item.SetInactiveAlpha(100);
-            item.SetNormalForeColor(ThemeColors2.TertiaryTintColor);
-            item.SetActiveForeColor(ThemeColors2.TertiaryTintColor);
+            item.SetNormalForeColor(AppColors.TertiaryTintColor);
+            item.SetActiveForeColor(AppColors.TertiaryTintColor);
         }
         /// <summary>
         /// This must be called before the form loads, because the table is built from these names

@@ -52,8 +52,8 @@ namespace App.Panels
 
             TabBar.TabStyle tabStyle = TabBar.TabStyle.BACKGROUND;
             int tabHeight = OuterMargin * 2 + 10;
-            this.tabBar = new TabBar(200, tabHeight, Color.White, ThemeColors2.DarkGrayShade, AppFonts.BodyBoldFont, 1, tabStyle, Color.WhiteSmoke, ThemeColors2.DarkGrayShade, false);
-            this.tabBar.DefaultColor = ThemeColors2.MutedGridColor;
+            this.tabBar = new TabBar(200, tabHeight, Color.White, AppColors.DarkGrayShade, AppFonts.BodyBoldFont, 1, tabStyle, Color.WhiteSmoke, AppColors.DarkGrayShade, false);
+            this.tabBar.DefaultColor = AppColors.MutedGridColor;
 
             this.toolTip = new ToolTip();
             this.tabBar.AddTab(Strings.dks(), ctl_PlotDensity, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dkt());
@@ -63,7 +63,7 @@ namespace App.Panels
             this.tabBar.AddTab(Strings.dla(), ctl_PlotCumulativeHazard, tabHeight, null).ApplyTooltip(this.toolTip, Strings.dlb());
 
             this.Controls.Add(this.tabBar.Strip);
-            this.BackColor = ThemeColors2.SuccessColor;
+            this.BackColor = AppColors.SuccessColor;
             this.sidePanel = new Panel
             {
                 Width = SidePanelWidth,
@@ -102,7 +102,7 @@ namespace App.Panels
                 AutoScroll = true
             };
             this.sidePanel.Controls.Add(this.parameterPanel);
-            this.startStopButton = ControlFactory.CreateActionButton(Strings.dlc(), 120, 32, 0, 0, ThemeColors2.ChartFillColor, Resources.start);
+            this.startStopButton = ControlFactory.CreateActionButton(Strings.dlc(), 120, 32, 0, 0, AppColors.ChartFillColor, Resources.start);
             this.startStopButton.Click += this.ctl_StartStop;
             this.parameterPanel.Controls.Add(this.startStopButton);
 

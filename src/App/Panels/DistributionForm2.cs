@@ -57,8 +57,8 @@ namespace App.Panels
 
             int iTabButtWidth = 50;
 
-            tcpGraphs = new TabBar(200, iTabButtWidth, Color.White, ThemeColors2.DarkGrayShade, AppFonts.BodyBoldFont, 1, TabBar.TabStyle.BACKGROUND, Color.WhiteSmoke, ThemeColors2.DarkGrayShade, false);
-            tcpGraphs.DefaultColor = ThemeColors2.MutedGridColor;
+            tcpGraphs = new TabBar(200, iTabButtWidth, Color.White, AppColors.DarkGrayShade, AppFonts.BodyBoldFont, 1, TabBar.TabStyle.BACKGROUND, Color.WhiteSmoke, AppColors.DarkGrayShade, false);
+            tcpGraphs.DefaultColor = AppColors.MutedGridColor;
 
             tooltip = new ToolTip();
             tcpGraphs.AddTab(Strings.GetResourceString("PlotType1YLabel"), new EventHandler(TabObj_Plot), iTabButtWidth, null)
@@ -80,7 +80,7 @@ namespace App.Panels
                 .ApplyTooltip(tooltip, Strings.GetResourceString("ShowPPPlot"));
             Controls.Add(tcpGraphs.Strip);
 
-            BackColor = ThemeColors2.SuccessColor;
+            BackColor = AppColors.SuccessColor;
 			
 			// Create left panel
 			pControls = new Panel() { Width = PLOT_SIZE, Top = tcpGraphs.Strip.Bottom, Left = 0, BackColor = Color.WhiteSmoke };
@@ -95,10 +95,10 @@ namespace App.Panels
 
 			// L1 Controls
 			int iBtnWidth = 120;
-            btnSort = ControlFactory.CreateActionButton(Strings.GetResourceString("SortBtnText"), iBtnWidth, 32, 20, 20, ThemeColors2.ChartBackColor, QuanoVan.Properties.Resources.ascending_sorting);
+            btnSort = ControlFactory.CreateActionButton(Strings.GetResourceString("SortBtnText"), iBtnWidth, 32, 20, 20, AppColors.ChartBackColor, QuanoVan.Properties.Resources.ascending_sorting);
         	pControls.Controls.Add(btnSort);
 
-            btnActions = ControlFactory.CreateActionButton(Strings.GetResourceString("Actions"), iBtnWidth, 32, PLOT_SIZE - iBtnWidth - LEFT, 20, ThemeColors2.ChartFillColor, QuanoVan.Properties.Resources.export);
+            btnActions = ControlFactory.CreateActionButton(Strings.GetResourceString("Actions"), iBtnWidth, 32, PLOT_SIZE - iBtnWidth - LEFT, 20, AppColors.ChartFillColor, QuanoVan.Properties.Resources.export);
             pControls.Controls.Add(btnActions);
 
 			ascListBox = FieldFactory.CreateComboBox(Strings.GetResourceString("Distribution"), 340, 80, 4);
@@ -110,7 +110,7 @@ namespace App.Panels
             selectedDistribution = dskb.GetDistribution(distrNames[0]);
 
             pControls.Controls.Add(ascListBox);
-            btnExportMain = ControlFactory.CreateActionButton(Strings.GetResourceString("Report"), 90, 32, 20, 0, ThemeColors2.ChartLineColor, QuanoVan.Properties.Resources.edit);
+            btnExportMain = ControlFactory.CreateActionButton(Strings.GetResourceString("Report"), 90, 32, 20, 0, AppColors.ChartLineColor, QuanoVan.Properties.Resources.edit);
 			btnExportMain.Top = ascListBox.Bottom;
 			pControls.Controls.Add(btnExportMain);
 			

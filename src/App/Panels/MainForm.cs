@@ -34,7 +34,7 @@ namespace App.Panels
             Icon = LogoResources.GetLogoIcon();
 
             // Set up
-            BackColor = ThemeColors2.SmokeColor;
+            BackColor = AppColors.SmokeColor;
 
             // Set view content
             StatusIndicator mgList = StatusIndicator.Instance();
@@ -116,7 +116,7 @@ namespace App.Panels
 
             // Set icon
             if (icon != null)
-                rs.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, ThemeColors2.AccentColor) : icon, new Size(20, 20), true);
+                rs.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, AppColors.AccentColor) : icon, new Size(20, 20), true);
             rs.ImageScaling = ToolStripItemImageScaling.None;
 
             // Set action

@@ -48,9 +48,9 @@ namespace App.Panels
             InitializeComponent();
             {
                 var tab = 44;
-                tabBar = new TabBar(120, tab, Color.White, ThemeColors2.DarkGrayShade, AppFonts.BodyBoldFont, 1,
-                    TabBar.TabStyle.BACKGROUND, Color.WhiteSmoke, ThemeColors2.DarkGrayShade, false);
-                tabBar.DefaultColor = ThemeColors2.MutedGridColor;
+                tabBar = new TabBar(120, tab, Color.White, AppColors.DarkGrayShade, AppFonts.BodyBoldFont, 1,
+                    TabBar.TabStyle.BACKGROUND, Color.WhiteSmoke, AppColors.DarkGrayShade, false);
+                tabBar.DefaultColor = AppColors.MutedGridColor;
                 toolTip = new ToolTip();
                 tabBar.AddTab(Strings.dks(), PdfTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkt());
                 tabBar.AddTab(Strings.dku(), CdfTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dkv());
@@ -59,7 +59,7 @@ namespace App.Panels
                 tabBar.AddTab(Strings.dla(), CumulativeHazardTab_Click, tab, null).ApplyTooltip(toolTip, Strings.dlb());
                 Controls.Add(tabBar.Strip);
             }
-            BackColor = ThemeColors2.SuccessColor;
+            BackColor = AppColors.SuccessColor;
 
             sidebarPanel = new Panel()
             {
@@ -84,7 +84,7 @@ namespace App.Panels
                 {
                     if (!LicenseManager.HasValidLicense())
                     {
-                        var lbl = ControlFactory.CreateCaption(Strings.dmp(), ThemeColors2.SelectionColor, null);
+                        var lbl = ControlFactory.CreateCaption(Strings.dmp(), AppColors.SelectionColor, null);
                         // The notice spans the sidebar minus one Spacing on each side.
                         lbl.Width = SidebarWidth - Spacing * 2;
                         lbl.Height = 60;
@@ -129,7 +129,7 @@ namespace App.Panels
                 AutoSizeMode = AutoSizeMode.GrowAndShrink,
             };
             cardScrollPanel.Controls.Add(cardFlow);
-            addButton = ControlFactory.CreateActionButton(Strings.dee(), 120, 32, 0, 0, ThemeColors2.ChartFillColor, QuanoVan.Properties.Resources.plus);
+            addButton = ControlFactory.CreateActionButton(Strings.dee(), 120, 32, 0, 0, AppColors.ChartFillColor, QuanoVan.Properties.Resources.plus);
             addButton.Margin = cardMargin;
             addButton.Click += AddButton_Click;
             cardFlow.Controls.Add(addButton);

@@ -43,8 +43,8 @@ namespace App.Panels
         private Dictionary<string, ThemedControl> entries;
         public  StatusIndicator()
         {
-            idleColor = ThemeColors2.TertiaryColor;
-            busyColor = ThemeColors2.HighlightColor;
+            idleColor = AppColors.TertiaryColor;
+            busyColor = AppColors.HighlightColor;
 
             idleImage = ImageExtensions.Resize(ImageExtensions.TintImage(Resources.no_signal, Color.White),
                         new Size(IconSize, IconSize), true);

@@ -47,7 +47,7 @@ namespace App.Panels
         /// </summary>
         public Toolbar()
         {
-            Color backColor = ThemeColors2.TertiaryColor;
+            Color backColor = AppColors.TertiaryColor;
             itemList = new ItemList(backColor, 36, 8);
             saveButton = ControlFactory.CreateMenuItem(Strings.Save(), Resources.save, ItemAlignment.Left, Strings.Empty(), 26);
             itemList.AddItem(saveButton);
@@ -59,7 +59,7 @@ namespace App.Panels
             itemList.AddItem(spacerButton);
 
             keyButton = ControlFactory.CreateMenuItem(Strings.LicenseKey(), Resources.key, ItemAlignment.Right, Strings.Empty(), 26);
-            keyButton.SetNormalBackColor(ThemeColors2.HighlightColor);
+            keyButton.SetNormalBackColor(AppColors.HighlightColor);
             keyButton.SetInactiveAlpha(100);
             // The key button is hidden once a valid license exists; this is checked only when the
             // toolbar is built.

@@ -6,7 +6,7 @@ namespace App.Backup
     /// <summary>
     /// Theme colours; fields without initialisers stay Color.Empty until LoadColors runs.
     /// </summary>
-    class ThemeColors2
+    class AppColors
     {
         // Color theme for the application
         public static Color PrimaryColor;
