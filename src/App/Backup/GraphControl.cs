@@ -731,8 +731,8 @@ namespace App.Backup
 
         public PointF ScreenToData(PointF location)
         {
-            float x = this.XAxis().ValueToPixel(location.X);
-            float y = this.YAxis().ValueToPixel(location.Y);
+            float x = this.XAxis().PixelToValue(location.X);
+            float y = this.YAxis().PixelToValue(location.Y);
             return new PointF(x, y);
         }
 

@@ -25,11 +25,11 @@ namespace App.Backup {
 
         protected RenderContext plot;
 
-        protected abstract void DrawBody(Graphics vtGraphics);
+        protected abstract void DrawBody(Graphics graphics);
 
-        protected abstract void DrawLabels(Graphics vtGraphics);
+        protected abstract void DrawLabels(Graphics graphics);
 
-        public abstract float ValueToPixel(float value);
+        public abstract float PixelToValue(float pixel);
 
         public abstract void BindData(NumericRange range);
 
@@ -135,8 +135,8 @@ namespace App.Backup {
         /// <summary>
         /// The render context is fixed at construction; Plot has no setter.
         /// </summary>
-        public ChartElement(RenderContext vmptr) {
-            this.plot = vmptr;
+        public ChartElement(RenderContext context) {
+            this.plot = context;
         }
 
         public void Render(Graphics g) {

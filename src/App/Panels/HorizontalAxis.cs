@@ -262,7 +262,7 @@ namespace App.Panels
         /// Converts a pixel X into a value: the distance from the anchor divided by pixels per
         /// unit.
         /// </summary>
-        public override float ValueToPixel(Single x)
+        public override float PixelToValue(Single x)
         {
             return ((x - plot.Anchor().X) / GetPixelsPerUnit());
         }

@@ -260,7 +260,7 @@ namespace App.Panels
             sb.Dispose();
         }
 
-        public override float ValueToPixel(Single y)
+        public override float PixelToValue(Single y)
         {
             // Screen Y is inverted: values above the anchor have a smaller pixel Y.
             return ((plot.Anchor().Y - y) / GetPixelsPerUnit());
