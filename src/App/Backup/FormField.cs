@@ -125,9 +125,8 @@ namespace App.Backup {
 				// Every rule is set up from this field's state before each check, so one rule
 				// instance can be shared by several fields.
 				info.SetDisplayName( Label );
-				// The trim flag is passed to SetActive and the case flag to SetRequired.
-				info.SetActive( TrimInput );
-				info.SetRequired( CaseSensitive );
+				info.SetTrimInput( TrimInput );
+				info.SetCaseSensitive( CaseSensitive );
 				if( !info.IsValid( input ) ) {
 					ErrorMessage = info.GetMessage();
 					return false;

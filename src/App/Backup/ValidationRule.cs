@@ -6,12 +6,12 @@ namespace App.Backup {
 		/// <summary>
 		/// Set from the field's case-sensitivity flag before each check.
 		/// </summary>
-		protected bool Required = false;
+		protected bool CaseSensitive = false;
 		protected string Message = Support.Strings.crv();
 		/// <summary>
 		/// Set from the field's trim flag before each check.
 		/// </summary>
-		protected bool Active = true;
+		protected bool TrimInput = true;
 		protected string DisplayName;
 
 		/// <summary>
@@ -43,35 +43,35 @@ namespace App.Backup {
 		}
 
 		/// <summary>
-		/// Check if Operation is required to succeed
+		/// Check if matching is case-sensitive
 		/// </summary>
-		/// <returns>Is Required</returns>
-		public bool GetRequired() {
-			return Required;
+		/// <returns>Is Case-Sensitive</returns>
+		public bool GetCaseSensitive() {
+			return CaseSensitive;
 		}
 
 		/// <summary>
-		/// Set Strictness of Operation
+		/// Set case-sensitive matching
 		/// </summary>
-		/// <param name="args">Is Required</param>
-		public void SetRequired( bool args ) {
-			Required = args;
+		/// <param name="args">Is Case-Sensitive</param>
+		public void SetCaseSensitive( bool args ) {
+			CaseSensitive = args;
 		}
 
 		/// <summary>
 		/// Check if String is Empty should be trimmed before testing
 		/// </summary>
 		/// <returns>Trim String</returns>
-		public bool GetActive() {
-			return Active;
+		public bool GetTrimInput() {
+			return TrimInput;
 		}
 
 		/// <summary>
 		/// Set String is Empty should be trimmed before testing
 		/// </summary>
 		/// <param name="args">Trim String</param>
-		public void SetActive( bool args ) {
-			Active = args;
+		public void SetTrimInput( bool args ) {
+			TrimInput = args;
 		}
 
 		/// <summary>

@@ -94,8 +94,8 @@ namespace App.Panels {
 
 				foreach( var info in Rules ) {
 					info.SetDisplayName( Label );
-					info.SetActive( TrimInput );
-					info.SetRequired( CaseSensitive );
+					info.SetTrimInput( TrimInput );
+					info.SetCaseSensitive( CaseSensitive );
 					// Rules see the untrimmed item, not the comparison key.
 					if(  !info.IsValid( text ) ) {
 						ErrorMessage = info.GetMessage() + Support.Strings.dfz() + text + Support.Strings.dga();

@@ -20,17 +20,18 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            // Active turns on trimming of surrounding whitespace before the check; a null value
-            // throws here or in the match.
-            if (this.Active)
+            // TrimInput turns on trimming of surrounding whitespace before the check; a null
+            // value throws here or in the match.
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
-            // Required chooses case-sensitive matching; otherwise matching ignores case. Because
-            // the regex is cached, changing Required after the first call has no effect.
+            // CaseSensitive chooses case-sensitive matching; otherwise matching ignores case.
+            // Because the regex is cached, changing CaseSensitive after the first call has no
+            // effect.
             if (this.regex == null)
             {
-                if (this.Required)
+                if (this.CaseSensitive)
                 {
                     this.regex = new Regex(pattern);
                 }
@@ -68,7 +69,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -114,7 +115,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -160,7 +161,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -202,7 +203,7 @@ namespace App.Panels
 
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -238,7 +239,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -267,7 +268,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -293,7 +294,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -319,7 +320,7 @@ namespace App.Panels
         }
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -352,7 +353,7 @@ namespace App.Panels
 
         public override bool IsValid(string value)
         {
-            if (this.Active)
+            if (this.TrimInput)
             {
                 value = value.Trim();
             }
@@ -363,9 +364,9 @@ namespace App.Panels
                 return true;
             }
             bool passed = false;
-            // Required selects exact-case matching; otherwise an ordinal case-insensitive
+            // CaseSensitive selects exact-case matching; otherwise an ordinal case-insensitive
             // comparison is used.
-            if (Required)
+            if (CaseSensitive)
             {
                 passed = allowedItems.Contains(value);
             }
