@@ -39,9 +39,9 @@ namespace App.Backup {
 		protected string Caption;
 		protected Image Image;
 		/// <summary>
-		/// Also used by SetImage as the width and height, in pixels, of the resized image.
+		/// Used by SetImage as the width and height, in pixels, of the resized image.
 		/// </summary>
-		private int animationSpeed = 30;
+		private int imageSize = 30;
 
 		protected bool IsActive;
 		protected bool Selected;
@@ -149,17 +149,17 @@ namespace App.Backup {
 
 		#region Properties
 		/// <summary>
-		/// Get Animation Speed
+		/// Get Image Size
 		/// </summary>
-		public int GetAnimationSpeed() {
-			return animationSpeed;
+		public int GetImageSize() {
+			return imageSize;
 		}
 
 		/// <summary>
-		/// Set Animation Speed
+		/// Set Image Size
 		/// </summary>
-		public void SetAnimationSpeed( int speed ) {
-			animationSpeed = speed;
+		public void SetImageSize( int size ) {
+			imageSize = size;
 		}
 
 		/// <summary>
@@ -412,10 +412,10 @@ namespace App.Backup {
 
 		/// <summary>
 		/// Null clears the image. Any other image is stored as a resized copy whose side is the
-		/// animation speed value, e.g. 30 by 30 at the default.
+		/// image size, e.g. 30 by 30 at the default.
 		/// </summary>
 		public void SetImage( Image image ) {
-			Image = image == null ? image : ImageExtensions.Resize( image, new Size( GetAnimationSpeed(), GetAnimationSpeed() ), false );
+			Image = image == null ? image : ImageExtensions.Resize( image, new Size( GetImageSize(), GetImageSize() ), false );
 		}
 
 		/// <summary>
@@ -445,8 +445,8 @@ namespace App.Backup {
 			return locked;
 		}
 
-		public void SetLocked( bool m ) {
-			locked = m;
+		public void SetLocked( bool value ) {
+			locked = value;
 		}
 		#endregion Properties
 

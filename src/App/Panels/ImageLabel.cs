@@ -17,7 +17,7 @@ namespace App.Panels
             : base()
         {
             this.Caption = text;
-            SetAnimationSpeed(height);
+            SetImageSize(height);
             SetImage(icon);
             this.HostControl = new System.Windows.Forms.Control
             {

@@ -17,7 +17,7 @@ namespace App.Panels
             : base()
         {
             this.Caption = text;
-            SetAnimationSpeed(height);
+            SetImageSize(height);
             SetImage(icon);
             // Starts unlocked, so the image is drawn untinted until SetLocked(true).
             SetLocked(false);

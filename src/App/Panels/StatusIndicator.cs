@@ -64,8 +64,8 @@ namespace App.Panels
         {
             control.SetFont(AppFonts.BodyFont);
             control.SetItemHeight(EntryHeight);
-            // Animation speed reuses the icon size value, 16.
-            control.SetAnimationSpeed(IconSize);
+            // The image size is the icon size value, 16.
+            control.SetImageSize(IconSize);
         }
 
         /// <summary>
