@@ -837,7 +837,7 @@ namespace App.Backup
         }
 
         [SpecialName]
-        public void ViewChanged(EventHandler handler)
+        public void AddViewChanged(EventHandler handler)
         {
             // A lock-free add: the handler is combined and swapped in, and the loop retries if
             // another thread changed the delegate between the read and the swap.
@@ -853,7 +853,7 @@ namespace App.Backup
         }
 
         [SpecialName]
-        public void ViewChanged2(EventHandler handler)
+        public void RemoveViewChanged(EventHandler handler)
         {
             // A lock-free remove with the same retry loop. Removing a handler that was never added
             // leaves the list unchanged.
