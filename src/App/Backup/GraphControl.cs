@@ -4,7 +4,6 @@ namespace App.Backup
     using System;
     using System.Drawing;
     using System.Drawing.Drawing2D;
-    using System.Runtime.CompilerServices;
     using System.Threading;
     using System.Threading.Tasks;
     using System.Windows.Forms;
@@ -16,7 +15,7 @@ namespace App.Backup
         private Graph.GraphPanMode panMode;
         private const string DownloadIconPathData = "M19 12v7H5v-7H3v7c0 1.1.9 2 2 2h14c1.1 0 2-.9 2-2v-7h-2zm-6 .67l2.59-2.58L17 11.5l-5 5-5-5 1.41-1.41L11 12.67V3h2v9.67z";
         private const string SettingsIconPathData = "M 9.6660156 2 L 9.1757812 4.5234375 C 8.3516137 4.8342536 7.5947862 5.2699307 6.9316406 5.8144531 L 4.5078125 4.9785156 L 2.171875 9.0214844 L 4.1132812 10.708984 C 4.0386488 11.16721 4 11.591845 4 12 C 4 12.408768 4.0398071 12.832626 4.1132812 13.291016 L 4.1132812 13.292969 L 2.171875 14.980469 L 4.5078125 19.021484 L 6.9296875 18.1875 C 7.5928951 18.732319 8.3514346 19.165567 9.1757812 19.476562 L 9.6660156 22 L 14.333984 22 L 14.824219 19.476562 C 15.648925 19.165543 16.404903 18.73057 17.068359 18.185547 L 19.492188 19.021484 L 21.826172 14.980469 L 19.886719 13.291016 C 19.961351 12.83279 20 12.408155 20 12 C 20 11.592457 19.96113 11.168374 19.886719 10.710938 L 19.886719 10.708984 L 21.828125 9.0195312 L 19.492188 4.9785156 L 17.070312 5.8125 C 16.407106 5.2676813 15.648565 4.8344327 14.824219 4.5234375 L 14.333984 2 L 9.6660156 2 z M 11.314453 4 L 12.685547 4 L 13.074219 6 L 14.117188 6.3945312 C 14.745852 6.63147 15.310672 6.9567546 15.800781 7.359375 L 16.664062 8.0664062 L 18.585938 7.40625 L 19.271484 8.5917969 L 17.736328 9.9277344 L 17.912109 11.027344 L 17.912109 11.029297 C 17.973258 11.404235 18 11.718768 18 12 C 18 12.281232 17.973259 12.595718 17.912109 12.970703 L 17.734375 14.070312 L 19.269531 15.40625 L 18.583984 16.59375 L 16.664062 15.931641 L 15.798828 16.640625 C 15.308719 17.043245 14.745852 17.36853 14.117188 17.605469 L 14.115234 17.605469 L 13.072266 18 L 12.683594 20 L 11.314453 20 L 10.925781 18 L 9.8828125 17.605469 C 9.2541467 17.36853 8.6893282 17.043245 8.1992188 16.640625 L 7.3359375 15.933594 L 5.4140625 16.59375 L 4.7285156 15.408203 L 6.265625 14.070312 L 6.0878906 12.974609 L 6.0878906 12.972656 C 6.0276183 12.596088 6 12.280673 6 12 C 6 11.718768 6.026742 11.404282 6.0878906 11.029297 L 6.265625 9.9296875 L 4.7285156 8.59375 L 5.4140625 7.40625 L 7.3359375 8.0683594 L 8.1992188 7.359375 C 8.6893282 6.9567546 9.2541467 6.6314701 9.8828125 6.3945312 L 10.925781 6 L 11.314453 4 z M 12 8 C 9.8034768 8 8 9.8034768 8 12 C 8 14.196523 9.8034768 16 12 16 C 14.196523 16 16 14.196523 16 12 C 16 9.8034768 14.196523 8 12 8 z M 12 10 C 13.111477 10 14 10.888523 14 12 C 14 13.111477 13.111477 14 12 14 C 10.888523 14 10 13.111477 10 12 C 10 10.888523 10.888523 10 12 10 z";
-        private const int DefaultLimit = 0x1388;
+        private const int DefaultLimit = 5000;
         private RenderContext viewport;
         private Font titleFont;
         private VerticalAxis yAxis;
@@ -48,139 +47,116 @@ namespace App.Backup
         private bool preserveAspect;
         private ToolTip toolTip;
 
-        [SpecialName]
         public System.Collections.Generic.List<TextItem> Series()
         {
             return this.series;
         }
 
-        [SpecialName]
         public HorizontalAxis XAxis()
         {
             return this.xAxis;
         }
 
-        [SpecialName]
         public VerticalAxis YAxis()
         {
             return this.yAxis;
         }
 
-        [SpecialName]
         public RenderContext Viewport()
         {
             return this.viewport;
         }
 
-        [SpecialName]
         public string Caption()
         {
             return this.caption;
         }
 
-        [SpecialName]
         public void Caption(string value)
         {
             this.caption = value;
         }
 
-        [SpecialName]
         public BlockRenderer Annotations()
         {
             return this.annotations;
         }
 
-        [SpecialName]
         public Font TitleFont()
         {
             return this.titleFont;
         }
 
-        [SpecialName]
         public void TitleFont(Font value)
         {
             this.titleFont = value;
         }
 
-        [SpecialName]
         public int PanStep()
         {
             return this.panStep;
         }
 
-        [SpecialName]
         public void PanStep(int value)
         {
             this.panStep = value;
         }
 
-        [SpecialName]
         public int PanLimit()
         {
             return this.panLimit;
         }
 
-        [SpecialName]
         public void PanLimit(int value)
         {
             this.panLimit = value;
         }
 
-        [SpecialName]
         public float ScaleFactor()
         {
             return this.scaleFactor;
         }
 
-        [SpecialName]
         public void ScaleFactor(float value)
         {
             this.scaleFactor = value;
         }
 
-        [SpecialName]
         public int ZoomLevel()
         {
             return this.zoomLevel;
         }
 
-        [SpecialName]
         public bool IsPanning()
         {
             return this.isPanning;
         }
 
-        [SpecialName]
         public bool PreserveAspect()
         {
             return this.preserveAspect;
         }
 
-        [SpecialName]
         public void PreserveAspect(bool value)
         {
             this.preserveAspect = value;
         }
 
-        [SpecialName]
         public Graph.GraphZoomMode ZoomMode()
         {
             return this.zoomMode;
         }
 
-        [SpecialName]
         public void ZoomMode(Graph.GraphZoomMode value)
         {
             this.zoomMode = value;
         }
 
-        [SpecialName]
         public Graph.GraphPanMode PanMode()
         {
             return this.panMode;
         }
 
-        [SpecialName]
         public void PanMode(Graph.GraphPanMode value)
         {
             this.panMode = value;
@@ -191,11 +167,11 @@ namespace App.Backup
             this.caption = Support.Strings.crv();
             this.annotations = new BlockRenderer();
             this.panStep = 10;
-            // panLimit is set negative here and DefaultLimit is not used in the shown code.
+            // panLimit is set negative here and DefaultLimit is not used.
             this.panLimit = -10;
             this.scaleFactor = 0.5f;
-            this.buttonWidth = 0x18;
-            this.buttonHeight = 0x18;
+            this.buttonWidth = 24;
+            this.buttonHeight = 24;
             this.buttonMargin = 8;
             this.buttonRadius = 4;
             this.clickTolerance = 2;
@@ -263,8 +239,8 @@ namespace App.Backup
             // Space for the column of buttons, one button width plus a margin on each side, is
             // kept free to the right of the plot. The width and height are clamped to 2 so a tiny
             // control never produces a negative rectangle.
-            float width = Math.Max((float) 2f, (float) (((this.ClientSize.Width - x) - this.Padding.Right) - this.buttonWidth - (2 * this.buttonMargin)));
-            float height = Math.Max((float) 2f, (float) (((this.ClientSize.Height - y) - axisHeight) - this.Padding.Bottom));
+            float width = Math.Max(2f, ((this.ClientSize.Width - x) - this.Padding.Right) - this.buttonWidth - (2 * this.buttonMargin));
+            float height = Math.Max(2f, ((this.ClientSize.Height - y) - axisHeight) - this.Padding.Bottom);
             return new RectangleF(x, y, width, height);
         }
 
@@ -305,7 +281,7 @@ namespace App.Backup
                     SolidBrush textBrush = this.viewport.CreateTextBrush();
                     SizeF captionSize = ImageExtensions.MeasureStringSize(this.caption, this.titleFont, 0, 0);
                     // The caption is centred on the full control width, not on the plot area.
-                    PointF point = new PointF((((float) this.Width) - captionSize.Width) / 2f, (float) this.Padding.Top);
+                    PointF point = new PointF((this.Width - captionSize.Width) / 2f, this.Padding.Top);
                     g.DrawString(this.caption, this.titleFont, textBrush, point);
                     textBrush.Dispose();
                 }
@@ -347,12 +323,12 @@ namespace App.Backup
         {
             int x = this.Width - this.buttonWidth - this.buttonMargin;
             int y = this.buttonMargin;
-            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath((float) x, (float) y, (float) this.buttonWidth, (float) this.buttonHeight, (float) this.buttonRadius, (float) this.buttonRadius);
+            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath(x, y, this.buttonWidth, this.buttonHeight, this.buttonRadius, this.buttonRadius);
             path.CloseFigure();
             int inset = 5;
-            path.AddLine((int) (x + (this.buttonWidth / 2)), (int) (y + inset), (int) (x + (this.buttonWidth / 2)), (int) ((y + this.buttonHeight) - inset));
+            path.AddLine(x + (this.buttonWidth / 2), y + inset, x + (this.buttonWidth / 2), (y + this.buttonHeight) - inset);
             path.CloseFigure();
-            path.AddLine((int) (x + inset), (int) (y + (this.buttonHeight / 2)), (int) ((x + this.buttonWidth) - inset), (int) (y + (this.buttonHeight / 2)));
+            path.AddLine(x + inset, y + (this.buttonHeight / 2), (x + this.buttonWidth) - inset, y + (this.buttonHeight / 2));
             path.CloseFigure();
             return path;
         }
@@ -361,10 +337,10 @@ namespace App.Backup
         {
             int x = this.Width - this.buttonWidth - this.buttonMargin;
             int y = (2 * this.buttonMargin) + this.buttonHeight;
-            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath((float) x, (float) y, (float) this.buttonWidth, (float) this.buttonHeight, (float) this.buttonRadius, (float) this.buttonRadius);
+            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath(x, y, this.buttonWidth, this.buttonHeight, this.buttonRadius, this.buttonRadius);
             path.CloseFigure();
             int inset = 5;
-            path.AddLine((int) (x + inset), (int) (y + (this.buttonHeight / 2)), (int) ((x + this.buttonWidth) - inset), (int) (y + (this.buttonHeight / 2)));
+            path.AddLine(x + inset, y + (this.buttonHeight / 2), (x + this.buttonWidth) - inset, y + (this.buttonHeight / 2));
             path.CloseFigure();
             return path;
         }
@@ -376,7 +352,7 @@ namespace App.Backup
             // 3 * 8 + 2 * 24 = 72, below zoom-in at 8 and zoom-out at 40. Settings comes next at
             // 104.
             int y = 3 * this.buttonMargin + this.buttonHeight * 2;
-            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath((float) x, (float) y, (float) this.buttonWidth, (float) this.buttonHeight, (float) this.buttonRadius, (float) this.buttonRadius);
+            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath(x, y, this.buttonWidth, this.buttonHeight, this.buttonRadius, this.buttonRadius);
             path.CloseFigure();
             if (updateIcon)
             {
@@ -386,8 +362,8 @@ namespace App.Backup
                 int iconHeight = this.buttonHeight - (insetY * 2);
                 RectangleF bounds = this.copyIcon.GetBounds();
                 Matrix matrix = new Matrix();
-                float scaleX = ((float) iconWidth) / bounds.Width;
-                float scaleY = ((float) iconHeight) / bounds.Height;
+                float scaleX = iconWidth / bounds.Width;
+                float scaleY = iconHeight / bounds.Height;
                 matrix.Scale(scaleX, scaleY);
                 // The scale is applied first and the translate is appended, so the icon's bounding
                 // box is scaled and then its top-left corner is moved to the inset corner of the
@@ -405,7 +381,7 @@ namespace App.Backup
         {
             int x = this.Width - this.buttonWidth - this.buttonMargin;
             int y = (4 * this.buttonMargin) + (3 * this.buttonHeight);
-            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath((float) x, (float) y, (float) this.buttonWidth, (float) this.buttonHeight, (float) this.buttonRadius, (float) this.buttonRadius);
+            GraphicsPath path = ImageExtensions.CreateRoundedRectanglePath(x, y, this.buttonWidth, this.buttonHeight, this.buttonRadius, this.buttonRadius);
             path.CloseFigure();
             if (updateIcon)
             {
@@ -415,8 +391,8 @@ namespace App.Backup
                 int iconHeight = this.buttonHeight - (insetY * 2);
                 RectangleF bounds = this.settingsIcon.GetBounds();
                 Matrix matrix = new Matrix();
-                float scaleX = ((float) iconWidth) / bounds.Width;
-                float scaleY = ((float) iconHeight) / bounds.Height;
+                float scaleX = iconWidth / bounds.Width;
+                float scaleY = iconHeight / bounds.Height;
                 matrix.Scale(scaleX, scaleY);
                 matrix.Translate((x + insetX) - (bounds.X * scaleX), (y + insetY) - (bounds.Y * scaleY), MatrixOrder.Append);
                 this.settingsIcon.Transform(matrix);
@@ -582,7 +558,7 @@ namespace App.Backup
                             // A press that moved more than clickTolerance pixels (2 by default)
                             // counts as a drag, so the Click event is suppressed. A 2-pixel
                             // jitter, distance about 2.0, still counts as a click.
-                            if (!(Math.Sqrt(Math.Pow((double) (pt.X - this.mouseDownLocation.X), 2.0) + Math.Pow((double) (pt.Y - this.mouseDownLocation.Y), 2.0)) > this.clickTolerance))
+                            if (!(Math.Sqrt(Math.Pow(pt.X - this.mouseDownLocation.X, 2.0) + Math.Pow(pt.Y - this.mouseDownLocation.Y, 2.0)) > this.clickTolerance))
                             {
                                 base.OnClick(e);
                             }
@@ -697,7 +673,7 @@ namespace App.Backup
             }
         }
 
-        public Image RenderImage(int maxSize = 0x7d0)
+        public Image RenderImage(int maxSize = 2000)
         {
             int width = this.ClientSize.Width;
             int height = this.ClientSize.Height;
@@ -836,7 +812,6 @@ namespace App.Backup
             return new PointF(x, y);
         }
 
-        [SpecialName]
         public void AddViewChanged(EventHandler handler)
         {
             // A lock-free add: the handler is combined and swapped in, and the loop retries if
@@ -852,7 +827,6 @@ namespace App.Backup
             while (!ReferenceEquals(current, previous));
         }
 
-        [SpecialName]
         public void RemoveViewChanged(EventHandler handler)
         {
             // A lock-free remove with the same retry loop. Removing a handler that was never added
