@@ -109,10 +109,10 @@ namespace App.Backup
             }
             tabStrip.ArrangeTabs();
             // Selecting a tab only switches the workspace's active table and rebuilds the grid
-            // columns from it. Despite the name, no column is removed here.
+            // columns from it.
             tabStrip.SetSelectionHandler(delegate (int index)
             {
-                RemoveSheetColumn(index);
+                ShowSheet(index);
             });
             grid.CellValueNeeded += delegate (object sender, DataGridViewCellValueEventArgs e)
             {
@@ -403,7 +403,7 @@ namespace App.Backup
             tabStrip.SelectTab(index);
         }
 
-        public void RemoveSheetColumn(int index)
+        public void ShowSheet(int index)
         {
             Workspace.GetInstance().SetActiveIndex(index);
             RebuildColumns();
@@ -536,7 +536,7 @@ namespace App.Backup
             addTabButton.Left = tabStrip.Right + Spacing;
         }
 
-        public void ShowEditDialog()
+        public void ShowImportDialog()
         {
             FileImporter importer = new FileImporter(delegate
             {

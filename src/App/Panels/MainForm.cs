@@ -65,9 +65,8 @@ namespace App.Panels
             // Lays out the bars once the controls are in place; a window that is not maximised
             // at show (no window manager) gets no later Resize.
             MainForm_Resize(sender, e);
-            // Removes column 0 before any archive is loaded, so a restored archive is added to an
-            // emptied sheet.
-            DataSheetPanel.GetInstance().RemoveSheetColumn(0);
+            // Shows sheet 0 in the grid before any archive is loaded.
+            DataSheetPanel.GetInstance().ShowSheet(0);
             if (File.Exists(AppConstants.UserDataPath))
                 LoadLastArchive();
         }
@@ -187,7 +186,7 @@ namespace App.Panels
         }
         void ImportData()
         {
-            DataSheetPanel.GetInstance().ShowEditDialog();
+            DataSheetPanel.GetInstance().ShowImportDialog();
         }
         void SaveArchive()
         {
