@@ -102,7 +102,7 @@ namespace App.Backup
                 // Adds horizontal padding so AutoSize-off labels do not clip their last glyph;
                 // height gets 4 px extra.
                 width = (width == 0) ? Convert.ToInt32(size.Width) + LabelPaddingX : width;
-                height = (height == 0) ? Convert.ToInt32(size.Height) + 4 : height;
+                height = (height == 0) ? Convert.ToInt32(size.Height) + LabelPaddingY : height;
             }
             label.Width = width; label.Height = height;
             return label;

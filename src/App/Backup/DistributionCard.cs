@@ -72,14 +72,14 @@ namespace App.Backup
             toolTip = new ToolTip();
             int padding = 8;
             CaptionLabel lblHeader = ControlFactory.CreateCaption(Strings.csg(), distributionColor, null);
-            // HeaderSize is not referenced here; the literal 28 sets the header row height used
-            // for the badge, both buttons and elementTop.
-            lblHeader.Width = 28;
-            lblHeader.Height = 28;
+            // HeaderSize sets the header row height used for the badge, both buttons and
+            // elementTop.
+            lblHeader.Width = HeaderSize;
+            lblHeader.Height = HeaderSize;
             lblHeader.Left = padding;
             lblHeader.Top = padding;
             panel.Controls.Add(lblHeader);
-            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, 28, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, AppColors.PanelColor));
+            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, HeaderSize, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, AppColors.PanelColor));
             // The same button is added to Controls twice. Adding a control that is already present
             // leaves it in place, so one button appears.
             panel.Controls.Add(btnHistogram);
@@ -90,13 +90,13 @@ namespace App.Backup
             {
                 // Right-aligned: its left edge is width minus padding minus its own 28 px. For
                 // width 200 that is 200 - 8 - 28 = 164.
-                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), 28, 28, width - padding - 28, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, AppColors.PanelColor));
+                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), HeaderSize, HeaderSize, width - padding - HeaderSize, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, AppColors.PanelColor));
                 panel.Controls.Add(btnClose);
                 btnClose.Click += new EventHandler(OnDeleteClicked);
                 toolTip.SetToolTip(btnClose, Strings.dfy());
             }
 
-            int elementTop = 28 + padding;
+            int elementTop = HeaderSize + padding;
             // Editors span the card minus padding on both sides. For width 200 each editor is 184
             // px wide.
             int elementWidth = width - padding * 2;

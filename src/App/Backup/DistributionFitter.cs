@@ -19,9 +19,9 @@ namespace App.Backup
                 return;
             }
             // Five values is the minimum accepted, matching MinSampleCount.
-            if (values.Count < 5)
+            if (values.Count < MinSampleCount)
             {
-                ControlFactory.ShowMessage(string.Format(Support.Strings.dgm(), 5), Support.Strings.ddr(), Support.Strings.crv());
+                ControlFactory.ShowMessage(string.Format(Support.Strings.dgm(), MinSampleCount), Support.Strings.ddr(), Support.Strings.crv());
                 return;
             }
             // Sorting happens once here; every fit and the result window receive this same

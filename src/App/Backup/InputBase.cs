@@ -233,7 +233,7 @@ namespace App.Backup
             int height = ClientRectangle.Height;
             // The height is split into units: 8 when a message line is shown, 6 otherwise. Integer
             // division happens before the conversion, so an 80 px field gives 10, not 10.0.
-            float unit = height / (showHelperText ? 8 : 6);
+            float unit = height / (showHelperText ? UnitsWithHelperText : UnitsWithoutHelperText);
             Color color = hasError ? errorColor : hasFocus ? focusColor : idleColor;
             Pen pen = new(color, 1);
             // The frame starts one unit down so the title, two units tall, sits across its top
