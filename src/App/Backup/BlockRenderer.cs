@@ -112,23 +112,23 @@ namespace App.Backup
                 }
             }
             if (count == 0) return;
-            RectangleF rectangleF = this.MeasureBounds(items, context);
+            RectangleF bounds = this.MeasureBounds(items, context);
             if (!BackColor().IsEmpty)
             {
                 SolidBrush solidBrush = new SolidBrush(BackColor());
-                graphics.FillRectangle(solidBrush, rectangleF);
+                graphics.FillRectangle(solidBrush, bounds);
                 solidBrush.Dispose();
             }
             if (!BorderColor().IsEmpty)
             {
                 Pen pen = new Pen(BorderColor());
-                pen.Width = (float)BorderWidth();
-                graphics.DrawRectangle(pen, rectangleF.X + BorderWidth() / 2, rectangleF.Y + BorderWidth() / 2, rectangleF.Width - BorderWidth(), rectangleF.Height - BorderWidth());
+                pen.Width = BorderWidth();
+                graphics.DrawRectangle(pen, bounds.X + BorderWidth() / 2, bounds.Y + BorderWidth() / 2, bounds.Width - BorderWidth(), bounds.Height - BorderWidth());
                 pen.Dispose();
             }
-            float y = rectangleF.Y + Margin();
-            float textX = rectangleF.X + Margin() + ItemWidth() + TextIndent();
-            float markerX = rectangleF.X + Margin();
+            float y = bounds.Y + Margin();
+            float textX = bounds.X + Margin() + ItemWidth() + TextIndent();
+            float markerX = bounds.X + Margin();
             SolidBrush textBrush = context.CreateTextBrush();
             foreach (TextItem item in items)
             {
@@ -138,7 +138,7 @@ namespace App.Backup
                     SizeF size = ImageExtensions.MeasureStringSize(text, context.TitleFont(), 0, 0);
                     PointF location = new PointF(textX, y);
                     graphics.DrawString(text, context.TitleFont(), textBrush, location);
-                    RectangleF markerRect = new RectangleF(markerX, y, (float)ItemWidth(), size.Height);
+                    RectangleF markerRect = new RectangleF(markerX, y, ItemWidth(), size.Height);
                     item.Render(graphics, markerRect);
                     y += size.Height + Margin();
                 }
@@ -149,36 +149,32 @@ namespace App.Backup
         public RectangleF MeasureBounds(List<TextItem> items, RenderContext context)
         {
             float width = 0f;
-            float height = (float)Margin();
+            float height = Margin();
             foreach (TextItem item in items)
             {
                 string text = item.Text();
                 if (!string.IsNullOrEmpty(text))
                 {
                     SizeF size = ImageExtensions.MeasureStringSize(text, context.TitleFont(), 0, 0);
-                    width = Math.Max(width, size.Width + (float)TextIndent());
-                    height += size.Height + (float)Margin();
+                    width = Math.Max(width, size.Width + TextIndent());
+                    height += size.Height + Margin();
                 }
             }
-            width = (float)(Margin() + ItemWidth()) + width + 2f * (float)Margin();
-            RectangleF r = BlockRenderer.AlignInArea(width, height, context.Bounds().Width - (float)(Margin() * 2), context.Bounds().Height - (float)(Margin() * 2), this.Alignment());
+            width = Margin() + ItemWidth() + width + 2f * Margin();
+            RectangleF r = BlockRenderer.AlignInArea(width, height, context.Bounds().Width - Margin() * 2, context.Bounds().Height - Margin() * 2, this.Alignment());
             float outX = r.X;
             float outY = r.Y;
-            float u2 = (float)Margin();
-            outX += u2 + context.Bounds().X;
-            float u = (float)Margin();
-            outY += u + context.Bounds().Y;
+            outX += Margin() + context.Bounds().X;
+            outY += Margin() + context.Bounds().Y;
             return new RectangleF(outX, outY, width, height);
         }
 
         public static RectangleF AlignInArea(float width, float height, float areaWidth, float areaHeight, ContentAlignment alignment)
         {
-            float boxWidth = width;
-            float boxHeight = height;
-            areaWidth = ((areaWidth <= 0f) ? boxWidth : areaWidth);
-            areaHeight = ((areaHeight <= 0f) ? boxHeight : areaHeight);
-            float spareWidth = areaWidth - boxWidth;
-            float spareHeight = areaHeight - boxHeight;
+            areaWidth = ((areaWidth <= 0f) ? width : areaWidth);
+            areaHeight = ((areaHeight <= 0f) ? height : areaHeight);
+            float spareWidth = areaWidth - width;
+            float spareHeight = areaHeight - height;
             float outX = 0f;
             float outY = 0f;
             switch (alignment)
@@ -224,7 +220,7 @@ namespace App.Backup
                     outY = spareHeight;
                     break;
             }
-            return new RectangleF(outX, outY, boxWidth, boxHeight);
+            return new RectangleF(outX, outY, width, height);
         }
     }
 }

@@ -54,13 +54,12 @@ namespace App.Backup
         public static ActionButton CreateActionButton(string text, int minWidth = 0, int height = 40, int left = 0, int top = 0, Color? color = null, Image image = null)
         {
             Color backColor = (color != null) ? (Color)color : AppColors.ChartFillColor;
-            int buttonHeight = height;
             int width = Math.Max(minWidth, TextRenderer.MeasureText(text, AppFonts.BodyFont).Width + ButtonPaddingX);
             ActionButton button = new ActionButton();
             button.Left = left; button.Top = top;
             // Corner radius of half the height gives fully rounded ends, e.g. 20 for the default
             // height of 40.
-            button.Height = buttonHeight; button.SetCornerRadius(buttonHeight / 2);
+            button.Height = height; button.SetCornerRadius(height / 2);
             button.Width = width; button.Text = text;
             button.SetButtonColor(backColor);
             button.Font = AppFonts.BodyFont;
@@ -237,8 +236,8 @@ namespace App.Backup
         /// </summary>
         public static CaptionLabel CreateCaption(string text, Color? backColor = null, Font font = null)
         {
-            font = ((((font == null) ? AppFonts.BodyFont : font)));
-            Color fillColor = ((backColor == null) ? AppColors.HeaderLightColor : ((Color)backColor));
+            font = (font == null) ? AppFonts.BodyFont : font;
+            Color fillColor = (backColor == null) ? AppColors.HeaderLightColor : (Color)backColor;
             Color foreColor = ImageExtensions.PickContrastColor(fillColor, null, null);
             SizeF size = ImageExtensions.MeasureStringSize(text, font, 0, 0);
             CaptionLabel caption = new CaptionLabel
@@ -285,8 +284,7 @@ namespace App.Backup
             dialog.SetCloseText(Strings.CancelText());
             dialog.AddButton(confirmText, null, delegate (object sender, EventArgs e)
             {
-                bool value = onConfirm(inputBox.Text);
-                if (value)
+                if (onConfirm(inputBox.Text))
                 {
                     dialog.CloseModal();
                 }

@@ -140,22 +140,21 @@ namespace App.Backup
             // control moves with the form, the offset stays relative to the press point.
             if (this.dragging)
             {
-                int num = e.Location.X - this.dragStart.X;
-                int num2 = e.Location.Y - this.dragStart.Y;
+                int dx = e.Location.X - this.dragStart.X;
+                int dy = e.Location.Y - this.dragStart.Y;
                 // FindForm returns null when the control is not on a form, and the next line would
                 // then throw.
                 Form form = base.FindForm();
-                form.Left += num;
-                form.Top += num2;
+                form.Left += dx;
+                form.Top += dy;
                 return;
             }
 
-            Rectangle rectangle = this.GetCloseButtonBounds();
-            bool flag = rectangle.Contains(e.Location);
+            bool overClose = this.GetCloseButtonBounds().Contains(e.Location);
             // Repaint only when the hover state changes, not on every mouse move.
-            if (flag != this.hovered)
+            if (overClose != this.hovered)
             {
-                this.hovered = flag;
+                this.hovered = overClose;
                 base.Invalidate();
             }
         }
@@ -208,19 +207,19 @@ namespace App.Backup
 
         private void DrawBackground(Graphics graphics)
         {
-            GraphicsPath graphicsPath = ImageExtensions.CreateRoundedRectanglePath(0f, 0f, (float)base.ClientSize.Width, (float)base.ClientSize.Height, (float)this.cornerRadius, (float)this.cornerRadius);
+            GraphicsPath graphicsPath = ImageExtensions.CreateRoundedRectanglePath(0f, 0f, base.ClientSize.Width, base.ClientSize.Height, this.cornerRadius, this.cornerRadius);
             SolidBrush solidBrush = new SolidBrush(this.GetFillColor());
             graphics.FillPath(solidBrush, graphicsPath);
             // The border path is inset by half the pen width so the stroke stays inside the client
             // area: with width 2 the path starts at 1,1 and is 2 pixels smaller.
             if (this.GetBorderWidth() > 0)
             {
-                GraphicsPath graphicsPath2 = ImageExtensions.CreateRoundedRectanglePath((float)(this.GetBorderWidth() / 2), (float)(this.GetBorderWidth() / 2), (float)(base.ClientSize.Width - this.GetBorderWidth()), (float)(base.ClientSize.Height - this.GetBorderWidth()), (float)this.cornerRadius, (float)this.cornerRadius);
+                GraphicsPath borderPath = ImageExtensions.CreateRoundedRectanglePath(this.GetBorderWidth() / 2, this.GetBorderWidth() / 2, base.ClientSize.Width - this.GetBorderWidth(), base.ClientSize.Height - this.GetBorderWidth(), this.cornerRadius, this.cornerRadius);
                 Pen pen = new Pen(this.GetBorderColor());
-                pen.Width = (float)this.GetBorderWidth();
-                graphics.DrawPath(pen, graphicsPath2);
+                pen.Width = this.GetBorderWidth();
+                graphics.DrawPath(pen, borderPath);
                 pen.Dispose();
-                graphicsPath2.Dispose();
+                borderPath.Dispose();
             }
 
             solidBrush.Dispose();
@@ -246,26 +245,26 @@ namespace App.Backup
 
         private void DrawCloseButton(Graphics graphics)
         {
-            int num2 = 4;
-            Rectangle rectangle = this.GetCloseButtonBounds();
+            int inset = 4;
+            Rectangle bounds = this.GetCloseButtonBounds();
             // The cross sits 4 pixels inside the button bounds on each side.
-            Rectangle rectangle2 = new Rectangle(rectangle.X + num2, rectangle.Y + num2, rectangle.Width - 2 * num2, rectangle.Height - 2 * num2);
+            Rectangle cross = new Rectangle(bounds.X + inset, bounds.Y + inset, bounds.Width - 2 * inset, bounds.Height - 2 * inset);
             if (this.hovered)
             {
                 SolidBrush brush = new SolidBrush(this.hoverColor);
-                graphics.FillEllipse(brush, rectangle);
+                graphics.FillEllipse(brush, bounds);
                 brush.Dispose();
             }
 
             Matrix matrix = new Matrix();
             // A plus sign turned 45 degrees about its centre draws the X.
-            matrix.RotateAt(45f, new PointF((float)(rectangle2.X + rectangle2.Width / 2), (float)(rectangle2.Y + rectangle2.Height / 2)));
+            matrix.RotateAt(45f, new PointF(cross.X + cross.Width / 2, cross.Y + cross.Height / 2));
             graphics.Transform = matrix;
             Pen pen = new Pen(Color.White, 3f);
-            PointF p = new PointF((float)rectangle2.X, (float)(rectangle2.Y + rectangle2.Height / 2));
-            PointF p2 = new PointF((float)(rectangle2.X + rectangle2.Width / 2), (float)rectangle2.Y);
-            PointF p3 = new PointF((float)rectangle2.Right, (float)(rectangle2.Y + rectangle2.Height / 2));
-            PointF p4 = new PointF((float)(rectangle2.X + rectangle2.Width / 2), (float)rectangle2.Bottom);
+            PointF p = new PointF(cross.X, cross.Y + cross.Height / 2);
+            PointF p2 = new PointF(cross.X + cross.Width / 2, cross.Y);
+            PointF p3 = new PointF(cross.Right, cross.Y + cross.Height / 2);
+            PointF p4 = new PointF(cross.X + cross.Width / 2, cross.Bottom);
             graphics.DrawLine(pen, p, p3);
             graphics.DrawLine(pen, p2, p4);
             // The transform is reset so later drawing on this Graphics is not rotated.
