@@ -138,8 +138,7 @@ namespace App.Backup
                 // parameter set as a whole is invalid. Only the callback waits for the whole set
                 // to be valid.
                 distribution.Parameters[parameterName].Value = Convert.ToDouble(editor.GetFormattedValue());
-                bool flag = !distribution.AreParametersValid();
-                if (!flag)
+                if (distribution.AreParametersValid())
                 {
                     validationCallback?.Invoke();
                 }

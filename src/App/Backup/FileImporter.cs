@@ -26,8 +26,7 @@ namespace App.Backup
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = Strings.deu();
             dialog.Title = Strings.dev();
-            bool flag = dialog.ShowDialog() != DialogResult.OK;
-            if (!flag)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 string fileName = dialog.FileName;
                 ImportFile(fileName);
@@ -38,8 +37,7 @@ namespace App.Backup
         {
             // Only the extension decides the format. Any path not ending in the CSV suffix is
             // treated as a workbook, including unrecognised types.
-            bool flag = path.EndsWith(Strings.cyl());
-            if (flag)
+            if (path.EndsWith(Strings.cyl()))
             {
                 ShowCsvOptions(path);
             }
@@ -141,8 +139,7 @@ namespace App.Backup
                     // or trimmed, but row lookups must use the original keys.
                     List<string> unvalidatedColumns = new List<string>(columns);
                     int count = columns.Count;
-                    bool flag2 = count == 0;
-                    if (flag2)
+                    if (count == 0)
                     {
                         loadResult = new FitResult(false, Strings.dpu(), null);
                     }
@@ -165,8 +162,7 @@ namespace App.Backup
                                 // Only the trimmed text is validated; the untrimmed name is what
                                 // becomes the column name below.
                                 string text = columns[j].Trim();
-                                bool flag3 = !validator.Validate(text);
-                                if (flag3)
+                                if (!validator.Validate(text))
                                 {
                                     // Fails on the first invalid name and reports its 1-based
                                     // position. The table has not been cleared yet, so existing
@@ -225,8 +221,7 @@ namespace App.Backup
 
             // Runs after the await, back on the calling context, so the callback and message boxes
             // touch UI controls from there.
-            bool isSuccess = loadResult.IsSuccess();
-            if (!isSuccess)
+            if (!loadResult.IsSuccess())
             {
                 ControlFactory.ShowMessage(loadResult.Message(), dialogTitle, Strings.crv(), null, null);
             }

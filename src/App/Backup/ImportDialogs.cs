@@ -61,8 +61,7 @@ namespace App.Backup
             {
                 // ValidateFields reports whether every field passed validation. When it fails, the
                 // dialog stays open and nothing is changed.
-                bool flag = !m_Form.ValidateFields();
-                if (!flag)
+                if (m_Form.ValidateFields())
                 {
                     string text = fileSampleAdapter.GetFormattedValue();
                     string text2 = labelAdapter.GetFormattedValue();
@@ -94,8 +93,7 @@ namespace App.Backup
             m_Form.SetCloseText(Strings.dec());
             m_Form.AddButton(Strings.ddn(), null, (sender, e) =>
             {
-                bool flag = !m_Form.ValidateFields();
-                if (!flag)
+                if (m_Form.ValidateFields())
                 {
                     string text = labelAdapter.GetFormattedValue();
                     string text2 = transformationAdapter.GetFormattedValue();

@@ -33,8 +33,7 @@ namespace App.Backup
             m_Form.SetCloseText(Strings.dec());
             m_Form.AddButton(Strings.dde(), null, (sender, e) =>
             {
-                bool flag = !m_Form.ValidateFields();
-                if (!flag)
+                if (m_Form.ValidateFields())
                 {
                     string text = distributionAdapter.GetFormattedValue();
                     string text2 = sampleAdapter.GetFormattedValue();
@@ -74,8 +73,7 @@ namespace App.Backup
                 m_Form.SetShowCloseButton(false);
                 m_Form.AddButton(Strings.dgk(), null, (sender, e) =>
                 {
-                    bool flag2 = !m_Form.ValidateFields();
-                    if (!flag2)
+                    if (m_Form.ValidateFields())
                     {
                         Dictionary<string, string> dictionary = m_Form.GetValues();
                         foreach (string key in dictionary.Keys)
