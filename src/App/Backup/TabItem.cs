@@ -92,7 +92,7 @@ namespace App.Backup
                 Top = 0
             };
 
-            int wi = 0;
+            int iconSpace = 0;
             int pad = 8;
 
             icon = image;
@@ -102,14 +102,13 @@ namespace App.Backup
                 // The icon is at most 30 px and leaves 8 px above and below; a 30 px tab gives 14
                 // px, a 60 px tab gives 30 px.
                 int imgSize = Math.Min(tabHeight - (pad * 2), Math.Min(30, tabHeight));
-                int iw = imgSize;
-                int it = (tabHeight - imgSize) / 2;
+                int iconTop = (tabHeight - imgSize) / 2;
 
                 IconBox = new PictureBox
                 {
-                    Top = it,
+                    Top = iconTop,
                     Left = pad,
-                    Width = iw,
+                    Width = imgSize,
                     Height = imgSize,
                     Image = ImageExtensions.TintImage(image, textColor),
                     SizeMode = PictureBoxSizeMode.Zoom,
@@ -119,17 +118,17 @@ namespace App.Backup
                 TabPanel.Controls.Add(IconBox);
                 // Horizontal space taken by the icon plus padding on both sides, for example 14 +
                 // 16 = 30 px, which the title starts after.
-                wi = iw + (pad * 2);
+                iconSpace = imgSize + (pad * 2);
             }
 
-            int ptw = tabWidth - wi;
+            int titleWidth = tabWidth - iconSpace;
 
             TitleLabel = new Label
             {
                 Cursor = Cursors.Hand,
                 Text = title,
-                Width = tabWidth - wi,
-                Left = wi,
+                Width = tabWidth - iconSpace,
+                Left = iconSpace,
                 Top = 0,
                 TextAlign = ContentAlignment.MiddleCenter,
                 AutoSize = false,
@@ -148,10 +147,10 @@ namespace App.Backup
             // The panel widens to fit the text plus 40 px, so the width passed in is only a
             // minimum.
             int minTextW = strSize.Width + 40;
-            ptw = Math.Max(ptw, minTextW);
+            titleWidth = Math.Max(titleWidth, minTextW);
 
-            TabPanel.Width = ptw + wi;
-            TitleLabel.Width = ptw;
+            TabPanel.Width = titleWidth + iconSpace;
+            TitleLabel.Width = titleWidth;
 
             TabPanel.Controls.Add(TitleLabel);
 
@@ -161,7 +160,7 @@ namespace App.Backup
                 {
                     // Extra space between the side indicator and the icon or text when the tab is
                     // left-aligned.
-                    int iz = 10;
+                    int indicatorGap = 10;
                     Indicator = new Label
                     {
                         Width = IndicatorThickness,
@@ -172,12 +171,12 @@ namespace App.Backup
 
                     // The title is shifted right past the indicator and the gap, so the indicator
                     // occupies the left edge across the full tab height.
-                    TitleLabel.Width = ptw - IndicatorThickness - iz;
-                    TitleLabel.Left = wi + IndicatorThickness + iz;
+                    TitleLabel.Width = titleWidth - IndicatorThickness - indicatorGap;
+                    TitleLabel.Left = iconSpace + IndicatorThickness + indicatorGap;
 
                     if (image is not null)
                     {
-                        IconBox.Left = IndicatorThickness + iz;
+                        IconBox.Left = IndicatorThickness + indicatorGap;
                     }
 
                     TabPanel.Controls.Add(Indicator);
