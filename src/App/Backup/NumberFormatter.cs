@@ -39,7 +39,7 @@ namespace App.Backup
             int decimals = Math.Max(0, digits - integerDigits);
             return value.ToString(Strings.NumberFormatPrefix() + new string('#', decimals));
         }
-        public static double ComputeApproximation(double x)
+        public static double ApproximateTrigamma(double x)
         {
             double numerator = 5.0 * x * (1302.0 * x * x - 573.0 * x + 697.0);
             double denominator = 6.0 * (1085.0 * Math.Pow(x, 4.0) - 1020.0 * Math.Pow(x, 3.0) + 910.0 * Math.Pow(x, 2.0) - 285.0 * x + 27.0);

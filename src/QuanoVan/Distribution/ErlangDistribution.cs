@@ -148,7 +148,7 @@ namespace QuanoVan.Distribution {
         // the shape.
         double scale = sum / shape / dataLength;
         double sumLogLike = dataLength * Math.Log(scale) + dataLength * SpecialFunctions.DiGamma(shape) - logSum;
-        double sumLogFdLomLike = dataLength * NumberFormatter.ComputeApproximation(shape) - (sum / scale / Math.Pow(shape, 2));
+        double sumLogFdLomLike = dataLength * NumberFormatter.ApproximateTrigamma(shape) - (sum / scale / Math.Pow(shape, 2));
 
         return new Tuple<double, double>(sumLogLike, sumLogFdLomLike);
       };

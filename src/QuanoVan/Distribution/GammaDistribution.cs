@@ -167,7 +167,7 @@ namespace QuanoVan.Distribution {
         // The root of log(shape) - digamma(shape) = log(mean) - mean(log x) is the
         // likelihood-optimal shape; the rate then follows as shape/mean.
         double sumLogFunc = -n * Math.Log(shape) + n * SpecialFunctions.DiGamma(shape) + C;
-        double sumLogFuncD = -n / shape + n * NumberFormatter.ComputeApproximation(shape);
+        double sumLogFuncD = -n / shape + n * NumberFormatter.ApproximateTrigamma(shape);
 
         return new Tuple<double, double>(sumLogFunc, sumLogFuncD);
       };

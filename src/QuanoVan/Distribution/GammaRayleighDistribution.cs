@@ -105,7 +105,7 @@ namespace QuanoVan.Distribution
                 // sample must be positive, or the log sum becomes NaN or -infinity.
                 double num3 = (double)num * Math.Log((double)num * shape / sumx) - (double)num * num2 + 2.0 * sumlogx;
                 // Derivative term for Newton's method, standing in for the trigamma of Shape.
-                double num4 = NumberFormatter.ComputeApproximation(shape);
+                double num4 = NumberFormatter.ApproximateTrigamma(shape);
                 double num5 = (double)num / shape - (double)num * num4;
                 return new Tuple<double, double>(num3, num5);
             };

@@ -179,7 +179,7 @@ namespace QuanoVan.Distribution
                 double firstDerivative = -count * Math.Log(shape * count / invSum) + count * MathNet.Numerics.SpecialFunctions.DiGamma(shape) + logsum;
                 // Derivative of the equation for the Newton step; -count/shape comes from the log
                 // term, the rest from the derivative of digamma.
-                double secondDerivative = -count / shape + count * NumberFormatter.ComputeApproximation(shape);
+                double secondDerivative = -count / shape + count * NumberFormatter.ApproximateTrigamma(shape);
 
                 return new Tuple<double, double>(firstDerivative, secondDerivative);
             };

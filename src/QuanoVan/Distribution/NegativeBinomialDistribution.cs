@@ -103,10 +103,10 @@ namespace QuanoVan.Distribution
                 foreach (var xi in data)
                 {
                     h += MathNet.Numerics.SpecialFunctions.DiGamma(xi + n_int);
-                    h2 += NumberFormatter.ComputeApproximation(xi + n_int);
+                    h2 += NumberFormatter.ApproximateTrigamma(xi + n_int);
                 }
                 var eq1 = h - n * SpecialFunctions.DiGamma((int)n_int) + n * Math.Log((n_int) / (n_int + xbar));
-                var eq2 = h2 - n * NumberFormatter.ComputeApproximation((int)n_int) + n * xbar / (n_int * (n_int + xbar));
+                var eq2 = h2 - n * NumberFormatter.ApproximateTrigamma((int)n_int) + n * xbar / (n_int * (n_int + xbar));
                 return new Tuple<double, double>(eq1, eq2);
             };
 
