@@ -260,7 +260,7 @@ namespace App.Backup
 
                 // labelX is unit, which matches the left edge of titleBounds, so the gap lines up
                 // with where the title is drawn.
-                DrawUnderline(graphics, pen, frame, unit, labelWidth);
+                DrawFrame(graphics, pen, frame, unit, labelWidth);
             }
 
             DrawTexts(graphics, color, titleBounds, helperBounds);
@@ -312,7 +312,7 @@ namespace App.Backup
         /// <param name="bounds">Rectángulo del marco</param>
         /// <param name="labelX">Coordenada X donde empieza el título en la línea superior</param>
         /// <param name="labelWidth">Número de píxeles del título para omitir en la línea superior</param>
-        protected void DrawUnderline(Graphics graphics, Pen pen, RectangleF bounds, float labelX, float labelWidth)
+        protected void DrawFrame(Graphics graphics, Pen pen, RectangleF bounds, float labelX, float labelWidth)
         {
             float diameter = cornerRadius * 2;
             float left = bounds.X;
@@ -347,7 +347,7 @@ namespace App.Backup
         /// <param name="textX">Posición X del texto en el borde superior</param>
         /// <param name="textWidth">Ancho del texto en el borde superior</param>
         /// <returns>GraphicsPath redondeado en todos sus vértices</returns>
-        protected System.Drawing.Drawing2D.GraphicsPath CreateUnderlinePath(RectangleF bounds, float textX, float textWidth)
+        protected System.Drawing.Drawing2D.GraphicsPath CreateFramePath(RectangleF bounds, float textX, float textWidth)
         {
             System.Drawing.Drawing2D.GraphicsPath path = new();
 
@@ -362,7 +362,7 @@ namespace App.Backup
             RectangleF arc = new(left, top, diameter, diameter);
             path.AddArc(arc, 180, 90);
 
-            // Same shape as DrawUnderline, but with 2 px instead of 4 px around the text.
+            // Same shape as DrawFrame, but with 2 px instead of 4 px around the text.
             path.AddLine(left + cornerRadius, top, Math.Max(left + 1, left + textX - 2), top);
 
             path.AddLine(Math.Min(left + width - cornerRadius - 1, left + textX + textWidth + 2), top, left + width - cornerRadius, top);

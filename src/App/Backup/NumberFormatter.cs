@@ -52,9 +52,7 @@ namespace App.Backup
             {
                 if (dictionary.ContainsKey(value))
                 {
-                    var changeValue = dictionary[value];
-                    changeValue++;
-                    dictionary[value] = changeValue;
+                    dictionary[value]++;
                 }
                 else
                 {
