@@ -9,7 +9,7 @@ using System.Windows.Forms;
 namespace App.Backup
 {
     /// <summary>
-    /// The program's dialog: a borderless form whose RoundButton draws the title strip, the round
+    /// The program's dialog: a borderless form whose DialogFrame draws the title strip, the round
     /// close button and the dragging. Rows are stacked top-down in the body, buttons sit in the
     /// footer, and keyed fields return their values after ValidateFields has checked them.
     /// </summary>
@@ -22,7 +22,7 @@ namespace App.Backup
         private const int CornerRadius = 12;
         private const int BorderWidth = 2;
 
-        private RoundButton frame;
+        private DialogFrame frame;
         private Panel bodyPanel;
         private Panel footerPanel;
         private Label descriptionLabel;
@@ -50,7 +50,7 @@ namespace App.Backup
             this.ShowInTaskbar = false;
             this.KeyPreview = true;
             this.Size = new Size(460, 300);
-            this.frame = new RoundButton
+            this.frame = new DialogFrame
             {
                 Dock = DockStyle.Fill,
                 Font = AppFonts.LargeBoldFont,
@@ -60,7 +60,7 @@ namespace App.Backup
             this.frame.SetTopInset(Spacing);
             this.frame.SetLabelHeight(TitleHeight);
             this.frame.SetBorderWidth(BorderWidth);
-            this.frame.AddClicked(delegate (object sender, EventArgs e)
+            this.frame.AddCloseClicked(delegate (object sender, EventArgs e)
             {
                 CloseDialog();
             });

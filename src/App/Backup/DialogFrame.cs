@@ -10,7 +10,7 @@ namespace App.Backup
     /// Rounded panel with a title strip along the top, a round close button and dragging of the
     /// whole form by that strip.
     /// </summary>
-    internal class RoundButton : System.Windows.Forms.Control
+    internal class DialogFrame : System.Windows.Forms.Control
     {
         private bool textHidden;
 
@@ -20,7 +20,7 @@ namespace App.Backup
 
         private bool dragging;
 
-        private EventHandler clicked;
+        private EventHandler closeClicked;
 
         private Color hoverColor = Color.Red;
 
@@ -126,7 +126,7 @@ namespace App.Backup
             this.borderColor = value;
         }
 
-        public RoundButton()
+        public DialogFrame()
         {
             // UserPaint with double buffering keeps the redraw from flickering, and ResizeRedraw
             // repaints the rounded shape after every resize.
@@ -312,14 +312,14 @@ namespace App.Backup
             graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
         }
 
-        public void AddClicked(EventHandler handler)
+        public void AddCloseClicked(EventHandler handler)
         {
-            this.clicked += handler;
+            this.closeClicked += handler;
         }
 
-        public void RemoveClicked(EventHandler handler)
+        public void RemoveCloseClicked(EventHandler handler)
         {
-            this.clicked -= handler;
+            this.closeClicked -= handler;
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace App.Backup
         /// </summary>
         protected virtual void OnCloseClicked()
         {
-            this.clicked?.Invoke(this, EventArgs.Empty);
+            this.closeClicked?.Invoke(this, EventArgs.Empty);
         }
     }
 }
