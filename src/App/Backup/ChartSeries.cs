@@ -4,7 +4,7 @@ using Support;
 
 namespace App.Backup
 {
-    abstract partial class TextItem
+    abstract partial class ChartSeries
     {
         private string text = Strings.Empty();
 
