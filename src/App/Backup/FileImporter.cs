@@ -176,40 +176,40 @@ namespace App.Backup
                         // Existing columns are discarded only after every header has passed,
                         // replacing the active table's content wholesale.
                         table.Columns().Clear();
-                        foreach (string current in columns)
+                        foreach (string columnName in columns)
                         {
-                            table.AddColumn(current, current, -1);
+                            table.AddColumn(columnName, columnName, -1);
                         }
 
-                        int num = 0;
-                        foreach (dynamic current2 in MiniExcelLibs.MiniExcel.Query(path, hasHeader, sheetName, excelType, Strings.dpt()))
+                        int rowCount = 0;
+                        foreach (dynamic row in MiniExcelLibs.MiniExcel.Query(path, hasHeader, sheetName, excelType, Strings.dpt()))
                         {
-                            IDictionary<string, object> dictionary = (IDictionary<string, object>)current2;
+                            IDictionary<string, object> rowValues = (IDictionary<string, object>)row;
                             for (int k = 0; k < count; k++)
                             {
                                 // Row position k maps to table column k through the original key
                                 // list. This relies on both lists keeping the reader's column
                                 // order.
-                                object obj = dictionary[unvalidatedColumns[k]];
-                                string text2 = Strings.crv();
+                                object cell = rowValues[unvalidatedColumns[k]];
+                                string value = Strings.crv();
                                 // Empty cells come back as null and are stored as the blank string
                                 // instead.
-                                if (obj != null)
+                                if (cell != null)
                                 {
-                                    text2 = obj.ToString();
+                                    value = cell.ToString();
                                 }
 
-                                table.SetValue(k, num, text2);
+                                table.SetValue(k, rowCount, value);
                             }
 
-                            num++;
+                            rowCount++;
                         }
 
                         // Plural suffixes are chosen separately for the column count and the row
                         // count. A count of 0 or 1 takes the singular form.
-                        string text3 = (count > 1) ? Strings.csf() : Strings.crv();
-                        string text4 = (num > 1) ? Strings.csf() : Strings.crv();
-                        loadResult = new FitResult(true, string.Format(Strings.dpw(), num, text4, count, text3), null);
+                        string columnSuffix = (count > 1) ? Strings.csf() : Strings.crv();
+                        string rowSuffix = (rowCount > 1) ? Strings.csf() : Strings.crv();
+                        loadResult = new FitResult(true, string.Format(Strings.dpw(), rowCount, rowSuffix, count, columnSuffix), null);
                     }
                 }
                 catch (Exception)

@@ -765,14 +765,14 @@ namespace App.Backup
                     // The data ranges are captured before the bounds change and re-bound
                     // afterwards, so the same range fills the new area. This is skipped when the
                     // old bounds were empty, since there is no earlier layout to keep.
-                    NumericRange range = this.XAxis().GetData();
-                    NumericRange range2 = this.YAxis().GetData();
+                    NumericRange xRange = this.XAxis().GetData();
+                    NumericRange yRange = this.YAxis().GetData();
                     RectangleF oldRect = this.viewport.Bounds();
                     this.viewport.Bounds(newRect);
                     if ((oldRect.Width > 0f) && (oldRect.Height > 0f))
                     {
-                        this.YAxis().BindData(range2);
-                        this.XAxis().BindData(range);
+                        this.YAxis().BindData(yRange);
+                        this.XAxis().BindData(xRange);
                     }
                 }
                 else

@@ -63,13 +63,13 @@ namespace App.Backup
                 // dialog stays open and nothing is changed.
                 if (m_Form.ValidateFields())
                 {
-                    string text = fileSampleAdapter.GetFormattedValue();
-                    string text2 = labelAdapter.GetFormattedValue();
-                    string text3 = transformationAdapter.GetFormattedValue();
+                    string columnName = fileSampleAdapter.GetFormattedValue();
+                    string label = labelAdapter.GetFormattedValue();
+                    string transformation = transformationAdapter.GetFormattedValue();
                     m_Form.CloseDialog();
                     // FindColumn receives a name from ColumnNames, so the lookup targets a column
                     // that existed when the dialog opened.
-                    _dataFile.FindColumn(text).Transform(text3, text2);
+                    _dataFile.FindColumn(columnName).Transform(transformation, label);
                     _loadedCb?.Invoke();
                 }
             }, Strings.crv(), Strings.crv());
@@ -95,10 +95,10 @@ namespace App.Backup
             {
                 if (m_Form.ValidateFields())
                 {
-                    string text = labelAdapter.GetFormattedValue();
-                    string text2 = transformationAdapter.GetFormattedValue();
+                    string label = labelAdapter.GetFormattedValue();
+                    string transformation = transformationAdapter.GetFormattedValue();
                     m_Form.CloseDialog();
-                    _sample.Transform(text2, text);
+                    _sample.Transform(transformation, label);
                     _loadedCb?.Invoke();
                 }
             }, Strings.crv(), Strings.crv());

@@ -35,11 +35,11 @@ namespace App.Backup
             {
                 if (m_Form.ValidateFields())
                 {
-                    string text = distributionAdapter.GetFormattedValue();
-                    string text2 = sampleAdapter.GetFormattedValue();
-                    int num = Convert.ToInt32(sizeAdapter.GetFormattedValue());
+                    string distributionName = distributionAdapter.GetFormattedValue();
+                    string columnName = sampleAdapter.GetFormattedValue();
+                    int sampleCount = Convert.ToInt32(sizeAdapter.GetFormattedValue());
                     m_Form.CloseDialog();
-                    ShowSampleDialogFor(text, text2, num);
+                    ShowSampleDialogFor(distributionName, columnName, sampleCount);
                 }
             }, Strings.crv(), Strings.crv());
             m_Form.ShowDialog();
