@@ -3,7 +3,7 @@ using System.Drawing;
 namespace App.Backup
 {
     /// <summary>
-    /// Holds the three state colours and a spacing value; no use of them appears in these files.
+    /// Holds the three state colours and a spacing value; nothing uses them.
     /// </summary>
     internal class ThemeColors
     {
