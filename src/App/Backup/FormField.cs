@@ -148,8 +148,8 @@ namespace App.Backup {
 
 			info.SetCaseSensitive( CaseSensitive );
 
-			foreach( var ccl in Rules ) {
-				info.AddRule( ccl );
+			foreach( var rule in Rules ) {
+				info.AddRule( rule );
 			}
 
 			return info;
@@ -256,19 +256,19 @@ namespace App.Backup {
 		/// </summary>
 		/// <returns></returns>
 		public static FormField CreatePlainField() {
-			FormField ccl = new FormField( Support.Strings.cws(),
+			FormField field = new FormField( Support.Strings.cws(),
 				false, false );
-			ccl.AddRule( new App.Panels.LengthValidator( 4, 50, Support.Strings.crv() ) );
-			return ccl;
+			field.AddRule( new App.Panels.LengthValidator( 4, 50, Support.Strings.crv() ) );
+			return field;
 		}
 
 		public static FormField CreateRangedField( string title, int start = 2, int end = 100 ) {
 			// The field is neither required nor trimmed. Length must lie within start to end, 2 to
 			// 100 by default.
-			FormField ccl = new FormField( title, false, false );
-			ccl.AddRule( new App.Panels.LengthValidator( start, end, Support.Strings.crv() ) );
-			ccl.AddRule( new App.Panels.RegexValidator( Support.Strings.cwt(), Support.Strings.crv() ) );
-			return ccl;
+			FormField field = new FormField( title, false, false );
+			field.AddRule( new App.Panels.LengthValidator( start, end, Support.Strings.crv() ) );
+			field.AddRule( new App.Panels.RegexValidator( Support.Strings.cwt(), Support.Strings.crv() ) );
+			return field;
 		}
 	}
 }

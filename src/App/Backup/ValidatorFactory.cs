@@ -34,7 +34,7 @@ namespace App.Backup
         public static FormField CreateIntegerField(string label = "Number", int min = 1, int max = 1000)
         {
             FormField field = new FormField(label, false, true);
-            field.AddRule(new DoubleRangeValidator((double)min, (double)max, true, Strings.Empty()));
+            field.AddRule(new DoubleRangeValidator(min, max, true, Strings.Empty()));
             field.AddRule(new RegexValidator(Strings.IntegerPattern(), Strings.Empty()));
             field.AddTransform(new RemoveTextTransform());
             return field;
@@ -43,7 +43,7 @@ namespace App.Backup
         public static FormField CreateDecimalField(string label = "Number", float min = 1f, float max = 1000f)
         {
             FormField field = new FormField(label, false, true);
-            field.AddRule(new DoubleRangeValidator((double)min, (double)max, true, Strings.Empty()));
+            field.AddRule(new DoubleRangeValidator(min, max, true, Strings.Empty()));
             field.AddRule(new RegexValidator(Strings.DecimalPattern(), Strings.Empty()));
             field.AddTransform(new RemoveTextTransform());
             return field;
