@@ -32,20 +32,20 @@ namespace App.Backup
             int ow = img.Width;
             int oh = img.Height;
             float newScale = 0;
-            float flag1 = 0;
-            float flag2 = 0;
+            float widthScale = 0;
+            float heightScale = 0;
             if (size.Width <= 0)
                 newScale = size.Height / (float)oh;
             else if (size.Height <= 0)
                 newScale = size.Width / (float)ow;
             else
             {
-                flag1 = size.Width / (float)ow;
-                flag2 = size.Height / (float)oh;
-                if (flag2 < flag1)
-                    newScale = flag2;
+                widthScale = size.Width / (float)ow;
+                heightScale = size.Height / (float)oh;
+                if (heightScale < widthScale)
+                    newScale = heightScale;
                 else
-                    newScale = flag1;
+                    newScale = widthScale;
             }
             return new Size((int)(newScale * ow), (int)(newScale * oh));
         }
@@ -54,8 +54,8 @@ namespace App.Backup
             int ow = img.Width;//原始大小
             int oh = img.Height;
             float newScale = 0;//缩放比例
-            float flag1 = 0;
-            float flag2 = 0;
+            float widthScale = 0;
+            float heightScale = 0;
 
             int nw = size.Width;//新大小
             int nh = size.Height;
@@ -69,12 +69,12 @@ namespace App.Backup
                     newScale = size.Width / (float)ow;
                 else
                 {
-                    flag1 = size.Width / (float)ow;
-                    flag2 = size.Height / (float)oh;
-                    if (flag2 < flag1)
-                        newScale = flag2;
+                    widthScale = size.Width / (float)ow;
+                    heightScale = size.Height / (float)oh;
+                    if (heightScale < widthScale)
+                        newScale = heightScale;
                     else
-                        newScale = flag1;
+                        newScale = widthScale;
                 }
             nw = (int)(ow * newScale);
             nh = (int)(oh * newScale);
