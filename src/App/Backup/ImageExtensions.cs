@@ -797,14 +797,14 @@ namespace App.Backup
             // This flag is true when the first letter is not lower case, and it selects which
             // command name follows. It decides whether the extra coordinate pairs become one line
             // kind or the other.
-            var isLower = !char.IsLower(text[0]);
+            var isUpper = !char.IsLower(text[0]);
             // A move command with more values than its two parameters has its first pair kept as
             // the move. The remaining pairs are regrouped as line segments, two values each.
             if (text.ToLower().Equals(Strings.csr()) && len > param)
             {
                 ret.Add(new KeyValuePair<string, float[]>(text, pathPoints.GetRange(0, param).ToArray()));
                 pathPoints = pathPoints.GetRange(param, len - param);
-                text = isLower ? Strings.cta() : Strings.cst();
+                text = isUpper ? Strings.cta() : Strings.cst();
                 len = pathPoints.Count;
                 param = 2;
             }
