@@ -16,8 +16,8 @@ namespace QuanoVan.Tests
         public void DialogValidatesItsFieldsAndReturnsKeyedValues()
         {
             ModalDialog dialog = ControlFactory.CreateModal(ModalSize.SMALL, ModalSize.MEDIUM);
-            TextBoxEditor name = dialog.AddTextField("Name", 1f, "", false, "name", FieldFactory2.CreateVariableField("Name", new[] { "height" }, 0));
-            TextBoxEditor size = dialog.AddTextField("Size", 1f, "10", false, "size", FieldFactory2.CreateIntegerField("Size", 1, 100));
+            TextBoxEditor name = dialog.AddTextField("Name", 1f, "", false, "name", ValidatorFactory.CreateVariableField("Name", new[] { "height" }, 0));
+            TextBoxEditor size = dialog.AddTextField("Size", 1f, "10", false, "size", ValidatorFactory.CreateIntegerField("Size", 1, 100));
             ComboBoxField choice = dialog.AddComboField("Choice", new List<string> { "a", "b" }, 1f, "b");
 
             Assert.False(dialog.ValidateFields());
@@ -25,7 +25,7 @@ namespace QuanoVan.Tests
 
             name.GetTextBox().Text = "weight";
             Assert.True(dialog.ValidateFields());
-            Assert.Equal(new Dictionary<string, string> { { "name", "weight" }, { "size", "10" } }, dialog.tf());
+            Assert.Equal(new Dictionary<string, string> { { "name", "weight" }, { "size", "10" } }, dialog.GetValues());
             Assert.Equal("b", choice.GetFormattedValue());
 
             // A name already taken and a size out of range both fail.

@@ -39,7 +39,7 @@ namespace App.Backup
         private void InitializeComponents()
         {
             rootPanel = new Panel();
-            Color headerColor = ThemeColors2.HeaderBackColor;
+            Color headerColor = AppColors.HeaderBackColor;
             tabBar = new Panel()
             {
                 Height = TabBarHeight,
@@ -57,7 +57,7 @@ namespace App.Backup
             tabBar.Controls.Add(scrollLeftButton);
             tabBar.Controls.Add(scrollRightButton);
             tabStrip = new SheetTabStrip();
-            tabStrip.SetActiveColor(ThemeColors2.SmokeColor);
+            tabStrip.SetActiveColor(AppColors.SmokeColor);
             tabStrip.SetBarColor(headerColor);
             tabStrip.SetCornerRadius(10);
             tabStrip.Height = TabBarHeight;
@@ -109,10 +109,10 @@ namespace App.Backup
             }
             tabStrip.ArrangeTabs();
             // Selecting a tab only switches the workspace's active table and rebuilds the grid
-            // columns from it. Despite the name, no column is removed here.
+            // columns from it.
             tabStrip.SetSelectionHandler(delegate (int index)
             {
-                RemoveSheetColumn(index);
+                ShowSheet(index);
             });
             grid.CellValueNeeded += delegate (object sender, DataGridViewCellValueEventArgs e)
             {
@@ -403,7 +403,7 @@ namespace App.Backup
             tabStrip.SelectTab(index);
         }
 
-        public void RemoveSheetColumn(int index)
+        public void ShowSheet(int index)
         {
             Workspace.GetInstance().SetActiveIndex(index);
             RebuildColumns();
@@ -476,7 +476,7 @@ namespace App.Backup
             dialog.SetTitle(Strings.InsertColumnTitle());
             dialog.SetCancelVisible(false);
             dialog.SetDescription(Strings.DialogHint());
-            TextBoxEditor nameField = dialog.AddTextField(Strings.NameLabel(), 1f, table.NextColumnName(), false, Strings.Empty(), FieldFactory2.CreateVariableField(Strings.ColumnLabel(), table.ColumnNames().ToArray(), 0));
+            TextBoxEditor nameField = dialog.AddTextField(Strings.NameLabel(), 1f, table.NextColumnName(), false, Strings.Empty(), ValidatorFactory.CreateVariableField(Strings.ColumnLabel(), table.ColumnNames().ToArray(), 0));
             dialog.AddButton(Strings.InsertButton(), null, delegate
             {
                 if (!dialog.ValidateFields())
@@ -536,7 +536,7 @@ namespace App.Backup
             addTabButton.Left = tabStrip.Right + Spacing;
         }
 
-        public void ShowEditDialog()
+        public void ShowImportDialog()
         {
             FileImporter importer = new FileImporter(delegate
             {
@@ -576,7 +576,7 @@ namespace App.Backup
                 tabStrip.ArrangeTabs();
                 tabStrip.Invalidate();
                 UpdateTabStripWidth();
-            }, FieldFactory2.CreateVariableField(Strings.NameField(), workspace.TableNames().ToArray(), 0));
+            }, ValidatorFactory.CreateVariableField(Strings.NameField(), workspace.TableNames().ToArray(), 0));
         }
 
         public void DeleteSelectedTab()
@@ -628,7 +628,7 @@ namespace App.Backup
                 grid.Columns[index].Name = name;
                 grid.Columns[index].HeaderText = name;
                 grid.Invalidate();
-            }, FieldFactory2.CreateVariableField(Strings.NameField(), table.ColumnNames().ToArray(), 0));
+            }, ValidatorFactory.CreateVariableField(Strings.NameField(), table.ColumnNames().ToArray(), 0));
         }
 
         private void DeleteHeaderColumn()

@@ -72,14 +72,14 @@ namespace App.Backup
             toolTip = new ToolTip();
             int padding = 8;
             CaptionLabel lblHeader = ControlFactory.CreateCaption(Strings.csg(), distributionColor, null);
-            // HeaderSize is not referenced here; the literal 28 sets the header row height used
-            // for the badge, both buttons and elementTop.
-            lblHeader.Width = 28;
-            lblHeader.Height = 28;
+            // HeaderSize sets the header row height used for the badge, both buttons and
+            // elementTop.
+            lblHeader.Width = HeaderSize;
+            lblHeader.Height = HeaderSize;
             lblHeader.Left = padding;
             lblHeader.Top = padding;
             panel.Controls.Add(lblHeader);
-            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, 28, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, ThemeColors2.PanelColor));
+            ActionButton btnHistogram = ControlFactory.CreateActionButton(Strings.dfw(), 80, HeaderSize, lblHeader.Right + padding, padding, bgLight, ImageExtensions.TintImage(Resources.statistics, AppColors.PanelColor));
             // The same button is added to Controls twice. Adding a control that is already present
             // leaves it in place, so one button appears.
             panel.Controls.Add(btnHistogram);
@@ -90,13 +90,13 @@ namespace App.Backup
             {
                 // Right-aligned: its left edge is width minus padding minus its own 28 px. For
                 // width 200 that is 200 - 8 - 28 = 164.
-                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), 28, 28, width - padding - 28, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, ThemeColors2.PanelColor));
+                ActionButton btnClose = ControlFactory.CreateActionButton(Strings.crv(), HeaderSize, HeaderSize, width - padding - HeaderSize, padding, bgLight, ImageExtensions.TintImage(Resources.xclose, AppColors.PanelColor));
                 panel.Controls.Add(btnClose);
                 btnClose.Click += new EventHandler(OnDeleteClicked);
                 toolTip.SetToolTip(btnClose, Strings.dfy());
             }
 
-            int elementTop = 28 + padding;
+            int elementTop = HeaderSize + padding;
             // Editors span the card minus padding on both sides. For width 200 each editor is 184
             // px wide.
             int elementWidth = width - padding * 2;
@@ -138,8 +138,7 @@ namespace App.Backup
                 // parameter set as a whole is invalid. Only the callback waits for the whole set
                 // to be valid.
                 distribution.Parameters[parameterName].Value = Convert.ToDouble(editor.GetFormattedValue());
-                bool flag = !distribution.AreParametersValid();
-                if (!flag)
+                if (distribution.AreParametersValid())
                 {
                     validationCallback?.Invoke();
                 }
@@ -156,9 +155,9 @@ namespace App.Backup
             // The report is rendered once when the dialog opens; later parameter edits are not
             // reflected until it is reopened.
             wbBrowser.DocumentText = ReportBuilder.BuildDistributionHtml(distribution);
-            m_Form.rw(wbBrowser, 1f, 1f, false, Strings.crv());
-            m_Form.rw(distribution.Name + Strings.dgb());
-            m_Form.rx(Strings.dfy());
+            m_Form.AddControlRow(wbBrowser, 1f, 1f, false, Strings.crv());
+            m_Form.SetTitle(distribution.Name + Strings.dgb());
+            m_Form.SetCloseText(Strings.dfy());
             m_Form.ShowDialog();
         }
 

@@ -19,9 +19,9 @@ namespace App.Backup
                 return;
             }
             // Five values is the minimum accepted, matching MinSampleCount.
-            if (values.Count < 5)
+            if (values.Count < MinSampleCount)
             {
-                ControlFactory.ShowMessage(string.Format(Support.Strings.dgm(), 5), Support.Strings.ddr(), Support.Strings.crv());
+                ControlFactory.ShowMessage(string.Format(Support.Strings.dgm(), MinSampleCount), Support.Strings.ddr(), Support.Strings.crv());
                 return;
             }
             // Sorting happens once here; every fit and the result window receive this same
@@ -43,7 +43,7 @@ namespace App.Backup
             {
                 ControlFactory.ShowMessage(Support.Strings.dgo(), Support.Strings.ddr(), Support.Strings.dgp(), delegate (ModalDialog args)
                 {
-                    AsyncRunner.abf(delegate
+                    AsyncRunner.RunAfterDelay(delegate
                     {
                         FitAllAsync(column.Name(), sortedData, new List<string> { Support.Strings.dca() });
                     }, 500);
@@ -58,11 +58,11 @@ namespace App.Backup
                 FitAllAsync(column.Name(), sortedData, selected);
             });
             // Names excluded for this summary are passed to the picker.
-            picker.brr(list);
-            picker.brp(is_multi_select: true);
-            picker.brp(1);
-            picker.brp(0.333f);
-            picker.brp(NiceViews.ModalSize.MEDIUM, NiceViews.ModalSize.LARGE);
+            picker.ExcludeItems(list);
+            picker.SetMultiSelect(multiSelect: true);
+            picker.SetMinimumCount(1);
+            picker.SetSplitRatio(0.333f);
+            picker.ShowPicker(NiceViews.ModalSize.MEDIUM, NiceViews.ModalSize.LARGE);
         }
 
         public static async Task FitAllAsync(string title, double[] values, List<string> names)
@@ -120,7 +120,7 @@ namespace App.Backup
                     // A fit counts only when the fit result passes its check and the parameters
                     // are valid; either failure, or any exception below, yields null and the name
                     // is listed as failed.
-                    if (!baseDistribution.Fit(values, Support.Strings.crv()).acf() || !baseDistribution.AreParametersValid())
+                    if (!baseDistribution.Fit(values, Support.Strings.crv()).IsSuccess() || !baseDistribution.AreParametersValid())
                     {
                         return null;
                     }

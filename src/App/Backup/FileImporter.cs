@@ -26,8 +26,7 @@ namespace App.Backup
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = Strings.deu();
             dialog.Title = Strings.dev();
-            bool flag = dialog.ShowDialog() != DialogResult.OK;
-            if (!flag)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 string fileName = dialog.FileName;
                 ImportFile(fileName);
@@ -38,8 +37,7 @@ namespace App.Backup
         {
             // Only the extension decides the format. Any path not ending in the CSV suffix is
             // treated as a workbook, including unrecognised types.
-            bool flag = path.EndsWith(Strings.cyl());
-            if (flag)
+            if (path.EndsWith(Strings.cyl()))
             {
                 ShowCsvOptions(path);
             }
@@ -70,18 +68,18 @@ namespace App.Backup
             // A second size step is used only when there is more than one sheet, leaving room for
             // the sheet selector row.
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, sheetNames.Count > 1 ? NiceViews.ModalSize.MEDIUM : NiceViews.ModalSize.SMALL);
-            ComboBoxField headerSelector = m_Form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            ComboBoxField headerSelector = m_Form.AddComboField(Strings.dew(), headerChoices, 1f, headerChoices[1]);
             ComboBoxField sheetSelector = null;
             // With a single sheet no selector is shown and sheetName stays null, letting the
             // reader use its default sheet.
             if (sheetNames.Count > 1)
             {
-                sheetSelector = m_Form.rw(Strings.dps(), sheetNames, 1f, sheetNames[0]);
+                sheetSelector = m_Form.AddComboField(Strings.dps(), sheetNames, 1f, sheetNames[0]);
             }
-            m_Form.rw(dialogTitle);
-            m_Form.rx(Strings.dec());
-            m_Form.sa(false);
-            m_Form.rw(Strings.dde(), null, (sender, e) =>
+            m_Form.SetTitle(dialogTitle);
+            m_Form.SetCloseText(Strings.dec());
+            m_Form.SetShowCloseButton(false);
+            m_Form.AddButton(Strings.dde(), null, (sender, e) =>
             {
                 // Index 1 of headerChoices is the default selection and means the first row holds
                 // column names. Any other index treats every row as data.
@@ -91,7 +89,7 @@ namespace App.Backup
                 {
                     sheetName = sheetSelector.GetFormattedValue();
                 }
-                m_Form.st();
+                m_Form.CloseDialog();
                 ImportAsync(path, hasHeader, sheetName);
             }, Strings.crv(), Strings.crv());
             m_Form.ShowDialog();
@@ -100,14 +98,14 @@ namespace App.Backup
         private void ShowCsvOptions(string path)
         {
             ModalDialog form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.SMALL);
-            ComboBoxField headerSelector = form.rw(Strings.dew(), headerChoices, 1f, headerChoices[1]);
-            form.rw(dialogTitle);
-            form.rx(Strings.dec());
-            form.sa(false);
-            form.rw(Strings.dde(), null, (sender, e) =>
+            ComboBoxField headerSelector = form.AddComboField(Strings.dew(), headerChoices, 1f, headerChoices[1]);
+            form.SetTitle(dialogTitle);
+            form.SetCloseText(Strings.dec());
+            form.SetShowCloseButton(false);
+            form.AddButton(Strings.dde(), null, (sender, e) =>
             {
                 bool hasHeader = headerSelector.GetComboBox().SelectedIndex == 1;
-                form.st();
+                form.CloseDialog();
                 ImportAsync(path, hasHeader);
             }, Strings.crv(), Strings.crv());
             form.ShowDialog();
@@ -127,7 +125,7 @@ namespace App.Backup
             Table table = dataModel.ActiveTable();
             await Task.Run(() =>
             {
-                FormField validator = FieldFactory2.CreateVariableField(Strings.ded(), null, 0);
+                FormField validator = ValidatorFactory.CreateVariableField(Strings.ded(), null, 0);
                 // The columns held before the import, given back to the table if it fails.
                 List<Column> previous = new List<Column>(table.Columns());
                 try
@@ -141,8 +139,7 @@ namespace App.Backup
                     // or trimmed, but row lookups must use the original keys.
                     List<string> unvalidatedColumns = new List<string>(columns);
                     int count = columns.Count;
-                    bool flag2 = count == 0;
-                    if (flag2)
+                    if (count == 0)
                     {
                         loadResult = new FitResult(false, Strings.dpu(), null);
                     }
@@ -165,8 +162,7 @@ namespace App.Backup
                                 // Only the trimmed text is validated; the untrimmed name is what
                                 // becomes the column name below.
                                 string text = columns[j].Trim();
-                                bool flag3 = !validator.Validate(text);
-                                if (flag3)
+                                if (!validator.Validate(text))
                                 {
                                     // Fails on the first invalid name and reports its 1-based
                                     // position. The table has not been cleared yet, so existing
@@ -180,40 +176,40 @@ namespace App.Backup
                         // Existing columns are discarded only after every header has passed,
                         // replacing the active table's content wholesale.
                         table.Columns().Clear();
-                        foreach (string current in columns)
+                        foreach (string columnName in columns)
                         {
-                            table.AddColumn(current, current, -1);
+                            table.AddColumn(columnName, columnName, -1);
                         }
 
-                        int num = 0;
-                        foreach (dynamic current2 in MiniExcelLibs.MiniExcel.Query(path, hasHeader, sheetName, excelType, Strings.dpt()))
+                        int rowCount = 0;
+                        foreach (dynamic row in MiniExcelLibs.MiniExcel.Query(path, hasHeader, sheetName, excelType, Strings.dpt()))
                         {
-                            IDictionary<string, object> dictionary = (IDictionary<string, object>)current2;
+                            IDictionary<string, object> rowValues = (IDictionary<string, object>)row;
                             for (int k = 0; k < count; k++)
                             {
                                 // Row position k maps to table column k through the original key
                                 // list. This relies on both lists keeping the reader's column
                                 // order.
-                                object obj = dictionary[unvalidatedColumns[k]];
-                                string text2 = Strings.crv();
+                                object cell = rowValues[unvalidatedColumns[k]];
+                                string value = Strings.crv();
                                 // Empty cells come back as null and are stored as the blank string
                                 // instead.
-                                if (obj != null)
+                                if (cell != null)
                                 {
-                                    text2 = obj.ToString();
+                                    value = cell.ToString();
                                 }
 
-                                table.SetValue(k, num, text2);
+                                table.SetValue(k, rowCount, value);
                             }
 
-                            num++;
+                            rowCount++;
                         }
 
                         // Plural suffixes are chosen separately for the column count and the row
                         // count. A count of 0 or 1 takes the singular form.
-                        string text3 = (count > 1) ? Strings.csf() : Strings.crv();
-                        string text4 = (num > 1) ? Strings.csf() : Strings.crv();
-                        loadResult = new FitResult(true, string.Format(Strings.dpw(), num, text4, count, text3), null);
+                        string columnSuffix = (count > 1) ? Strings.csf() : Strings.crv();
+                        string rowSuffix = (rowCount > 1) ? Strings.csf() : Strings.crv();
+                        loadResult = new FitResult(true, string.Format(Strings.dpw(), rowCount, rowSuffix, count, columnSuffix), null);
                     }
                 }
                 catch (Exception)
@@ -225,17 +221,16 @@ namespace App.Backup
 
             // Runs after the await, back on the calling context, so the callback and message boxes
             // touch UI controls from there.
-            bool isSuccess = loadResult.acf();
-            if (!isSuccess)
+            if (!loadResult.IsSuccess())
             {
-                ControlFactory.ShowMessage(loadResult.acg(), dialogTitle, Strings.crv(), null, null);
+                ControlFactory.ShowMessage(loadResult.Message(), dialogTitle, Strings.crv(), null, null);
             }
             else
             {
                 // The callback runs before the success message so the view is already refreshed
                 // behind the message box.
                 importedCallback?.Invoke();
-                MessageBoxes.ShowInfo(dialogTitle, loadResult.acg(), null);
+                MessageBoxes.ShowInfo(dialogTitle, loadResult.Message(), null);
             }
 
         }

@@ -73,9 +73,9 @@ namespace App.Backup
         /// <summary>
         /// With single selection, ticking an item unticks the one ticked before.
         /// </summary>
-        public void SetMultiSelect(bool is_multi_select)
+        public void SetMultiSelect(bool multiSelect)
         {
-            isMultiSelect = is_multi_select;
+            isMultiSelect = multiSelect;
         }
 
         /// <summary>
@@ -107,12 +107,12 @@ namespace App.Backup
             ModalDialog dialog = ControlFactory.CreateModal(width, height);
             dialog.SetTitle(title);
             dialog.SetShowCloseButton(false);
-            groupBox = new ListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = ThemeColors2.DefaultForeColor, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
+            groupBox = new ListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = AppColors.DefaultForeColor, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
             foreach (string group in groups.Keys)
             {
                 groupBox.Items.Add(isFlatList && !string.IsNullOrEmpty(columnLabel) ? columnLabel : group);
             }
-            itemBox = new CheckedListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = ThemeColors2.DefaultForeColor, CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
+            itemBox = new CheckedListBox { Font = AppFonts.BodyFont, BackColor = Color.White, ForeColor = AppColors.DefaultForeColor, CheckOnClick = true, BorderStyle = BorderStyle.FixedSingle, IntegralHeight = false };
             dialog.AddControlRow(groupBox, splitRatio, 1f, false, Strings.Empty());
             dialog.AddControlRow(itemBox, 1f - splitRatio, 1f, true, Strings.Empty());
             groupBox.SelectedIndexChanged += delegate { FillItems(); };
@@ -185,18 +185,10 @@ namespace App.Backup
             selectButton.Enabled = IsCountAllowed(selectedItems.Count);
         }
 
-        public void brp(bool is_multi_select) => SetMultiSelect(is_multi_select);
-
-        public void brp(int count) => SetMinimumCount(count);
-
-        public void brp(float ratio) => SetSplitRatio(ratio);
-
-        public void brp(ModalSize width, ModalSize height) => ShowPicker(width, height);
-
         /// <summary>
         /// Leaves the given names out of the offered items, and groups left empty out of the list.
         /// </summary>
-        public void brr(List<string> items)
+        public void ExcludeItems(List<string> items)
         {
             groups = groups.Where(group => group.Value.Except(items).Any()).ToDictionary(group => group.Key, group => group.Value.Except(items).ToList());
         }

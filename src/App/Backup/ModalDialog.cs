@@ -9,7 +9,7 @@ using System.Windows.Forms;
 namespace App.Backup
 {
     /// <summary>
-    /// The program's dialog: a borderless form whose RoundButton draws the title strip, the round
+    /// The program's dialog: a borderless form whose DialogFrame draws the title strip, the round
     /// close button and the dragging. Rows are stacked top-down in the body, buttons sit in the
     /// footer, and keyed fields return their values after ValidateFields has checked them.
     /// </summary>
@@ -22,7 +22,7 @@ namespace App.Backup
         private const int CornerRadius = 12;
         private const int BorderWidth = 2;
 
-        private RoundButton frame;
+        private DialogFrame frame;
         private Panel bodyPanel;
         private Panel footerPanel;
         private Label descriptionLabel;
@@ -31,7 +31,7 @@ namespace App.Backup
         private List<Control> footerButtons = new List<Control>();
 
         /// <summary>
-        /// Every field is checked by ValidateFields; only fields given a key are returned by tf.
+        /// Every field is checked by ValidateFields; only fields given a key are returned by GetValues.
         /// </summary>
         private List<InputBase> fields = new List<InputBase>();
         private Dictionary<string, InputBase> keyedFields = new Dictionary<string, InputBase>();
@@ -50,7 +50,7 @@ namespace App.Backup
             this.ShowInTaskbar = false;
             this.KeyPreview = true;
             this.Size = new Size(460, 300);
-            this.frame = new RoundButton
+            this.frame = new DialogFrame
             {
                 Dock = DockStyle.Fill,
                 Font = AppFonts.LargeBoldFont,
@@ -60,7 +60,7 @@ namespace App.Backup
             this.frame.SetTopInset(Spacing);
             this.frame.SetLabelHeight(TitleHeight);
             this.frame.SetBorderWidth(BorderWidth);
-            this.frame.AddClicked(delegate (object sender, EventArgs e)
+            this.frame.AddCloseClicked(delegate (object sender, EventArgs e)
             {
                 CloseDialog();
             });
@@ -69,7 +69,7 @@ namespace App.Backup
             this.frame.Controls.Add(this.bodyPanel);
             this.frame.Controls.Add(this.footerPanel);
             this.Controls.Add(this.frame);
-            this.cancelButton = ControlFactory.CreateActionButton(Strings.CancelText(), 100, LayoutSizes.ButtonHeight, 0, 0, ThemeColors2.LightGrayColor);
+            this.cancelButton = ControlFactory.CreateActionButton(Strings.CancelText(), 100, LayoutSizes.ButtonHeight, 0, 0, AppColors.LightGrayColor);
             this.cancelButton.Click += delegate (object sender, EventArgs e)
             {
                 CloseDialog();
@@ -410,7 +410,7 @@ namespace App.Backup
 
         public ActionButton AddFooterButton(string text, Image image = null, EventHandler handler = null, string toolTip = "", string key = "")
         {
-            return CreateButton(this.footerButtons, text, image, handler, toolTip, ThemeColors2.LightGrayColor, key);
+            return CreateButton(this.footerButtons, text, image, handler, toolTip, AppColors.LightGrayColor, key);
         }
         #endregion
 
@@ -431,7 +431,7 @@ namespace App.Backup
         /// <summary>
         /// The formatted values of the keyed fields, by key.
         /// </summary>
-        public Dictionary<string, string> tf()
+        public Dictionary<string, string> GetValues()
         {
             Dictionary<string, string> values = new Dictionary<string, string>();
             foreach (KeyValuePair<string, InputBase> pair in this.keyedFields)
@@ -450,25 +450,5 @@ namespace App.Backup
                 LayoutFrame();
             }
         }
-
-        #region Short names
-        public void rw(string title) => SetTitle(title);
-
-        public ActionButton rw(string text, Image image, EventHandler handler, string toolTip, string key) => AddButton(text, image, handler, toolTip, key);
-
-        public ComboBoxField rw(string label, List<string> items, float widthRatio, string selected, bool inline = false, string key = "") => AddComboField(label, items, widthRatio, selected, inline, key);
-
-        public TextBoxEditor rw(string label, float widthRatio, string value, bool inline, string key, FormField validator = null) => AddTextField(label, widthRatio, value, inline, key, validator);
-
-        public void rw(Control control, float widthRatio, float heightRatio, bool inline, string key) => AddControlRow(control, widthRatio, heightRatio, inline, key);
-
-        public void rx(string text) => SetCloseText(text);
-
-        public void sa(bool show) => SetShowCloseButton(show);
-
-        public void st() => CloseDialog();
-
-        public bool tg() => ValidateFields();
-        #endregion
     }
 }

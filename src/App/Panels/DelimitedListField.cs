@@ -94,8 +94,8 @@ namespace App.Panels {
 
 				foreach( var rule in Rules ) {
 					rule.SetDisplayName( Label );
-					rule.SetActive( TrimInput );
-					rule.SetRequired( CaseSensitive );
+					rule.SetTrimInput( TrimInput );
+					rule.SetCaseSensitive( CaseSensitive );
 					// Rules see the untrimmed item, not the comparison key.
 					if(  !rule.IsValid( text ) ) {
 						ErrorMessage = rule.GetMessage() + Support.Strings.dfz() + text + Support.Strings.dga();

@@ -29,20 +29,20 @@ namespace App.Panels
             this.selectedNames = new List<string>();
             this.InitializeComponent();
             this.Icon = LogoResources.GetLogoIcon();
-            this.toolbar = new ItemList(ThemeColors2.HeaderBackColor, 36, 8);
+            this.toolbar = new ItemList(AppColors.HeaderBackColor, 36, 8);
             this.exportButton = ControlFactory.CreateMenuItem(Strings.dlt(), Resources.export, ItemAlignment.Left, Strings.crv(), 26);
             this.ctl_ListStyleify(this.exportButton);
             this.printButton = ControlFactory.CreateMenuItem(Strings.dlu(), Resources.print, ItemAlignment.Left, Strings.crv(), 26);
             this.ctl_ListStyleify(this.printButton);
-            this.toolbar.afd(this.exportButton);
-            this.toolbar.afd(this.printButton);
+            this.toolbar.AddItem(this.exportButton);
+            this.toolbar.AddItem(this.printButton);
             this.printButton.SetClickHandler(ctl_PrintPreview);
 
             this.exportMenu = new ContextMenuHelper();
-            this.exportMenu.bhx(Strings.dlv(), Resources.xls_export, () => this.ctl_ExportStatistics(), Keys.None);
-            this.exportMenu.bhx(Strings.dlw(), Resources.csv_export, () => this.ctl_ExportCSV(), Keys.None);
+            this.exportMenu.AddItem(Strings.dlv(), Resources.xls_export, () => this.ctl_ExportStatistics(), Keys.None);
+            this.exportMenu.AddItem(Strings.dlw(), Resources.csv_export, () => this.ctl_ExportCSV(), Keys.None);
             this.exportButton.SetClickHandler(this.ctl_ExportButtonClick);
-            this.Controls.Add(this.toolbar.afi());
+            this.Controls.Add(this.toolbar.GetControl());
 
             // Script errors are suppressed so a template problem does not open dialogs. The
             // browser's own menu and shortcuts stay on, so its copy and print commands remain
@@ -53,7 +53,7 @@ namespace App.Panels
                 ScrollBarsEnabled = true,
                 IsWebBrowserContextMenuEnabled = true,
                 WebBrowserShortcutsEnabled = true,
-                Top = this.toolbar.afi().Bottom,
+                Top = this.toolbar.GetControl().Bottom,
             };
             this.Controls.Add(this.browser);
 
@@ -64,11 +64,11 @@ namespace App.Panels
         #region Methods
         private void ctl_ListStyleify(ThemedControl item)
         {
-            item.SetActiveBackColor(ThemeColors2.AccentColor);
-            item.SetNormalBackColor(ThemeColors2.TertiaryColor);
+            item.SetActiveBackColor(AppColors.AccentColor);
+            item.SetNormalBackColor(AppColors.TertiaryColor);
             item.SetInactiveAlpha(100);
-            item.SetNormalForeColor(ThemeColors2.TertiaryTintColor);
-            item.SetActiveForeColor(ThemeColors2.TertiaryTintColor);
+            item.SetNormalForeColor(AppColors.TertiaryTintColor);
+            item.SetActiveForeColor(AppColors.TertiaryTintColor);
         }
         /// <summary>
         /// This must be called before the form loads, because the table is built from these names
@@ -190,7 +190,7 @@ namespace App.Panels
             {
                 return;
             }
-            this.toolbar.afi().Width = this.ClientSize.Width;
+            this.toolbar.GetControl().Width = this.ClientSize.Width;
             this.browser.Width = this.ClientSize.Width;
             // A 10 px gap is left below the browser.
             this.browser.Height = this.ClientSize.Height - this.browser.Top - 10;
@@ -237,7 +237,7 @@ namespace App.Panels
         {
             // The export choices open as a menu at the mouse pointer, converted to client
             // coordinates.
-            this.exportMenu.bhx(this, PointToClient(Cursor.Position));
+            this.exportMenu.Show(this, PointToClient(Cursor.Position));
         }
         #endregion
     }

@@ -32,7 +32,7 @@ namespace App.Panels
             Icon = LogoResources.GetLogoIcon();
 
             // Set up
-            BackColor = ThemeColors2.SmokeColor;
+            BackColor = AppColors.SmokeColor;
 
             // Set view content
             StatusIndicator statusBar = StatusIndicator.Instance();
@@ -63,9 +63,8 @@ namespace App.Panels
             // Lays out the bars once the controls are in place; a window that is not maximised
             // at show (no window manager) gets no later Resize.
             MainForm_Resize(sender, e);
-            // Removes column 0 before any archive is loaded, so a restored archive is added to an
-            // emptied sheet.
-            DataSheetPanel.GetInstance().RemoveSheetColumn(0);
+            // Shows sheet 0 in the grid before any archive is loaded.
+            DataSheetPanel.GetInstance().ShowSheet(0);
             if (File.Exists(AppConstants.UserDataPath))
                 LoadLastArchive();
         }
@@ -113,7 +112,7 @@ namespace App.Panels
 
             // Set icon
             if (icon != null)
-                item.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, ThemeColors2.AccentColor) : icon, new Size(20, 20), true);
+                item.Image = ImageExtensions.Resize(tint ? ImageExtensions.TintImage(icon, AppColors.AccentColor) : icon, new Size(20, 20), true);
             item.ImageScaling = ToolStripItemImageScaling.None;
 
             // Set action
@@ -182,7 +181,7 @@ namespace App.Panels
         }
         void ImportData()
         {
-            DataSheetPanel.GetInstance().ShowEditDialog();
+            DataSheetPanel.GetInstance().ShowImportDialog();
         }
         void SaveArchive()
         {

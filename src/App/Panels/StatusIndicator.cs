@@ -41,8 +41,8 @@ namespace App.Panels
         private Dictionary<string, ThemedControl> entries;
         public  StatusIndicator()
         {
-            idleColor = ThemeColors2.TertiaryColor;
-            busyColor = ThemeColors2.HighlightColor;
+            idleColor = AppColors.TertiaryColor;
+            busyColor = AppColors.HighlightColor;
 
             idleImage = ImageExtensions.Resize(ImageExtensions.TintImage(Resources.no_signal, Color.White),
                         new Size(IconSize, IconSize), true);
@@ -62,8 +62,8 @@ namespace App.Panels
         {
             control.SetFont(AppFonts.BodyFont);
             control.SetItemHeight(EntryHeight);
-            // Animation speed reuses the icon size value, 16.
-            control.SetAnimationSpeed(IconSize);
+            // The image size is the icon size value, 16.
+            control.SetImageSize(IconSize);
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace QuanoVan.Distribution
                 // sample must be positive, or the log sum becomes NaN or -infinity.
                 double score = count * Math.Log(count * shape / sumSquares) - count * digamma + 2.0 * sumlogx;
                 // Derivative term for Newton's method, standing in for the trigamma of Shape.
-                double trigamma = NumberFormatter.ComputeApproximation(shape);
+                double trigamma = NumberFormatter.ApproximateTrigamma(shape);
                 double scoreDerivative = count / shape - count * trigamma;
                 return new Tuple<double, double>(score, scoreDerivative);
             };

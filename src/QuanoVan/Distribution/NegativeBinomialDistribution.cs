@@ -101,10 +101,10 @@ namespace QuanoVan.Distribution
                 foreach (var xi in data)
                 {
                     sumDigamma += MathNet.Numerics.SpecialFunctions.DiGamma(xi + r);
-                    sumTrigamma += NumberFormatter.ComputeApproximation(xi + r);
+                    sumTrigamma += NumberFormatter.ApproximateTrigamma(xi + r);
                 }
                 var eq1 = sumDigamma - n * SpecialFunctions.DiGamma(r) + n * Math.Log(r / (r + xbar));
-                var eq2 = sumTrigamma - n * NumberFormatter.ComputeApproximation(r) + n * xbar / (r * (r + xbar));
+                var eq2 = sumTrigamma - n * NumberFormatter.ApproximateTrigamma(r) + n * xbar / (r * (r + xbar));
                 return new Tuple<double, double>(eq1, eq2);
             };
 
