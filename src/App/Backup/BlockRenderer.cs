@@ -97,14 +97,14 @@ namespace App.Backup
             textIndent = value;
         }
 
-        public void Draw(List<ChartSeries> items, Graphics graphics, RenderContext context)
+        public void Draw(List<TextItem> items, Graphics graphics, RenderContext context)
         {
             if (!IsVisible() || items.Count == 0)
             {
                 return;
             }
             int count = 0;
-            foreach (ChartSeries item in items)
+            foreach (TextItem item in items)
             {
                 if (!string.IsNullOrEmpty(item.Text()))
                 {
@@ -130,7 +130,7 @@ namespace App.Backup
             float textX = bounds.X + Margin() + ItemWidth() + TextIndent();
             float markerX = bounds.X + Margin();
             SolidBrush textBrush = context.CreateTextBrush();
-            foreach (ChartSeries item in items)
+            foreach (TextItem item in items)
             {
                 string text = item.Text();
                 if (!string.IsNullOrEmpty(text))
@@ -146,11 +146,11 @@ namespace App.Backup
             textBrush.Dispose();
         }
 
-        public RectangleF MeasureBounds(List<ChartSeries> items, RenderContext context)
+        public RectangleF MeasureBounds(List<TextItem> items, RenderContext context)
         {
             float width = 0f;
             float height = Margin();
-            foreach (ChartSeries item in items)
+            foreach (TextItem item in items)
             {
                 string text = item.Text();
                 if (!string.IsNullOrEmpty(text))

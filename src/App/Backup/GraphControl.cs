@@ -10,7 +10,7 @@ namespace App.Backup
 
     internal class GraphControl : PictureBox
     {
-        private System.Collections.Generic.List<ChartSeries> series;
+        private System.Collections.Generic.List<TextItem> series;
         private Graph.GraphZoomMode zoomMode;
         private Graph.GraphPanMode panMode;
         private const string DownloadIconPathData = "M19 12v7H5v-7H3v7c0 1.1.9 2 2 2h14c1.1 0 2-.9 2-2v-7h-2zm-6 .67l2.59-2.58L17 11.5l-5 5-5-5 1.41-1.41L11 12.67V3h2v9.67z";
@@ -47,7 +47,7 @@ namespace App.Backup
         private bool preserveAspect;
         private ToolTip toolTip;
 
-        public System.Collections.Generic.List<ChartSeries> Series()
+        public System.Collections.Generic.List<TextItem> Series()
         {
             return this.series;
         }
@@ -181,7 +181,7 @@ namespace App.Backup
             // because the background is not erased separately. ResizeRedraw repaints the whole
             // control on resize, which the centred caption and right-aligned buttons need.
             base.SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw | ControlStyles.UserPaint, true);
-            this.series = new System.Collections.Generic.List<ChartSeries>();
+            this.series = new System.Collections.Generic.List<TextItem>();
             // The initial bounds are replaced by GetPlotBounds on the first paint or resize.
             this.viewport = new RenderContext(new RectangleF(0f, 0f, 10f, 10f), new PointF(10f, 200f), new PointF(1f, 1f));
             this.xAxis = new HorizontalAxis(this.viewport);
@@ -270,7 +270,7 @@ namespace App.Backup
                 // the caption and buttons are drawn, because those lie outside the plot.
                 GraphicsState gstate = g.Save();
                 g.IntersectClip(this.viewport.Bounds());
-                foreach (ChartSeries item in this.Series())
+                foreach (TextItem item in this.Series())
                 {
                     item.Paint(g, this.viewport, this.XAxis(), this.YAxis());
                 }
@@ -789,7 +789,7 @@ namespace App.Backup
             // for this before using it as a range.
             float x = float.MaxValue;
             float y = float.MaxValue;
-            foreach (ChartSeries item in this.Series())
+            foreach (TextItem item in this.Series())
             {
                 PointF point = item.GetOffset(this.XAxis().GetData());
                 x = Math.Min(x, point.X);
@@ -803,7 +803,7 @@ namespace App.Backup
             // With no series this returns float.MinValue on both axes.
             float x = float.MinValue;
             float y = float.MinValue;
-            foreach (ChartSeries item in this.Series())
+            foreach (TextItem item in this.Series())
             {
                 PointF point = item.GetPosition(this.XAxis().GetData());
                 x = Math.Max(x, point.X);

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 namespace App.Backup
 {
     /// <summary>
-    /// The program's dialog: a borderless form whose DialogFrame draws the title strip, the round
+    /// The program's dialog: a borderless form whose RoundButton draws the title strip, the round
     /// close button and the dragging. Rows are stacked top-down in the body, buttons sit in the
     /// footer, and keyed fields return their values after ValidateFields has checked them.
     /// </summary>
@@ -22,7 +22,7 @@ namespace App.Backup
         private const int CornerRadius = 12;
         private const int BorderWidth = 2;
 
-        private DialogFrame frame;
+        private RoundButton frame;
         private Panel bodyPanel;
         private Panel footerPanel;
         private Label descriptionLabel;
@@ -50,7 +50,7 @@ namespace App.Backup
             this.ShowInTaskbar = false;
             this.KeyPreview = true;
             this.Size = new Size(460, 300);
-            this.frame = new DialogFrame
+            this.frame = new RoundButton
             {
                 Dock = DockStyle.Fill,
                 Font = AppFonts.LargeBoldFont,

@@ -149,7 +149,7 @@ namespace App.Panels
             outliers.MarkerBorderWidth = 0f;
 
             ChartForm form = CreateForm(Strings.BoxPlot());
-            form.Graph.Series().AddRange(new ChartSeries[] { box, medianLine, lowerWhisker, upperWhisker, outliers });
+            form.Graph.Series().AddRange(new TextItem[] { box, medianLine, lowerWhisker, upperWhisker, outliers });
             NumericRange xRange = new NumericRange(Strings.Empty(), 0f, 2f, 0.5f);
             NumericRange yRange = NumericRange.CreateFromRange((float)values.First(), (float)values.Last(), 8f, false);
             yRange.SetLabel(column.Name());

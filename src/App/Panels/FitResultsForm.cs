@@ -41,7 +41,7 @@ namespace App.Panels
         private string plotTypeXLabel = Strings.GetResourceString("PlotTypeXLabel");
         private string plotTypeYLabel = Strings.GetResourceString("DefaultText");
 
-        private List<ChartSeries> textItems = new List<ChartSeries>();
+        private List<TextItem> textItems = new List<TextItem>();
 
         private Padding paddingReport = new Padding(0, 6, 0, 6); // For controls
 

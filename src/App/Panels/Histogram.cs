@@ -11,7 +11,7 @@ namespace App.Panels
     /// <summary>
     /// Represents the column-based histogram curve.
     /// </summary>
-    class Histogram : ChartSeries
+    class Histogram : TextItem
     {
         /// <summary>
         /// Get the bins count.

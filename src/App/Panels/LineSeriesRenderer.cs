@@ -9,7 +9,7 @@ namespace App.Panels {
     /// 图表系列基类
     /// 包含了曲线绘制相关的通用属性和方法。
     /// </summary>
-    internal abstract class LineSeriesRenderer : ChartSeries {
+    internal abstract class LineSeriesRenderer : TextItem {
         #region 属性定义
 
         /// <summary>

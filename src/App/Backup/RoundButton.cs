@@ -10,7 +10,7 @@ namespace App.Backup
     /// Rounded panel with a title strip along the top, a round close button and dragging of the
     /// whole form by that strip.
     /// </summary>
-    internal class DialogFrame : System.Windows.Forms.Control
+    internal class RoundButton : System.Windows.Forms.Control
     {
         private bool textHidden;
 
@@ -126,7 +126,7 @@ namespace App.Backup
             this.borderColor = value;
         }
 
-        public DialogFrame()
+        public RoundButton()
         {
             // UserPaint with double buffering keeps the redraw from flickering, and ResizeRedraw
             // repaints the rounded shape after every resize.

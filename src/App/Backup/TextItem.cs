@@ -4,7 +4,7 @@ using Support;
 
 namespace App.Backup
 {
-    abstract partial class ChartSeries
+    abstract partial class TextItem
     {
         private string text = Strings.Empty();
 
