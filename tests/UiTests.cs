@@ -16,8 +16,8 @@ namespace QuanoVan.Tests
         public void DialogValidatesItsFieldsAndReturnsKeyedValues()
         {
             ModalDialog dialog = ControlFactory.CreateModal(ModalSize.SMALL, ModalSize.MEDIUM);
-            TextBoxEditor name = dialog.AddTextField("Name", 1f, "", false, "name", ValidatorFactory.CreateVariableField("Name", new[] { "height" }, 0));
-            TextBoxEditor size = dialog.AddTextField("Size", 1f, "10", false, "size", ValidatorFactory.CreateIntegerField("Size", 1, 100));
+            TextBoxEditor name = dialog.AddTextField("Name", 1f, "", false, "name", FormFieldFactory.CreateVariableField("Name", new[] { "height" }, 0));
+            TextBoxEditor size = dialog.AddTextField("Size", 1f, "10", false, "size", FormFieldFactory.CreateIntegerField("Size", 1, 100));
             ComboBoxField choice = dialog.AddComboField("Choice", new List<string> { "a", "b" }, 1f, "b");
 
             Assert.False(dialog.ValidateFields());

@@ -476,7 +476,7 @@ namespace App.Backup
             dialog.SetTitle(Strings.InsertColumnTitle());
             dialog.SetCancelVisible(false);
             dialog.SetDescription(Strings.DialogHint());
-            TextBoxEditor nameField = dialog.AddTextField(Strings.NameLabel(), 1f, table.NextColumnName(), false, Strings.Empty(), ValidatorFactory.CreateVariableField(Strings.ColumnLabel(), table.ColumnNames().ToArray(), 0));
+            TextBoxEditor nameField = dialog.AddTextField(Strings.NameLabel(), 1f, table.NextColumnName(), false, Strings.Empty(), FormFieldFactory.CreateVariableField(Strings.ColumnLabel(), table.ColumnNames().ToArray(), 0));
             dialog.AddButton(Strings.InsertButton(), null, delegate
             {
                 if (!dialog.ValidateFields())
@@ -576,7 +576,7 @@ namespace App.Backup
                 tabStrip.ArrangeTabs();
                 tabStrip.Invalidate();
                 UpdateTabStripWidth();
-            }, ValidatorFactory.CreateVariableField(Strings.NameField(), workspace.TableNames().ToArray(), 0));
+            }, FormFieldFactory.CreateVariableField(Strings.NameField(), workspace.TableNames().ToArray(), 0));
         }
 
         public void DeleteSelectedTab()
@@ -628,7 +628,7 @@ namespace App.Backup
                 grid.Columns[index].Name = name;
                 grid.Columns[index].HeaderText = name;
                 grid.Invalidate();
-            }, ValidatorFactory.CreateVariableField(Strings.NameField(), table.ColumnNames().ToArray(), 0));
+            }, FormFieldFactory.CreateVariableField(Strings.NameField(), table.ColumnNames().ToArray(), 0));
         }
 
         private void DeleteHeaderColumn()

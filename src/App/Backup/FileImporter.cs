@@ -125,7 +125,7 @@ namespace App.Backup
             Table table = dataModel.ActiveTable();
             await Task.Run(() =>
             {
-                FormField validator = ValidatorFactory.CreateVariableField(Strings.ded(), null, 0);
+                FormField validator = FormFieldFactory.CreateVariableField(Strings.ded(), null, 0);
                 // The columns held before the import, given back to the table if it fails.
                 List<Column> previous = new List<Column>(table.Columns());
                 try

@@ -51,7 +51,7 @@ namespace App.Backup
             ComboBoxField fileSampleAdapter = m_Form.AddComboField(Strings.dfs(), availableSamples, 1f, availableSamples[0]);
             // The existing column names are passed to the name validator, presumably so the new
             // label is checked against them.
-            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), ValidatorFactory.CreateVariableField(Strings.ded(), availableSamples.ToArray(), 0));
+            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FormFieldFactory.CreateVariableField(Strings.ded(), availableSamples.ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
             ComboBoxField transformationAdapter = m_Form.AddComboField(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
             m_Form.SetTitle(Strings.dfv());
@@ -85,7 +85,7 @@ namespace App.Backup
             ModalDialog m_Form = ControlFactory.CreateModal(NiceViews.ModalSize.SMALL, NiceViews.ModalSize.MEDIUM);
             // Names are taken from the column's owning table, so the label is checked against its
             // sibling columns.
-            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), ValidatorFactory.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
+            TextBoxEditor labelAdapter = m_Form.AddTextField(Strings.dft(), 1f, Strings.crv(), false, Strings.crv(), FormFieldFactory.CreateVariableField(Strings.ded(), _sample.GetOwner().ColumnNames().ToArray(), 0));
             List<string> enTransfor = GetColumnChoices();
             ComboBoxField transformationAdapter = m_Form.AddComboField(Strings.dfu(), enTransfor, 1f, enTransfor[0]);
             m_Form.SetTitle(Strings.dfv());

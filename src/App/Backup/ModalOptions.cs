@@ -50,7 +50,7 @@ namespace App.Backup
                 return;
             }
             dialog.AddText(UiStrings.NotLicensedMessage, false, ContentAlignment.MiddleCenter, 0F, 1F, false, Strings.Empty());
-            dialog.AddTextField(UiStrings.ProductKeyPrompt, 1F, Strings.Empty(), false, FieldNames.ProductKeyField, ValidatorFactory.CreateCodeField());
+            dialog.AddTextField(UiStrings.ProductKeyPrompt, 1F, Strings.Empty(), false, FieldNames.ProductKeyField, FormFieldFactory.CreateCodeField());
             dialog.AddButton(UiStrings.EnterLicenseKeyButton, null, delegate (object sender, EventArgs e)
             {
                 if (!dialog.ValidateFields())
@@ -72,8 +72,8 @@ namespace App.Backup
 
         private void BuildGeneralPage(ModalDialog dialog)
         {
-            dialog.AddTextField("Significant Figures", 0.5F, AppSettings.SignificantFigures.ToString(), false, FieldNames.PrecisionKey, ValidatorFactory.CreateIntegerField("Significant Figures", 1, 15));
-            dialog.AddTextField("Maximum Iterations", 0.5F, AppSettings.MaximumIterations.ToString(), true, FieldNames.MaximumIterationKey, ValidatorFactory.CreateIntegerField("Maximum Iterations", 1, 10000));
+            dialog.AddTextField("Significant Figures", 0.5F, AppSettings.SignificantFigures.ToString(), false, FieldNames.PrecisionKey, FormFieldFactory.CreateIntegerField("Significant Figures", 1, 15));
+            dialog.AddTextField("Maximum Iterations", 0.5F, AppSettings.MaximumIterations.ToString(), true, FieldNames.MaximumIterationKey, FormFieldFactory.CreateIntegerField("Maximum Iterations", 1, 10000));
             List<string> fonts = new List<string>();
             foreach (FontFamily family in FontFamily.Families)
             {
@@ -84,7 +84,7 @@ namespace App.Backup
                 fonts.Insert(0, AppSettings.GraphFontName);
             }
             dialog.AddComboField("Graph Font", fonts, 1F, AppSettings.GraphFontName, false, FieldNames.GraphFontKey);
-            dialog.AddTextField(UiStrings.BinSizeLabel, 0.5F, AppSettings.BinSize.ToString(), false, FieldNames.BinSizeKey, ValidatorFactory.CreateIntegerField(UiStrings.BinSizeLabel, 0, 1000));
+            dialog.AddTextField(UiStrings.BinSizeLabel, 0.5F, AppSettings.BinSize.ToString(), false, FieldNames.BinSizeKey, FormFieldFactory.CreateIntegerField(UiStrings.BinSizeLabel, 0, 1000));
             dialog.AddComboField("Bin Method", new List<string>(Enum.GetNames(typeof(BinningMethod))), 0.5F, AppSettings.ParseBinningMethod().ToString(), true, FieldNames.BinMethodKey);
             dialog.AddButton(UiStrings.SaveButton, null, delegate (object sender, EventArgs e)
             {

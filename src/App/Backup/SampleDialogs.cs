@@ -25,7 +25,7 @@ namespace App.Backup
             ComboBoxField distributionAdapter = m_Form.AddComboField(Strings.dgc(), availableDistributions, 1f, availableDistributions[0]);
             // The sample size field accepts integers from 1 to 1,000,000, which bounds the loop
             // that fills the column.
-            TextBoxEditor sizeAdapter = m_Form.AddTextField(Strings.dgd(), 1f, Strings.dge(), false, Strings.crv(), ValidatorFactory.CreateIntegerField(Strings.dgf(), 1, 1000000));
+            TextBoxEditor sizeAdapter = m_Form.AddTextField(Strings.dgd(), 1f, Strings.dge(), false, Strings.crv(), FormFieldFactory.CreateIntegerField(Strings.dgf(), 1, 1000000));
             // Preselects the first column, so the active table needs at least one column.
             ComboBoxField sampleAdapter = m_Form.AddComboField(Strings.dgg(), availableSamples, 1f, availableSamples[0]);
             m_Form.SetShowCloseButton(false);

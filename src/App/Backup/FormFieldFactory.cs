@@ -3,7 +3,7 @@ using Support;
 
 namespace App.Backup
 {
-    internal class ValidatorFactory
+    internal class FormFieldFactory
     {
         public const int DefaultNameLength = 30;
 
