@@ -405,9 +405,9 @@ namespace App.Backup
             GraphicsPath path = this.GetZoomInButtonPath();
             Region region = new Region(path);
             path.Dispose();
-            bool flag = region.IsVisible(location);
+            bool isOver = region.IsVisible(location);
             region.Dispose();
-            return flag;
+            return isOver;
         }
 
         private bool IsOverZoomOut(Point location)
@@ -415,9 +415,9 @@ namespace App.Backup
             GraphicsPath path = this.GetZoomOutButtonPath();
             Region region = new Region(path);
             path.Dispose();
-            bool flag = region.IsVisible(location);
+            bool isOver = region.IsVisible(location);
             region.Dispose();
-            return flag;
+            return isOver;
         }
 
         private bool IsOverCopy(Point location)
@@ -427,9 +427,9 @@ namespace App.Backup
             GraphicsPath path = this.GetCopyButtonPath(false);
             Region region = new Region(path);
             path.Dispose();
-            bool flag = region.IsVisible(location);
+            bool isOver = region.IsVisible(location);
             region.Dispose();
-            return flag;
+            return isOver;
         }
 
         private bool IsOverSettings(Point location)
@@ -437,9 +437,9 @@ namespace App.Backup
             GraphicsPath path = this.GetSettingsButtonPath(false);
             Region region = new Region(path);
             path.Dispose();
-            bool flag = region.IsVisible(location);
+            bool isOver = region.IsVisible(location);
             region.Dispose();
-            return flag;
+            return isOver;
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -447,7 +447,7 @@ namespace App.Backup
             base.OnMouseDown(e);
             // A press on any button must not start a pan; the button action itself runs in
             // OnClick.
-            if (((this.IsOverZoomIn(e.Location) || this.IsOverZoomOut(e.Location)) || this.IsOverCopy(e.Location)) || this.IsOverSettings(e.Location))
+            if (this.IsOverZoomIn(e.Location) || this.IsOverZoomOut(e.Location) || this.IsOverCopy(e.Location) || this.IsOverSettings(e.Location))
             {
                 return;
             }
@@ -495,7 +495,7 @@ namespace App.Backup
                     bool overZoomOut = this.IsOverZoomOut(e.Location);
                     bool overCopy = this.IsOverCopy(e.Location);
                     bool overSettings = this.IsOverSettings(e.Location);
-                    if ((((overZoomIn != this.zoomInHovered) || (overZoomOut != this.zoomOutHovered)) || (overCopy != this.copyHovered)) || (overSettings != this.settingsHovered))
+                    if (overZoomIn != this.zoomInHovered || overZoomOut != this.zoomOutHovered || overCopy != this.copyHovered || overSettings != this.settingsHovered)
                     {
                         this.zoomInHovered = overZoomIn;
                         this.zoomOutHovered = overZoomOut;
@@ -683,7 +683,7 @@ namespace App.Backup
                 // Scales uniformly so the longer side becomes maxSize. An 800 by 400 control with
                 // the default 2000 gives a scale of 2.5 and a 2000 by 1000 bitmap. Smaller
                 // controls are scaled up as well. A maxSize of zero or less keeps the client size.
-                scale = Math.Min(((float) maxSize) / ((float) width), ((float) maxSize) / ((float) height));
+                scale = Math.Min((float) maxSize / width, (float) maxSize / height);
                 width = (int) (width * scale);
                 height = (int) (height * scale);
             }

@@ -47,8 +47,8 @@ namespace App.Panels
             SizeF sizeF = ImageExtensions.MeasureStringSize(this.suffix, base.InputControl.Font, 0, 0);
             // The label slot is never narrower than minSuffixWidth: a 40-pixel suffix still gets
             // 64 pixels, and a 90-pixel one gets 90.
-            int num = System.Math.Max(System.Convert.ToInt32(sizeF.Width), this.minSuffixWidth);
-            Rectangle rectangle = new Rectangle(left + width - num, top, num, base.InputControl.ClientSize.Height);
+            int slotWidth = System.Math.Max(System.Convert.ToInt32(sizeF.Width), this.minSuffixWidth);
+            Rectangle rectangle = new Rectangle(left + width - slotWidth, top, slotWidth, base.InputControl.ClientSize.Height);
             graphics.FillRectangle(brush, rectangle);
             // The grey slot is painted even when the suffix is empty, so the text box still loses
             // that width.
@@ -61,7 +61,7 @@ namespace App.Panels
             base.InputControl.Top = top;
             // No gap is left here, unlike the image editor, so the text box runs right up to the
             // grey slot.
-            base.InputControl.Width = width - num;
+            base.InputControl.Width = width - slotWidth;
             brush.Dispose();
         }
 
